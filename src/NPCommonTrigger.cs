@@ -1,0 +1,38 @@
+using System;
+using ETModel;
+using NPBehave;
+using Action = NPBehave.Action;
+
+namespace ETHotfix
+{
+    [System.Serializable]
+    public class NPCommonTrigger : ANPActionData
+    {
+        public string Type;
+        public int Value;
+
+        public override Func<bool, Action.Result> GetFunc2ToBeDone()
+        {
+            Func2 = OnFunc2;
+            return Func2;
+        }
+
+        public Action.Result OnFunc2(bool isStop)
+        {
+            ETRuntimeTree model = OwnerRuntimeTree as ETRuntimeTree;
+            var subUnit = model?.SubUnit;
+            if (model?.SkillConfig == null || subUnit == null) return Action.Result.Failed;
+
+            var isAuto = model.GetBlackboard().Get<bool>("IsAuto");
+            var value = SingleComponent<SkillHelper>.Instance.Trigger_Base(model);
+            if (value)
+            {
+                model.GetBlackboard().Set<bool>("CanExecute", true);
+                model.GetBlackboard().Set<bool>("IsAuto", true);
+                return Action.Result.Success;
+            }
+
+            return Action.Result.Failed;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using ETModel;
+using NPBehave;
+using Action = NPBehave.Action;
+
+namespace ETHotfix
+{
+    [System.Serializable]
+    public class NPNeedTrigger : ANPActionData
+    {
+        public override Func<bool, Action.Result> GetFunc2ToBeDone()
+        {
+            Func2 = OnFunc2;
+            return Func2;
+        }
+
+        public Action.Result OnFunc2(bool isStop)
+        {
+            ETRuntimeTree model = OwnerRuntimeTree as ETRuntimeTree;
+            var subUnit = model?.SubUnit;
+            if (model?.SkillConfig == null || subUnit == null) return Action.Result.Failed;
+            var value = SingleComponent<SkillHelper>.Instance.Trigger_Need(model);
+            if (value)
+                return Action.Result.Success;
+            return Action.Result.Progress;
+        }
+    }
+}

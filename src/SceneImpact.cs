@@ -1,0 +1,15 @@
+using ETModel;
+
+namespace ETHotfix
+{
+	public class SceneImpact : AImpactEffect
+	{
+		public override bool OnlyArray => true;
+		protected override async ETTask<bool> ExecuteArray(BaseBattleField battleField, long releaseID, LongArray targets)
+		{
+			await ETTask.CompletedTask;
+			return true;
+		}
+
+	}
+}

@@ -1,0 +1,110 @@
+using System;
+using ETModel;
+
+namespace ETHotfix
+{
+	public static partial class ThemeComponentSystem
+	{
+		/// <summary>
+		/// 限时抽卡
+		/// </summary>
+		public static async ETTask<DData> CMD_ICESNOW_DRAW(this ThemeComponent self, Role role, DData args)
+		{
+			var theme = role.GetTheme<IceSnowDraw>(args.QueryInt("id"));
+			int num = args.QueryInt("num");
+			if (num <= 0) return ResponseUtil.CommonError("Data_Error");
+
+			string ret = CheckIceSnowDraw(self, role, theme, num);
+			if (ret != null) return ResponseUtil.CommonError(ret);
+
+			var result = DoIceSnowDraw(self, role, theme, num, pool: theme.DrawPool);
+			if (!result.Item2) return ResponseUtil.CommonError("Data_Error");
+			return result.Item1;
+		}
+
+		private static (DData, bool) DoIceSnowDraw(this ThemeComponent self, Role role, IceSnowDraw theme, int num,
+			int pool = 0, int scoreValue = 1)
+		{
+			var info = theme.GetConfig();
+			var item = info.GetCategory3<ThemeDrawPropConfigCategory>();
+			if (item == null) return (null, false);
+
+			role.CostItem(info.GetItem(), num, info.Name);
+			var items = info.GetItems();
+			for (int i = 0, j = Math.Min(items.Length, CommonConfig.IceSnowDrawExtraItems.Length); i < j; i++)
+			{
+				if (CommonConfig.IceSnowDrawExtraItems[i] > 0)
+					role.GiveBonus(items[i], CommonConfig.IceSnowDrawExtraItems[i] * num, info.Name);
+			}
+
+			var bonus = role.ExportBonus();
+
+			theme.ProgValue += num;
+			theme.ProgValue2 += num * scoreValue;
+			theme.ProgValue3 += num;
+
+			pool = pool > 0 ? pool : theme.ID;
+			var configs = item.GetConfigs(pool);
+			var weights = item.GetWeights(pool);
+			for (int i = 0; i < num; i++)
+			{
+				theme.DrawCount++;
+				int index = 0;
+				if (theme.DrawCount < 200)
+					index = RandomX.I.Select(weights);
+				if (index == 0)
+					theme.DrawCount = 0;
+				var itemInfo = configs[index];
+				role.GiveBonus(itemInfo.ItemId, itemInfo.Num, info.Name, reward: 1);
+
+				if (itemInfo.IsBroadcast)
+				{
+					role.Player.Horn(HornType.IceSnowDraw, role.Name, itemInfo.ItemId, itemInfo.Num);
+				}
+
+				long bonusId = IdGenerater.GenerateId();
+				bonus.Add(bonusId.UID(), RewardInfo.Create(bonusId, itemInfo.ItemId, itemInfo.Num).Export());
+			}
+
+			role.AddDailyRecord(1022, num);
+			long newValue = info.GetStepTime(theme);
+			self.TryInsertRank(role, theme, theme.ProgValue2 * scoreValue, newValue);
+			return (bonus, true);
+		}
+
+		/// <summary>
+		/// 限时抽卡 切换卡池
+		/// </summary>
+		public static async ETTask<DData> CMD_ICESNOW_DRAW_CHANGE(this ThemeComponent self, Role role, DData args)
+		{
+			var theme = role.GetTheme<IceSnowDraw>(args.QueryInt("id"));
+			if (theme == null || theme.IsExpired())
+				return ResponseUtil.CommonError("Activity_Over");
+
+			int pool = args.QueryInt("pool");
+			if (!theme.GetConfigs().ContainsKey(pool))
+				return ResponseUtil.CommonError("Data_Error");
+			theme.DrawPool = pool;
+
+			return ResponseUtil.Success;
+		}
+		
+		/// <summary>
+		/// 限时抽卡-特惠礼包
+		/// </summary>
+		public static async ETTask<DData> CMD_ICESNOW_VIP_REC(this ThemeComponent self, Role role, DData args)
+		{
+			var theme = role.GetTheme<IceSnowVip>(args.QueryInt("id"));
+			if (theme == null || theme.IsExpired())
+				return ResponseUtil.CommonError("Activity_Over");
+			
+			if (theme.ProgValue <= 0)
+				return ResponseUtil.CommonError("Theme_IceSnow_Vip_Empty");
+
+			var config = theme.GetConfig().GetCategory2<ThemeConfigCategory>().GetConfig(0, 0);
+			role.GiveBonus(config.GetFirstBonus().ClassId, theme.ProgValue, theme.GetConfig().Name);
+			theme.ProgValue = 0;
+			return ResponseUtil.Success;
+		}
+	}
+}
