@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+
+namespace ETModel
+{
+    /// <summary>
+    /// 可回收的 long 数组（目标 id 列表）；Array 为 null 表示已被释放
+    /// </summary>
+    public class LongArray : Pool<LongArray>
+    {
+        public long[] Array;
+
+        private int m_Count;
+
+        public static LongArray Create(int capacity)
+        {
+            LongArray array = Take();
+            array.Array = new long[Math.Max(1, capacity)];
+            array.m_Count = 0;
+            return array;
+        }
+
+        public int Length => this.m_Count;
+
+        public int Count => this.m_Count;
+
+        public long this[int index]
+        {
+            get => this.Array[index];
+            set => this.Array[index] = value;
+        }
+
+        private void Grow()
+        {
+            if (this.m_Count == this.Array.Length)
+            {
+                System.Array.Resize(ref this.Array, this.Array.Length * 2);
+            }
+        }
+
+        public void Add(long value)
+        {
+            this.Grow();
+            this.Array[this.m_Count++] = value;
+        }
+
+        public void Insert(int index, long value)
+        {
+            this.Grow();
+            System.Array.Copy(this.Array, index, this.Array, index + 1, this.m_Count - index);
+            this.Array[index] = value;
+            this.m_Count++;
+        }
+
+        public bool Contains(long value)
+        {
+            return System.Array.IndexOf(this.Array, value, 0, this.m_Count) >= 0;
+        }
+
+        public LongArray Copy()
+        {
+            LongArray copy = Create(this.m_Count);
+            System.Array.Copy(this.Array, copy.Array, this.m_Count);
+            copy.m_Count = this.m_Count;
+            return copy;
+        }
+
+        public override void Dispose()
+        {
+            if (this.IsDisposed)
+            {
+                return;
+            }
+            this.Array = null;
+            this.m_Count = 0;
+            base.Dispose();
+        }
+    }
+}

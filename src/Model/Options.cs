@@ -1,0 +1,39 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 启动参数，读自 config/Settings.json
+    /// </summary>
+    public class Options
+    {
+        public int AppId = 1;
+
+        public AppType AppType = AppType.AllServer;
+
+        public string Name = "Game";
+
+        public int DistId = 1;
+
+        /// <summary>
+        /// 开服时间（秒）
+        /// </summary>
+        public int OpenDayTime;
+
+        public bool IsStressMode;
+
+        public Settings Settings = new Settings();
+    }
+
+    public class Settings
+    {
+        public string Redis = "127.0.0.1:6379";
+
+        public bool DisableGooglePush;
+
+        /// <summary>
+        /// 游戏时间的时区（小时）
+        /// </summary>
+        public int TimeZone = 8;
+
+        public bool Trace;
+    }
+}

@@ -1,0 +1,25 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 构造回复
+    /// </summary>
+    public static class ResponseUtil
+    {
+        public static DData Success => new DData();
+
+        public static ETTask<DData> SuccessTask()
+        {
+            return ETTask<DData>.FromResult(Success);
+        }
+
+        public static DData CommonError()
+        {
+            return new DData(ErrType.ErrKey, ErrType.CommonError);
+        }
+
+        public static DData CommonError(string key)
+        {
+            return new DData(ErrType.ErrKey, ErrType.CommonError, ErrType.MsgKey, key);
+        }
+    }
+}

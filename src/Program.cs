@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using ETModel;
+
+namespace ETHotfix
+{
+    /// <summary>
+    /// 启动：注册程序集、读配置、创建组件，然后在主循环中执行输入的命令
+    /// </summary>
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Start();
+            Run(Console.In, Console.Out);
+        }
+
+        /// <summary>
+        /// 注册事件系统、读设置与配置表、创建场景组件
+        /// </summary>
+        public static void Start()
+        {
+            Game.Close();
+            Game.EventSystem.Add(typeof(Game).Assembly, typeof(Program).Assembly);
+            App.LoadOptions();
+            LoadConfigs();
+
+            Entity scene = Game.Scene;
+            scene.AddComponent<TimerComponent>();
+            scene.AddComponent<AudioComponent>();
+        }
+
+        /// <summary>
+        /// 读入所有配置表，表有错时在启动时即可发现
+        /// </summary>
+        private static void LoadConfigs()
+        {
+            foreach (Type type in typeof(Program).Assembly.GetTypes())
+            {
+                if (type.IsAbstract || !IsConfigCategory(type))
+                {
+                    continue;
+                }
+                MethodInfo reload = type.GetMethod("Reload", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+                reload.Invoke(null, null);
+                type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
+            }
+        }
+
+        private static bool IsConfigCategory(Type type)
+        {
+            for (Type t = type.BaseType; t != null; t = t.BaseType)
+            {
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(ConfigCategory<,>))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 主循环：每帧执行 Update 与计时器，逐条执行输入的命令，每条回复输出一行 JSON
+        /// </summary>
+        public static void Run(TextReader input, TextWriter output)
+        {
+            ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+            bool inputEnded = false;
+            Thread reader = new Thread(() =>
+            {
+                string line;
+                while ((line = input.ReadLine()) != null)
+                {
+                    lines.Enqueue(line);
+                }
+                inputEnded = true;
+            }) { IsBackground = true };
+            reader.Start();
+
+            output.WriteLine(new DData("ready", App.Name).ToJson());
+            output.Flush();
+
+            ETTask<DData> running = null;
+            while (true)
+            {
+                Game.EventSystem.Update();
+
+                if (running != null)
+                {
+                    if (!running.IsCompleted)
+                    {
+                        Thread.Sleep(1);
+                        continue;
+                    }
+                    output.WriteLine(Reply(running).ToJson());
+                    output.Flush();
+                    running = null;
+                }
+
+                if (!lines.TryDequeue(out string text))
+                {
+                    if (inputEnded && lines.IsEmpty)
+                    {
+                        return;
+                    }
+                    Thread.Sleep(1);
+                    continue;
+                }
+
+                text = text.Trim();
+                if (text.Length == 0)
+                {
+                    continue;
+                }
+                if (text == "quit")
+                {
+                    return;
+                }
+                running = Execute(text);
+            }
+        }
+
+        private static DData Reply(ETTask<DData> task)
+        {
+            try
+            {
+                return task.GetResult() ?? ResponseUtil.Success;
+            }
+            catch (Exception e)
+            {
+                Log.Error(e);
+                return ResponseUtil.CommonError("Server_Error");
+            }
+        }
+
+        /// <summary>
+        /// 执行一条命令：login/logout/cmd/server/gm
+        /// </summary>
+        public static async ETTask<DData> Execute(string line)
+        {
+            string[] parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            string verb = parts[0];
+            DData args;
+            try
+            {
+                args = DData.FromJson(parts.Length > 2 ? parts[2] : null);
+            }
+            catch (Exception)
+            {
+                return ResponseUtil.CommonError("Args_Error");
+            }
+
+            await ETTask.CompletedTask;
+            switch (verb)
+            {
+                case "login":
+                case "logout":
+                case "cmd":
+                case "server":
+                case "gm":
+                    return ResponseUtil.CommonError("Server_Command_Missing");
+                default:
+                    return ResponseUtil.CommonError("Unknown_Command");
+            }
+        }
+    }
+}
