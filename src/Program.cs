@@ -31,7 +31,14 @@ namespace ETHotfix
             Entity scene = Game.Scene;
             scene.AddComponent<TimerComponent>();
             scene.AddComponent<AudioComponent>();
+            scene.AddComponent<PlayerComponent>();
+            Current = null;
         }
+
+        /// <summary>
+        /// 最近一次 login 的玩家，cmd 为它执行
+        /// </summary>
+        public static Player Current { get; private set; }
 
         /// <summary>
         /// 读入所有配置表，表有错时在启动时即可发现
@@ -153,11 +160,23 @@ namespace ETHotfix
                 return ResponseUtil.CommonError("Args_Error");
             }
 
-            await ETTask.CompletedTask;
             switch (verb)
             {
                 case "login":
+                    if (parts.Length < 2)
+                    {
+                        return ResponseUtil.CommonError("Args_Error");
+                    }
+                    Current = await PlayerComponent.Instance.LoginAsync(parts[1]);
+                    return new DData("guid", Current.Guid, "name", Current.Name);
                 case "logout":
+                    if (Current == null)
+                    {
+                        return ResponseUtil.CommonError("Role_Not_Login");
+                    }
+                    await PlayerComponent.Instance.LogoutAsync(Current);
+                    Current = null;
+                    return ResponseUtil.Success;
                 case "cmd":
                 case "server":
                 case "gm":

@@ -1,0 +1,38 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 角色：一个账号的全部存档数据
+    /// </summary>
+    public class Role : Entity
+    {
+        public string Account { get; set; }
+
+        public long ActorId { get; set; }
+
+        /// <summary>
+        /// ActorId 的字符串形式（UID）
+        /// </summary>
+        public string Guid { get; set; }
+
+        public string Name { get; set; }
+
+        public int CreateTime { get; set; }
+
+        /// <summary>
+        /// 在线时的玩家对象
+        /// </summary>
+        public Player Player { get; set; }
+
+        public Role()
+        {
+        }
+
+        public Role(string account, long actorId)
+        {
+            this.Account = account;
+            this.ActorId = actorId;
+            this.Guid = actorId.UID();
+            this.Name = account;
+        }
+    }
+}
