@@ -32,6 +32,7 @@ namespace ETHotfix
             scene.AddComponent<TimerComponent>();
             scene.AddComponent<AudioComponent>();
             scene.AddComponent<PlayerComponent>();
+            scene.AddComponent<CommandComponent>();
             Current = null;
         }
 
@@ -178,8 +179,22 @@ namespace ETHotfix
                     Current = null;
                     return ResponseUtil.Success;
                 case "cmd":
-                case "server":
+                    if (Current == null)
+                    {
+                        return ResponseUtil.CommonError("Role_Not_Login");
+                    }
+                    if (parts.Length < 2 || !ushort.TryParse(parts[1], out ushort msgId))
+                    {
+                        return ResponseUtil.CommonError("Args_Error");
+                    }
+                    return await CommandComponent.Instance.HandleAsync(Current, msgId, args);
                 case "gm":
+                    if (parts.Length < 2)
+                    {
+                        return ResponseUtil.CommonError("Args_Error");
+                    }
+                    return await CommandComponent.Instance.HandleGMAsync(Current, parts[1], args);
+                case "server":
                     return ResponseUtil.CommonError("Server_Command_Missing");
                 default:
                     return ResponseUtil.CommonError("Unknown_Command");
