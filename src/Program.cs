@@ -195,7 +195,11 @@ namespace ETHotfix
                     }
                     return await CommandComponent.Instance.HandleGMAsync(Current, parts[1], args);
                 case "server":
-                    return ResponseUtil.CommonError("Server_Command_Missing");
+                    if (parts.Length < 2 || !ushort.TryParse(parts[1], out ushort serverMsgId))
+                    {
+                        return ResponseUtil.CommonError("Args_Error");
+                    }
+                    return await InnerCommand.Handle(serverMsgId, args);
                 default:
                     return ResponseUtil.CommonError("Unknown_Command");
             }

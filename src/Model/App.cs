@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 
@@ -20,6 +21,20 @@ namespace ETModel
         public static string Name => Options.Name;
 
         public static int OpenDayTime => Options.OpenDayTime;
+
+        private static readonly Dictionary<string, Session> s_Sessions = new Dictionary<string, Session>();
+
+        /// <summary>
+        /// 到另一服务器角色的会话；所有角色都在本进程，消息在进程内送达
+        /// </summary>
+        public static Session GetSession(string address)
+        {
+            if (!s_Sessions.TryGetValue(address ?? "", out Session session))
+            {
+                s_Sessions[address ?? ""] = session = new Session(address);
+            }
+            return session;
+        }
 
         public static string ConfigPath(string file)
         {
