@@ -20,13 +20,28 @@ namespace ETHotfix
                 role.CreateTime = DateMgr.Game.Now;
                 player = new Player { Role = role };
                 role.Player = player;
+                player.AddComponent<RoleActionComponent>();
                 self.Players[role.ActorId] = player;
                 self.Accounts[account] = role.ActorId;
+                InitRole(player);
             }
 
             player.IsConnected = true;
             await Game.EventSystem.PublishAsync(new AsyncEvent.EnterWorld { Role = player.Role });
             return player;
+        }
+
+        /// <summary>
+        /// 新角色：堡垒 1 级，配置的头像（初始物品与单位在第一次进入世界时发放）
+        /// </summary>
+        private static void InitRole(Player player)
+        {
+            Role role = player.Role;
+            role.Castle.IID = IdGenerater.GenerateId();
+            role.Castle.Level = 1;
+            role.Figure.Level = 1;
+            role.Figure.DistId = App.DistId;
+            role.Figure.Icon = CommonConfig.RoleInitIcon;
         }
 
         /// <summary>

@@ -33,6 +33,16 @@ namespace ETHotfix
             scene.AddComponent<AudioComponent>();
             scene.AddComponent<PlayerComponent>();
             scene.AddComponent<CommandComponent>();
+            scene.AddComponent<UnlockHelper>();
+            scene.AddComponent<LevelHelper>();
+            scene.AddComponent<PlayerHelper>();
+            scene.AddComponent<GiftPackComponent>();
+            scene.AddComponent<ChargeComponent>();
+            scene.AddComponent<ShopComponent>();
+            scene.AddComponent<CupMatchComponent>();
+            scene.AddComponent<LegionComponent>();
+            scene.AddComponent<LegionWarComponent>();
+            scene.AddComponent<LadderComponent>();
             Current = null;
         }
 
@@ -169,7 +179,9 @@ namespace ETHotfix
                         return ResponseUtil.CommonError("Args_Error");
                     }
                     Current = await PlayerComponent.Instance.LoginAsync(parts[1]);
-                    return new DData("guid", Current.Guid, "name", Current.Name);
+                    Role role = Current.Role;
+                    return new DData("guid", Current.Guid, "name", Current.Name, "level", role.Level, "exp", role.Castle.Exp,
+                        "icon", role.Figure.Icon, "frame", role.Figure.Frame, "title", role.Figure.Title, "vip", role.Charge.Level);
                 case "logout":
                     if (Current == null)
                     {

@@ -14,5 +14,82 @@ namespace ETModel
         public string Guid => this.Role.Guid;
 
         public string Name => this.Role.Name;
+
+        #region 角色状态（都在 Role 上）
+
+        public PlayerProfile Profile => this.Role.Profile;
+
+        public DData Other => this.Role.Other;
+
+        public DailyInfo Daily => this.Role.Daily;
+
+        public CastleEns Castle => this.Role.Castle;
+
+        public int Level => this.Role.Level;
+
+        public ChargeInfo Charge => this.Role.Charge;
+
+        public FigureInfo Figure => this.Role.Figure;
+
+        public DContainer<ShopEns> Shops => this.Role.Shops;
+
+        public LodeContainer Lodes => this.Role.Lodes;
+
+        public ExploreInfo ExploreInfo => this.Role.Explore;
+
+        public SecretMapInfo SecretMapInfo => this.Role.SecretMapInfo;
+
+        public DContainer<SecretMapNodeEns> SecretMapNodeContainer => this.Role.SecretMapNodeContainer;
+
+        public DContainer<SecretMapAssignEns> SecretMapAssignContainer => this.Role.SecretMapAssignContainer;
+
+        public LegionInfo Legion => this.Role.Legion;
+
+        public DiamondAdventureInfo DiamondAdventure => this.Role.DiamondAdventure;
+
+        public DiceMapInfo DiceMapInfo => this.Role.DiceMapInfo;
+
+        public DiceMapNodeContainer DiceMapNodeContainer => this.Role.DiceMapNodeContainer;
+
+        public EngineTalentInfo EngineTalentInfo => this.Role.EngineTalentInfo;
+
+        public FishingInfo FishingInfo => this.Role.FishingInfo;
+
+        public DContainer<FishEns> Fishs => this.Role.Fishs;
+
+        public GloryJourneyInfo GloryJourneyInfo => this.Role.GloryJourneyInfo;
+
+        public JobTrialInfo JobTrialInfo => this.Role.JobTrialInfo;
+
+        public MazeInfo MazeInfo => this.Role.MazeInfo;
+
+        public RewardBoardInfo RewardBoard => this.Role.RewardBoard;
+
+        public TrialInfo Trial => this.Role.Trial;
+
+        public TrialNodeContainer TrialNodeContainer => this.Role.TrialNodeContainer;
+
+        public TrialTowerInfo TrialTowerInfo => this.Role.TrialTowerInfo;
+
+        public TohnoInfo TohnoInfo => this.Role.TohnoInfo;
+
+        public AppellationInfo Appellation => this.Role.Appellation;
+
+        public CastlePeakInfo CastlePeakInfo => this.Role.CastlePeakInfo;
+
+        public int TotalPassLevel => this.Role.TotalPassLevel;
+
+        public int Icon => this.Role.Figure.Icon;
+
+        public int Frame => this.Role.Figure.Frame;
+
+        public int Title => this.Role.Figure.Title;
+
+        /// <summary>
+        /// 升到下一级所需经验（上线与升级时由 RefreshNextExp 计算）
+        /// </summary>
+        public long NextExp { get; set; }
+
+        #endregion
     }
 }

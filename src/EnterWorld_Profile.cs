@@ -1,0 +1,37 @@
+using ETModel;
+
+namespace ETHotfix
+{
+    /// <summary>
+    /// 上线：新角色发放初始物品与单位；每次上线记登录天数、档案的登录处理、修正数据、升级所需经验
+    /// </summary>
+    [AsyncEvent]
+    public class EnterWorld_Profile : AAsyncEvent<AsyncEvent.EnterWorld>
+    {
+        protected override async ETTask Run(AsyncEvent.EnterWorld arg)
+        {
+            Role role = arg.Role;
+            Player player = role.Player;
+            if (role.Profile.LoginDays == 0)
+            {
+                for (int i = 0; i + 1 < CommonConfig.RoleInitItems.Length; i += 2)
+                {
+                    role.GiveBonus(CommonConfig.RoleInitItems[i], CommonConfig.RoleInitItems[i + 1], "创角", 0, 0);
+                }
+                foreach (int unitId in CommonConfig.RoleInitUnits)
+                {
+                    player.AddUnit(unitId, "创角");
+                }
+            }
+            int today = DateMgr.Game.GetDayStartTime();
+            if (role.Profile.LoginTime != today)
+            {
+                role.Profile.LoginTime = today;
+                role.Profile.LoginDays++;
+            }
+            role.SerProfile.Login();
+            player.Revise();
+            player.RefreshNextExp();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 活动类型
+    /// </summary>
+    public enum ActivityType
+    {
+        None = 0,
+
+        /// <summary>
+        /// 连锁许愿
+        /// </summary>
+        ChainGift = 1,
+
+        /// <summary>
+        /// 英雄增益
+        /// </summary>
+        HeroBoost = 2,
+    }
+}

@@ -1,0 +1,13 @@
+namespace ETModel
+{
+    public static class Constant
+    {
+        /// <summary>
+        /// 系统开放（功能解锁 id）
+        /// </summary>
+        public enum SystemOpen
+        {
+            DiamondAdventure = 97,
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 事件名（Game.EventSystem.Publish 的类型）
+    /// </summary>
+    public static class EventIdType
+    {
+        /// <summary>
+        /// 任务进度：(Role, 任务类型, 增加的进度)
+        /// </summary>
+        public const string TaskProg = "TaskProg";
+
+        /// <summary>
+        /// 主题活动进度：(Role, 主题类型, 增加的进度, 条件)
+        /// </summary>
+        public const string ThemeProg = "ThemeProg";
+    }
+}

@@ -1,0 +1,15 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 矿场
+    /// </summary>
+    public class LodeEns : DEntity
+    {
+        /// <summary>
+        /// 矿场配置 id
+        /// </summary>
+        public int ID { get => this.m_Data.QueryInt("ID"); set => this.Set("ID", value); }
+
+        public int UnlockTime { get => this.m_Data.QueryInt("UnlockTime"); set => this.Set("UnlockTime", value); }
+    }
+}

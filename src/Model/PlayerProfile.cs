@@ -1,0 +1,119 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 角色档案：各系统的进度、开关与设置（客户端可见）
+    /// </summary>
+    public class PlayerProfile : DEntity
+    {
+        /// <summary>
+        /// 已解锁的功能（UnlockConfig.Id）
+        /// </summary>
+        public static readonly DBits<PlayerProfile> Unlocks = new DBits<PlayerProfile>("Unlocks");
+
+        /// <summary>
+        /// 已解锁的上阵槽位（UnitSlotConfig.Id）
+        /// </summary>
+        public static readonly DBits<PlayerProfile> SlotUnlocks = new DBits<PlayerProfile>("SlotUnlocks");
+
+        /// <summary>
+        /// 已完成的引导（TutorialMgr 的类型键）
+        /// </summary>
+        public static readonly DBits<PlayerProfile> Tutorials = new DBits<PlayerProfile>("Tutorials");
+
+        /// <summary>
+        /// 战术开关（TacticsType 的位）
+        /// </summary>
+        public static readonly DBits<PlayerProfile> Tactics = new DBits<PlayerProfile>("Tactics");
+
+        public static readonly DBits<PlayerProfile> ShapeFetters = new DBits<PlayerProfile>("ShapeFetters", 8);
+
+        public static readonly DBits<PlayerProfile> ThroneFetters = new DBits<PlayerProfile>("ThroneFetters", 8);
+
+        public static readonly DBits<PlayerProfile> CollectionGroups = new DBits<PlayerProfile>("CollectionGroups", 8);
+
+        public static readonly DBits<PlayerProfile> CollectAttrFlagValue = new DBits<PlayerProfile>("CollectAttrFlagValue");
+
+        /// <summary>
+        /// 已拥有的时装（UnitDressConfig 的存档键）
+        /// </summary>
+        public static readonly DBits<PlayerProfile> HaveDress = new DBits<PlayerProfile>("HaveDress");
+
+        /// <summary>
+        /// 已获得的形象道具（FigureItemConfig.Id）
+        /// </summary>
+        public static readonly DBits<PlayerProfile> GotFigures = new DBits<PlayerProfile>("GotFigures");
+
+        public static readonly DBits<PlayerProfile> Exercises = new DBits<PlayerProfile>("Exercises");
+
+        public static readonly DBits<PlayerProfile> ExerciseRewards = new DBits<PlayerProfile>("ExerciseRewards");
+
+        public int GetInt(string key) => this.m_Data.QueryInt(key);
+
+        private void SetInt(string key, int value) => this.Set(key, value);
+
+        public int TotalPassLevel { get => this.GetInt("TotalPassLevel"); set => this.SetInt("TotalPassLevel", value); }
+
+        public int BattleChapter { get => this.GetInt("BattleChapter"); set => this.SetInt("BattleChapter", value); }
+
+        public int TowerLevel { get => this.GetInt("TowerLevel"); set => this.SetInt("TowerLevel", value); }
+
+        public int LoginDays { get => this.GetInt("LoginDays"); set => this.SetInt("LoginDays", value); }
+
+        /// <summary>
+        /// 上次登录那天的开始时间
+        /// </summary>
+        public int LoginTime { get => this.GetInt("LoginTime"); set => this.SetInt("LoginTime", value); }
+
+        /// <summary>
+        /// 关闭的推送类型（按位，置位表示不推送）
+        /// </summary>
+        public int PushNotificationSave { get => this.GetInt("PushNotificationSave"); set => this.SetInt("PushNotificationSave", value); }
+
+        public int HandBookLevel { get => this.GetInt("HandBookLevel"); set => this.SetInt("HandBookLevel", value); }
+
+        public int WishShape { get => this.GetInt("WishShape"); set => this.SetInt("WishShape", value); }
+
+        public int SoulCount { get => this.GetInt("SoulCount"); set => this.SetInt("SoulCount", value); }
+
+        public int CollectValue { get => this.GetInt("CollectValue"); set => this.SetInt("CollectValue", value); }
+
+        public int ArtisanLevel { get => this.GetInt("ArtisanLevel"); set => this.SetInt("ArtisanLevel", value); }
+
+        public int BlessLevel { get => this.GetInt("BlessLevel"); set => this.SetInt("BlessLevel", value); }
+
+        public int EngineLevel { get => this.GetInt("EngineLevel"); set => this.SetInt("EngineLevel", value); }
+
+        public int WorldTreeLevel { get => this.GetInt("WorldTreeLevel"); set => this.SetInt("WorldTreeLevel", value); }
+
+        public int LodeBossType { get => this.GetInt("LodeBossType"); set => this.SetInt("LodeBossType", value); }
+
+        public int LodeBossTime { get => this.GetInt("LodeBossTime"); set => this.SetInt("LodeBossTime", value); }
+
+        public int OnlineRewardStartTime { get => this.GetInt("OnlineRewardStartTime"); set => this.SetInt("OnlineRewardStartTime", value); }
+
+        /// <summary>
+        /// 势力塔每天的挑战次数
+        /// </summary>
+        public int RaceBattleNum { get => this.GetInt("RaceBattleNum"); set => this.SetInt("RaceBattleNum", value); }
+
+        /// <summary>
+        /// 各队伍的堡垒技能槽：{队伍类型: [技能]}
+        /// </summary>
+        public DData SkillSlotsData { get => this.m_Data.QueryData("SkillSlotsData"); set => this.Set("SkillSlotsData", value); }
+
+        /// <summary>
+        /// 各队伍的收藏品技能：{队伍类型: [技能]}
+        /// </summary>
+        public DData CollectionSkillsData { get => this.m_Data.QueryData("CollectionSkillsData"); set => this.Set("CollectionSkillsData", value); }
+
+        /// <summary>
+        /// 单位当前穿的时装：{单位 id: 时装 id}
+        /// </summary>
+        public DData Dress { get => this.m_Data.QueryData("Dress"); set => this.Set("Dress", value); }
+
+        /// <summary>
+        /// 世界树欠账：{势力_品质: 数量}
+        /// </summary>
+        public DData WorldTreeArrears { get => this.m_Data.QueryData("WorldTreeArrears"); set => this.Set("WorldTreeArrears", value); }
+    }
+}

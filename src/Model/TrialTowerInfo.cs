@@ -1,0 +1,18 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 试炼塔
+    /// </summary>
+    public class TrialTowerInfo : DEntity
+    {
+        /// <summary>
+        /// 全体塔层
+        /// </summary>
+        public int AllLevel { get => this.m_Data.QueryInt("AllLevel"); set => this.Set("AllLevel", value); }
+
+        /// <summary>
+        /// 单人塔层
+        /// </summary>
+        public int SingleLevel { get => this.m_Data.QueryInt("SingleLevel"); set => this.Set("SingleLevel", value); }
+    }
+}
