@@ -15,7 +15,7 @@ namespace ETHotfix
         /// </summary>
         public List<int> GetRaceTowerOpenDay(int race)
         {
-            return CommonConfig.RaceTowerOpenDay.TryGetValue(race, out List<int> days) ? days : new List<int>();
+            return CommonConfig.RaceTowerOpenDay.QueryIntList(race.ToString()) ?? new List<int>();
         }
     }
 }

@@ -3,7 +3,8 @@ using ETModel;
 namespace ETHotfix
 {
     /// <summary>
-    /// 上线：新角色发放初始物品与单位；每次上线记登录天数、档案的登录处理、修正数据、升级所需经验
+    /// 上线：新角色发放初始物品与单位；每次上线记登录天数、档案的登录处理、修正数据、升级所需经验、
+    /// 已开放功能的每日重置
     /// </summary>
     [AsyncEvent]
     public class EnterWorld_Profile : AAsyncEvent<AsyncEvent.EnterWorld>
@@ -14,7 +15,7 @@ namespace ETHotfix
             Player player = role.Player;
             if (role.Profile.LoginDays == 0)
             {
-                for (int i = 0; i + 1 < CommonConfig.RoleInitItems.Length; i += 2)
+                for (int i = 0; i + 1 < CommonConfig.RoleInitItems.Count; i += 2)
                 {
                     role.GiveBonus(CommonConfig.RoleInitItems[i], CommonConfig.RoleInitItems[i + 1], "创角", 0, 0);
                 }
@@ -32,6 +33,14 @@ namespace ETHotfix
             role.SerProfile.Login();
             player.Revise();
             player.RefreshNextExp();
+            if (player.IsUnlock((int)Constant.SystemOpen.DiamondAdventure))
+            {
+                player.DiamondAdventure.UpdateDaily();
+            }
+            if (player.IsUnlock(160))
+            {
+                player.JobTrialInfo.UpdateDaily();
+            }
         }
     }
 }

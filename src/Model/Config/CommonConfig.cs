@@ -1,90 +1,75 @@
 using System.Collections.Generic;
-using System.Reflection;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
+using ETModel;
 
-namespace ETModel
+namespace ETHotfix
 {
     /// <summary>
-    /// 全局常数：config/CommonConfig.json 是一个对象，每个键对应这里同名的静态属性
+    /// 通用常量表：config/CommonConfig.json 的一个对象，按键读取
     /// </summary>
     public static class CommonConfig
     {
-        static CommonConfig()
-        {
-            Reload();
-        }
+        private static DData s_Data;
+
+        private static DData Data => s_Data ??= ConfigHelper.ExistText("CommonConfig") ? DData.FromJson(ConfigHelper.GetText("CommonConfig")) : new DData();
 
         public static void Reload()
         {
-            if (!ConfigHelper.ExistText(nameof(CommonConfig)))
-            {
-                return;
-            }
-            JObject values = JObject.Parse(ConfigHelper.GetText(nameof(CommonConfig)));
-            JsonSerializer serializer = JsonSerializer.Create(DData.Settings);
-            foreach (PropertyInfo property in typeof(CommonConfig).GetProperties(BindingFlags.Public | BindingFlags.Static))
-            {
-                if (values.TryGetValue(property.Name, out JToken token))
-                {
-                    property.SetValue(null, token.ToObject(property.PropertyType, serializer));
-                }
-            }
+            s_Data = null;
         }
 
         /// <summary>
         /// 新角色的头像
         /// </summary>
-        public static int RoleInitIcon { get; set; }
+        public static int RoleInitIcon => Data.QueryInt("RoleInitIcon");
 
         /// <summary>
         /// 新角色的初始物品：物品 id 与数量成对
         /// </summary>
-        public static int[] RoleInitItems { get; set; } = new int[0];
+        public static List<int> RoleInitItems => Data.QueryIntList("RoleInitItems") ?? new List<int>();
 
         /// <summary>
         /// 新角色的初始单位
         /// </summary>
-        public static int[] RoleInitUnits { get; set; } = new int[0];
+        public static List<int> RoleInitUnits => Data.QueryIntList("RoleInitUnits") ?? new List<int>();
 
         /// <summary>
         /// 开放势力塔的势力
         /// </summary>
-        public static List<int> RaceTowerOpenRaces { get; set; } = new List<int>();
+        public static List<int> RaceTowerOpenRaces => Data.QueryIntList("RaceTowerOpenRaces") ?? new List<int>();
 
         /// <summary>
         /// 各势力塔开放的星期（周一为 1）：{势力: [星期]}
         /// </summary>
-        public static Dictionary<int, List<int>> RaceTowerOpenDay { get; set; } = new Dictionary<int, List<int>>();
+        public static DData RaceTowerOpenDay => Data.QueryData("RaceTowerOpenDay") ?? new DData();
 
         /// <summary>
         /// 势力塔每天的挑战次数
         /// </summary>
-        public static int RaceTowerBattleNum { get; set; }
+        public static int RaceTowerBattleNum => Data.QueryInt("RaceTowerBattleNum");
 
         /// <summary>
         /// 钻石大冒险开放的星期
         /// </summary>
-        public static int[] DiamondAdventureStartDay { get; set; } = new int[0];
+        public static List<int> DiamondAdventureStartDay => Data.QueryIntList("DiamondAdventureStartDay") ?? new List<int>();
 
         /// <summary>
         /// 援军槽位按通关数开放的门槛
         /// </summary>
-        public static int[] ReinforementLevel { get; set; } = new int[0];
+        public static int[] ReinforementLevel => Data.QueryIntArray("ReinforementLevel") ?? new int[0];
 
         /// <summary>
         /// 探索挂机时间的基础上限（秒）
         /// </summary>
-        public static int ExploreMaxTime { get; set; }
+        public static int ExploreMaxTime => Data.QueryInt("ExploreMaxTime");
 
         /// <summary>
         /// 花钻石立即完成：[每多少分钟, 花多少钻石]
         /// </summary>
-        public static int[] QuickCompleteDiamond { get; set; } = new int[] { 1, 0 };
+        public static int[] QuickCompleteDiamond => Data.QueryIntArray("QuickCompleteDiamond") ?? new[] { 1, 0 };
 
         /// <summary>
         /// 远野塔一章的满星
         /// </summary>
-        public static int TohnoMaxStar { get; set; }
+        public static int TohnoMaxStar => Data.QueryInt("TohnoMaxStar");
     }
 }

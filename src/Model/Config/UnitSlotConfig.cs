@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using ETModel;
 
-namespace ETModel
+namespace ETHotfix
 {
     /// <summary>
     /// 上阵槽位：解锁方式（SlotUnlockType）与数值

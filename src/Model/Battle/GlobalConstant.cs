@@ -1,4 +1,4 @@
-namespace ETModel
+namespace ETHotfix
 {
     /// <summary>
     /// 固定常数
