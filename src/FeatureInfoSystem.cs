@@ -23,7 +23,6 @@ namespace ETHotfix
                 }
                 LodeEns lode = (LodeEns)self.New(config.Id.ToString(), new DData());
                 lode.ID = config.Id;
-                lode.UnlockTime = DateMgr.Game.Now;
             }
         }
 

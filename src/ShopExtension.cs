@@ -15,7 +15,6 @@ namespace ETHotfix
                 return;
             }
             self.Goods = config.RandomGoods(RandomX.I);
-            self.RefreshTime = DateMgr.Game.Now;
         }
     }
 }

@@ -17,8 +17,6 @@ namespace ETHotfix
                 return node;
             }
             node = (TrialBattleNodeEns)nodes.New(nodeId.ToString(), new DData());
-            node.NodeId = nodeId;
-            node.Type = type;
             node.ActorId = IdGenerater.GenerateId();
             node.ConfigId = self.GetRandomRobote(nodeId, (TrialEventType)type)?.QueryInt("ConfigId") ?? 0;
             int slots = GlobalConstant.AllTrialSlot.Length;

@@ -5,6 +5,5 @@ namespace ETModel
     /// </summary>
     public class DroneEns : DEntity
     {
-        public int Level { get => this.m_Data.QueryInt("Level"); set => this.Set("Level", value); }
     }
 }

@@ -9,7 +9,5 @@ namespace ETModel
         /// 矿场配置 id
         /// </summary>
         public int ID { get => this.m_Data.QueryInt("ID"); set => this.Set("ID", value); }
-
-        public int UnlockTime { get => this.m_Data.QueryInt("UnlockTime"); set => this.Set("UnlockTime", value); }
     }
 }

@@ -5,6 +5,5 @@ namespace ETModel
     /// </summary>
     public class SecretMapNodeEns : DEntity
     {
-        public int MapId { get => this.m_Data.QueryInt("MapId"); set => this.Set("MapId", value); }
     }
 }

@@ -13,11 +13,6 @@ namespace ETModel
         public int ID { get => this.m_Data.QueryInt("ID"); set => this.Set("ID", value); }
 
         /// <summary>
-        /// 上次刷新时间
-        /// </summary>
-        public int RefreshTime { get => this.m_Data.QueryInt("RefreshTime"); set => this.Set("RefreshTime", value); }
-
-        /// <summary>
         /// 当前的商品
         /// </summary>
         public List<int> Goods { get => this.m_Data.QueryIntList("Goods"); set => this.Set("Goods", value); }

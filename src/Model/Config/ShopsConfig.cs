@@ -44,7 +44,6 @@ namespace ETModel
                 ShopEns shop = (ShopEns)role.Shops.New(config.Id.ToString(), new DData());
                 shop.ID = config.Id;
                 shop.Goods = config.RandomGoods(RandomX.I);
-                shop.RefreshTime = DateMgr.Game.Now;
             }
         }
     }
