@@ -33,6 +33,17 @@ namespace ETHotfix
             scene.AddComponent<AudioComponent>();
             scene.AddComponent<PlayerComponent>();
             scene.AddComponent<CommandComponent>();
+            scene.AddComponent<UnitHelper>();
+            scene.AddComponent<BuffHelper>();
+            scene.AddComponent<SkillHelper>();
+            scene.AddComponent<GlobalAttrHelper>();
+            scene.AddComponent<CastleHelper>();
+            scene.AddComponent<ThroneHelper>();
+            scene.AddComponent<CollectionUtil>();
+            scene.AddComponent<BattleValueComponent>();
+            scene.AddComponent<BehaviourComponent>();
+            scene.AddComponent<MapComponent>();
+            scene.AddComponent<BattleServerComponent>();
             Current = null;
         }
 

@@ -12,6 +12,11 @@ namespace ETModel
     {
         public static Options Options { get; private set; } = new Options();
 
+        /// <summary>
+        /// 本服的启动配置（战斗服地址等）
+        /// </summary>
+        public static Options Config => Options;
+
         public static AppType AppType => Options.AppType;
 
         public static int AppId => Options.AppId;

@@ -73,6 +73,8 @@ namespace ETModel
             return result;
         }
 
+        public int AddInt(string key) => this.AddInt(key, 1);
+
         public long AddLong(string key, long value)
         {
             long result = this.QueryLong(key) + value;
@@ -139,6 +141,17 @@ namespace ETModel
         public List<int> QueryIntList(string key) => this.QueryList<int>(key);
 
         public int[] QueryIntArray(string key) => this.Query<int[]>(key);
+
+        public int[] QueryIntArray(string key, bool create)
+        {
+            int[] array = this.QueryIntArray(key);
+            if (array == null && create)
+            {
+                array = new int[0];
+                this[key] = array;
+            }
+            return array;
+        }
 
         public List<long> QueryLongList(string key) => this.QueryList<long>(key);
 
@@ -307,6 +320,17 @@ namespace ETModel
         public DData CopyData()
         {
             return FromJson(this.ToJson());
+        }
+
+        /// <summary>
+        /// 把 other 的各项写入本数据（deep 时先复制一份）
+        /// </summary>
+        public void CopyDeeply(DData other, bool deep)
+        {
+            foreach (KeyValuePair<string, object> pair in deep ? other.CopyData() : other)
+            {
+                this[pair.Key] = pair.Value;
+            }
         }
 
         public string ToJson()

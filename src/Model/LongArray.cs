@@ -12,9 +12,9 @@ namespace ETModel
 
         private int m_Count;
 
-        public static LongArray Create(int capacity)
+        public static LongArray Create(int capacity = 4, bool fresh = false)
         {
-            LongArray array = Take();
+            LongArray array = Take(fresh);
             array.Array = new long[Math.Max(1, capacity)];
             array.m_Count = 0;
             return array;

@@ -21,6 +21,8 @@ namespace ETModel
         public bool IsStressMode;
 
         public Settings Settings = new Settings();
+
+        public BattleServerConfig BattleServer = new BattleServerConfig { Id = 1, InnerIPPort = "127.0.0.1:20001" };
     }
 
     public class Settings

@@ -23,6 +23,13 @@ namespace ETModel
         /// </summary>
         public Player Player { get; set; }
 
+        private HookBattleContainer m_HookBattles;
+
+        /// <summary>
+        /// 挂机战斗
+        /// </summary>
+        public HookBattleContainer HookBattles => this.m_HookBattles ??= new HookBattleContainer { Domain = this };
+
         public Role()
         {
         }

@@ -25,6 +25,11 @@ namespace FixMath.NET
             this.RawValue = rawValue;
         }
 
+        public Fix64(int value)
+        {
+            this.RawValue = value * ONE;
+        }
+
         public static Fix64 FromRaw(long rawValue) => new Fix64(rawValue);
 
         public static Fix64 New(int value) => new Fix64(value * ONE);
@@ -98,7 +103,7 @@ namespace FixMath.NET
 
         public static implicit operator Fix64(long value) => new Fix64(value * ONE);
 
-        public static explicit operator Fix64(float value) => new Fix64((long)Math.Round((double)value * ONE));
+        public static implicit operator Fix64(float value) => new Fix64((long)Math.Round((double)value * ONE));
 
         public static explicit operator Fix64(double value) => new Fix64((long)Math.Round(value * ONE));
 

@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using ETModel;
+
+namespace ETHotfix
+{
+    /// <summary>
+    /// 战斗服：登记命令 8001，收到的战斗在主循环的 Update 中依次跑完并回复结果
+    /// </summary>
+    public class BattleServerComponent : SingleComponent<BattleServerComponent>
+    {
+        public const ushort ExecuteBattleCmd = 8001;
+
+        private readonly Queue<(DData, ETTask<DData>)> m_Requests = new Queue<(DData, ETTask<DData>)>();
+
+        public BattleMgr BattleMgr { get; private set; }
+
+        public void Awake()
+        {
+            this.BattleMgr = this.AddComponent<BattleMgr>();
+            InnerCommand.Register(ExecuteBattleCmd, this.OnExecuteBattle);
+        }
+
+        private ETTask<DData> OnExecuteBattle(DData args)
+        {
+            ETTask<DData> task = ETTask<DData>.Create();
+            this.m_Requests.Enqueue((args, task));
+            return task;
+        }
+
+        public void Update()
+        {
+            while (this.m_Requests.Count > 0)
+            {
+                (DData args, ETTask<DData> task) = this.m_Requests.Dequeue();
+                this.Execute(args, task).Coroutine();
+            }
+        }
+
+        private async ETVoid Execute(DData args, ETTask<DData> task)
+        {
+            DData result;
+            try
+            {
+                result = await this.ExecuteBattle(args);
+            }
+            catch (System.Exception e)
+            {
+                Log.Error(e);
+                result = ResponseUtil.CommonError("Battle_Error");
+            }
+            task.SetResult(result);
+        }
+
+        /// <summary>
+        /// 跑完战斗，回复胜负、结束种子、校验数据与日志
+        /// </summary>
+        public async ETTask<DData> ExecuteBattle(DData args)
+        {
+            DData check = await this.DoCheck(args);
+            if (!check.IsSuccess())
+            {
+                return check;
+            }
+            DData logDb = new DData
+            {
+                { "type", args.QueryInt("type") },
+                { "seed", args.QueryLong("seed") },
+                { "sbv", CommonConfig.BattleVersion },
+                { "iswin", check.QueryBoolean("iswin") },
+                { "fseed", check.QueryLong("fseed") },
+                { "time", check.QueryInt("time") },
+                { "stat", check.QueryData("stat") },
+                { "checkData", check.QueryData("checkData").CopyData() },
+            };
+            DData resultDb = new DData
+            {
+                { "iswin", check.QueryBoolean("iswin") },
+                { "time", check.QueryInt("time") },
+            };
+            return new DData
+            {
+                { "logDb", logDb },
+                { "resultDb", resultDb },
+                { "iswin", check.QueryBoolean("iswin") },
+                { "fseed", check.QueryLong("fseed") },
+                { "checklv", check.QueryInt("checklv") },
+                { "checkData", check.QueryData("checkData") },
+            };
+        }
+
+        /// <summary>
+        /// 用参数中的种子与双方队伍跑一场战斗：iswin、结束种子、双方统计（stat.self/enemy）、我方总伤害（checkData.damage）
+        /// </summary>
+        public async ETTask<DData> DoCheck(DData args)
+        {
+            if (args.QueryData("team") == null)
+            {
+                return ResponseUtil.CommonError("Battle_Error");
+            }
+            BaseBattleField battle = this.BattleMgr.CreateBattle((BattleType)args.QueryInt("type"));
+            try
+            {
+                battle.FillData(args);
+                await Executor.I.Wait(async () =>
+                {
+                    await battle.EnterBattle(battle.BattleInfo.Level, true);
+                    await battle.BattleInfo.RunBattleServer(null);
+                }, "RunBattle");
+
+                List<DamageInfo> self = battle.GetDamageInfos(BattleCamp.Player);
+                long damage = 0;
+                foreach (DamageInfo info in self)
+                {
+                    damage += info.Damage;
+                }
+                return new DData
+                {
+                    { "iswin", battle.IsWin },
+                    { "fseed", (long)battle.BattleInfo.FightRandom.Next(int.MaxValue) },
+                    { "time", (int)(battle.FrameTimer.FixedMSTime / 1000) },
+                    { "checklv", battle.BattleInfo.Level },
+                    { "stat", new DData("self", self, "enemy", battle.GetDamageInfos(BattleCamp.Enemy)) },
+                    { "checkData", new DData("damage", damage, "step", 0) },
+                };
+            }
+            finally
+            {
+                this.BattleMgr.RemoveBattleId(battle.BattleId);
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ETHotfix
+{
+    /// <summary>
+    /// 怪物类型
+    /// </summary>
+    public enum MonsterType
+    {
+        None = 0,
+        Boss = 1,
+    }
+}

@@ -1,0 +1,11 @@
+namespace ETHotfix
+{
+    /// <summary>
+    /// 技能类型：0 为普通/特性技能
+    /// </summary>
+    public enum SkillType
+    {
+        Normal = 0,
+        Summon = 1,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ETHotfix
+{
+    /// <summary>
+    /// 队伍类型
+    /// </summary>
+    public enum TeamType
+    {
+        CrazyAfker = 11,
+    }
+}

@@ -1,0 +1,21 @@
+using ETModel;
+
+namespace ETHotfix
+{
+    /// <summary>
+    /// 家园守卫英雄的主技能（Id 为单位）
+    /// </summary>
+    public class HomeGuardHeroConfig : IConfig
+    {
+        public int Id { get; set; }
+        public int MainSkill;
+    }
+
+    public class HomeGuardHeroConfigCategory : ConfigCategory<HomeGuardHeroConfigCategory, HomeGuardHeroConfig>
+    {
+        public int GetMainSKill(int unitId)
+        {
+            return this.Get(unitId)?.MainSkill ?? 0;
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using ETModel;
+
+namespace ETHotfix
+{
+    /// <summary>
+    /// 单位配置：基础属性、类型、成长、技能与显示
+    /// </summary>
+    public class UnitConfig : IConfig
+    {
+        public int Id { get; set; }
+        public string Name;
+        public UnitType UnitType;
+        public MonsterType MonsterType;
+        public UnitRace UnitRace;
+        public UnitJob UnitJob;
+        public UnitAttr UnitAttr;
+        public int Force;
+        public int UnitSite = 1;
+        public int AtkSite = 3;
+        public bool IsHero;
+        public bool IsClose;
+        public AtkType AtkType;
+        public int UnitAtkType;
+        public int UnitAI;
+        public int[] FloorAI = new int[0];
+        public int Quality;
+
+        public int Hp;
+        public int Atn;
+        public int Int;
+        public int Def;
+        public int Res;
+        public Fix64 Speed;
+        public Fix64 AtkSpeed;
+        public int Crit;
+        public int Block;
+        public int BreakBlock;
+        public Fix64 AtkArea;
+        public Fix64 BodyWidth;
+        public int AtkCount;
+        public int AtkWave;
+        public Fix64 WaveTime;
+        public Fix64 SputArea;
+        public Fix64 SputDamage;
+        public Fix64 HitSputArea;
+        public Fix64 HitSputDamage;
+        public Fix64 HitValue;
+        public Fix64 DodgeValue;
+        public int Hatred;
+        public int HatredPvP;
+        public int Defy;
+        public int DefyPvP;
+
+        public int GrowConfig;
+        public int Child;
+        public int Num;
+        public int MaxNum;
+        public int[] Skills = new int[0];
+        public int[] Buffs = new int[0];
+
+        public int[] RandomAttrs = new int[0];
+        public string ArrowPrefab;
+        public string[] ArrowPrefabs = new string[0];
+        public Fix64[] ArrowOffset;
+        public string Model;
+        public DData Other = new DData();
+
+        public UnitForce GetUnitForce()
+        {
+            return (UnitForce)this.Force;
+        }
+
+        /// <summary>
+        /// 免疫该元素属性的技能（Other.Immunity{属性}）
+        /// </summary>
+        public int GetImmunityId(UnitAttr attr)
+        {
+            return this.Other.QueryInt($"Immunity{(int)attr}");
+        }
+
+        public Fix64 GetValue(string key)
+        {
+            return ConfigValue.Get(this, key);
+        }
+    }
+
+    public class UnitConfigCategory : ConfigCategory<UnitConfigCategory, UnitConfig>
+    {
+    }
+}

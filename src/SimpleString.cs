@@ -1,0 +1,13 @@
+namespace ETHotfix
+{
+    public static class SimpleString
+    {
+        /// <summary>
+        /// 皮肤资源名：皮肤_资源
+        /// </summary>
+        public static string GetString(string a, string b)
+        {
+            return $"{a}_{b}";
+        }
+    }
+}
