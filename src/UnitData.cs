@@ -83,7 +83,7 @@ namespace ETHotfix
         public Fix64 BurnHurt { get { return UnitAttr.Get("BurnHurt"); } }
         public Fix64 FrozenHurt { get { return UnitAttr.Get("FrozenHurt"); } }
         public Fix64 SlowHurt { get { return UnitAttr.Get("SlowHurt"); } }
-        public Fix64 BleedHurt { get { return UnitAttr.Get("IntHurt"); } }
+        public Fix64 BleedHurt { get { return UnitAttr.Get("BleedHurt"); } }
         public Fix64 DamagePercent { get { return UnitAttr.Get("Damage"); } }
         public Fix64 DamageAppend { get { return UnitAttr.Get("DamageAppend"); } }
         public Fix64 DamageReduce { get { return UnitAttr.Get("DamageReduce"); } }
@@ -2867,7 +2867,7 @@ namespace ETHotfix
                 return;
 
             var attrib = AttribCfg.Create();
-            attrib.AttribType = 112;
+            attrib.AttribType = 117;
             attrib.IsEvent = true;
             var dict = targetConfig.GetAttrs();
             foreach (var item in dict)

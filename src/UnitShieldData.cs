@@ -101,9 +101,9 @@ namespace ETHotfix
             
             int preValue = Shields[buffId];
             
-            if (value < 0 && value < preValue)
+            if (value < 0 && value < -preValue)
             {
-                value = preValue;
+                value = -preValue;
             }
 
             Shields[buffId] += value;

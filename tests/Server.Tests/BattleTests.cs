@@ -1,0 +1,168 @@
+using System.Collections.Generic;
+using ETHotfix;
+using ETModel;
+
+namespace Server.Tests
+{
+    public class BattleTests
+    {
+        private static string Team(params (int slot, int unitId, int level)[] units)
+        {
+            List<string> slots = new List<string>();
+            foreach ((int slot, int unitId, int level) in units)
+            {
+                slots.Add($"{{\"Slot\":{slot},\"UnitId\":{unitId},\"Level\":{level}}}");
+            }
+            return $"{{\"team\":{{\"SlotInfos\":[{string.Join(",", slots)}]}}}}";
+        }
+
+        private static DData Server(long seed, string team, string eteam)
+        {
+            ETTask<DData> task = Program.Execute($"server 8001 {{\"type\":1,\"seed\":{seed},\"team\":{team},\"eteam\":{eteam}}}");
+            while (!task.IsCompleted)
+            {
+                Game.EventSystem.Update();
+            }
+            return task.GetResult();
+        }
+
+        private static BaseBattleField Enter(string team, string eteam, long seed = 1)
+        {
+            Program.Start();
+            BaseBattleField battle = BattleServerComponent.Instance.BattleMgr.CreateBattle(BattleType.Normal);
+            battle.FillData(DData.FromJson($"{{\"seed\":{seed},\"team\":{team},\"eteam\":{eteam}}}"));
+            battle.EnterBattle(0, true).Coroutine();
+            return battle;
+        }
+
+        private static void Step(BaseBattleField battle)
+        {
+            battle.FrameTimer.Tick();
+            battle.UpdateFrame();
+        }
+
+        [Fact]
+        public void Command8001RunsTheBattleToItsEndAndTheStrongerTeamWins()
+        {
+            Program.Start();
+            string strong = Team((101, 1001, 10), (102, 1002, 10));
+            string weak = Team((101, 1001, 1));
+
+            DData win = Server(7, strong, weak);
+            DData lose = Server(7, weak, strong);
+            DData again = Server(7, strong, weak);
+
+            Assert.True(win.QueryBoolean("iswin"));
+            Assert.False(lose.QueryBoolean("iswin"));
+            Assert.True(win.QueryData("logDb").QueryData("checkData").QueryLong("damage") > 0);
+            Assert.Equal(win.QueryLong("fseed"), again.QueryLong("fseed"));
+            Assert.Equal(win.QueryData("logDb").ToJson(), again.QueryData("logDb").ToJson());
+            Assert.NotEqual(win.QueryLong("fseed"), Server(8, strong, weak).QueryLong("fseed"));
+            Assert.Equal("Battle_Error", Server(7, "null", weak).QueryString("msg"));
+        }
+
+        [Fact]
+        public void SkillImpactsFireInABattle()
+        {
+            BaseBattleField battle = Enter(Team((101, 1004, 5), (102, 1005, 5), (103, 1006, 5), (104, 1002, 5), (105, 1001, 5)),
+                Team((101, 1001, 8), (102, 1004, 8)));
+            SubUnit slime = battle.PlayerTeam.Units[1];
+            SubUnit archer = battle.PlayerTeam.Units[3];
+            bool stealth = false;
+            int summons = 0;
+            for (int i = 0; i < 1500 && battle.InBattle; i++)
+            {
+                Step(battle);
+                stealth |= !archer.IsDie && !archer.CanSelect;
+                foreach (SubUnit unit in battle.BattleUnit.Alives)
+                {
+                    summons += unit.UnitId == 1003 && unit.UnitData.MasterID != 0 ? 1 : 0;
+                }
+            }
+
+            Assert.True(slime.IsDie);
+            Assert.True(summons > 0);
+            Assert.True(stealth);
+            Assert.True(archer.Stat.Damage > 0);
+        }
+
+        [Fact]
+        public void ShieldsAbsorbDamageAndANegativeUpdateReducesThem()
+        {
+            BaseBattleField battle = Enter(Team((101, 1001, 1)), Team((101, 1001, 1)));
+            SubUnit unit = battle.PlayerTeam.Units[0];
+            SubUnit enemy = battle.GetCampTeams(BattleCamp.Enemy)[0].Units[0];
+            int hp = unit.LifeComponent.CurHp;
+            BuffData shield = SingleComponent<BuffHelper>.Instance.Shield;
+            shield.Id = battle.IDGenerater.Get();
+            shield.Value = 100;
+            SingleComponent<BuffHelper>.Instance.AddBuff(shield, unit, unit);
+
+            unit.Damage(enemy, 60, 0);
+            Assert.Equal(hp, unit.LifeComponent.CurHp);
+            Assert.Equal(40, unit.UnitData.Shield.TotalRemainShield);
+
+            unit.UnitData.Shield.UpdateShields(shield.Id, -30);
+            Assert.Equal(70, unit.UnitData.Shield.TotalShield);
+            Assert.Equal(40, unit.UnitData.Shield.TotalRemainShield);
+            unit.UnitData.Shield.UpdateShields(shield.Id, -500);
+            Assert.Equal(0, unit.UnitData.Shield.TotalShield);
+
+            unit.Damage(enemy, 60, 0);
+            Assert.Equal(hp - 60, unit.LifeComponent.CurHp);
+        }
+
+        [Fact]
+        public void CooldownsFireOnceWhenTheirTimeHasPassed()
+        {
+            BaseBattleField battle = Enter(Team((101, 1001, 1)), Team((101, 1001, 1)));
+            BattleCoolDownComponent coolDown = battle.GetComponent<BattleCoolDownComponent>();
+            int fired = 0;
+            CoolDownInfo info = coolDown.AddCoolDownInfo(1, "test", 0.5f, i => fired++);
+
+            battle.FrameTimer.Tick();
+            battle.FrameTimer.Tick();
+            Assert.Equal(0, fired);
+            battle.FrameTimer.Tick();
+            Assert.Equal(1, fired);
+            battle.FrameTimer.Tick();
+            Assert.Equal(1, fired);
+            Assert.Same(info, coolDown.GetCoolDownInfo(1, "test"));
+
+            SkillData normal = battle.PlayerTeam.Units[0].SkillComponent.NormalSkill;
+            normal.ResetTime(0);
+            Assert.False(normal.IsCoolDown);
+            battle.FrameTimer.Tick();
+            Assert.False(normal.IsCoolDown);
+            for (int i = 0; i < 5; i++)
+            {
+                battle.FrameTimer.Tick();
+            }
+            Assert.True(normal.IsCoolDown);
+        }
+
+        [Fact]
+        public void BleedHurtReadsItsOwnAttribute()
+        {
+            BaseBattleField battle = Enter(Team((101, 1001, 1)), Team((101, 1001, 1)));
+            UnitData unit = battle.PlayerTeam.UnitDatas[0];
+            unit.Groups.Refresh(30, "BleedHurt", Fix64.New(0.5f));
+
+            Assert.Equal(Fix64.New(0.5f), unit.BleedHurt);
+            Assert.Equal(Fix64.zero, unit.IntHurt);
+        }
+
+        [Fact]
+        public void HolyItemCoreAttributesStayInTheirOwnGroup()
+        {
+            BaseBattleField battle = Enter("{\"team\":{\"HolyItemResonanceLv\":1,\"SlotInfos\":[{\"Slot\":101,\"UnitId\":1001,\"Level\":1}]}}", Team((101, 1001, 1)));
+            UnitData unit = battle.PlayerTeam.UnitDatas[0];
+            int hp = unit.Hp;
+            unit.Refresh(false);
+
+            Assert.Equal(hp, unit.Hp);
+            Assert.Equal(Fix64.New(500), unit.Groups.GetGroup(117).GetValue("Hp"));
+            Assert.Equal(Fix64.zero, unit.Groups.GetGroup(112)?.GetValue("Hp") ?? Fix64.zero);
+        }
+    }
+}
