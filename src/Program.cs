@@ -33,6 +33,9 @@ namespace ETHotfix
             scene.AddComponent<AudioComponent>();
             scene.AddComponent<PlayerComponent>();
             scene.AddComponent<CommandComponent>();
+            scene.AddComponent<ThinkingDataComponent>();
+            scene.AddComponent<ItemHelper>();
+            scene.AddComponent<GiftPackComponent>();
             Current = null;
         }
 

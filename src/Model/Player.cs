@@ -14,5 +14,9 @@ namespace ETModel
         public string Guid => this.Role.Guid;
 
         public string Name => this.Role.Name;
+
+        public PlayerProfile Profile => this.Role.Profile;
+
+        public DrawInfo DrawInfo => this.Role.DrawInfo;
     }
 }

@@ -106,6 +106,38 @@ namespace ETModel
         }
 
         /// <summary>
+        /// 按权重选下标，权重全为 0 时返回 defaultIndex
+        /// </summary>
+        public int Select(IList<int> weights, int defaultIndex)
+        {
+            int index = this.Select(weights);
+            return index < 0 ? defaultIndex : index;
+        }
+
+        /// <summary>
+        /// [min, max] 中的一个整数
+        /// </summary>
+        public int Select(int min, int max)
+        {
+            return this.Next(min, max + 1);
+        }
+
+        /// <summary>
+        /// 按 weight(元素, 下标) 给出的权重选一个元素
+        /// </summary>
+        public T Select<T>(IList<T> items, Func<T, int, int> weight)
+        {
+            List<int> weights = Pools.GetList<int>();
+            for (int i = 0; i < items.Count; i++)
+            {
+                weights.Add(weight(items[i], i));
+            }
+            int index = this.Select(weights);
+            Pools.Release(weights);
+            return index < 0 ? default : items[index];
+        }
+
+        /// <summary>
         /// 按权重选键
         /// </summary>
         public K Select<K>(IDictionary<K, int> weights)

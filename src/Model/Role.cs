@@ -23,6 +23,27 @@ namespace ETModel
         /// </summary>
         public Player Player { get; set; }
 
+        public PlayerProfile Profile { get; } = new PlayerProfile();
+
+        /// <summary>
+        /// 背包道具
+        /// </summary>
+        public ItemContainer Items { get; } = new ItemContainer();
+
+        /// <summary>
+        /// 本次操作获得的奖励，ExportBonus 时发给客户端并清空
+        /// </summary>
+        public RewardInfos Rewards { get; } = new RewardInfos();
+
+        public DrawInfo DrawInfo { get; } = new DrawInfo();
+
+        public DContainer<Mail> Mails { get; } = new DContainer<Mail>();
+
+        /// <summary>
+        /// 推出中的限时礼包
+        /// </summary>
+        public DContainer<GiftPackEns> GiftPacks { get; } = new DContainer<GiftPackEns>();
+
         public Role()
         {
         }

@@ -1,0 +1,39 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 一项奖励：道具 id 与数量
+    /// </summary>
+    public class BonusInfo
+    {
+        public int ClassId { get; set; }
+
+        public int Amount { get; set; }
+
+        public static BonusInfo Build(int classId, int amount = 0)
+        {
+            return new BonusInfo { ClassId = classId, Amount = amount };
+        }
+
+        public DData Export()
+        {
+            return new DData("ID", this.ClassId, "Num", this.Amount);
+        }
+
+        /// <summary>
+        /// （道具 id, 数量）对转成附件数组
+        /// </summary>
+        public static DData[] Export(int[] pairs)
+        {
+            if (pairs == null)
+            {
+                return new DData[0];
+            }
+            DData[] result = new DData[pairs.Length / 2];
+            for (int i = 0; i < result.Length; i++)
+            {
+                result[i] = Build(pairs[2 * i], pairs[2 * i + 1]).Export();
+            }
+            return result;
+        }
+    }
+}

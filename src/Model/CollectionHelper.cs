@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace ETModel
+{
+    public static class CollectionHelper
+    {
+        /// <summary>
+        /// 计数加 value（没有的键从 0 起）
+        /// </summary>
+        public static void AddValue<K>(this Dictionary<K, int> dict, K key, int value = 1)
+        {
+            dict.TryGetValue(key, out int old);
+            dict[key] = old + value;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+
+namespace ETModel
+{
+    /// <summary>
+    /// 通用常量表：config/CommonConfig.json 为一个对象，键为字段名
+    /// </summary>
+    public static class CommonConfig
+    {
+        /// <summary>
+        /// 各品质（下标）合成一个英雄所需的魂石数
+        /// </summary>
+        public static int[] SoulStoneCount;
+        /// <summary>
+        /// 首次使用万能魂石的关卡要求（章, 关）与必出英雄池
+        /// </summary>
+        public static int[] SoulStoneFirstLv;
+        public static int[] SoulStoneFirstLvPool;
+        /// <summary>
+        /// 普通召唤首次出各档橙卡时必出的英雄
+        /// </summary>
+        public static int[] DrawFirstOrange;
+        public static int[] DrawFirstOrangeSS;
+        public static int[] DrawFirstOrangeSSS;
+        public static int[] DrawFirstOrangeDimming;
+        /// <summary>
+        /// 阵营召唤第 5 抽必出的暗影英雄；第二只暗影英雄的抽数区间与英雄
+        /// </summary>
+        public static int[] RaceDrawFirstCard;
+        public static int[] RaceDrawSecondCount;
+        public static int[] RaceDrawSecondCard;
+        /// <summary>
+        /// 图纸召唤第 50 抽给碎片的图纸
+        /// </summary>
+        public static int[] ShapeMinDrawItems2;
+        /// <summary>
+        /// 神域宝箱开满 10 个的保底奖励（道具 id, 数量）
+        /// </summary>
+        public static int[] GodRegionBoxGuarantees;
+        /// <summary>
+        /// 各品质（下标）英雄碎片合成一个英雄所需的数量
+        /// </summary>
+        public static int[] UnitPieceNum;
+
+        static CommonConfig()
+        {
+            if (!ConfigHelper.ExistText("CommonConfig"))
+            {
+                return;
+            }
+            JObject json = JObject.Parse(ConfigHelper.GetText("CommonConfig"));
+            foreach (FieldInfo field in typeof(CommonConfig).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (json.TryGetValue(field.Name, out JToken token))
+                {
+                    field.SetValue(null, token.ToObject(field.FieldType));
+                }
+            }
+        }
+    }
+}

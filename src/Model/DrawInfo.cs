@@ -1,0 +1,34 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 角色的召唤累计与保底状态
+    /// </summary>
+    public class DrawInfo : DEntity
+    {
+        public int TotalNormalTimes { get => this.m_Data.QueryInt("tnt"); set => this.Set("tnt", value); }
+
+        public int TotalRaceTimes { get => this.m_Data.QueryInt("trt"); set => this.Set("trt", value); }
+
+        /// <summary>
+        /// 紫色心愿卡未中时累加的概率
+        /// </summary>
+        public int DrawWishPurpleProp { get => this.m_Data.QueryInt("wpp"); set => this.Set("wpp", value); }
+
+        public int GuardDimmingRaceTimes { get => this.m_Data.QueryInt("gdrt"); set => this.Set("gdrt", value); }
+
+        /// <summary>
+        /// 上次阵营保底给的是材料（下次保底必出英雄）
+        /// </summary>
+        public bool GuardDimmingRaceMat { get => this.m_Data.QueryBoolean("gdrm"); set => this.Set("gdrm", value); }
+
+        public int ShapeScore { get => this.m_Data.QueryInt("ss"); set => this.Set("ss", value); }
+
+        /// <summary>
+        /// 某阵营（普通召唤为 0）设置的心愿英雄
+        /// </summary>
+        public int[] GetRaceWishs(int race)
+        {
+            return this.m_Data.QueryData("wish")?.QueryIntArray(race.ToString());
+        }
+    }
+}

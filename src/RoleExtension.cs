@@ -1,0 +1,41 @@
+using ETModel;
+
+namespace ETHotfix
+{
+    /// <summary>
+    /// 资源宝箱的内容：按堡垒等级给金币、英雄经验、堡垒经验或粉尘
+    /// </summary>
+    public static class RoleExtension
+    {
+        public static RewardInfos GetCoinBox(Player player, int count, bool isShop)
+        {
+            ResourceBoxConfig config = ResourceBoxConfigCategory.Instance.GetConfig(player.Level);
+            return GetBox(CurrencyType.Gold, count * (isShop ? config?.ShopGold : config?.Gold) ?? 0);
+        }
+
+        public static RewardInfos GetUnitExpBox(Player player, int count)
+        {
+            return GetBox(CurrencyType.UnitExp, count * ResourceBoxConfigCategory.Instance.GetConfig(player.Level)?.UnitExp ?? 0);
+        }
+
+        public static RewardInfos GetExpBox(Player player, int count)
+        {
+            return GetBox(CurrencyType.Exp, count * ResourceBoxConfigCategory.Instance.GetConfig(player.Level)?.Exp ?? 0);
+        }
+
+        public static RewardInfos GetDustBox(Player player, int count)
+        {
+            return GetBox(CurrencyType.Dust, count * ResourceBoxConfigCategory.Instance.GetConfig(player.Level)?.Dust ?? 0);
+        }
+
+        private static RewardInfos GetBox(CurrencyType item, int amount)
+        {
+            RewardInfos rewardInfos = new RewardInfos();
+            if (amount > 0)
+            {
+                rewardInfos.Add((int)item, amount);
+            }
+            return rewardInfos;
+        }
+    }
+}
