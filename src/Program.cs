@@ -44,6 +44,9 @@ namespace ETHotfix
             scene.AddComponent<BehaviourComponent>();
             scene.AddComponent<MapComponent>();
             scene.AddComponent<BattleServerComponent>();
+            scene.AddComponent<ThinkingDataComponent>();
+            scene.AddComponent<ItemHelper>();
+            scene.AddComponent<GiftPackComponent>();
             Current = null;
         }
 
