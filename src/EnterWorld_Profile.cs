@@ -15,7 +15,7 @@ namespace ETHotfix
             Player player = role.Player;
             if (role.Profile.LoginDays == 0)
             {
-                for (int i = 0; i + 1 < CommonConfig.RoleInitItems.Count; i += 2)
+                for (int i = 0; i + 1 < CommonConfig.RoleInitItems.Length; i += 2)
                 {
                     role.GiveBonus(CommonConfig.RoleInitItems[i], CommonConfig.RoleInitItems[i + 1], "创角", 0, 0);
                 }

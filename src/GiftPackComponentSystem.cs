@@ -5,7 +5,7 @@ namespace ETHotfix
     public static class GiftPackComponentSystem
     {
         /// <summary>
-        /// 推送类型为 type、条件值为 value 的礼包（推过的不再推）
+        /// type 类事件达到 value：推出对应的礼包（每个礼包每个角色只推一次）
         /// </summary>
         public static void TryPush(this GiftPackComponent self, Role role, int type, int value)
         {
@@ -15,8 +15,7 @@ namespace ETHotfix
                 {
                     continue;
                 }
-                GiftPackEns pack = (GiftPackEns)role.GiftPacks.New(config.Id.ToString(), new DData());
-                pack.ID = config.Id;
+                GiftPackEns pack = role.GiftPacks.New(config.Id.ToString(), new DData()) as GiftPackEns;
                 pack.EndTime = DateMgr.Game.Now + config.Duration;
             }
         }

@@ -36,13 +36,26 @@ namespace ETHotfix
             scene.AddComponent<UnlockHelper>();
             scene.AddComponent<LevelHelper>();
             scene.AddComponent<PlayerHelper>();
-            scene.AddComponent<GiftPackComponent>();
             scene.AddComponent<ChargeComponent>();
             scene.AddComponent<ShopComponent>();
             scene.AddComponent<CupMatchComponent>();
             scene.AddComponent<LegionComponent>();
             scene.AddComponent<LegionWarComponent>();
             scene.AddComponent<LadderComponent>();
+            scene.AddComponent<UnitHelper>();
+            scene.AddComponent<BuffHelper>();
+            scene.AddComponent<SkillHelper>();
+            scene.AddComponent<GlobalAttrHelper>();
+            scene.AddComponent<CastleHelper>();
+            scene.AddComponent<ThroneHelper>();
+            scene.AddComponent<CollectionUtil>();
+            scene.AddComponent<BattleValueComponent>();
+            scene.AddComponent<BehaviourComponent>();
+            scene.AddComponent<MapComponent>();
+            scene.AddComponent<BattleServerComponent>();
+            scene.AddComponent<ThinkingDataComponent>();
+            scene.AddComponent<ItemHelper>();
+            scene.AddComponent<GiftPackComponent>();
             Current = null;
         }
 

@@ -21,12 +21,11 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 买过特权卡，且 now 在购买后 deadLine 秒内
+        /// 买过特权卡，且 now 未到特权截止时间 deadLine
         /// </summary>
         public static bool IsInFeatureCard(this Role self, int deadLine, int now)
         {
-            long buyTime = self.Charge.FeatureCardTime;
-            return buyTime > 0 && now < buyTime + deadLine;
+            return self.Charge.FeatureCardTime > 0 && now < deadLine;
         }
 
         /// <summary>

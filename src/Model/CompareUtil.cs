@@ -5,7 +5,7 @@ namespace ETModel
     public static class CompareUtil
     {
         /// <summary>
-        /// 两个按位组合的枚举值是否有共同的位（与参数顺序无关）
+        /// 两个按位枚举有共同的位
         /// </summary>
         public static bool Is<T>(T a, T b) where T : struct, Enum
         {

@@ -1,12 +1,10 @@
 namespace ETModel
 {
     /// <summary>
-    /// 推给角色的礼包
+    /// 角色已推出的限时礼包（键为礼包 id）
     /// </summary>
     public class GiftPackEns : DEntity
     {
-        public int ID { get => this.m_Data.QueryInt("ID"); set => this.Set("ID", value); }
-
-        public int EndTime { get => this.m_Data.QueryInt("EndTime"); set => this.Set("EndTime", value); }
+        public int EndTime { get => this.m_Data.QueryInt("end"); set => this.Set("end", value); }
     }
 }

@@ -91,5 +91,7 @@ namespace ETModel
         public long NextExp { get; set; }
 
         #endregion
+
+        public DrawInfo DrawInfo => this.Role.DrawInfo;
     }
 }

@@ -51,6 +51,22 @@ namespace ETModel
 
         private void SetInt(string key, int value) => this.Set(key, value);
 
+        public long Gold { get => this.m_Data.QueryLong("gold"); set => this.Set("gold", value); }
+
+        public long Diamond { get => this.m_Data.QueryLong("diamond"); set => this.Set("diamond", value); }
+
+        public long UnitExp { get => this.m_Data.QueryLong("uexp"); set => this.Set("uexp", value); }
+
+        /// <summary>
+        /// 万能魂石连续未出暗影英雄的次数
+        /// </summary>
+        public int SoulCount { get => this.m_Data.QueryInt("soul"); set => this.Set("soul", value); }
+
+        /// <summary>
+        /// 图纸召唤的心愿图纸
+        /// </summary>
+        public int WishShape { get => this.m_Data.QueryInt("wshape"); set => this.Set("wshape", value); }
+
         public int TotalPassLevel { get => this.GetInt("TotalPassLevel"); set => this.SetInt("TotalPassLevel", value); }
 
         public int BattleChapter { get => this.GetInt("BattleChapter"); set => this.SetInt("BattleChapter", value); }
@@ -70,10 +86,6 @@ namespace ETModel
         public int PushNotificationSave { get => this.GetInt("PushNotificationSave"); set => this.SetInt("PushNotificationSave", value); }
 
         public int HandBookLevel { get => this.GetInt("HandBookLevel"); set => this.SetInt("HandBookLevel", value); }
-
-        public int WishShape { get => this.GetInt("WishShape"); set => this.SetInt("WishShape", value); }
-
-        public int SoulCount { get => this.GetInt("SoulCount"); set => this.SetInt("SoulCount", value); }
 
         public int CollectValue { get => this.GetInt("CollectValue"); set => this.SetInt("CollectValue", value); }
 

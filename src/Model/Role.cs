@@ -23,6 +23,27 @@ namespace ETModel
         /// </summary>
         public Player Player { get; set; }
 
+        private HookBattleContainer m_HookBattles;
+
+        /// <summary>
+        /// 挂机战斗
+        /// </summary>
+        public HookBattleContainer HookBattles => this.m_HookBattles ??= new HookBattleContainer { Domain = this };
+
+        /// <summary>
+        /// 背包道具
+        /// </summary>
+        public ItemContainer Items { get; } = new ItemContainer();
+
+        /// <summary>
+        /// 本次操作获得的奖励，ExportBonus 时发给客户端并清空
+        /// </summary>
+        public RewardInfos Rewards { get; } = new RewardInfos();
+
+        public DrawInfo DrawInfo { get; } = new DrawInfo();
+
+        public DContainer<Mail> Mails { get; } = new DContainer<Mail>();
+
         public Role()
         {
         }
@@ -151,7 +172,7 @@ namespace ETModel
         private DContainer<GiftPackEns> m_GiftPacks;
 
         /// <summary>
-        /// 推给角色的礼包
+        /// 推出中的限时礼包
         /// </summary>
         public DContainer<GiftPackEns> GiftPacks => this.m_GiftPacks ??= new DContainer<GiftPackEns> { Domain = this };
 

@@ -1,75 +1,158 @@
 using System.Collections.Generic;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using ETModel;
 
 namespace ETHotfix
 {
     /// <summary>
-    /// 通用常量表：config/CommonConfig.json 的一个对象，按键读取
+    /// 通用常量表：config/CommonConfig.json 为一个对象，键为字段名
     /// </summary>
     public static class CommonConfig
     {
-        private static DData s_Data;
+        /// <summary>
+        /// 各品质（下标）合成一个英雄所需的魂石数
+        /// </summary>
+        public static int[] SoulStoneCount;
+        /// <summary>
+        /// 首次使用万能魂石的关卡要求（章, 关）与必出英雄池
+        /// </summary>
+        public static int[] SoulStoneFirstLv;
+        public static int[] SoulStoneFirstLvPool;
+        /// <summary>
+        /// 普通召唤首次出各档橙卡时必出的英雄
+        /// </summary>
+        public static int[] DrawFirstOrange;
+        public static int[] DrawFirstOrangeSS;
+        public static int[] DrawFirstOrangeSSS;
+        public static int[] DrawFirstOrangeDimming;
+        /// <summary>
+        /// 阵营召唤第 5 抽必出的暗影英雄；第二只暗影英雄的抽数区间与英雄
+        /// </summary>
+        public static int[] RaceDrawFirstCard;
+        public static int[] RaceDrawSecondCount;
+        public static int[] RaceDrawSecondCard;
+        /// <summary>
+        /// 图纸召唤第 50 抽给碎片的图纸
+        /// </summary>
+        public static int[] ShapeMinDrawItems2;
+        /// <summary>
+        /// 神域宝箱开满 10 个的保底奖励（道具 id, 数量）
+        /// </summary>
+        public static int[] GodRegionBoxGuarantees;
+        /// <summary>
+        /// 各品质（下标）英雄碎片合成一个英雄所需的数量
+        /// </summary>
+        public static int[] UnitPieceNum;
 
-        private static DData Data => s_Data ??= ConfigHelper.ExistText("CommonConfig") ? DData.FromJson(ConfigHelper.GetText("CommonConfig")) : new DData();
+        /// <summary>
+        /// 战斗服的战斗版本
+        /// </summary>
+        public static long BattleVersion;
 
-        public static void Reload()
-        {
-            s_Data = null;
-        }
+        public static Fix64 BlockReduce;
+
+        public static Fix64 EnemyJobFightingLimit;
+
+        public static Fix64 HeroSpiritChgPercent;
+
+        /// <summary>
+        /// 偷盾的间隔（秒）
+        /// </summary>
+        public static Fix64 StealShieldCd;
+
+        public static List<int> SummonBindAttrs = new List<int>();
+
+        public static List<int> UnitAttrs = new List<int>();
+
+        public static List<BuffType> GanDianBuffs = new List<BuffType>();
+
+        /// <summary>
+        /// 隐身持续时间（秒）
+        /// </summary>
+        public static Fix64 StealthTime;
+
+        public static List<int> SummonExtAttrs = new List<int>();
 
         /// <summary>
         /// 新角色的头像
         /// </summary>
-        public static int RoleInitIcon => Data.QueryInt("RoleInitIcon");
+        public static int RoleInitIcon;
 
         /// <summary>
         /// 新角色的初始物品：物品 id 与数量成对
         /// </summary>
-        public static List<int> RoleInitItems => Data.QueryIntList("RoleInitItems") ?? new List<int>();
+        public static int[] RoleInitItems = new int[0];
 
         /// <summary>
         /// 新角色的初始单位
         /// </summary>
-        public static List<int> RoleInitUnits => Data.QueryIntList("RoleInitUnits") ?? new List<int>();
+        public static int[] RoleInitUnits = new int[0];
 
         /// <summary>
         /// 开放势力塔的势力
         /// </summary>
-        public static List<int> RaceTowerOpenRaces => Data.QueryIntList("RaceTowerOpenRaces") ?? new List<int>();
+        public static List<int> RaceTowerOpenRaces = new List<int>();
 
         /// <summary>
         /// 各势力塔开放的星期（周一为 1）：{势力: [星期]}
         /// </summary>
-        public static DData RaceTowerOpenDay => Data.QueryData("RaceTowerOpenDay") ?? new DData();
+        public static Dictionary<int, List<int>> RaceTowerOpenDay = new Dictionary<int, List<int>>();
 
         /// <summary>
         /// 势力塔每天的挑战次数
         /// </summary>
-        public static int RaceTowerBattleNum => Data.QueryInt("RaceTowerBattleNum");
+        public static int RaceTowerBattleNum;
 
         /// <summary>
         /// 钻石大冒险开放的星期
         /// </summary>
-        public static List<int> DiamondAdventureStartDay => Data.QueryIntList("DiamondAdventureStartDay") ?? new List<int>();
+        public static int[] DiamondAdventureStartDay = new int[0];
 
         /// <summary>
         /// 援军槽位按通关数开放的门槛
         /// </summary>
-        public static int[] ReinforementLevel => Data.QueryIntArray("ReinforementLevel") ?? new int[0];
+        public static int[] ReinforementLevel = new int[0];
 
         /// <summary>
         /// 探索挂机时间的基础上限（秒）
         /// </summary>
-        public static int ExploreMaxTime => Data.QueryInt("ExploreMaxTime");
+        public static int ExploreMaxTime;
 
         /// <summary>
         /// 花钻石立即完成：[每多少分钟, 花多少钻石]
         /// </summary>
-        public static int[] QuickCompleteDiamond => Data.QueryIntArray("QuickCompleteDiamond") ?? new[] { 1, 0 };
+        public static int[] QuickCompleteDiamond = { 1, 0 };
 
         /// <summary>
         /// 远野塔一章的满星
         /// </summary>
-        public static int TohnoMaxStar => Data.QueryInt("TohnoMaxStar");
+        public static int TohnoMaxStar;
+
+        static CommonConfig()
+        {
+            Reload();
+        }
+
+        /// <summary>
+        /// 读 config/CommonConfig.json，没有的键保持默认值
+        /// </summary>
+        public static void Reload()
+        {
+            if (!ConfigHelper.ExistText("CommonConfig"))
+            {
+                return;
+            }
+            JsonSerializer serializer = JsonSerializer.Create(DData.Settings);
+            JObject json = JObject.Parse(ConfigHelper.GetText("CommonConfig"));
+            foreach (FieldInfo field in typeof(CommonConfig).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (json.TryGetValue(field.Name, out JToken token))
+                {
+                    field.SetValue(null, token.ToObject(field.FieldType, serializer));
+                }
+            }
+        }
     }
 }

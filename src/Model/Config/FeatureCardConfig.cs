@@ -1,12 +1,11 @@
 namespace ETModel
 {
     /// <summary>
-    /// 特权卡：DeadLine 为购买后的有效秒数
+    /// 特权卡：DeadLine 为特权截止时间
     /// </summary>
     public class FeatureCardConfig : IConfig
     {
         public int Id { get; set; }
-
         public int DeadLine { get; set; }
     }
 

@@ -1,16 +1,13 @@
 namespace ETModel
 {
     /// <summary>
-    /// 推送礼包：类型 Type 的条件达到 Value 时推送，Duration 秒后过期
+    /// 限时礼包：Type 类事件达到 Value 时推出，Duration 秒后下架
     /// </summary>
     public class GiftPackConfig : IConfig
     {
         public int Id { get; set; }
-
         public int Type { get; set; }
-
         public int Value { get; set; }
-
         public int Duration { get; set; }
     }
 

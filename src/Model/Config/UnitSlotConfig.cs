@@ -16,6 +16,8 @@ namespace ETHotfix
         public int SlotUnlockType { get; set; }
 
         public int SlotUnlockValue { get; set; }
+
+        public bool Reinforcements;
     }
 
     public class UnitSlotConfigCategory : ConfigCategory<UnitSlotConfigCategory, UnitSlotConfig>
@@ -31,6 +33,11 @@ namespace ETHotfix
         /// 按 Id 排好的全部槽位
         /// </summary>
         public List<UnitSlotConfig> GetSortConfigs() => this.m_Sorted;
+
+        public bool IsReinforcements(int slot)
+        {
+            return this.Get(slot)?.Reinforcements ?? false;
+        }
 
         /// <summary>
         /// 堡垒 level 级时已开的槽位数：按等级开放且已到等级的，加上角色已解锁的其他槽位
