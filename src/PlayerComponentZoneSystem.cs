@@ -34,7 +34,7 @@ namespace ETHotfix
             {
                 if (player.IsConnected && (match == null || match(player)))
                 {
-                    player.Horn((int)type, args);
+                    player.Horn(type, args);
                 }
             }
         }
