@@ -33,6 +33,9 @@ namespace ETHotfix
             scene.AddComponent<AudioComponent>();
             scene.AddComponent<PlayerComponent>();
             scene.AddComponent<CommandComponent>();
+            scene.AddComponent<RankComponent>();
+            scene.AddComponent<LogRecordComponent>();
+            scene.AddComponent<MessageTrackerComponent>();
             Current = null;
         }
 

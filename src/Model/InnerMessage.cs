@@ -27,4 +27,48 @@ namespace ETModel
         public string Message { get; set; }
         public byte[] Data;
     }
+
+    /// <summary>
+    /// 游戏服发给区域服上某个玩法服务的请求
+    /// </summary>
+    public class AreaServiceRequest : IRequest
+    {
+        public int Service;
+        public ushort MsgId;
+        public byte[] Data;
+    }
+
+    /// <summary>
+    /// 游戏服发给区域服上某个玩法服务、不需要回复的消息
+    /// </summary>
+    public class AreaServiceMessage : IMessage
+    {
+        public int Service;
+        public ushort MsgId;
+        public byte[] Data;
+    }
+
+    /// <summary>
+    /// 经区域服转发给区组（DistId 为 0 时发给所有加入的区组，跳过 Skip）的请求
+    /// </summary>
+    public class AreaServiceRelayRequest : IRequest
+    {
+        public int DistId;
+        public int Skip;
+        public int Service;
+        public ushort MsgId;
+        public byte[] Data;
+    }
+
+    /// <summary>
+    /// 经区域服转发给区组、不需要回复的消息
+    /// </summary>
+    public class AreaServiceRelayMessage : IMessage
+    {
+        public int DistId;
+        public int Skip;
+        public int Service;
+        public ushort MsgId;
+        public byte[] Data;
+    }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ETModel
 {
     /// <summary>
@@ -14,5 +16,34 @@ namespace ETModel
         public string Guid => this.Role.Guid;
 
         public string Name => this.Role.Name;
+
+        /// <summary>
+        /// 发给客户端、待客户端读取的消息
+        /// </summary>
+        public readonly List<DData> Messages = new List<DData>();
+
+        /// <summary>
+        /// 发给客户端一条消息
+        /// </summary>
+        public void SendMessage(int msgId, DData args)
+        {
+            this.Messages.Add(new DData("id", msgId, "args", args));
+        }
+
+        /// <summary>
+        /// 通知客户端刷新某项数据（type 为数据种类，value 为实例 id 等）
+        /// </summary>
+        public void AddExtraMessage(int type, long value = 0)
+        {
+            this.Messages.Add(new DData("extra", type, "value", value));
+        }
+
+        /// <summary>
+        /// 给这个玩家的跑马灯
+        /// </summary>
+        public void Horn(int type, params object[] args)
+        {
+            this.Messages.Add(new DData("horn", type, "args", args));
+        }
     }
 }

@@ -1,0 +1,12 @@
+using System;
+
+namespace ETModel
+{
+    public static class ArrayExtension
+    {
+        public static bool Contains<T>(this T[] self, T value)
+        {
+            return Array.IndexOf(self, value) >= 0;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Linq;
+using System.Threading.Tasks;
+using ETHotfix;
+using ETModel;
+
+namespace Server.Tests
+{
+    public class ServiceTests
+    {
+        [Fact]
+        public async Task RanksOrderByScoreThenTimeAndTruncateAndAroundKeepTheOrder()
+        {
+            Program.Start();
+            RankComponent ranks = RankComponent.Instance;
+            await RankComponentSystem.TryInsertAsync(ranks, 1, 0, "a", 10, 0, 100);
+            await RankComponentSystem.TryInsertAsync(ranks, 1, 0, "b", 30, 0, 100);
+            await RankComponentSystem.TryInsertAsync(ranks, 1, 0, "c", 10, 0, 50);
+            await RankComponentSystem.TryInsertAsync(ranks, 1, 0, "d", 20, 0, 100);
+            Assert.Equal(35, await RankComponentSystem.TryIncrementAsync(ranks, 1, 0, "c", 25, 0, 200));
+
+            Assert.Equal(new[] { "c", "b", "d", "a" }, (await RankComponentSystem.QueryRangeAsync(ranks, 1, 0, 1, 10)).Select(e => e.Guid));
+
+            IRankEntry[] around = (await RankComponentSystem.QueryAroundAsync(ranks, 1, 0, "d", 1, 5)).ToArray();
+            Assert.Equal(new[] { "b", "d", "a" }, around.Select(e => e.Guid));
+            Assert.Equal(new[] { 2, 3, 4 }, around.Select(e => e.Rank));
+            Assert.Empty(await RankComponentSystem.QueryAroundAsync(ranks, 1, 0, "zzz", 1, 1));
+
+            Assert.Equal(2, await RankComponentSystem.TruncateAsync(ranks, 1, 0, 2));
+            Assert.Null(await RankComponentSystem.QueryAsync(ranks, 1, 0, "d"));
+            Assert.Equal(2, await RankComponentSystem.CountAsync(ranks, 1, 0));
+
+            await RankComponentSystem.BalanceRankAsync(ranks, 1, 0, 0, 1000);
+            Assert.False(await RankComponentSystem.TryInsertAsync(ranks, 1, 0, "e", 99));
+        }
+    }
+}
