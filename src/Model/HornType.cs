@@ -6,5 +6,12 @@ namespace ETModel
     public enum HornType
     {
         None = 0,
+        ThemeDraw = 1,
+        DrawSelfPurple = 2,
+        HeroGrow = 3,
+        ShapeDraw = 4,
+        RemnantDraw = 5,
+        TohnePass = 6,
+        SoulStone = 7,
     }
 }

@@ -17,6 +17,10 @@ namespace ETModel
 
         public string Name => this.Role.Name;
 
+        public PlayerProfile Profile => this.Role.Profile;
+
+        public DrawInfo DrawInfo => this.Role.DrawInfo;
+
         /// <summary>
         /// 发给客户端、待客户端读取的消息
         /// </summary>
