@@ -33,13 +33,21 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 执行玩家的客户端命令
+        /// 执行玩家的客户端命令：命令类，或登记了该命令的玩法服务
         /// </summary>
         public static async ETTask<DData> HandleAsync(this CommandComponent self, Player player, ushort msgId, DData args)
         {
             if (self.Commands.TryGetValue(msgId, out object command))
             {
                 return await ((RoleCommand)command).ProcessCommand(player, args);
+            }
+            if (self.ServiceCommands.TryGetValue(msgId, out ServiceCommandInfo info))
+            {
+                IPlayServiceProxy proxy = PlayServiceComponent.Instance?.GetHandler(player.Role, info.Category);
+                if (proxy != null)
+                {
+                    return await proxy.Invoke(msgId, player.Role, args);
+                }
             }
             return ResponseUtil.CommonError("Server_Command_Missing");
         }

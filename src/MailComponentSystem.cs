@@ -18,5 +18,20 @@ namespace ETHotfix
             player.Role.Mails.New(mail.IID.UID(), mail.GetReadOnlyData());
             return true;
         }
+    
+
+        /// <summary>
+        /// 其他服务器发来的邮件 {guid 收件人, mail 邮件数据}：以新 iid 投递
+        /// </summary>
+        public static async ETTask MSG_G2G_SEND_MAIL(MailComponent self, DData args)
+        {
+            DData mail = args.QueryData("mail");
+            if (mail == null)
+            {
+                Log.Error($"邮件数据为空：{args}");
+                return;
+            }
+            Post(Mail.Personal.Import(mail), args.QueryString("guid"));
+        }
     }
 }

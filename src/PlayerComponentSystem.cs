@@ -5,7 +5,7 @@ using ETModel;
 
 namespace ETHotfix
 {
-    public static class PlayerComponentSystem
+    public static partial class PlayerComponentSystem
     {
         /// <summary>
         /// 登录：第一次时创建账号的角色，之后取回同一角色；发出进入世界事件

@@ -50,6 +50,13 @@ namespace ETHotfix
             scene.AddComponent<RankComponent>();
             scene.AddComponent<LogRecordComponent>();
             scene.AddComponent<MessageTrackerComponent>();
+            scene.AddComponent<MailComponent>();
+            scene.AddComponent<FriendComponent>();
+            scene.AddComponent<PushNotificationComponent>();
+            scene.AddComponent<AreaPlayServiceComponent>();
+            scene.AddComponent<PlayServiceComponent>();
+            ChainTimer.Create("Hourly").SetTime(DateMgr.Game.GetDayStartTime(), 0).SetInterval(1, TimeUnitType.Hour).ConfigSkipNode(true).AddNode(0, 0)
+                .SetHandler(timer => Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, DateMgr.Game.GetHourOfDay())).Start();
             Current = null;
         }
 

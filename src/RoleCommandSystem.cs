@@ -25,5 +25,13 @@ namespace ETHotfix
                 proxies.Add(services.Registering);
             }
         }
+
+        /// <summary>
+        /// 为角色处理某分类客户端命令的服务：分类只有一个服务时就是它，否则为第一个
+        /// </summary>
+        public static IPlayServiceProxy GetHandler(this PlayServiceComponent self, Role role, ushort category)
+        {
+            return self.Categories.TryGetValue(category, out List<IPlayServiceProxy> proxies) ? proxies[0] : null;
+        }
     }
 }

@@ -6,5 +6,6 @@ namespace ETHotfix
     public enum TeamType
     {
         CrazyAfker = 11,
+        ArenaDefence = 17,
     }
 }
