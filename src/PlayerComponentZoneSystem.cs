@@ -1,11 +1,10 @@
-using System;
 using System.Collections.Generic;
 using ETModel;
 
 namespace ETHotfix
 {
     /// <summary>
-    /// 在本区玩家中查找与广播
+    /// 在本区玩家中查找
     /// </summary>
     public static class PlayerComponentZoneSystem
     {
@@ -23,20 +22,6 @@ namespace ETHotfix
                 }
             }
             return records;
-        }
-
-        /// <summary>
-        /// 给本服在线且符合条件（match 为 null 即全部）的玩家发跑马灯
-        /// </summary>
-        public static void ServerHorn(this PlayerComponent self, HornType type, Func<Player, bool> match, object[] args)
-        {
-            foreach (Player player in self.Players.Values)
-            {
-                if (player.IsConnected && (match == null || match(player)))
-                {
-                    player.Horn(type, args);
-                }
-            }
         }
     }
 }
