@@ -23,12 +23,24 @@ namespace ETModel
         /// </summary>
         public Player Player { get; set; }
 
-        public PlayerProfile Profile { get; } = new PlayerProfile();
+        private HookBattleContainer m_HookBattles;
+
+        /// <summary>
+        /// 挂机战斗
+        /// </summary>
+        public HookBattleContainer HookBattles => this.m_HookBattles ??= new HookBattleContainer { Domain = this };
+
+        private ItemContainer m_Items;
+        private DContainer<Mail> m_Mails;
+
+        private PlayerProfile m_Profile;
+
+        public PlayerProfile Profile => this.m_Profile ??= new PlayerProfile { Domain = this };
 
         /// <summary>
         /// 背包道具
         /// </summary>
-        public ItemContainer Items { get; } = new ItemContainer();
+        public ItemContainer Items => this.m_Items ??= new ItemContainer { Domain = this };
 
         /// <summary>
         /// 本次操作获得的奖励，ExportBonus 时发给客户端并清空
@@ -37,12 +49,7 @@ namespace ETModel
 
         public DrawInfo DrawInfo { get; } = new DrawInfo();
 
-        public DContainer<Mail> Mails { get; } = new DContainer<Mail>();
-
-        /// <summary>
-        /// 推出中的限时礼包
-        /// </summary>
-        public DContainer<GiftPackEns> GiftPacks { get; } = new DContainer<GiftPackEns>();
+        public DContainer<Mail> Mails => this.m_Mails ??= new DContainer<Mail> { Domain = this };
 
         public Role()
         {
