@@ -111,7 +111,7 @@ namespace Server.Tests
             Assert.Equal(0, helper.Select(role.Player, pool, new Dictionary<int, int> { { first, 100 } }, weights, ExDrawType.All, random));
             foreach (int id in helper.Configs.Values.SelectMany(p => p))
             {
-                Assert.False(UnitConfigCategory.Instance.Get(id).IsLimitDraw);
+                Assert.True(UnitConfigCategory.Instance.Get(id).IsHero);
             }
         }
 
