@@ -33,6 +33,15 @@ namespace ETHotfix
             scene.AddComponent<AudioComponent>();
             scene.AddComponent<PlayerComponent>();
             scene.AddComponent<CommandComponent>();
+            scene.AddComponent<UnlockHelper>();
+            scene.AddComponent<LevelHelper>();
+            scene.AddComponent<PlayerHelper>();
+            scene.AddComponent<ChargeComponent>();
+            scene.AddComponent<ShopComponent>();
+            scene.AddComponent<CupMatchComponent>();
+            scene.AddComponent<LegionComponent>();
+            scene.AddComponent<LegionWarComponent>();
+            scene.AddComponent<LadderComponent>();
             scene.AddComponent<UnitHelper>();
             scene.AddComponent<BuffHelper>();
             scene.AddComponent<SkillHelper>();
@@ -46,6 +55,17 @@ namespace ETHotfix
             scene.AddComponent<BattleServerComponent>();
             scene.AddComponent<ThinkingDataComponent>();
             scene.AddComponent<ItemHelper>();
+            scene.AddComponent<GiftPackComponent>();
+            scene.AddComponent<RankComponent>();
+            scene.AddComponent<LogRecordComponent>();
+            scene.AddComponent<MessageTrackerComponent>();
+            scene.AddComponent<MailComponent>();
+            scene.AddComponent<FriendComponent>();
+            scene.AddComponent<PushNotificationComponent>();
+            scene.AddComponent<AreaPlayServiceComponent>();
+            scene.AddComponent<PlayServiceComponent>();
+            ChainTimer.Create("Hourly").SetTime(DateMgr.Game.GetDayStartTime(), 0).SetInterval(1, TimeUnitType.Hour).ConfigSkipNode(true).AddNode(0, 0)
+                .SetHandler(timer => Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, DateMgr.Game.GetHourOfDay())).Start();
             Current = null;
         }
 
@@ -182,7 +202,9 @@ namespace ETHotfix
                         return ResponseUtil.CommonError("Args_Error");
                     }
                     Current = await PlayerComponent.Instance.LoginAsync(parts[1]);
-                    return new DData("guid", Current.Guid, "name", Current.Name);
+                    Role role = Current.Role;
+                    return new DData("guid", Current.Guid, "name", Current.Name, "level", role.Level, "exp", role.Castle.Exp,
+                        "icon", role.Figure.Icon, "frame", role.Figure.Frame, "title", role.Figure.Title, "vip", role.Charge.Level);
                 case "logout":
                     if (Current == null)
                     {
