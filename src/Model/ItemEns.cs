@@ -5,9 +5,9 @@ namespace ETModel
     /// </summary>
     public class ItemEns : DEntity
     {
-        public long IID { get => this.m_Data.QueryLong("IID"); set => this.Set("IID", value); }
+        public virtual long IID { get => this.m_Data.QueryLong("IID"); set => this.Set("IID", value); }
 
-        public int ClassId { get => this.m_Data.QueryInt("ClassId"); set => this.Set("ClassId", value); }
+        public virtual int ClassId { get => this.m_Data.QueryInt("ClassId"); set => this.Set("ClassId", value); }
 
         public int Amount { get => this.m_Data.QueryInt("Amount"); set => this.Set("Amount", value); }
 
