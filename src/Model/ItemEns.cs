@@ -5,12 +5,12 @@ namespace ETModel
     /// </summary>
     public class ItemEns : DEntity
     {
-        public long IID { get => this.m_Data.QueryLong("iid"); set => this.Set("iid", value); }
+        public virtual long IID { get => this.m_Data.QueryLong("IID"); set => this.Set("IID", value); }
 
-        public int ClassId { get => this.m_Data.QueryInt("cid"); set => this.Set("cid", value); }
+        public virtual int ClassId { get => this.m_Data.QueryInt("ClassId"); set => this.Set("ClassId", value); }
 
-        public int Amount { get => this.m_Data.QueryInt("num"); set => this.Set("num", value); }
+        public int Amount { get => this.m_Data.QueryInt("Amount"); set => this.Set("Amount", value); }
 
-        public bool Lock { get => this.m_Data.QueryBoolean("lock"); set => this.Set("lock", value); }
+        public bool Lock { get => this.m_Data.QueryBoolean("Lock"); set => this.Set("Lock", value); }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ETHotfix;
 
 namespace ETModel
 {
@@ -94,7 +95,7 @@ namespace ETModel
         public int GetUnitQualityItemByRaceAndQuality(UnitRace race, Quality quality) => this.Find(ItemType.QualityItem, (int)race, quality);
 
         /// <summary>
-        /// 随机一个暗影种族（SG、DF）的橙色魂石
+        /// 随机一个暗影势力种族（神裔、暗裔）的橙色魂石
         /// </summary>
         public int GetRandomDimmingSoulStone(RandomX random)
         {
@@ -102,7 +103,7 @@ namespace ETModel
             foreach (ItemConfig config in this.Values)
             {
                 if (config.ItemType == ItemType.SoulStone && config.Quality == (int)Quality.Orange
-                    && (config.ChildType == (int)UnitRace.SG || config.ChildType == (int)UnitRace.DF))
+                    && (config.ChildType == (int)UnitRace.Demigod || config.ChildType == (int)UnitRace.Darkin))
                 {
                     list.Add(config.Id);
                 }
