@@ -11,7 +11,7 @@ namespace ETHotfix
         /// 获取收集技能
         /// </summary>
         /// <param name="self"></param>
-        public static List<int> GetCollectionSkills(this Player self, int teamType)
+        public static List<int> GetCollectionSkills(this Player self, int teamType = 0)
         {
             // The data is created on first read, so this getter can modify the profile.
             if (self.Profile.CollectionSkillsData == null)

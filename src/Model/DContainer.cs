@@ -37,6 +37,8 @@ namespace ETModel
             return entry;
         }
 
+        public T Query<T>(string index) where T : DEntity => this.Get(index) as T;
+
         public bool Remove(string index)
         {
             if (index == null || !this.m_Entries.Remove(index))
@@ -84,5 +86,9 @@ namespace ETModel
         public T Get(int id) => this.Get(id.ToString());
 
         public T Get(long iid) => this.Get(iid.UID());
+
+        public T2 Query<T2>(int id) where T2 : T => this.Get(id) as T2;
+
+        public bool Contains(int id) => this.Contains(id.ToString());
     }
 }

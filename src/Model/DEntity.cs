@@ -36,5 +36,32 @@ namespace ETModel
             this.m_Data[key] = value;
             this.IsDirty = true;
         }
+
+        public long GetLong(string key) => this.m_Data.QueryLong(key);
+
+        public int GetInt(string key) => this.m_Data.QueryInt(key);
+
+        /// <summary>
+        /// 存在数据里的可变对象（集合等）：读回的值先转换成 T 再放回，之后的修改即存档
+        /// </summary>
+        protected T GetObject<T>(string key) where T : class, new()
+        {
+            if (!(this.m_Data.Query(key) is T value))
+            {
+                value = this.m_Data.Query<T>(key) ?? new T();
+                this.m_Data[key] = value;
+            }
+            return value;
+        }
+
+        /// <summary>
+        /// 不放进容器的独立条目（如临时生成的装备）
+        /// </summary>
+        protected static T Create<T>(DEntity parent, string key, DData data) where T : DEntity, new()
+        {
+            T entity = new T { Index = key, Domain = parent?.Domain };
+            entity.Import(data);
+            return entity;
+        }
     }
 }

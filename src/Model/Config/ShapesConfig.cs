@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ETModel
+{
+    /// <summary>
+    /// 城堡形态：由图纸道具 Item 获得，带一个城堡技能；属性为 AttrValue + 星数 × AttrGrow
+    /// </summary>
+    public class ShapesConfig : IConfig
+    {
+        public int Id { get; set; }
+
+        public int Item { get; set; }
+
+        public int Quality { get; set; }
+
+        public int Skill { get; set; }
+
+        public int MaxStar { get; set; }
+
+        public string Attr { get; set; }
+
+        public Fix64 AttrValue { get; set; }
+
+        public Fix64 AttrGrow { get; set; }
+    }
+
+    public class ShapesConfigCategory : ConfigCategory<ShapesConfigCategory, ShapesConfig>
+    {
+        /// <summary>
+        /// 该品质全部形态的图纸道具 id
+        /// </summary>
+        public List<int> GetShapesByQuality(int quality) => this.Values.Where(c => c.Quality == quality).Select(c => c.Item).ToList();
+
+        public int GetShapeBySkill(int skill) => this.Values.FirstOrDefault(c => c.Skill == skill)?.Id ?? 0;
+
+        public ShapesConfig GetShapeByItem(int item) => this.Values.FirstOrDefault(c => c.Item == item);
+    }
+}

@@ -1,0 +1,9 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 背包里的装备
+    /// </summary>
+    public class EquipContainer : DContainer<EquipEns>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 角色拥有的遗物
+    /// </summary>
+    public class RelicContainer : DContainer<RelicEns>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 角色的全部队伍
+    /// </summary>
+    public class TeamContainer : DContainer<TeamEns>
+    {
+    }
+}

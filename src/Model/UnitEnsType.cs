@@ -1,0 +1,12 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 单位存档的类型（特殊单位按此分组），取值与 UnitType 相同
+    /// </summary>
+    public enum UnitEnsType
+    {
+        HomeGuard = UnitType.HomeGuard,
+        Hero = UnitType.Hero,
+        MazeBattle = UnitType.MazeBattle,
+    }
+}

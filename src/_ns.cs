@@ -1,0 +1,9 @@
+namespace Model.Battle
+{
+}
+namespace Model
+{
+}
+namespace Server_Common
+{
+}
