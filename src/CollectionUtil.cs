@@ -3,11 +3,13 @@ using ETModel;
 
 namespace ETHotfix
 {
-    /// <summary>
-    /// 收集相关的品质次序与种族判断
-    /// </summary>
     public class CollectionUtil : SingleComponent<CollectionUtil>
     {
+        /// <summary>
+        /// 可随机的单位元素属性（CommonConfig.UnitAttrs）
+        /// </summary>
+        public List<int> UnitAttrs => CommonConfig.UnitAttrs;
+
         /// <summary>
         /// 由低到高的全部品质
         /// </summary>
@@ -25,8 +27,8 @@ namespace ETHotfix
         public bool IsQualityGreater(int quality, int other) => quality.IsQualityGreater(other);
 
         /// <summary>
-        /// 暗影种族：半神与暗裔
+        /// 暗影种族
         /// </summary>
-        public bool IsDimmingRace(UnitRace race) => race == UnitRace.Demigod || race == UnitRace.Darkin;
+        public bool IsDimmingRace(UnitRace race) => race == UnitRace.SG || race == UnitRace.DF;
     }
 }

@@ -3,21 +3,27 @@ using ETModel;
 namespace ETHotfix
 {
     /// <summary>
-    /// 全局条件：按角色的 GlobalAttr 记录计算条件达成的倍数
+    /// 属性写入：按来源组把属性加到单位或队伍的属性组
     /// </summary>
     public class GlobalAttrHelper : SingleComponent<GlobalAttrHelper>
     {
         /// <summary>
-        /// 记录值每满 require 一倍，limit 大于 0 时不超过 limit
+        /// 数值属性（否则为百分比），没有定义的按数值
         /// </summary>
-        public int GetMultiply(Role role, GlobalAttrRequire attrRequire, int require, int limit)
+        public bool GetAttrIsInt(string key)
         {
-            if (attrRequire == GlobalAttrRequire.None || require <= 0)
-            {
-                return 0;
-            }
-            int times = role.GetRecord((int)TimelessType.GlobalAttr, (int)attrRequire) / require;
-            return limit > 0 && times > limit ? limit : times;
+            return AttrConfigCategory.Instance.GetConfig(key)?.IsValue ?? true;
+        }
+
+        public void Invoke(BattleData battleData, AttribCfg attrib)
+        {
+            string key = attrib.SubKey > 0 ? $"{attrib.KeyStr}#{attrib.SubKey}" : attrib.KeyStr;
+            battleData.Groups.Refresh(attrib.AttribType, key, attrib.Value);
+        }
+
+        public void Invoke(BattleData battleData, string key, Fix64 value, int source)
+        {
+            battleData.Groups.Refresh(source, key, value);
         }
     }
 }

@@ -107,7 +107,7 @@ namespace ETHotfix
         private static UnitEns NewUnit(this Role self, DContainer<UnitEns> container, UnitConfig config, int quality, int ensType)
         {
             long iid = IdGenerater.GenerateId();
-            UnitEns unit = (UnitEns)container.New(iid.UID(), new DData());
+            UnitEns unit = (UnitEns)container.New(iid.UID(), new DData("IID", iid));
             unit.UnitId = config.Id;
             unit.Quality = quality == 0 ? config.Quality : quality;
             unit.Level = 1;

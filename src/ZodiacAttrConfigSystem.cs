@@ -8,7 +8,7 @@ namespace ETHotfix
     public static class ZodiacAttrConfigSystem
     {
         /// <summary>
-        /// 该职业的图鉴分达到要求
+        /// 该职业的图鉴分达到 NeedScore
         /// </summary>
         public static bool CheckAttrTask(this ZodiacAttrConfig self, Player player, UnitJob job)
         {

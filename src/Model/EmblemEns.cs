@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ETHotfix;
 
 namespace ETModel
 {
@@ -24,5 +25,16 @@ namespace ETModel
         public List<long> Equipers { get => this.GetObject<List<long>>("ers"); set => this.Set("ers", value); }
 
         public bool IsEquip => this.Equiper > 0;
+
+        /// <summary>
+        /// 属性配置与加成（百分比）、技能冷却缩减
+        /// </summary>
+        public int ConfigId => this.m_Data.QueryInt("ConfigId");
+
+        public int Attr => this.m_Data.QueryInt("Attr");
+
+        public int CD => this.m_Data.QueryInt("CD");
+
+        public EmblemConfig GetConfig() => EmblemConfigCategory.Instance.Get(this.ConfigId);
     }
 }

@@ -5,6 +5,6 @@ namespace ETModel
     /// </summary>
     public enum EnumUnitType
     {
-        Hero = UnitType.Hero,
+        Hero = ETHotfix.UnitType.Hero,
     }
 }

@@ -5,6 +5,10 @@ namespace ETModel
     /// </summary>
     public class EquipEns : ItemEns
     {
+        public override long IID => this.Index.UID();
+
+        public override int ClassId { get => this.m_Data.QueryInt("ClassId"); set => this.Set("ClassId", value); }
+
         public int Level { get => this.m_Data.QueryInt("Level"); set => this.Set("Level", value); }
 
         public int Exp { get => this.m_Data.QueryInt("Exp"); set => this.Set("Exp", value); }

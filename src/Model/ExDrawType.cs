@@ -1,7 +1,7 @@
 namespace ETModel
 {
     /// <summary>
-    /// 抽卡的档次：SS/SSS/SSSS 英雄、暗影英雄；None 与 All 不限
+    /// 橙色英雄的细分召唤档位；None 只出普通英雄，All 不限
     /// </summary>
     public enum ExDrawType
     {

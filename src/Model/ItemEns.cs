@@ -1,13 +1,13 @@
 namespace ETModel
 {
     /// <summary>
-    /// 背包物品存档；键为实例 id 的 UID（可叠放的物品以配置 id 为实例 id）
+    /// 背包道具：同一道具叠放在一条里
     /// </summary>
     public class ItemEns : DEntity
     {
-        public long IID => this.Index.UID();
+        public virtual long IID { get => this.m_Data.QueryLong("iid"); set => this.Set("iid", value); }
 
-        public int ClassId { get => this.m_Data.QueryInt("ClassId"); set => this.Set("ClassId", value); }
+        public virtual int ClassId { get => this.m_Data.QueryInt("cid"); set => this.Set("cid", value); }
 
         public int Amount { get => this.m_Data.QueryInt("num"); set => this.Set("num", value); }
 

@@ -15,6 +15,10 @@ namespace ETModel
 
         public string Name => this.Role.Name;
 
+        public PlayerProfile Profile => this.Role.Profile;
+
+        public DrawInfo DrawInfo => this.Role.DrawInfo;
+
         #region 单位、队伍与养成（数据在 Role 上）
 
         public UnitContainer UnitContainer => this.Role.UnitContainer;

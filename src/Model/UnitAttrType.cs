@@ -1,10 +1,2 @@
-namespace ETModel
-{
-    /// <summary>
-    /// 单位元素属性
-    /// </summary>
-    public enum UnitAttrType
-    {
-        None = 0,
-    }
-}
+// 单位元素属性的另一个名字：UnitAttrType 即 ETHotfix.UnitAttr
+global using UnitAttrType = ETHotfix.UnitAttr;

@@ -5,7 +5,7 @@ namespace ETModel
     /// </summary>
     public class UnitEns : DEntity
     {
-        public long IID => this.Index.UID();
+        public long IID => this.m_Data.QueryLong("IID");
 
         public int UnitId { get => this.m_Data.QueryInt("UnitId"); set => this.Set("UnitId", value); }
 

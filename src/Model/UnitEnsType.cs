@@ -5,8 +5,8 @@ namespace ETModel
     /// </summary>
     public enum UnitEnsType
     {
-        HomeGuard = UnitType.HomeGuard,
-        Hero = UnitType.Hero,
-        MazeBattle = UnitType.MazeBattle,
+        HomeGuard = ETHotfix.UnitType.HomeGuard,
+        Hero = ETHotfix.UnitType.Hero,
+        MazeBattle = ETHotfix.UnitType.MazeBattle,
     }
 }

@@ -1,37 +1,58 @@
 using System.Collections.Generic;
 using System.Linq;
+using ETModel;
 
-namespace ETModel
+namespace ETHotfix
 {
     /// <summary>
-    /// 圣物升级：升到 Level 级消耗的道具；UnitId 为 0 的行适用于没有专门配置的英雄
+    /// 圣物：单位的圣物每级属性与行为树技能
     /// </summary>
     public class HolyItemConfig : IConfig
     {
         public int Id { get; set; }
+        public int UnitId;
+        public int Level;
+        public string[] Attrs = new string[0];
+        public int[] Values = new int[0];
+        public string Skill;
 
-        public int UnitId { get; set; }
-
-        public int Level { get; set; }
-
-        public int[] Items { get; set; } = new int[0];
-
-        public int[] Counts { get; set; } = new int[0];
+        /// <summary>
+        /// 升到该级消耗的道具
+        /// </summary>
+        public int[] Items = new int[0];
+        public int[] Counts = new int[0];
     }
 
     public class HolyItemConfigCategory : ConfigCategory<HolyItemConfigCategory, HolyItemConfig>
     {
-        private IEnumerable<HolyItemConfig> GetConfigs(int unitId)
+        private HolyItemConfig GetConfig(int unitId, int level)
         {
-            List<HolyItemConfig> configs = this.Values.Where(c => c.UnitId == unitId).ToList();
-            return configs.Count > 0 ? configs : this.Values.Where(c => c.UnitId == 0);
+            foreach (HolyItemConfig config in this.Values)
+            {
+                if (config.UnitId == unitId && config.Level == level)
+                {
+                    return config;
+                }
+            }
+            return null;
         }
 
-        public int GetHolyItemMaxLevelForUnit(int unitId) => this.GetConfigs(unitId).Select(c => c.Level).DefaultIfEmpty(0).Max();
+        public (string[], int[]) GetAllAttrForLevel(int unitId, int level)
+        {
+            HolyItemConfig config = this.GetConfig(unitId, level);
+            return config == null ? (null, null) : (config.Attrs, config.Values);
+        }
+
+        public string GetSkillForLevel(int unitId, int level)
+        {
+            return this.GetConfig(unitId, level)?.Skill;
+        }
+
+        public int GetHolyItemMaxLevelForUnit(int unitId) => this.Values.Where(c => c.UnitId == unitId).Select(c => c.Level).DefaultIfEmpty(0).Max();
 
         public (int[], int[]) GetUpgradeItemAndCountForLevel(int unitId, int level)
         {
-            HolyItemConfig config = this.GetConfigs(unitId).FirstOrDefault(c => c.Level == level);
+            HolyItemConfig config = this.GetConfig(unitId, level);
             return config == null ? (new int[0], new int[0]) : (config.Items, config.Counts);
         }
 
@@ -41,7 +62,7 @@ namespace ETModel
         public Dictionary<int, int> GetRollbackHolyReward(int level, int unitId)
         {
             Dictionary<int, int> reward = new Dictionary<int, int>();
-            foreach (HolyItemConfig config in this.GetConfigs(unitId).Where(c => c.Level <= level))
+            foreach (HolyItemConfig config in this.Values.Where(c => c.UnitId == unitId && c.Level <= level))
             {
                 for (int i = 0; i < config.Items.Length; i++)
                 {

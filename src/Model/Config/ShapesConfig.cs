@@ -1,28 +1,27 @@
 using System.Collections.Generic;
 using System.Linq;
+using ETModel;
 
-namespace ETModel
+namespace ETHotfix
 {
     /// <summary>
-    /// 城堡形态：由图纸道具 Item 获得，带一个城堡技能；属性为 AttrValue + 星数 × AttrGrow
+    /// 城堡外形
     /// </summary>
     public class ShapesConfig : IConfig
     {
         public int Id { get; set; }
+        public AtkType AtkType;
 
-        public int Item { get; set; }
-
-        public int Quality { get; set; }
-
-        public int Skill { get; set; }
-
-        public int MaxStar { get; set; }
-
-        public string Attr { get; set; }
-
-        public Fix64 AttrValue { get; set; }
-
-        public Fix64 AttrGrow { get; set; }
+        /// <summary>
+        /// 由图纸道具 Item 获得，带一个城堡技能；属性为 AttrValue + 星数 × AttrGrow
+        /// </summary>
+        public int Item;
+        public int Quality;
+        public int Skill;
+        public int MaxStar;
+        public string Attr;
+        public Fix64 AttrValue;
+        public Fix64 AttrGrow;
     }
 
     public class ShapesConfigCategory : ConfigCategory<ShapesConfigCategory, ShapesConfig>

@@ -1,3 +1,5 @@
+using ETHotfix;
+
 namespace ETModel
 {
     /// <summary>

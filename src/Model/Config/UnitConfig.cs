@@ -1,54 +1,90 @@
 using System.Collections.Generic;
 using System.Linq;
+using ETModel;
 
-namespace ETModel
+namespace ETHotfix
 {
+    /// <summary>
+    /// 单位配置：基础属性、类型、成长、技能与显示
+    /// </summary>
     public class UnitConfig : IConfig
     {
         public int Id { get; set; }
+        public string Name;
+        public UnitType UnitType;
+        public MonsterType MonsterType;
+        public UnitRace UnitRace;
+        public UnitJob UnitJob;
+        public UnitAttr UnitAttr;
+        public int Force;
+        public int UnitSite = 1;
+        public int AtkSite = 3;
+        public bool IsHero;
+        public bool IsClose;
+        public AtkType AtkType;
+        public int UnitAtkType;
+        public int UnitAI;
+        public int[] FloorAI = new int[0];
+        public int Quality;
 
-        public string Name { get; set; }
+        public int Hp;
+        public int Atn;
+        public int Int;
+        public int Def;
+        public int Res;
+        public Fix64 Speed;
+        public Fix64 AtkSpeed;
+        public int Crit;
+        public int Block;
+        public int BreakBlock;
+        public Fix64 AtkArea;
+        public Fix64 BodyWidth;
+        public int AtkCount;
+        public int AtkWave;
+        public Fix64 WaveTime;
+        public Fix64 SputArea;
+        public Fix64 SputDamage;
+        public Fix64 HitSputArea;
+        public Fix64 HitSputDamage;
+        public Fix64 HitValue;
+        public Fix64 DodgeValue;
+        public int Hatred;
+        public int HatredPvP;
+        public int Defy;
+        public int DefyPvP;
 
-        public UnitType UnitType { get; set; }
+        public int GrowConfig;
+        public int Child;
+        public int Num;
+        public int MaxNum;
+        public int[] Skills = new int[0];
+        public int[] Buffs = new int[0];
 
-        public UnitRace UnitRace { get; set; }
-
-        public UnitJob UnitJob { get; set; }
-
-        public UnitAttrType UnitAttr { get; set; }
-
-        /// <summary>
-        /// 初始品质
-        /// </summary>
-        public int Quality { get; set; }
+        public int[] RandomAttrs = new int[0];
+        public string ArrowPrefab;
+        public string[] ArrowPrefabs = new string[0];
+        public Fix64[] ArrowOffset;
+        public string Model;
+        public DData Other = new DData();
 
         /// <summary>
         /// 抽卡的档次（SS/SSS/SSSS 英雄）
         /// </summary>
-        public ExDrawType ExDrawType { get; set; }
-
-        public UnitForce Force { get; set; }
+        public ExDrawType ExDrawType;
 
         /// <summary>
         /// 限定英雄：不进普通召唤池
         /// </summary>
-        public bool IsLimitDraw { get; set; }
+        public bool IsLimitDraw;
 
-        public bool Disable { get; set; }
+        public bool Disable;
 
         /// <summary>
         /// 可委任给队伍的技能
         /// </summary>
-        public int AppointSkill { get; set; }
-
-        /// <summary>
-        /// 英雄：领袖（Charger）与守卫（Guard）
-        /// </summary>
-        public bool IsHero => this.UnitType == UnitType.Charger || this.UnitType == UnitType.Guard;
+        public int AppointSkill;
 
         public bool IsSSS() => this.ExDrawType == ExDrawType.SSS || this.ExDrawType == ExDrawType.SSSS;
-
-        public UnitForce GetUnitForce() => this.Force;
 
         public UnitQuality GetUnitQuality() => (UnitQuality)this.Quality;
 
@@ -63,10 +99,28 @@ namespace ETModel
                 case ExDrawType.All:
                     return true;
                 case ExDrawType.Dimming:
-                    return this.Force == UnitForce.Dimming;
+                    return this.GetUnitForce() == UnitForce.Dimming;
                 default:
                     return this.ExDrawType == type;
             }
+        }
+
+        public UnitForce GetUnitForce()
+        {
+            return (UnitForce)this.Force;
+        }
+
+        /// <summary>
+        /// 免疫该元素属性的技能（Other.Immunity{属性}）
+        /// </summary>
+        public int GetImmunityId(UnitAttr attr)
+        {
+            return this.Other.QueryInt($"Immunity{(int)attr}");
+        }
+
+        public Fix64 GetValue(string key)
+        {
+            return ConfigValue.Get(this, key);
         }
     }
 

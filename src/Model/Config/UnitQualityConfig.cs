@@ -1,27 +1,42 @@
 using System.Linq;
+using ETModel;
 
-namespace ETModel
+namespace ETHotfix
 {
     /// <summary>
-    /// 英雄可达的品质与各品质的等级上限；UnitId 为 0 的行适用于没有专门配置的英雄
+    /// 单位品质档：单位可达的品质
     /// </summary>
     public class UnitQualityConfig : IConfig
     {
         public int Id { get; set; }
+        public int UnitId;
+        public int Quality;
+        public Fix64 Factor;
 
-        public int UnitId { get; set; }
-
-        public int Quality { get; set; }
-
-        public int MaxLevel { get; set; }
+        /// <summary>
+        /// 该品质的等级上限
+        /// </summary>
+        public int MaxLevel;
     }
 
     public class UnitQualityConfigCategory : ConfigCategory<UnitQualityConfigCategory, UnitQualityConfig>
     {
-        private UnitQualityConfig[] GetConfigs(int unitId)
+        public int GetMaxQuality(int unitId)
         {
-            UnitQualityConfig[] configs = this.Values.Where(c => c.UnitId == unitId).ToArray();
-            return configs.Length > 0 ? configs : this.Values.Where(c => c.UnitId == 0).ToArray();
+            int max = UnitConfigCategory.Instance.Get(unitId)?.Quality ?? 0;
+            foreach (UnitQualityConfig config in this.Values)
+            {
+                if (config.UnitId == unitId && config.Quality > max)
+                {
+                    max = config.Quality;
+                }
+            }
+            return max;
+        }
+
+        public bool GetIsMaxQuality(int unitId, int quality)
+        {
+            return quality >= this.GetMaxQuality(unitId);
         }
 
         /// <summary>
@@ -29,7 +44,7 @@ namespace ETModel
         /// </summary>
         public int GetFixQuality(int unitId, int quality)
         {
-            UnitQualityConfig[] configs = this.GetConfigs(unitId).OrderBy(c => QualityExtension.GetQualityNo(c.Quality)).ToArray();
+            UnitQualityConfig[] configs = this.Values.Where(c => c.UnitId == unitId).OrderBy(c => QualityExtension.GetQualityNo(c.Quality)).ToArray();
             return configs.FirstOrDefault(c => c.Quality.IsQualityGreaterOrEqual(quality))?.Quality ?? configs.LastOrDefault()?.Quality ?? quality;
         }
 
@@ -38,7 +53,7 @@ namespace ETModel
         /// </summary>
         public int GetFixLevel(int unitId, int quality, int level)
         {
-            UnitQualityConfig config = this.GetConfigs(unitId).FirstOrDefault(c => c.Quality == quality);
+            UnitQualityConfig config = this.Values.FirstOrDefault(c => c.UnitId == unitId && c.Quality == quality);
             return config == null ? level : System.Math.Min(level, config.MaxLevel);
         }
     }

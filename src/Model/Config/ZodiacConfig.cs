@@ -1,22 +1,23 @@
 using System.Collections.Generic;
 using System.Linq;
+using ETModel;
 
-namespace ETModel
+namespace ETHotfix
 {
     /// <summary>
-    /// 星座的一颗星：所属职业、种类、最高等级与等级组（ZodiacAttrConfig.Group）
+    /// 星宿
     /// </summary>
     public class ZodiacConfig : IConfig
     {
         public int Id { get; set; }
+        public int Group;
 
-        public UnitJob Job { get; set; }
-
-        public ZodiacType Type { get; set; }
-
-        public int MaxLv { get; set; }
-
-        public int Group { get; set; }
+        /// <summary>
+        /// 所属职业、种类与最高等级
+        /// </summary>
+        public UnitJob Job;
+        public ZodiacType Type;
+        public int MaxLv;
     }
 
     public class ZodiacConfigCategory : ConfigCategory<ZodiacConfigCategory, ZodiacConfig>

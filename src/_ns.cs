@@ -1,9 +1,0 @@
-namespace Model.Battle
-{
-}
-namespace Model
-{
-}
-namespace Server_Common
-{
-}
