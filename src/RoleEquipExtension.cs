@@ -17,6 +17,13 @@ namespace ETHotfix
         /// </summary>
         public static HeroEquipEns GetHeroEquip(this Role self, long iid) => self.HeroEquips.Get(iid);
 
+        /// <summary>
+        /// 背包里的道具或装备
+        /// </summary>
+        public static ItemEns GetItemOrEquip(this Role self, long iid) => self.GetItem(iid) ?? self.GetEquip(iid);
+
+        public static int GetItemOrEquipNumByIID(this Role self, long iid) => self.GetItemOrEquip(iid)?.Amount ?? 0;
+
         public static HolyItemEns GetHolyItem(this Role self, string unitId) => self.HolyItems.Get(unitId);
 
         /// <summary>
@@ -37,11 +44,6 @@ namespace ETHotfix
             equip.Lock = isLock;
             self.LogEquip(equip, equip.Amount, 1, "入包", LogActionType.Increase);
             return equip;
-        }
-
-        public static void LogEquip(this Role self, EquipEns equip, int totalCount, int count, string logFrom, LogActionType action)
-        {
-            Log.Info($"[{logFrom}] {self.Guid} 装备 {equip.ClassId} {action} {count}，余 {totalCount}");
         }
 
         public static void SetHolyItemLevel(this DContainer<HolyItemEns> self, int unitId, int level)

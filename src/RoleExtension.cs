@@ -28,6 +28,16 @@ namespace ETHotfix
             return GetBox(CurrencyType.Dust, count * ResourceBoxConfigCategory.Instance.GetConfig(player.Level)?.Dust ?? 0);
         }
 
+        /// <summary>
+        /// 英雄背包容量：基础容量加上 HeroBagLimit 属性加成
+        /// </summary>
+        public static int GetHeroBagLimit(this Role self)
+        {
+            return CommonConfig.HeroBagLimit + self.ProfitData.GetIntAttr("HeroBagLimit");
+        }
+
+        public static int GetHeroBagLimit(Player player) => player.Role.GetHeroBagLimit();
+
         private static RewardInfos GetBox(CurrencyType item, int amount)
         {
             RewardInfos rewardInfos = new RewardInfos();

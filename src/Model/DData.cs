@@ -82,6 +82,8 @@ namespace ETModel
             return result;
         }
 
+        public Fix64 PlusFix64(string key, Fix64 value) => this.AddFix64(key, value);
+
         public Fix64 AddFix64(string key, Fix64 value)
         {
             Fix64 result = this.QueryFix64(key) + value;

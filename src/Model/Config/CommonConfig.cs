@@ -75,6 +75,21 @@ namespace ETHotfix
 
         public static List<int> SummonExtAttrs = new List<int>();
 
+        /// <summary>
+        /// 收藏值达到各门槛时各开放一个收藏品技能槽
+        /// </summary>
+        public static int[] CollectionSlots = new int[0];
+
+        /// <summary>
+        /// 通关数达到各门槛时各开放一个援军槽
+        /// </summary>
+        public static int[] ReinforementLevel = new int[0];
+
+        /// <summary>
+        /// 英雄背包的基础容量
+        /// </summary>
+        public static int HeroBagLimit;
+
         static CommonConfig()
         {
             Reload();
