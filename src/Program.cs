@@ -40,6 +40,7 @@ namespace ETHotfix
             scene.AddComponent<CastleHelper>();
             scene.AddComponent<ThroneHelper>();
             scene.AddComponent<CollectionUtil>();
+            scene.AddComponent<SlotHelper>();
             scene.AddComponent<BattleValueComponent>();
             scene.AddComponent<BehaviourComponent>();
             scene.AddComponent<MapComponent>();
