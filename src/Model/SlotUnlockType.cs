@@ -1,12 +1,12 @@
 namespace ETModel
 {
     /// <summary>
-    /// 上阵槽位的解锁方式：城堡等级、功能解锁、前一槽位解锁
+    /// 槽位解锁方式：功能解锁、堡垒等级、前一槽位已解锁
     /// </summary>
-    public enum SlotUnlockType
+    public static class SlotUnlockType
     {
-        Level = 0,
-        Unlock = 1,
-        Front = 2,
+        public const int Unlock = 1;
+        public const int Level = 2;
+        public const int Front = 3;
     }
 }

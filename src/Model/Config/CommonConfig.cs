@@ -76,14 +76,64 @@ namespace ETHotfix
         public static List<int> SummonExtAttrs = new List<int>();
 
         /// <summary>
+        /// 新角色的头像
+        /// </summary>
+        public static int RoleInitIcon;
+
+        /// <summary>
+        /// 新角色的初始物品：物品 id 与数量成对
+        /// </summary>
+        public static int[] RoleInitItems = new int[0];
+
+        /// <summary>
+        /// 新角色的初始单位
+        /// </summary>
+        public static int[] RoleInitUnits = new int[0];
+
+        /// <summary>
+        /// 开放势力塔的势力
+        /// </summary>
+        public static List<int> RaceTowerOpenRaces = new List<int>();
+
+        /// <summary>
+        /// 各势力塔开放的星期（周一为 1）：{势力: [星期]}
+        /// </summary>
+        public static Dictionary<int, List<int>> RaceTowerOpenDay = new Dictionary<int, List<int>>();
+
+        /// <summary>
+        /// 势力塔每天的挑战次数
+        /// </summary>
+        public static int RaceTowerBattleNum;
+
+        /// <summary>
+        /// 钻石大冒险开放的星期
+        /// </summary>
+        public static int[] DiamondAdventureStartDay = new int[0];
+
+        /// <summary>
+        /// 援军槽位按通关数开放的门槛
+        /// </summary>
+        public static int[] ReinforementLevel = new int[0];
+
+        /// <summary>
+        /// 探索挂机时间的基础上限（秒）
+        /// </summary>
+        public static int ExploreMaxTime;
+
+        /// <summary>
+        /// 花钻石立即完成：[每多少分钟, 花多少钻石]
+        /// </summary>
+        public static int[] QuickCompleteDiamond = { 1, 0 };
+
+        /// <summary>
+        /// 远野塔一章的满星
+        /// </summary>
+        public static int TohnoMaxStar;
+
+        /// <summary>
         /// 收藏值达到各门槛时各开放一个收藏品技能槽
         /// </summary>
         public static int[] CollectionSlots = new int[0];
-
-        /// <summary>
-        /// 通关数达到各门槛时各开放一个援军槽
-        /// </summary>
-        public static int[] ReinforementLevel = new int[0];
 
         /// <summary>
         /// 英雄背包的基础容量
