@@ -715,7 +715,7 @@ namespace ETHotfix
             Dictionary<int, int> stack = new Dictionary<int, int>();
             Dictionary<int, int> cost = new Dictionary<int, int>();
 
-            for (int i = ens.Level + 1; i < level; i++)
+            for (int i = ens.Level + 1; i <= level; i++)
             {
                 (int[] itemIds, int[] itemCounts) = HolyItemConfigCategory.Instance.GetUpgradeItemAndCountForLevel(unitId, i);
                 for (int j = 0; j < itemIds.Length; j++)

@@ -104,6 +104,14 @@ namespace ETHotfix
             return UnitSlotConfigCategory.Instance.Values.Count(c => self.IsSlotUnlock(c.Id));
         }
 
+        /// <summary>
+        /// 单位派去了秘境
+        /// </summary>
+        public static bool IsUnitAssign(this Role self, long iid)
+        {
+            return self.SecretMapAssignContainer.Values.Any(a => a.IID == iid);
+        }
+
         private static UnitEns NewUnit(this Role self, DContainer<UnitEns> container, UnitConfig config, int quality, int ensType)
         {
             long iid = IdGenerater.GenerateId();

@@ -14,5 +14,10 @@ namespace ETModel
         /// 主题活动进度：(Role, 主题类型, 增加的进度, 条件)
         /// </summary>
         public const string ThemeProg = "ThemeProg";
+
+        /// <summary>
+        /// 英雄升品：(Role, 单位配置 id, 新品质)
+        /// </summary>
+        public const string OnUnitQualityLevelUp = "OnUnitQualityLevelUp";
     }
 }

@@ -161,6 +161,8 @@ namespace ETModel
 
         public CollectionSteleInfo CollectionStele => this.Role.CollectionStele;
 
+        public HeroSpiritInfo HeroSpiritInfo => this.Role.HeroSpiritInfo;
+
         #endregion
     }
 }

@@ -402,6 +402,7 @@ namespace ETModel
         private ZodiacContainer m_Zodiac;
         private HeroSpiritContainer m_HeroSpiritContainer;
         private CollectionSteleInfo m_CollectionStele;
+        private HeroSpiritInfo m_HeroSpiritInfo;
 
         public UnitContainer UnitContainer => this.Ens(ref this.m_UnitContainer);
 
@@ -452,6 +453,8 @@ namespace ETModel
         public HeroSpiritContainer HeroSpiritContainer => this.Ens(ref this.m_HeroSpiritContainer);
 
         public CollectionSteleInfo CollectionStele => this.Ens(ref this.m_CollectionStele);
+
+        public HeroSpiritInfo HeroSpiritInfo => this.Ens(ref this.m_HeroSpiritInfo);
 
         /// <summary>
         /// 历史最高队伍战力

@@ -9,6 +9,13 @@ namespace ETHotfix
     {
         public int Id { get; set; }
         public int MainSkill;
+
+        /// <summary>
+        /// 开放家园守卫时就给的英雄
+        /// </summary>
+        public bool IsStar;
+
+        public int Unit => this.Id;
     }
 
     public class HomeGuardHeroConfigCategory : ConfigCategory<HomeGuardHeroConfigCategory, HomeGuardHeroConfig>

@@ -10,7 +10,12 @@ namespace ETModel
     {
         public int Id { get; set; }
 
-        public string Attr { get; set; }
+        public string Key { get; set; }
+
+        /// <summary>
+        /// 数值属性（否则为万分比）
+        /// </summary>
+        public bool IsValue { get; set; }
 
         public bool Explore { get; set; }
 
@@ -28,9 +33,9 @@ namespace ETModel
         protected override void EndInit()
         {
             this.m_ByAttr.Clear();
-            foreach (PlayerAttrConfig config in this.Values.Where(c => c.Attr != null))
+            foreach (PlayerAttrConfig config in this.Values.Where(c => c.Key != null))
             {
-                this.m_ByAttr[config.Attr] = config;
+                this.m_ByAttr[config.Key] = config;
             }
         }
     }

@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using ETHotfix;
+using ETModel;
+
+namespace Server.Tests
+{
+    public class ArmyJobTests
+    {
+        private static DData Run(string line)
+        {
+            ETTask<DData> task = Program.Execute(line);
+            while (!task.IsCompleted)
+            {
+                Game.EventSystem.Update();
+            }
+            return task.GetResult();
+        }
+
+        private static Player Login(string account)
+        {
+            Program.Start();
+            Run($"login {account}");
+            return Program.Current;
+        }
+
+        private static UnitEns AddHero(Player player, int unitId, int quality = 0)
+        {
+            player.AddUnit(unitId, "测试", 0, quality);
+            List<long> list = player.GetUnitList(unitId);
+            return player.GetUnit(list[list.Count - 1]);
+        }
+
+        [Fact]
+        public void AwakenBackRefundsEveryLevelForBackStones()
+        {
+            Player player = Login("army_awaken");
+            UnitEns hero = AddHero(player, 3001);
+            hero.Awaken = 2;
+            player.Role.GiveBonus(1263, 4, "测试");
+            long dust = player.GetItemNum(1239);
+
+            DData reply = Run($"cmd 2034 {{\"iid\":{hero.IID}}}");
+
+            Assert.True(reply.ContainsKey("bonus"));
+            Assert.Equal(0, hero.Awaken);
+            Assert.Equal(0, player.GetItemNum(1263));
+            Assert.Equal(dust + 300, player.GetItemNum(1239));
+            // 第 1 级要的英雄与它同品质，退本体；第 2 级要红色英雄，直接给一个红色的同名英雄
+            Assert.Equal(3, player.GetUnitList(3001).Count);
+
+            hero.Awaken = 1;
+            Assert.Equal("NotEnough_Diamond", Run($"cmd 2034 {{\"iid\":{hero.IID}}}").QueryString("msg"));
+            Assert.Equal(1, hero.Awaken);
+        }
+
+        [Fact]
+        public void RebirthRefundsLevelsAndUnequips()
+        {
+            Player player = Login("army_rebirth");
+            UnitEns hero = AddHero(player, 3001);
+            hero.Level = 4;
+            player.Role.AddBagEquip(5101, false);
+            EquipEns bagEquip = player.GetBagEquip(5101);
+            player.TakeOnEquip(hero, bagEquip);
+            Assert.NotEqual(0, hero.GetEquip(EquipType.Weapon));
+            Assert.Null(player.GetBagEquip(5101));
+            long gold = player.GetItemNum(1001);
+
+            Assert.Null(player.RebirthUnit(hero.IID, true, true));
+
+            Assert.Equal(1, hero.Level);
+            Assert.Equal(gold + 700, player.GetItemNum(1001));
+            Assert.Equal(0, hero.GetEquip(EquipType.Weapon));
+            Assert.Equal(1, player.GetBagEquip(5101).Amount);
+        }
+
+        [Fact]
+        public void QualityRollbackNeedsDiamondAndGivesCopiesBack()
+        {
+            Player player = Login("army_rollback");
+            UnitEns red = AddHero(player, 3001, (int)Quality.Red);
+            Assert.Equal("Data_Error", player.RollbackUnitQuality(red.IID));
+
+            UnitEns diamond = AddHero(player, 3001, (int)Quality.Diamond);
+            long dust = player.GetItemNum(1239);
+            Assert.Null(player.RollbackUnitQuality(diamond.IID));
+
+            Assert.Null(player.GetUnit(diamond.IID));
+            Assert.Equal(dust + 500, player.GetItemNum(1239));
+            Assert.Equal(3, player.GetUnitList(3001).FindAll(iid => player.GetUnit(iid).Quality == (int)Quality.Red).Count);
+        }
+
+        [Fact]
+        public void TeamsFollowUnitsAndExportSlots()
+        {
+            Player player = Login("army_team");
+            UnitEns a = AddHero(player, 3001);
+            UnitEns b = AddHero(player, 3002);
+            TeamEns team = player.GetTeam(TeamType.MainPVE);
+            team.UnitUp(101, a);
+            team.UnitUp(101, b);
+            team.UnitUp(201, a);
+            Assert.Equal(new Dictionary<long, int> { { b.IID, 101 }, { a.IID, 201 } }, team.IID2Slot);
+            TeamEns copy = player.Role.Teams.CopyFromPve(8, true);
+            Assert.Equal(1, copy.LinkTeam);
+
+            List<DData> slots = player.GetTeamDb(TeamType.GodFallA).QueryData("team").QueryDataList("SlotInfos");
+            Assert.Equal(new[] { 101, 201 }, slots.ConvertAll(s => s.QueryInt("Slot")));
+            Assert.Equal(3002, slots[0].QueryInt("UnitId"));
+
+            player.RemoveUnit(a.IID, "测试");
+            Assert.False(team.HasUnit(a.IID));
+        }
+
+        [Fact]
+        public void PartsStackByQualityAndHeroesDoNot()
+        {
+            Player player = Login("army_parts");
+            long first = player.AddPart(3101, "测试", 0, 2);
+            Assert.Equal(first, player.AddPart(3101, "测试", 0, 3));
+            Assert.Equal(5, player.GetUnit(first).Num);
+            Assert.NotEqual(first, player.AddPart(3101, "测试", (int)Quality.Orange, 1));
+
+            player.Role.AddUnit(3001, 2, "测试");
+            Assert.Equal(2, player.GetUnitList(3001).Count);
+            Assert.True(player.HasRecord((int)TimelessType.GainedUnitKey, 3001));
+        }
+
+        [Fact]
+        public void CollectionsActivateThenStarUpIntoProfit()
+        {
+            Player player = Login("army_collect");
+            player.SetUnlock(7, true);
+            Assert.True(player.Role.AddCollection(701, 1, "测试", 0));
+            Assert.Equal(0.1, player.GetProfit("GoldGain").flt_value, 3);
+            player.Role.AddCollection(701, 5, "测试", 0);
+            Assert.Equal(3, player.Collections.Get(701).Star);
+            Assert.Equal(0.25, player.GetProfit("GoldGain").flt_value, 3);
+            Assert.Equal(50, player.Profile.CollectValue);
+
+            player.Role.AddCollection(702, 1, "测试", 0);
+            Assert.Equal(1, player.Profile.GetCollectionGroupLevel(1));
+        }
+
+        [Fact]
+        public void HolyItemUpgradeChargesEachLevelAndRollbackRefunds()
+        {
+            Player player = Login("army_holy");
+            player.Role.HolyItems.SetHolyItemLevel(3001, 0);
+            player.Role.GiveBonus(1239, 35, "测试");
+            long dust = player.GetItemNum(1239);
+
+            Assert.Equal((false, "HolyItem_UpgradeItem_Deficiency"), player.HolyItemUpgrade(3001, 3));
+            Assert.Equal((true, (string)null), player.HolyItemUpgrade(3001, 2));
+            Assert.Equal(2, player.GetHolyItem(3001).Level);
+            Assert.Equal(dust - 30, player.GetItemNum(1239));
+
+            Assert.Null(player.RollbackHolyItem(3001));
+            Assert.Null(player.GetHolyItem(3001));
+            Assert.Equal(dust, player.GetItemNum(1239));
+        }
+    }
+}
