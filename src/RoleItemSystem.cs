@@ -62,7 +62,7 @@ namespace ETHotfix
             {
                 return;
             }
-            ItemEns item = self.Items.Get(classId) ?? (ItemEns)self.Items.New(classId.ToString(), new DData("iid", IdGenerater.GenerateId(), "cid", classId));
+            ItemEns item = self.Items.Get(classId) ?? (ItemEns)self.Items.New(classId.ToString(), new DData("IID", IdGenerater.GenerateId(), "ClassId", classId));
             item.Amount += amount;
             self.LogEquip(item, item.Amount, amount, logFrom, LogActionType.Increase);
         }

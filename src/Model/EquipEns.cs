@@ -7,7 +7,10 @@ namespace ETModel
     {
         public override long IID => this.Index.UID();
 
-        public override int ClassId { get => this.m_Data.QueryInt("ClassId"); set => this.Set("ClassId", value); }
+        /// <summary>
+        /// 叠放的数量存在 "num"（穿上身时 GetBagData 去掉它，回包时 HeroEquipEns.GetBagData 记为 1）
+        /// </summary>
+        public override int Amount { get => this.m_Data.QueryInt(DKey.num); set => this.Set(DKey.num, value); }
 
         public int Level { get => this.m_Data.QueryInt("Level"); set => this.Set("Level", value); }
 
