@@ -6,9 +6,10 @@ namespace Server.Tests
 {
     public class ArmyJobTests
     {
-        private static DData Run(string line)
+        private static DData Run(string line) => Run(Program.Execute(line));
+
+        private static DData Run(ETTask<DData> task)
         {
-            ETTask<DData> task = Program.Execute(line);
             while (!task.IsCompleted)
             {
                 Game.EventSystem.Update();
@@ -158,6 +159,30 @@ namespace Server.Tests
             Assert.Null(player.RollbackHolyItem(3001));
             Assert.Null(player.GetHolyItem(3001));
             Assert.Equal(dust, player.GetItemNum(1239));
+        }
+
+        [Fact]
+        public void EquipTakeOnComposeAndDecompose()
+        {
+            Player player = Login("army_equip");
+            UnitEns hero = AddHero(player, 3001);
+            player.Role.GiveBonus(5101, 4, "测试");
+            player.Role.GiveBonus(1001, 1000, "测试");
+
+            DData on = Run(EquipEnsExtension.CMD_EQUIP_TAKEON(player, new DData("uid", hero.IID, "eid", 5101L)));
+            Assert.Equal(new List<int> { 910001 }, on.Query<List<int>>("s"));
+            Assert.Equal(3, player.GetBagEquip(5101).Amount);
+            Assert.Equal("Unit_NoFound", Run(EquipEnsExtension.CMD_EQUIP_TAKEON(player, new DData("uid", 1L, "eid", 5101L))).QueryString("msg"));
+
+            Run(EquipEnsExtension.CMD_EQUIP_COMPOSE(player, new DData("item", 5102, "amount", 1)));
+            Assert.Null(player.GetBagEquip(5101));
+            Assert.Equal(1, player.GetBagEquip(5102).Amount);
+            Assert.Equal("NotEnough_Item", Run(EquipEnsExtension.CMD_EQUIP_COMPOSE(player, new DData("item", 5102, "amount", 1))).QueryString("msg"));
+
+            Run(EquipEnsExtension.CMD_EQUIP_TAKEOFF(player, new DData("uid", hero.IID, "eid", hero.GetEquip(EquipType.Weapon))));
+            Run(EquipEnsExtension.CMD_EQUIP_DECOMPOSE(player, new DData("iid", 5101L)));
+            Assert.Null(player.GetBagEquip(5101));
+            Assert.Equal(2, player.GetItemNum(1306));
         }
     }
 }
