@@ -144,5 +144,14 @@ namespace ETHotfix
             }
             return summon;
         }
+
+        /// <summary>
+        /// 单位有可委任给队伍的技能时返回 true，skill 为该技能
+        /// </summary>
+        public bool IsCanAppoint(UnitEns unit, ref int skill)
+        {
+            skill = UnitConfigCategory.Instance.Get(unit.UnitId)?.AppointSkill ?? 0;
+            return skill > 0;
+        }
     }
 }

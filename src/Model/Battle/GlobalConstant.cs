@@ -1,3 +1,7 @@
+using System;
+using System.Linq;
+using ETModel;
+
 namespace ETHotfix
 {
     public static class GlobalConstant
@@ -34,5 +38,25 @@ namespace ETHotfix
         /// 答题活动持续的天数
         /// </summary>
         public static readonly int QuestionDay = 7;
+
+        /// <summary>
+        /// 英雄的装备部位，按部位序号排列
+        /// </summary>
+        public static readonly EquipType[] EquipTypes = { EquipType.Weapon, EquipType.Helmet, EquipType.Armour, EquipType.Accessory };
+
+        /// <summary>
+        /// 共鸣取等级、装备与圣物的最强英雄数
+        /// </summary>
+        public const int ResonanceTopCount = 5;
+
+        /// <summary>
+        /// 共鸣突破前共享等级的上限
+        /// </summary>
+        public const int ResonanceLevelLimit = 240;
+
+        /// <summary>
+        /// 全部全局属性条件
+        /// </summary>
+        public static readonly GlobalAttrRequire[] AttrRequires = Enum.GetValues<GlobalAttrRequire>().Where(r => r != GlobalAttrRequire.None).ToArray();
     }
 }

@@ -1,7 +1,7 @@
 namespace ETHotfix
 {
     /// <summary>
-    /// 种族（1-7 为七个阵营）
+    /// 种族；SG、DF 为暗影种族，Common 为通用，Dimming 为暗影魂石的种族
     /// </summary>
     public enum UnitRace
     {
@@ -14,5 +14,9 @@ namespace ETHotfix
         Machinery = 6,
         OtherWorld = 7,
         Wall = 8,
+        SG = 9,
+        DF = 10,
+        Common = 11,
+        Dimming = 12,
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -66,6 +67,44 @@ namespace ETHotfix
         public string Model;
         public DData Other = new DData();
 
+        /// <summary>
+        /// 抽卡的档次（SS/SSS/SSSS 英雄）
+        /// </summary>
+        public ExDrawType ExDrawType;
+
+        /// <summary>
+        /// 限定英雄：不进普通召唤池
+        /// </summary>
+        public bool IsLimitDraw;
+
+        public bool Disable;
+
+        /// <summary>
+        /// 可委任给队伍的技能
+        /// </summary>
+        public int AppointSkill;
+
+        public bool IsSSS() => this.ExDrawType == ExDrawType.SSS || this.ExDrawType == ExDrawType.SSSS;
+
+        public UnitQuality GetUnitQuality() => (UnitQuality)this.Quality;
+
+        /// <summary>
+        /// 是否属于这一档抽卡（None 与 All 不限）
+        /// </summary>
+        public bool IsMatchExDrawType(ExDrawType type)
+        {
+            switch (type)
+            {
+                case ExDrawType.None:
+                case ExDrawType.All:
+                    return true;
+                case ExDrawType.Dimming:
+                    return this.GetUnitForce() == UnitForce.Dimming;
+                default:
+                    return this.ExDrawType == type;
+            }
+        }
+
         public UnitForce GetUnitForce()
         {
             return (UnitForce)this.Force;
@@ -87,5 +126,20 @@ namespace ETHotfix
 
     public class UnitConfigCategory : ConfigCategory<UnitConfigCategory, UnitConfig>
     {
+        public List<int> GetUnitList(UnitJob job)
+        {
+            return this.Values.Where(c => c.IsHero && c.UnitJob == job).Select(c => c.Id).ToList();
+        }
+
+        public List<int> GetUnitList(UnitRace race, Quality quality)
+        {
+            return this.Values.Where(c => c.UnitRace == race && c.Quality == (int)quality).Select(c => c.Id).ToList();
+        }
+
+        public int GetUnitQuality(int unitId) => this.Get(unitId)?.Quality ?? 0;
+
+        public UnitRace GetUnitRace(int unitId) => this.Get(unitId)?.UnitRace ?? UnitRace.None;
+
+        public bool IsUnitDisable(int unitId, Player player) => this.Get(unitId)?.Disable ?? true;
     }
 }

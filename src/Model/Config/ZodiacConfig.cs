@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -9,10 +11,17 @@ namespace ETHotfix
     {
         public int Id { get; set; }
         public int Group;
+
+        /// <summary>
+        /// 所属职业、种类与最高等级
+        /// </summary>
+        public UnitJob Job;
+        public ZodiacType Type;
+        public int MaxLv;
     }
 
     public class ZodiacConfigCategory : ConfigCategory<ZodiacConfigCategory, ZodiacConfig>
     {
-
+        public List<ZodiacConfig> GetJobAttrs(UnitJob job) => this.Values.Where(c => c.Job == job).ToList();
     }
 }

@@ -1,9 +1,0 @@
-namespace ETModel
-{
-    /// <summary>
-    /// 王座存档
-    /// </summary>
-    public class ThroneEns : DEntity
-    {
-    }
-}
