@@ -17,11 +17,11 @@ namespace ETHotfix
             {
                 for (int i = 0; i + 1 < CommonConfig.RoleInitItems.Length; i += 2)
                 {
-                    role.GiveBonus(CommonConfig.RoleInitItems[i], CommonConfig.RoleInitItems[i + 1], "创角", 0, 0);
+                    role.GiveBonus(CommonConfig.RoleInitItems[i], CommonConfig.RoleInitItems[i + 1], "创角", RoleBonusSystem.SilentMagic, 0);
                 }
                 foreach (int unitId in CommonConfig.RoleInitUnits)
                 {
-                    player.AddUnit(unitId, "创角");
+                    player.AddUnit(unitId, "创角", RoleBonusSystem.SilentMagic);
                 }
             }
             int today = DateMgr.Game.GetDayStartTime();
