@@ -44,6 +44,7 @@ namespace ETHotfix
             scene.AddComponent<BehaviourComponent>();
             scene.AddComponent<MapComponent>();
             scene.AddComponent<BattleServerComponent>();
+            scene.AddComponent<DebugComponent>();
             scene.AddComponent<ThinkingDataComponent>();
             scene.AddComponent<ItemHelper>();
             scene.AddComponent<GiftPackComponent>();

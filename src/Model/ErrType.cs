@@ -15,5 +15,13 @@ namespace ETModel
         {
             return data != null && data.QueryInt(ErrKey) == Success;
         }
+
+        /// <summary>
+        /// 错误回复的错误键（msg）
+        /// </summary>
+        public static string GetErrorDesc(this DData data)
+        {
+            return data?.QueryString(MsgKey);
+        }
     }
 }

@@ -37,5 +37,10 @@ namespace ETModel
         public int TimeZone = 8;
 
         public bool Trace;
+
+        /// <summary>
+        /// 开放 GM 功能（测试服）
+        /// </summary>
+        public bool OpenGM;
     }
 }

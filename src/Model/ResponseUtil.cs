@@ -21,5 +21,13 @@ namespace ETModel
         {
             return new DData(ErrType.ErrKey, ErrType.CommonError, ErrType.MsgKey, key);
         }
+
+        public static T CommonError<T>(string key) where T : DData, new()
+        {
+            T data = new T();
+            data.Set(ErrType.ErrKey, ErrType.CommonError);
+            data.Set(ErrType.MsgKey, key);
+            return data;
+        }
     }
 }
