@@ -1,0 +1,9 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 秘境节点
+    /// </summary>
+    public class SecretMapNodeEns : DEntity
+    {
+    }
+}
