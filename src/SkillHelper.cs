@@ -123,7 +123,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 在 position 召唤一个属于施放者队伍的单位，等级品质同施放者；有生存时间的到时阵亡
+        /// 在 position 召唤一个属于施放者队伍的单位，等级品质同施放者；有生存时间的到时阵亡；阵亡时从技能的召唤记录中去掉
         /// </summary>
         public SubUnit LoadSummonEx(SkillData skillData, int unitId, Fix3 position, long releaseID)
         {
@@ -137,6 +137,13 @@ namespace ETHotfix
             unitData.MasterSkill = skillData.SkillID;
             unitData.RealCamp = unitData.BattleCamp = master.UnitData.RealCamp;
             SubUnit summon = SubUnit.Create(team, unitData, position);
+            summon.OnDead += () =>
+            {
+                if (!skillData.IsDisposed)
+                {
+                    skillData.RefreshSummon();
+                }
+            };
             if (unitData.ExistLiveTime)
             {
                 long summonId = summon.Id;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ETHotfix;
 using ETModel;
 
@@ -62,39 +63,48 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void SkillImpactsFireInABattle()
+        public void EveryImpactFiresInAMixedBattleThatEnds()
         {
+            GlobalConstant.PrintBattleLog = true;
             BaseBattleField battle = Enter(Team((101, 1004, 5), (102, 1005, 5), (103, 1006, 5), (104, 1002, 5), (105, 1001, 5)),
                 Team((101, 1001, 8), (102, 1004, 8)));
-            SubUnit slime = battle.PlayerTeam.Units[1];
-            SubUnit archer = battle.PlayerTeam.Units[3];
-            bool stealth = false;
-            int summons = 0;
+            List<SubUnit> units = battle.PlayerTeam.Units;
+            SubUnit priest = units[2], archer = units[3], swordsman = units[4];
+            HashSet<string> seen = new HashSet<string>();
+            battle.MsgManager.Subscribe("UnitAliveState", new System.Action<long, bool>((id, alive) => seen.Add($"{battle.GetUnit(id, true).UnitId}alive{alive}")));
             for (int i = 0; i < 1500 && battle.InBattle; i++)
             {
+                List<SubUnit> buffed = battle.BattleUnit.Alives.FindAll(u => u.BuffComponent.Buffs.Any(b => b.SkillId == 100302));
                 Step(battle);
-                stealth |= !archer.IsDie && !archer.CanSelect;
                 foreach (SubUnit unit in battle.BattleUnit.Alives)
                 {
-                    summons += unit.UnitId == 1003 && unit.UnitData.MasterID != 0 ? 1 : 0;
+                    seen.Add($"master{unit.UnitData.MasterSkill}");
                 }
+                seen.Add(!archer.IsDie && !archer.CanSelect ? "stealth" : "");
+                seen.Add(archer.SkillComponent.MainSkill.IsRelease && !archer.SkillComponent.InSkill ? "unlockedWhileWaiting" : "");
+                seen.Add(swordsman.SkillComponent.MainSkill.IsRelease ? "swordsmanMain" : "");
+                seen.Add(priest.UnitData.Shield.TotalShield > 0 ? "stolenShield" : "");
+                seen.Add(buffed.Count > 0 ? "liveBuff" : "");
+                seen.Add(buffed.Exists(u => !u.IsDie && !u.BuffComponent.Buffs.Any(b => b.SkillId == 100302)) ? "buffRemoved" : "");
             }
+            GlobalConstant.PrintBattleLog = false;
 
-            Assert.True(slime.IsDie);
-            Assert.True(summons > 0);
-            Assert.True(stealth);
-            Assert.True(archer.Stat.Damage > 0);
+            Assert.True(battle.IsWin && battle.FrameTimer.FixedMSTime < battle.BattleTime * 1000);
+            Assert.Superset(new HashSet<string> { "master100402", "master100502", "1005aliveFalse", "1005aliveTrue", "stealth", "unlockedWhileWaiting", "swordsmanMain", "stolenShield", "liveBuff", "buffRemoved" }, seen);
+            Assert.Contains(battle.BattleInfo.Logs, l => l.Contains("减少CD"));
+            Assert.Contains(battle.BattleInfo.Logs, l => l.Contains("重置CD"));
+            Assert.True(priest.Stat.Cure > 0 && archer.Stat.Damage > 0 && swordsman.Stat.Damage > 0);
         }
 
         [Fact]
-        public void ShieldsAbsorbDamageAndANegativeUpdateReducesThem()
+        public void ShieldsAbsorbDamageAreStolenOnHitAndANegativeUpdateReducesThem()
         {
             BaseBattleField battle = Enter(Team((101, 1001, 1)), Team((101, 1001, 1)));
             SubUnit unit = battle.PlayerTeam.Units[0];
             SubUnit enemy = battle.GetCampTeams(BattleCamp.Enemy)[0].Units[0];
             int hp = unit.LifeComponent.CurHp;
             BuffData shield = SingleComponent<BuffHelper>.Instance.Shield;
-            shield.Id = battle.IDGenerater.Get();
+            long shieldId = shield.Id = battle.IDGenerater.Get();
             shield.Value = 100;
             SingleComponent<BuffHelper>.Instance.AddBuff(shield, unit, unit);
 
@@ -102,10 +112,18 @@ namespace Server.Tests
             Assert.Equal(hp, unit.LifeComponent.CurHp);
             Assert.Equal(40, unit.UnitData.Shield.TotalRemainShield);
 
-            unit.UnitData.Shield.UpdateShields(shield.Id, -30);
+            unit.UnitData.Shield.UpdateShields(shieldId, -30);
             Assert.Equal(70, unit.UnitData.Shield.TotalShield);
             Assert.Equal(40, unit.UnitData.Shield.TotalRemainShield);
-            unit.UnitData.Shield.UpdateShields(shield.Id, -500);
+
+            enemy.UnitData.Ability.AddAbility(AbilityTag.ShieldSteal, Fix64.New(0.5f));
+            unit.Damage(enemy, 10, 0);
+            Assert.Equal(15, unit.UnitData.Shield.TotalRemainShield);
+            Assert.Equal(15, enemy.UnitData.Shield.TotalRemainShield);
+            unit.Damage(enemy, 5, 0);
+            Assert.Equal(10, unit.UnitData.Shield.TotalRemainShield);
+            Assert.Equal(15, enemy.UnitData.Shield.TotalRemainShield);
+            unit.UnitData.Shield.UpdateShields(shieldId, -500);
             Assert.Equal(0, unit.UnitData.Shield.TotalShield);
 
             unit.Damage(enemy, 60, 0);

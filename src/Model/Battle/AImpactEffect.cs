@@ -36,7 +36,7 @@ namespace ETHotfix
             }
             for (int i = 0; i < targets.Length; i++)
             {
-                if (!await this.Execute(battleField, releaseID, battleField.GetUnit(targets[i])))
+                if (!await this.Execute(battleField, releaseID, battleField.GetUnit(targets[i], true)))
                 {
                     return false;
                 }

@@ -5,7 +5,7 @@ namespace ETHotfix
 {
     /// <summary>
     /// 按选择器类型选目标：Target 施放距离内最近的 AtkCount 个敌人，Self 自身，AllEnemy/AllFriend 全部敌/友，
-    /// DeadFriend 阵亡的友军，Summon 本技能的召唤物
+    /// DeadFriend 阵亡的友军（不含召唤物），Summon 本技能的召唤物
     /// </summary>
     public class SkillSelector : ASelector
     {
@@ -39,7 +39,7 @@ namespace ETHotfix
                 case SelectorType.DeadFriend:
                     foreach (SubUnit other in battleField.BattleUnit.Dies)
                     {
-                        if (other.UnitData.RealCamp == unit.UnitData.RealCamp && !other.InRelive)
+                        if (other.UnitData.RealCamp == unit.UnitData.RealCamp && !other.InRelive && !other.IsSummon)
                         {
                             units.Add(other);
                         }
