@@ -1,7 +1,7 @@
 namespace ETHotfix
 {
     /// <summary>
-    /// 单位类型
+    /// 单位类型（配置的 UnitType）；也是单位存档的类型 UnitEns.Type：普通英雄为 Hero，特殊单位为 HomeGuard、MazeBattle 等
     /// </summary>
     public enum UnitType
     {
@@ -12,10 +12,14 @@ namespace ETHotfix
         Armor = 4,
         Amplifier = 5,
         Guard = 6,
-        Charger = 7,
+        HomeGuard = 7,
         Single = 8,
         Monster = 9,
         Summon = 10,
         Hero = 11,
+        MazeBattle = 12,
+        Charger = 13,
+        Reinforcements = 14,
+        Flag = 15,
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -13,6 +14,13 @@ namespace ETHotfix
         public int Need2;
         public int Skill1;
         public int Skill2;
+
+        /// <summary>
+        /// 组内的装备
+        /// </summary>
+        public int[] Items = new int[0];
+
+        public List<int> GetItems() => this.Items.ToList();
     }
 
     public class EquipGroupSkillConfigCategory : ConfigCategory<EquipGroupSkillConfigCategory, EquipGroupSkillConfig>
@@ -26,6 +34,19 @@ namespace ETHotfix
             }
             return groups;
         }
+
+        /// <summary>
+        /// 穿着的英雄装备（实例 id）按套装组计件
+        /// </summary>
+        public Dictionary<int, int> GetEquipGroupSkills(Player player, List<long> equipIIDs)
+        {
+            return this.GetEquipGroupSkills(equipIIDs.Select(iid => player.Role.HeroEquips.Get(iid)).Where(e => e != null).ToList());
+        }
+
+        /// <summary>
+        /// 装备所属的套装组，没有为 0
+        /// </summary>
+        public int GetGroup(int classId) => this.Values.FirstOrDefault(c => c.Items.Contains(classId))?.Id ?? 0;
 
         public Dictionary<int, int> GetEquipGroupSkills(List<DData> equips)
         {

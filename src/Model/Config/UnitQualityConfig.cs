@@ -1,3 +1,4 @@
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -11,6 +12,11 @@ namespace ETHotfix
         public int UnitId;
         public int Quality;
         public Fix64 Factor;
+
+        /// <summary>
+        /// 该品质的等级上限
+        /// </summary>
+        public int MaxLevel;
     }
 
     public class UnitQualityConfigCategory : ConfigCategory<UnitQualityConfigCategory, UnitQualityConfig>
@@ -31,6 +37,24 @@ namespace ETHotfix
         public bool GetIsMaxQuality(int unitId, int quality)
         {
             return quality >= this.GetMaxQuality(unitId);
+        }
+
+        /// <summary>
+        /// 英雄可达的品质中不低于 quality 的最低一档（都低于时为最高一档）
+        /// </summary>
+        public int GetFixQuality(int unitId, int quality)
+        {
+            UnitQualityConfig[] configs = this.Values.Where(c => c.UnitId == unitId).OrderBy(c => QualityExtension.GetQualityNo(c.Quality)).ToArray();
+            return configs.FirstOrDefault(c => c.Quality.IsQualityGreaterOrEqual(quality))?.Quality ?? configs.LastOrDefault()?.Quality ?? quality;
+        }
+
+        /// <summary>
+        /// 该品质的等级上限，不超过 level
+        /// </summary>
+        public int GetFixLevel(int unitId, int quality, int level)
+        {
+            UnitQualityConfig config = this.Values.FirstOrDefault(c => c.UnitId == unitId && c.Quality == quality);
+            return config == null ? level : System.Math.Min(level, config.MaxLevel);
         }
     }
 }

@@ -12,6 +12,11 @@ namespace ETHotfix
         public int Level;
         public string Skill;
         public int Cond;
+
+        /// <summary>
+        /// 技能星升到该级要的职业图鉴分
+        /// </summary>
+        public int NeedScore;
     }
 
     public class ZodiacAttrConfigCategory : ConfigCategory<ZodiacAttrConfigCategory, ZodiacAttrConfig>
