@@ -31,5 +31,21 @@ namespace ETModel
             }
             return images;
         }
+
+        /// <summary>
+        /// 某类形象道具的最大 Id
+        /// </summary>
+        public int GetMaxId(int type)
+        {
+            int max = 0;
+            foreach (FigureItemConfig config in this.Values)
+            {
+                if (config.Type == type && config.Id > max)
+                {
+                    max = config.Id;
+                }
+            }
+            return max;
+        }
     }
 }
