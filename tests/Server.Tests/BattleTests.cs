@@ -74,7 +74,7 @@ namespace Server.Tests
             battle.MsgManager.Subscribe("UnitAliveState", new System.Action<long, bool>((id, alive) => seen.Add($"{battle.GetUnit(id, true).UnitId}alive{alive}")));
             for (int i = 0; i < 1500 && battle.InBattle; i++)
             {
-                List<SubUnit> buffed = battle.BattleUnit.Alives.FindAll(u => u.BuffComponent.Buffs.Any(b => b.SkillId == 100302));
+                List<(SubUnit unit, long source)> buffs = battle.BattleUnit.Alives.SelectMany(u => u.BuffComponent.Buffs.Where(b => b.SkillId == 100302).Select(b => (u, b.SourceId))).ToList();
                 Step(battle);
                 foreach (SubUnit unit in battle.BattleUnit.Alives)
                 {
@@ -84,13 +84,13 @@ namespace Server.Tests
                 seen.Add(archer.SkillComponent.MainSkill.IsRelease && !archer.SkillComponent.InSkill ? "unlockedWhileWaiting" : "");
                 seen.Add(swordsman.SkillComponent.MainSkill.IsRelease ? "swordsmanMain" : "");
                 seen.Add(priest.UnitData.Shield.TotalShield > 0 ? "stolenShield" : "");
-                seen.Add(buffed.Count > 0 ? "liveBuff" : "");
-                seen.Add(buffed.Exists(u => !u.IsDie && !u.BuffComponent.Buffs.Any(b => b.SkillId == 100302)) ? "buffRemoved" : "");
+                seen.Add(buffs.Count > 0 ? "liveBuff" : "");
+                seen.Add(buffs.Exists(p => !p.unit.IsDie && battle.GetUnit(p.source) != null && !p.unit.BuffComponent.Buffs.Any(b => b.SourceId == p.source)) ? "buffRemovedWhileItsSourceLives" : "");
             }
             GlobalConstant.PrintBattleLog = false;
 
             Assert.True(battle.IsWin && battle.FrameTimer.FixedMSTime < battle.BattleTime * 1000);
-            Assert.Superset(new HashSet<string> { "master100402", "master100502", "1005aliveFalse", "1005aliveTrue", "stealth", "unlockedWhileWaiting", "swordsmanMain", "stolenShield", "liveBuff", "buffRemoved" }, seen);
+            Assert.Superset(new HashSet<string> { "master100402", "master100502", "1005aliveFalse", "1005aliveTrue", "stealth", "unlockedWhileWaiting", "swordsmanMain", "stolenShield", "liveBuff", "buffRemovedWhileItsSourceLives" }, seen);
             Assert.Contains(battle.BattleInfo.Logs, l => l.Contains("减少CD"));
             Assert.Contains(battle.BattleInfo.Logs, l => l.Contains("重置CD"));
             Assert.True(priest.Stat.Cure > 0 && archer.Stat.Damage > 0 && swordsman.Stat.Damage > 0);
