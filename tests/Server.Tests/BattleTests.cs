@@ -70,6 +70,10 @@ namespace Server.Tests
                 Team((101, 1001, 8), (102, 1004, 8)));
             List<SubUnit> units = battle.PlayerTeam.Units;
             SubUnit priest = units[2], archer = units[3], swordsman = units[4];
+            // Each mark is left by an impact: Summon and Split (summons of 100402/100502), Relive (the split slime alive again),
+            // Stealth, UnlockSkill then WaitLast, ShootTarget (its waits keep the release open), StealShield, SummonLiveBuff,
+            // RemoveSkillBuff; ReduceCd and ResetCd write their change to the battle log; Scene, ShakeCamera, ShootArea, RealSelect
+            // and Shoot run in the same chains
             HashSet<string> seen = new HashSet<string>();
             battle.MsgManager.Subscribe("UnitAliveState", new System.Action<long, bool>((id, alive) => seen.Add($"{battle.GetUnit(id, true).UnitId}alive{alive}")));
             for (int i = 0; i < 1500 && battle.InBattle; i++)
@@ -97,7 +101,7 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void ShieldsAbsorbDamageAreStolenOnHitAndANegativeUpdateReducesThem()
+        public void ShieldsAbsorbDamageGetStolenOnHitAndShrinkOnANegativeUpdate()
         {
             BaseBattleField battle = Enter(Team((101, 1001, 1)), Team((101, 1001, 1)));
             SubUnit unit = battle.PlayerTeam.Units[0];
