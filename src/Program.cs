@@ -64,6 +64,7 @@ namespace ETHotfix
             scene.AddComponent<MailComponent>();
             scene.AddComponent<FriendComponent>();
             scene.AddComponent<PushNotificationComponent>();
+            scene.AddComponent<ThemeComponent>();
             scene.AddComponent<AreaPlayServiceComponent>();
             scene.AddComponent<PlayServiceComponent>();
             ChainTimer.Create("Hourly").SetTime(DateMgr.Game.GetDayStartTime(), 0).SetInterval(1, TimeUnitType.Hour).ConfigSkipNode(true).AddNode(0, 0)

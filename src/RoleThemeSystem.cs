@@ -3,7 +3,7 @@ using ETModel;
 namespace ETHotfix
 {
     /// <summary>
-    /// 角色参加的主题活动的入口：查找主题，把进度交给主题系统（ThemeProg 事件）
+    /// 角色参加的主题活动的入口：查找主题，把进度交给主题系统的任务接收者
     /// </summary>
     public static class RoleThemeSystem
     {
@@ -12,16 +12,29 @@ namespace ETHotfix
             return self.Themes.Get(id);
         }
 
+        public static T GetTheme<T>(this Role self, int id) where T : Theme
+        {
+            return self.Themes.Get(id) as T;
+        }
+
+        /// <summary>
+        /// 角色参加的某类（ThemesConfig.ThemeId）活动中的第一个
+        /// </summary>
         public static Theme GetThemeByType(this Role self, int type)
         {
             foreach (Theme theme in self.Themes.Values)
             {
-                if (theme.Type == type)
+                if (theme.GetConfig()?.ThemeId == type)
                 {
                     return theme;
                 }
             }
             return null;
+        }
+
+        public static void RemoveTheme(this Role self, Theme theme)
+        {
+            self.Themes.Remove(theme.Index);
         }
 
         public static void AddThemeProg(this Role self, int type, int value = 1, int cond = 0)

@@ -9,5 +9,10 @@ namespace ETModel
         {
             return bit >= 0 && bit < 64 && (value >> bit & 1) != 0;
         }
+
+        public static void SetBit(ref int value, int bit, bool on)
+        {
+            value = on ? value | 1 << bit : value & ~(1 << bit);
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace ETModel
     {
         private readonly Dictionary<string, DEntity> m_Entries = new Dictionary<string, DEntity>();
 
-        protected abstract DEntity CreateEntry();
+        protected abstract DEntity CreateEntry(string index, DData data);
 
         public int Count => this.m_Entries.Count;
 
@@ -28,7 +28,11 @@ namespace ETModel
 
         public DEntity New(string index, DData data)
         {
-            DEntity entry = this.CreateEntry();
+            DEntity entry = this.CreateEntry(index, data);
+            if (entry == null)
+            {
+                return null;
+            }
             entry.Index = index;
             entry.Domain = this.Domain;
             entry.Import(data ?? new DData());
@@ -77,7 +81,7 @@ namespace ETModel
     /// </summary>
     public class DContainer<T> : DContainer where T : DEntity, new()
     {
-        protected override DEntity CreateEntry() => new T();
+        protected override DEntity CreateEntry(string index, DData data) => new T();
 
         public new IEnumerable<T> Values => base.Values.Cast<T>();
 

@@ -163,9 +163,9 @@ namespace ETModel
 
         public DContainer<Activity> Activities => this.m_Activities ??= new DContainer<Activity> { Domain = this };
 
-        private DContainer<Theme> m_Themes;
+        private ThemeContainer m_Themes;
 
-        public DContainer<Theme> Themes => this.m_Themes ??= new DContainer<Theme> { Domain = this };
+        public ThemeContainer Themes => this.m_Themes ??= new ThemeContainer { Domain = this };
 
         private DContainer<ShopEns> m_Shops;
 

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace ETModel
+{
+    /// <summary>
+    /// 主题活动的任务：任务类型 Type（AddThemeProg 的类型）累计到 Cond 完成，Arg 大于 0 时只计参数不低于它的进度；
+    /// Items 为奖励（id, 数量成对），IsFree 的任务不参与一键领取
+    /// </summary>
+    public class ThemeTaskConfig : IConfig
+    {
+        public int Id { get; set; }
+
+        public int Group { get; set; }
+
+        public int Type { get; set; }
+
+        public int Arg { get; set; }
+
+        public int Cond { get; set; }
+
+        public bool IsFree { get; set; }
+
+        public int[] Items { get; set; }
+
+        public List<BonusInfo> GetBonusInfos()
+        {
+            List<BonusInfo> infos = new List<BonusInfo>();
+            for (int i = 0; this.Items != null && i + 1 < this.Items.Length; i += 2)
+            {
+                infos.Add(BonusInfo.Build(this.Items[i], this.Items[i + 1]));
+            }
+            return infos;
+        }
+    }
+
+    /// <summary>
+    /// 一张主题活动任务表（config/{表名}.json），按表名缓存
+    /// </summary>
+    public class ThemeTaskConfigCategory : ACategory<ThemeTaskConfig>
+    {
+        private static readonly Dictionary<string, ThemeTaskConfigCategory> s_Categories = new Dictionary<string, ThemeTaskConfigCategory>();
+
+        public static ThemeTaskConfigCategory Load(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return null;
+            }
+            if (!s_Categories.TryGetValue(name, out ThemeTaskConfigCategory category))
+            {
+                category = new ThemeTaskConfigCategory();
+                category.Load(ConfigHelper.ExistText(name)
+                    ? JsonConvert.DeserializeObject<List<ThemeTaskConfig>>(ConfigHelper.GetText(name), DData.Settings)
+                    : new List<ThemeTaskConfig>());
+                s_Categories[name] = category;
+            }
+            return category;
+        }
+
+        public Dictionary<int, ThemeTaskConfig> GetTasks() => this.m_Configs;
+
+        public List<ThemeTaskConfig> GetTasks(int group) => this.Values.Where(c => c.Group == group).ToList();
+    }
+}
