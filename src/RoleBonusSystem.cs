@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -113,6 +114,14 @@ namespace ETHotfix
             }
         }
 
+        public static void GiveBonus(this Role self, BonusInfo info, string logFrom, int magicType = 0)
+        {
+            if (info != null)
+            {
+                self.GiveBonus(info.ClassId, info.Amount, logFrom, magicType);
+            }
+        }
+
         public static void GiveBonus(this Role self, RewardInfo reward, string logFrom, int magicType = 0)
         {
             self.GiveBonus(reward.ClassId, reward.Amount, logFrom, magicType);
@@ -138,6 +147,29 @@ namespace ETHotfix
                 return;
             }
             self.GiveBonus(piece, SingleComponent<ItemHelper>.Instance.GetUnitPieceNum(quality), logFrom);
+        }
+
+        /// <summary>
+        /// 直接发放奖励（boxNo 为来源标记）；背包放不下的部分改用邮件（标题 title，正文 overflow）寄出
+        /// </summary>
+        public static void SendBonus(this Role self, IList<BonusInfo> bonusInfos, string title, string overflow, string logFrom = null, int boxNo = 0)
+        {
+            List<BonusInfo> mail = new List<BonusInfo>();
+            foreach (BonusInfo info in bonusInfos)
+            {
+                if (self.CheckBonus(info.ClassId, info.Amount) != null)
+                {
+                    mail.Add(info);
+                }
+                else
+                {
+                    self.GiveBonus(info.ClassId, info.Amount, logFrom, boxNo);
+                }
+            }
+            if (mail.Count > 0)
+            {
+                Mail.Personal.Create(title, overflow).SetAttach(mail.Select(b => b.Export()).ToArray(), logFrom).Post(self.Guid);
+            }
         }
 
         /// <summary>

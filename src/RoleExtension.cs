@@ -38,6 +38,19 @@ namespace ETHotfix
 
         public static int GetHeroBagLimit(Player player) => player.Role.GetHeroBagLimit();
 
+        public static void LogError(this Role self, string message)
+        {
+            Log.Error($"[{self.Guid}] {message}");
+        }
+
+        /// <summary>
+        /// 通知在线的客户端刷新某项数据（模拟支付的通知带上 fake）
+        /// </summary>
+        public static void AddExtraMessage(this Role self, int type, long value = 0, bool fake = false)
+        {
+            self.Player?.Messages.Add(new DData("extra", type, "value", value, "fake", fake));
+        }
+
         private static RewardInfos GetBox(CurrencyType item, int amount)
         {
             RewardInfos rewardInfos = new RewardInfos();

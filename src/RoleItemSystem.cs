@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ETModel;
 
 namespace ETHotfix
@@ -121,6 +122,39 @@ namespace ETHotfix
         public static bool CheckCost(this Role self, int itemId, int value)
         {
             return value <= 0 || self.GetItemNum(itemId) >= value;
+        }
+
+        /// <summary>
+        /// 够不够：不够时为错误键（钻石 NotEnough_Diamond，其他 NotEnough_Item），够为 null
+        /// </summary>
+        public static string CheckCostX(this Role self, int itemId, int value)
+        {
+            if (self.CheckCost(itemId, value))
+            {
+                return null;
+            }
+            return itemId == (int)CurrencyType.Diamond ? "NotEnough_Diamond" : "NotEnough_Item";
+        }
+
+        /// <summary>
+        /// 扣除（同 CostItem）
+        /// </summary>
+        public static void Cost(this Role self, int classId, int amount, string logFrom) => self.CostItem(classId, amount, logFrom);
+
+        /// <summary>
+        /// 能否放下这些奖励：第一项放不下的错误键，都放得下为 null
+        /// </summary>
+        public static string CheckBonus(this Role self, IList<BonusInfo> bonusInfos)
+        {
+            foreach (BonusInfo info in bonusInfos ?? new List<BonusInfo>())
+            {
+                string error = self.CheckBonus(info.ClassId, info.Amount);
+                if (error != null)
+                {
+                    return error;
+                }
+            }
+            return null;
         }
 
         public static bool CheckGold(this Role self, int value) => self.Profile.Gold >= value;

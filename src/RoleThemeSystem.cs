@@ -32,6 +32,21 @@ namespace ETHotfix
             return null;
         }
 
+        /// <summary>
+        /// 角色参加的回归主活动
+        /// </summary>
+        public static Theme GetThemeWelcomeBackMain(this Role self)
+        {
+            foreach (Theme theme in self.Themes.Values)
+            {
+                if (theme is ThemeWelcomeBack)
+                {
+                    return theme;
+                }
+            }
+            return null;
+        }
+
         public static void RemoveTheme(this Role self, Theme theme)
         {
             self.Themes.Remove(theme.Index);

@@ -40,6 +40,11 @@ namespace ETHotfix
                 "index", index, "card", card, "guard", isGuard, "draw_times", drawTimes, "normal_times", normalTimes, "free", isFree);
         }
 
+        public static void LogRelicUpgrade(RelicEns relic)
+        {
+            Track(relic.Domain.Guid, "relic_upgrade", "relic", relic.ClassId, "level", relic.Level);
+        }
+
         public static void LogShapeDraw(Role role, int times, bool isDiamond, bool isGuard)
         {
             Track(role.Guid, "shape_draw", "times", times, "diamond", isDiamond, "guard", isGuard);

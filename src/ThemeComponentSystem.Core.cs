@@ -31,6 +31,34 @@ namespace ETHotfix
             LoadHandlers(self, reload);
         }
 
+        public static T GetModule<T>(this ThemeComponent self, string type) where T : ThemeModule
+        {
+            return self.GetModule(type) as T;
+        }
+
+        /// <summary>
+        /// 领完第 no 档后，看这一组（行、列、对角）是否都领了，都领了发这一组的奖励档
+        /// </summary>
+        private static void check(Role role, Theme theme, IThemeHandler handler, ValueTuple<int, int, int, int> value, ref int no)
+        {
+            BonusState state = new BonusState { no = no };
+            DoGroupBonus(role, theme, handler, value, ref state);
+        }
+
+        /// <summary>
+        /// 一键竞猜面板的检查：以已押的竞猜核对
+        /// </summary>
+        public static string CheckRallyRushEasy(this ThemeComponent self, Role role, RallyRush theme, ChainTimer timer)
+        {
+            int[] votes = new int[4];
+            if (theme != null)
+            {
+                FragmentArray32 target = new FragmentArray32(votes, 4);
+                RallyRush.Bettings.Get(theme).CopyTo(ref target);
+            }
+            return self.CheckRallyRushEasy(role, theme, timer, votes);
+        }
+
         private static async ETTask Restore(this ThemeComponent self)
         {
             foreach (ThemeModule module in self.Modules.Values)

@@ -29,6 +29,8 @@ namespace ETModel
         /// </summary>
         public long StartTime { get; private set; }
 
+        public bool IsGreaterOrEqual(int state) => this.State >= state;
+
         public static ChainTimer Create(string name)
         {
             return new ChainTimer { m_Name = name };

@@ -9,5 +9,10 @@ namespace ETModel
         {
             DiamondAdventure = 97,
         }
+
+        public static class Define
+        {
+            public const int SecondsOfDay = 86400;
+        }
     }
 }

@@ -26,5 +26,10 @@ namespace ETModel
         /// 各势力最强英雄：{势力: 单位 id}
         /// </summary>
         public DData RaceHeros { get => this.m_Data.QueryData("RaceHeros"); set => this.Set("RaceHeros", value); }
+
+        /// <summary>
+        /// 展示的遗物（RelicConfig.BuildFigure），按等级从高到低
+        /// </summary>
+        public int[] Relics { get => this.m_Data.Query("Relics") as int[] ?? this.m_Data.QueryIntArray("Relics"); set => this.Set("Relics", value); }
     }
 }

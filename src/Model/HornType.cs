@@ -13,5 +13,6 @@ namespace ETModel
         RemnantDraw = 5,
         TohnePass = 6,
         SoulStone = 7,
+        RallyMatchReplace = 8,
     }
 }

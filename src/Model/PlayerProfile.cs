@@ -65,6 +65,13 @@ namespace ETModel
         /// </summary>
         public int WishShape { get => this.m_Data.QueryInt("wshape"); set => this.Set("wshape", value); }
 
+        /// <summary>
+        /// 本周遗物抽奖的保底道具；遗物抽奖进度
+        /// </summary>
+        public int RelicDrawItem { get => this.GetInt("RelicDrawItem"); set => this.SetInt("RelicDrawItem", value); }
+
+        public int RelicDrawProg { get => this.GetInt("RelicDrawProg"); set => this.SetInt("RelicDrawProg", value); }
+
         public int TotalPassLevel { get => this.GetInt("TotalPassLevel"); set => this.SetInt("TotalPassLevel", value); }
 
         public int BattleChapter { get => this.GetInt("BattleChapter"); set => this.SetInt("BattleChapter", value); }

@@ -137,6 +137,8 @@ namespace ETModel
             return index < 0 ? default : items[index];
         }
 
+        public T Select<T>(IList<T> items, Func<T, int> weight) => this.Select(items, (item, i) => weight(item));
+
         /// <summary>
         /// 按权重选键
         /// </summary>

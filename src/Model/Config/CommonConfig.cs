@@ -131,6 +131,30 @@ namespace ETHotfix
         public static int TohnoMaxStar;
 
         /// <summary>
+        /// 嘉年华抽奖、集结抽奖每抽附赠的道具（id, 数量成对）
+        /// </summary>
+        public static int[] CarnivalDrawExtraItems = new int[0];
+        public static int[] RallyDrawExtraItems = new int[0];
+
+        /// <summary>
+        /// 嘉年华翻牌各关（下标为关）的牌数与限时（秒）；连续翻对第 n 次的加分
+        /// </summary>
+        public static int[] CarnivalCardLevelNum = new int[0];
+        public static int[] CarnivalCardLevelTime = new int[0];
+        public static int[] CarnivalCardScorePlus = { 0 };
+
+        /// <summary>
+        /// 集结拼图的连线奖励规则
+        /// </summary>
+        public static RallyPuzzleRule RallyPuzzleRule = new RallyPuzzleRule { Size = 5 };
+
+        /// <summary>
+        /// 集结竞技第 n 次（下标）钻石削弱、第 n 次付费挑战的价格
+        /// </summary>
+        public static int[] RallyMatchWeakenCost = { 0 };
+        public static int[] RallyMatchChallengeCost = { 0 };
+
+        /// <summary>
         /// 收藏值达到各门槛时各开放一个收藏品技能槽
         /// </summary>
         public static int[] CollectionSlots = new int[0];

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ETModel
 {
@@ -74,6 +75,13 @@ namespace ETModel
         public int SettleTime { get; set; }
 
         public int HolyItemLv { get; set; }
+
+        /// <summary>
+        /// 跨服活动（由 Zone 服撮合）
+        /// </summary>
+        public bool Cross { get; set; }
+
+        public ThemesGroup Group => new ThemesGroup { Configs = ThemesConfigCategory.Instance.Values.Where(c => c.GroupId == this.GroupId).ToList() };
 
         public string GetEntityType() => string.IsNullOrEmpty(this.EntityType) ? null : this.EntityType;
 
