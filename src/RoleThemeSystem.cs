@@ -52,13 +52,12 @@ namespace ETHotfix
             self.Themes.Remove(theme.Index);
         }
 
+        /// <summary>
+        /// 活动进度：按进度类型交给各活动调度器注册的任务接收者
+        /// </summary>
         public static void AddThemeProg(this Role self, int type, int value = 1, int cond = 0)
         {
-            if (self.GetThemeByType(type) == null)
-            {
-                return;
-            }
-            Game.EventSystem.Publish(EventIdType.ThemeProg, self, type, value, cond);
+            SingleComponent<ThemeComponent>.Instance.AddTaskProg(self, type, value, cond);
         }
     }
 }

@@ -45,6 +45,14 @@ namespace ETHotfix
             Track(relic.Domain.Guid, "relic_upgrade", "relic", relic.ClassId, "level", relic.Level);
         }
 
+        public static void LogTheme(Player player, int themeId, int no)
+        {
+            if (player != null)
+            {
+                Track(player.Guid, "theme_charge", "theme", themeId, "gift", no);
+            }
+        }
+
         public static void LogShapeDraw(Role role, int times, bool isDiamond, bool isGuard)
         {
             Track(role.Guid, "shape_draw", "times", times, "diamond", isDiamond, "guard", isGuard);

@@ -1,0 +1,113 @@
+using ETHotfix;
+using ETModel;
+
+namespace Server.Tests
+{
+    public class ThemeTests
+    {
+        private static T Run<T>(ETTask<T> task)
+        {
+            while (!task.IsCompleted)
+            {
+                Game.EventSystem.Update();
+            }
+            return task.GetResult();
+        }
+
+        private static Role Login(string account)
+        {
+            Program.Start();
+            Run(Program.Execute($"login {account}"));
+            return Program.Current.Role;
+        }
+
+        private static string Error(DData reply) => reply.QueryString(ErrType.MsgKey);
+
+        [Fact]
+        public void EnterWorldJoinsOpenThemesAndDropsClosedOrOldOnes()
+        {
+            Role role = Login("theme_sync");
+            Assert.IsType<ThemeCommon>(role.GetTheme(1001));
+            Assert.IsType<ThemeVip>(role.GetTheme(1002));
+            Assert.Null(role.GetTheme(1003));
+
+            role.Themes.New("1003", new DData("StartTime", 1577808000, "EndTime", 1580486400));
+            role.GetTheme(1001).StartTime = 1;
+            role.GetTheme(1001).ProgValue = 7;
+            role = Login("theme_sync");
+            Assert.Null(role.GetTheme(1003));
+            Assert.Equal(0, role.GetTheme(1001).ProgValue);
+            Assert.Equal(1577808000, role.GetTheme(1001).StartTime);
+        }
+
+        [Fact]
+        public void ProgressBonusTiersAndTasksAreClaimedInOrderOnce()
+        {
+            Role role = Login("theme_bonus");
+            ThemeComponent themes = SingleComponent<ThemeComponent>.Instance;
+            Assert.Equal("Activity_NoBonus", Error(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1001)))));
+
+            role.AddThemeProg(ThemeType.StarHarbor, 12);
+            long gold = role.Profile.Gold;
+            Assert.Equal("Activity_NotFinish", Error(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1001, "no", 2)))));
+            Assert.True(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1001))).IsSuccess());
+            Assert.Equal(gold + 100, role.Profile.Gold);
+            Assert.Equal("Activity_Bonused", Error(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1001, "no", 1)))));
+
+            Assert.True(Run(themes.CMD_THEME_TASK(role, new DData("id", 1001, "task", 1))).IsSuccess());
+            Assert.Equal("Activity_Bonused", Error(Run(themes.CMD_THEME_TASK(role, new DData("id", 1001, "task", 1)))));
+            Assert.Equal("Activity_Expired", Error(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1003)))));
+        }
+
+        [Fact]
+        public void BuyChargesDiamondsUpToTheShopLimitAndExchangeCostsItems()
+        {
+            Role role = Login("theme_buy");
+            ThemeComponent themes = SingleComponent<ThemeComponent>.Instance;
+            role.Profile.Diamond = 120;
+            Assert.Equal("Activity_ShopLimit", Error(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 3)))));
+            Assert.True(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1))).IsSuccess());
+            Assert.Equal(70, role.Profile.Diamond);
+            Assert.Equal("Activity_ShopLimit", Error(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 2)))));
+            Assert.Equal(10, role.GetItemNum(1239));
+            role.Profile.Diamond = 30;
+            Assert.Equal("NotEnough_Diamond", Error(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1)))));
+            role.Profile.Diamond = 50;
+            Assert.True(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1))).IsSuccess());
+            Assert.Equal("Activity_Sellout", Error(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1)))));
+
+            Assert.True(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 2, "num", 4))).IsSuccess());
+            Assert.Equal(0, role.GetItemNum(1239));
+            Assert.Equal("NotEnough_Item", Error(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 2, "num", 1)))));
+        }
+
+        [Fact]
+        public void VipUpgradeStaysUnpaidUntilBillingConfirms()
+        {
+            Role role = Login("theme_vip");
+            ThemeVip theme = role.GetTheme<ThemeVip>(1002);
+            Assert.Equal("Charge_Unpaid", SingleComponent<ChargeComponent>.Instance.Pay(role, 1, 1002, 0, "order_1"));
+            Assert.False(theme.IsVip);
+
+            role.AddThemeProg(ThemeType.StarHarbor, 10);
+            ThemeComponent themes = SingleComponent<ThemeComponent>.Instance;
+            long diamond = role.Profile.Diamond;
+            Assert.True(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1002, "no", 1))).IsSuccess());
+            Assert.Equal(diamond, role.Profile.Diamond);
+            Assert.Equal("Activity_NoVip2", Error(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1002, "no", 1)))));
+
+            BillingService.Paid = true;
+            try
+            {
+                Assert.Null(SingleComponent<ChargeComponent>.Instance.Pay(role, 1, 1002, 0, "order_2"));
+            }
+            finally
+            {
+                BillingService.Paid = false;
+            }
+            Assert.True(theme.IsVip);
+            Assert.True(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1002, "no", 1))).IsSuccess());
+            Assert.Equal(diamond + 10, role.Profile.Diamond);
+        }
+    }
+}
