@@ -113,6 +113,14 @@ namespace ETHotfix
             }
         }
 
+        public static void GiveBonus(this Role self, BonusInfo info, string logFrom, int magicType = 0)
+        {
+            if (info != null)
+            {
+                self.GiveBonus(info.ClassId, info.Amount, logFrom, magicType);
+            }
+        }
+
         public static void GiveBonus(this Role self, RewardInfo reward, string logFrom, int magicType = 0)
         {
             self.GiveBonus(reward.ClassId, reward.Amount, logFrom, magicType);

@@ -123,6 +123,8 @@ namespace ETHotfix
             return value <= 0 || self.GetItemNum(itemId) >= value;
         }
 
+        public static bool CheckCost(this Role self, CurrencyType type, int value) => self.CheckCost((int)type, value);
+
         public static bool CheckGold(this Role self, int value) => self.Profile.Gold >= value;
 
         public static bool CheckUnitExp(this Role self, int value) => self.Profile.UnitExp >= value;

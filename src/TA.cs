@@ -40,6 +40,14 @@ namespace ETHotfix
                 "index", index, "card", card, "guard", isGuard, "draw_times", drawTimes, "normal_times", normalTimes, "free", isFree);
         }
 
+        /// <summary>
+        /// 活动 Boss：500 挑战，501 扫荡
+        /// </summary>
+        public static void LogThemeBoss(Role role, IThemeHandler handler, int eventId, DData data = null)
+        {
+            Track(role.Guid, "theme_boss", "theme", handler.ID, "event", eventId, "data", data?.ToJson() ?? "");
+        }
+
         public static void LogShapeDraw(Role role, int times, bool isDiamond, bool isGuard)
         {
             Track(role.Guid, "shape_draw", "times", times, "diamond", isDiamond, "guard", isGuard);

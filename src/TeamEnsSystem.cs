@@ -14,6 +14,14 @@ namespace ETHotfix
             return iid > 0 && self.IID2Slot.ContainsKey(iid);
         }
 
+        /// <summary>
+        /// 上阵的英雄数
+        /// </summary>
+        public static int GetHerosCount(this TeamEns self)
+        {
+            return self.IID2Slot.Keys.Count(iid => self.Domain?.GetUnit(iid)?.IsHero() == true);
+        }
+
         public static List<long> GetUnitIds(this TeamEns self)
         {
             return self.IID2Slot.Keys.ToList();

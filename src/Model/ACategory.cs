@@ -22,7 +22,7 @@ namespace ETModel
             return this.m_Configs.Values.Cast<IConfig>().ToArray();
         }
 
-        public IEnumerable<T> Values => this.m_Configs.Values;
+        public Dictionary<int, T>.ValueCollection Values => this.m_Configs.Values;
 
         public IEnumerable<int> Keys => this.m_Configs.Keys;
 

@@ -9,6 +9,12 @@ namespace ETModel
 
         public int Amount { get; set; }
 
+        /// <summary>
+        /// 道具类型（配置的类型；不是道具的单位为 Unit）
+        /// </summary>
+        public ItemType Type => ItemConfigCategory.Instance.Get(this.ClassId)?.ItemType
+            ?? (ETHotfix.UnitConfigCategory.Instance.Get(this.ClassId) != null ? ItemType.Unit : ItemType.None);
+
         public static BonusInfo Build(int classId, int amount = 0)
         {
             return new BonusInfo { ClassId = classId, Amount = amount };

@@ -67,6 +67,22 @@ namespace ETModel
         }
 
         /// <summary>
+        /// 按百分比概率 prop 掷 times 次，返回命中次数
+        /// </summary>
+        public int SelectTimes(int prop, int times)
+        {
+            int hit = 0;
+            for (int i = 0; i < times; i++)
+            {
+                if (this.Next(100) < prop)
+                {
+                    hit++;
+                }
+            }
+            return hit;
+        }
+
+        /// <summary>
         /// [0, max) 除以 scale，如 Next(100f, 10000) 得到两位小数的百分数
         /// </summary>
         public float Next(float scale, int max)

@@ -10,6 +10,11 @@ namespace ETHotfix
     {
         private readonly Dictionary<long, BaseBattleField> m_Battles = new Dictionary<long, BaseBattleField>();
 
+        /// <summary>
+        /// 前端校验用的战斗版本
+        /// </summary>
+        public static long FVersion => CommonConfig.BattleVersion;
+
         public int Count => this.m_Battles.Count;
 
         /// <summary>

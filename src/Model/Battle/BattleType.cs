@@ -40,5 +40,8 @@ namespace ETHotfix
         BannerTreasure = 32,
         CastlePeak = 33,
         GodRegion = 34,
+        TohnoTower = 35,
+        ThemeBoss = 36,
+        ThemeHeroPVP = 37,
     }
 }

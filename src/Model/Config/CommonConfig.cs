@@ -140,6 +140,43 @@ namespace ETHotfix
         /// </summary>
         public static int HeroBagLimit;
 
+        /// <summary>
+        /// 躲避球可选的英雄；各英雄（同下标 1..3）的数据，[0] 为血量倍数
+        /// </summary>
+        public static int[] DodgeBallHero = new int[0];
+        public static float[] DodgeBallHero1;
+        public static float[] DodgeBallHero2;
+        public static float[] DodgeBallHero3;
+        /// <summary>
+        /// 躲避球标准数据，[0] 为标准血量
+        /// </summary>
+        public static float[] DodgeBallStdData;
+        /// <summary>
+        /// 躲避球两种礼物，[0] 为每个的得分
+        /// </summary>
+        public static float[] DodgeBallGift1;
+        public static float[] DodgeBallGift2;
+
+        /// <summary>
+        /// 泡泡龙各等级两种泡泡的得分（每级两个数）
+        /// </summary>
+        public static int[] HalloweenBubbleAddScroe;
+
+        /// <summary>
+        /// 跳一跳各等级自动游戏的得分区间（每级最小、最大）
+        /// </summary>
+        public static int[] JumpMapGameAutoScore;
+
+        /// <summary>
+        /// 万圣节抽选每抽额外获得的物品（id, 数量）
+        /// </summary>
+        public static int[] HalloweenDrawExtraItems;
+
+        /// <summary>
+        /// 冰雪祝愿可选的奖励数：[0] 未购买，[1] 已购买
+        /// </summary>
+        public static int[] IceSnowWishSelectCount;
+
         static CommonConfig()
         {
             Reload();

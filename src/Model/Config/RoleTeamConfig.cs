@@ -28,6 +28,11 @@ namespace ETModel
         public int CastleSkill { get; set; }
 
         public int CollectSkill { get; set; }
+
+        /// <summary>
+        /// 主题活动（如 Boss 接力）用的队伍所属的主题
+        /// </summary>
+        public int Theme { get; set; }
     }
 
     public class RoleTeamConfigCategory : ConfigCategory<RoleTeamConfigCategory, RoleTeamConfig>
@@ -37,5 +42,7 @@ namespace ETModel
         public RoleTeamConfig GetConfig(TeamType teamType) => this.Values.FirstOrDefault(c => c.TeamType == teamType);
 
         public List<RoleTeamConfig> GetConfigs(int group) => this.Values.Where(c => c.Group == group).ToList();
+
+        public List<RoleTeamConfig> GetConfigsByTheme(int theme) => this.Values.Where(c => c.Theme == theme).OrderBy(c => c.Id).ToList();
     }
 }

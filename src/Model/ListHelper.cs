@@ -2,7 +2,7 @@ using System;
 
 namespace ETModel
 {
-    public static class ArrayExtension
+    public static class ListHelper
     {
         public static bool Contains<T>(this T[] self, T value)
         {

@@ -1,0 +1,10 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 万圣节祝愿主题表的行：HasLock 的奖励固定，不能选或取消
+    /// </summary>
+    public class HalloweenWishConfig : ThemeConfig
+    {
+        public bool HasLock { get; set; }
+    }
+}

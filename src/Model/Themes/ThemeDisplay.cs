@@ -1,0 +1,17 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 主题展示关卡：按达成条件（关卡 No）记完成标记
+    /// </summary>
+    public class ThemeDisplay : Theme
+    {
+        public ThemeDisplay(ThemeContainer container, string index, DData data) : base(container, index, data)
+        {
+        }
+
+        /// <summary>
+        /// 各达成条件是否完成
+        /// </summary>
+        public static readonly DBits<Theme> FinishFlag = new DBits<Theme>("FinishFlag");
+    }
+}
