@@ -62,7 +62,7 @@ namespace ETHotfix
                     if (item.Key != "3") // 这个不做积分，是用来存储这里复活次数的
                     {
                         int numValue = int.Parse(item.Key);
-                        scoreCalculate += numValue * (int) item.Value;
+                        scoreCalculate += numValue * dataDic.QueryInt(item.Key);
                     }
                 }
 
