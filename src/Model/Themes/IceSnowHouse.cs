@@ -4,7 +4,7 @@ using System.Linq;
 namespace ETModel
 {
     /// <summary>
-    /// 冰雪小屋：每个房间（任务 no）当前的钻石任务（主题第二张表的行 No）记在 DiamondTaskFlag，进度记在 DiamondTaskProg；
+    /// 冰雪小屋：每个房间（任务 no）当前的钻石任务（主题第二张表的行 No）记在 DiamondTaskFlag，进度为该任务的进度；
     /// 完成钻石任务攒下的钻石（Diamond）从钻石箱领取，ProgValue 为领取次数
     /// </summary>
     public class IceSnowHouse : Theme
@@ -13,9 +13,7 @@ namespace ETModel
         {
         }
 
-        public static readonly DBits<Theme> DiamondTaskFlag = new DBits<Theme>("DiamondTaskFlag", 16);
-
-        private static readonly DBits<Theme> DiamondTaskProg = new DBits<Theme>("DiamondTaskProg", 32);
+        public static readonly ThemeFlag DiamondTaskFlag = new ThemeFlag("DiamondTaskFlag");
 
         public int Diamond { get => this.m_Data.QueryInt("Diamond"); set => this.Set("Diamond", value); }
 
@@ -29,6 +27,6 @@ namespace ETModel
             return (no, tasks.Count > 0 ? RandomX.I.SelectItem(tasks) : current);
         }
 
-        public void ClearDiamondTasskProg(int no) => DiamondTaskProg.Set(this, no, 0);
+        public void ClearDiamondTasskProg(int no) => this.AddTaskProg(no, -this.GetTaskProg(no));
     }
 }

@@ -12,7 +12,7 @@ namespace ETModel
         {
         }
 
-        private static readonly DBits<Theme> BonusSelect = new DBits<Theme>("BonusSelect");
+        private static readonly ThemeFlag BonusSelect = new ThemeFlag("BonusSelect");
 
         public bool CheckBonusSelect(int id) => BonusSelect.Check(this, id);
 

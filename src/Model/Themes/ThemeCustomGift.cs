@@ -14,7 +14,7 @@ namespace ETModel
 
         private const int MaxSlot = 16;
 
-        private static readonly DBits<Theme> Customs = new DBits<Theme>("Customs", 8);
+        private static readonly ThemeFlag Customs = new ThemeFlag("Customs");
 
         public void SetCustom(int no, int slot, int choice) => Customs.Set(this, no * MaxSlot + slot, choice);
 

@@ -12,6 +12,6 @@ namespace ETModel
         /// <summary>
         /// 各达成条件是否完成
         /// </summary>
-        public static readonly DBits<Theme> FinishFlag = new DBits<Theme>("FinishFlag");
+        public static readonly ThemeFlag FinishFlag = new ThemeFlag("FinishFlag");
     }
 }

@@ -10,7 +10,7 @@ namespace ETModel
         {
         }
 
-        public static readonly DBits<Theme> StepValue = new DBits<Theme>("StepValue");
+        public static readonly ThemeFlag StepValue = new ThemeFlag("StepValue");
 
         public int Retroactive { get => this.m_Data.QueryInt("Retroactive"); set => this.Set("Retroactive", value); }
 

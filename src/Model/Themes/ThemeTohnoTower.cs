@@ -9,7 +9,7 @@ namespace ETModel
         {
         }
 
-        private static readonly DBits<Theme> TohnoTowerFlag = new DBits<Theme>("TohnoTowerFlag", 3);
+        private static readonly ThemeFlag TohnoTowerFlag = new ThemeFlag("TohnoTowerFlag");
 
         public int GetTohnoTowerFlagValue(int no) => TohnoTowerFlag.Get(this, no);
 
