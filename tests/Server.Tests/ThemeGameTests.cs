@@ -1,0 +1,133 @@
+using ETHotfix;
+using ETModel;
+
+namespace Server.Tests
+{
+    public class ThemeGameTests
+    {
+        private static ThemeComponent Themes => SingleComponent<ThemeComponent>.Instance;
+
+        private static DData Run(ETTask<DData> task)
+        {
+            while (!task.IsCompleted)
+            {
+                Game.EventSystem.Update();
+            }
+            return task.GetResult();
+        }
+
+        private static string Error(DData reply) => reply.IsSuccess() ? null : reply.QueryString("msg");
+
+        private static T Open<T>(out Role role, int id, int startedDaysAgo = 0) where T : Theme
+        {
+            Program.Start();
+            Program.Execute("login games" + IdGenerater.GenerateId());
+            role = Program.Current.Role;
+            int start = DateMgr.Game.GetDayStartTime() - startedDaysAgo * DateConstant.DAY_SECOND;
+            return (T)role.Themes.New(id.ToString(), new DData("StartTime", start, "EndTime", DateMgr.Game.Now + 7 * DateConstant.DAY_SECOND));
+        }
+
+        [Fact]
+        public void BubbleDragonBalanceChecksTheSeedAndTheScoreAndPaysReachedStars()
+        {
+            BubbleDragon theme = Open<BubbleDragon>(out Role role, 4105);
+            DData args = new DData("id", 4105, "level", 2);
+            Assert.Equal("Activity_OutTime", Error(Run(Themes.CMD_HALLOWEEN_BUBBLE_START(role, args))));
+            args.SetInt("level", 1);
+            Assert.Null(Error(Run(Themes.CMD_HALLOWEEN_BUBBLE_START(role, args))));
+
+            // 分数须等于两种泡泡数乘各自的分；作弊的一局作废
+            DData balance = new DData("id", 4105, "seed", theme.Seed, "lv", 1, "score", 100, "check", new DData("k1", 3, "k2", 1));
+            Assert.Equal("Data_Error", Error(Run(Themes.CMD_HALLOWEEN_BUBBLE_BALANCE(role, balance))));
+            balance.SetData("check", new DData("k1", 10, "k2", 5));
+            Assert.Equal("Data_Error", Error(Run(Themes.CMD_HALLOWEEN_BUBBLE_BALANCE(role, balance))));
+
+            Run(Themes.CMD_HALLOWEEN_BUBBLE_START(role, args));
+            balance.SetLong("seed", theme.Seed);
+            balance.SetInt("score", 200);
+            Assert.Null(Error(Run(Themes.CMD_HALLOWEEN_BUBBLE_BALANCE(role, balance))));
+            Assert.Equal(200, theme.MaxScore1);
+            Assert.Equal(1, theme.Step);
+
+            long gold = role.GetItemNum(1001);
+            Run(Themes.CMD_HALLOWEEN_BUBBLE_STAR_REWARD(role, new DData("id", 4105, "lv", 1)));
+            Run(Themes.CMD_HALLOWEEN_BUBBLE_STAR_REWARD(role, new DData("id", 4105, "lv", 1)));
+            Assert.Equal(gold + 500, role.GetItemNum(1001));
+            Assert.True(theme.IsBonused(1));
+            Assert.False(theme.IsBonused(2));
+        }
+
+        [Fact]
+        public void JumpMapGameRejectsThreeRevivesAndCountsPointsTimesHits()
+        {
+            ThemeJumpMapGame theme = Open<ThemeJumpMapGame>(out Role role, 4106);
+            DData start = new DData("id", 4106, "level", 1);
+            Run(Themes.CMD_JUMPMAPGAME_START(role, start));
+            DData balance = DData.FromJson($"{{\"id\":4106,\"seed\":{theme.Seed},\"lv\":1,\"score\":40,\"dic\":{{\"1\":20,\"2\":10,\"3\":3}}}}");
+            Assert.Equal("Data_Error", Error(Run(Themes.CMD_JUMPMAPGAME_BALANCE(role, balance))));
+
+            Run(Themes.CMD_JUMPMAPGAME_START(role, start));
+            balance = DData.FromJson($"{{\"id\":4106,\"seed\":{theme.Seed},\"lv\":1,\"score\":40,\"dic\":{{\"1\":20,\"2\":10,\"3\":2}}}}");
+            Assert.Null(Error(Run(Themes.CMD_JUMPMAPGAME_BALANCE(role, balance))));
+            Assert.Equal(40, theme.MaxScore1);
+            Assert.Equal(2, theme.JoinTimesAll);
+        }
+
+        [Fact]
+        public void DodgeBallBoundsInvincibilityHitsAndScoreByTheHero()
+        {
+            DodgeBall theme = Open<DodgeBall>(out Role role, 4108);
+            role.Profile.SetTutorials(TutorialMgr.Instance.GetTypeKey("DodgeBall"), true);
+            Assert.Equal("Theme_IceSnow_Game_Select", Error(Run(Themes.CMD_ICESNOW_DODGEBALL_START(role, new DData("id", 4108, "no", 5)))));
+
+            // 英雄 2 的血量为标准 3 的 1.5 倍：可挨 4 下，无敌不过 6 秒
+            DData start = new DData("id", 4108, "no", 1);
+            DData balance = new DData("id", 4108, "score", 60, "totalInvincible", 6.5f, "nums", new[] { 2, 3, 3, 1 }, "time", 12.5f);
+            Run(Themes.CMD_ICESNOW_DODGEBALL_START(role, start));
+            balance.SetLong("seed", theme.Seed);
+            Assert.Equal("Data_Error", Error(Run(Themes.CMD_ICESNOW_DODGEBALL_BALANCE(role, balance))));
+
+            Run(Themes.CMD_ICESNOW_DODGEBALL_START(role, start));
+            balance.SetLong("seed", theme.Seed);
+            balance.Set("totalInvincible", 5f);
+            balance.Set("nums", new[] { 1, 5, 2, 3, 3, 1 });
+            Assert.Equal("Data_Error", Error(Run(Themes.CMD_ICESNOW_DODGEBALL_BALANCE(role, balance))));
+
+            Run(Themes.CMD_ICESNOW_DODGEBALL_START(role, start));
+            balance.SetLong("seed", theme.Seed);
+            balance.Set("nums", new[] { 1, 4, 2, 3, 3, 1 });
+            Assert.Null(Error(Run(Themes.CMD_ICESNOW_DODGEBALL_BALANCE(role, balance))));
+            Assert.Equal(60, theme.MaxScore);
+            Assert.Equal(60 * 10000L + 9999 - 125, theme.MaxRankScore);
+            Assert.Equal(3, theme.JoinTimes);
+        }
+
+        [Fact]
+        public void NewSpringSignTakesTodayRetroactivePastDaysAndStepRewards()
+        {
+            ThemeNewSpringSign theme = Open<ThemeNewSpringSign>(out Role role, 4107, 4);
+            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 3)))));
+            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 4)))));
+            Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 4)))));
+
+            // 补签只补过去的天，用掉补签次数
+            DData retro = new DData("id", 4107, "d", 1, "isr", true);
+            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, retro))));
+            theme.Retroactive = 1;
+            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, retro))));
+            Assert.Equal(0, theme.Retroactive);
+            Assert.True(theme.IsBonused(2));
+
+            // 签满 5 天的阶段奖励
+            DData step = new DData("id", 4107, "d", 5);
+            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            theme.SetBonused(1);
+            theme.SetBonused(3);
+            theme.SetBonused(4);
+            long diamond = role.GetItemNum(1002);
+            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            Assert.Equal(diamond + 50, role.GetItemNum(1002));
+        }
+    }
+}
