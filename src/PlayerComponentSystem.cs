@@ -120,7 +120,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 角色的形象信息 {actor, type}：{n 名字, dist 区组}
+        /// 角色的形象信息 {actor, type}：{n 名字, ic 头像, hf 头像框, dist 区组}
         /// </summary>
         public static async ETTask<DData> CMD_G2G_QUERY_PALYER(PlayerComponent self, DData args)
         {
@@ -129,7 +129,7 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError("Role_Not_Exist");
             }
-            return new DData("n", role.Name, "dist", App.DistId);
+            return new DData("n", role.Name, "ic", role.Figure.Icon, "hf", role.Figure.Frame, "dist", App.DistId);
         }
     }
 }

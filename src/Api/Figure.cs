@@ -3,7 +3,7 @@ using ETModel;
 namespace ETHotfix.Api
 {
     /// <summary>
-    /// 其他玩家的形象（PlayerComponentSystem.CMD_G2G_QUERY_PALYER）；不认识的 guid 为空
+    /// 其他玩家的形象（PlayerComponentSystem.CMD_G2G_QUERY_PALYER）：{n, ic, hf, dist}；不认识的 guid 为空
     /// </summary>
     public static class Figure
     {

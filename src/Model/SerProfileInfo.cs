@@ -7,6 +7,11 @@ namespace ETModel
     {
         public bool Contains(string key) => this.m_Data.ContainsKey(key);
 
+        /// <summary>
+        /// 设备推送令牌
+        /// </summary>
+        public string FirebaseToken { get => this.m_Data.QueryString("FirebaseToken"); set => this.Set("FirebaseToken", value); }
+
         public void Remove(string key)
         {
             if (this.m_Data.Remove(key))

@@ -8,6 +8,19 @@ namespace Server.Tests
     public class ServiceTests
     {
         [Fact]
+        public async Task HourlyPushesGoToStoredTokensOfOfflineRolesOnce()
+        {
+            Program.Start();
+            await Redis.USER.SetHashAsync(RedisConst.PUSH_KEY("push_noti", 1), "offline1", "0");
+            await Redis.USER.SetHashAsync(PushNotificationSystem.RolePushToken, "offline1", "tok-hourly");
+            Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 3);
+            Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 4);
+
+            Assert.Equal(new[] { "tok-hourly" }, PushNotificationComponent.Instance.PN.Sent.Select(s => s.token));
+            Assert.Empty(await Redis.USER.GetHashAllAsync(RedisConst.PUSH_KEY("push_noti", 1)));
+        }
+
+        [Fact]
         public async Task RanksOrderByScoreThenTimeAndTruncateAndAroundKeepTheOrder()
         {
             Program.Start();
