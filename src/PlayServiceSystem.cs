@@ -25,7 +25,7 @@ namespace ETHotfix
     }
 
     /// <summary>
-    /// 玩法服务：创建代理（游戏服一侧为 GamePlayServiceProxy 的子类，区域服一侧为 AreaPlayServiceProxy 的子类），
+    /// 玩法服务：创建代理（区域服一侧为 AreaPlayServiceProxy 的子类，其余为游戏服一侧），
     /// 在本进程内收发区域服消息与转发
     /// </summary>
     public static class PlayServiceSystem
@@ -36,7 +36,7 @@ namespace ETHotfix
         {
             self.Proxies.Clear();
             self.Categories.Clear();
-            foreach ((Type type, PlayServiceConfig config) in FindProxies(typeof(GamePlayServiceProxy)))
+            foreach ((Type type, PlayServiceConfig config) in FindProxies(false))
             {
                 IPlayServiceProxy proxy = (IPlayServiceProxy)Activator.CreateInstance(type);
                 self.Registering = proxy;
@@ -52,7 +52,7 @@ namespace ETHotfix
         {
             self.Proxies.Clear();
             self.Services.Clear();
-            foreach ((Type type, PlayServiceConfig config) in FindProxies(typeof(AreaPlayServiceProxy)))
+            foreach ((Type type, PlayServiceConfig config) in FindProxies(true))
             {
                 IPlayServiceProxy proxy = (IPlayServiceProxy)Activator.CreateInstance(type);
                 proxy.Initialize(config);
@@ -77,13 +77,17 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 找出某一侧的代理类及其服务配置，按服务编号排序；没有配置的服务不创建
+        /// 找出一侧的代理类（区域服一侧派生自 AreaPlayServiceProxy）及其服务配置，按服务编号排序；没有配置的服务不创建
         /// </summary>
-        private static List<(Type, PlayServiceConfig)> FindProxies(Type baseType)
+        private static List<(Type, PlayServiceConfig)> FindProxies(bool area)
         {
             List<(Type, PlayServiceConfig)> result = new List<(Type, PlayServiceConfig)>();
-            foreach (Type type in Game.EventSystem.GetSubclass(baseType))
+            foreach (Type type in Game.EventSystem.GetSubclass(typeof(APlayServiceProxy)))
             {
+                if (typeof(AreaPlayServiceProxy).IsAssignableFrom(type) != area)
+                {
+                    continue;
+                }
                 foreach (PlayServiceProxyAttribute attr in type.GetCustomAttributes<PlayServiceProxyAttribute>(false))
                 {
                     PlayServiceConfig config = PlayServiceConfigCategory.Instance.Get(attr.Id);
