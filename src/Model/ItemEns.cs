@@ -9,7 +9,7 @@ namespace ETModel
 
         public virtual int ClassId { get => this.m_Data.QueryInt("ClassId"); set => this.Set("ClassId", value); }
 
-        public int Amount { get => this.m_Data.QueryInt("Amount"); set => this.Set("Amount", value); }
+        public virtual int Amount { get => this.m_Data.QueryInt("Amount"); set => this.Set("Amount", value); }
 
         public bool Lock { get => this.m_Data.QueryBoolean("Lock"); set => this.Set("Lock", value); }
     }

@@ -130,6 +130,16 @@ namespace ETHotfix
         /// </summary>
         public static int TohnoMaxStar;
 
+        /// <summary>
+        /// 收藏值达到各门槛时各开放一个收藏品技能槽
+        /// </summary>
+        public static int[] CollectionSlots = new int[0];
+
+        /// <summary>
+        /// 英雄背包的基础容量
+        /// </summary>
+        public static int HeroBagLimit;
+
         static CommonConfig()
         {
             Reload();

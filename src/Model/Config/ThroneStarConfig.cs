@@ -11,6 +11,11 @@ namespace ETHotfix
         public int Quality;
         public int Star;
         public int SkillLv;
+
+        /// <summary>
+        /// 可放的单位数
+        /// </summary>
+        public int MaxSlot;
     }
 
     public class ThroneStarConfigCategory : ConfigCategory<ThroneStarConfigCategory, ThroneStarConfig>
@@ -25,6 +30,22 @@ namespace ETHotfix
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// 该品质神座最多可放的单位数
+        /// </summary>
+        public int GetMaxSlot(int quality)
+        {
+            int max = 0;
+            foreach (ThroneStarConfig config in this.Values)
+            {
+                if (config.Quality == quality && config.MaxSlot > max)
+                {
+                    max = config.MaxSlot;
+                }
+            }
+            return max;
         }
     }
 }
