@@ -46,7 +46,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 角色的属性 {actor, attr(PlayerAttrConfig 的 Id)}：{value}
+        /// 角色的属性 {actor, attr(PlayerAttrConfig 的 Id)}：{value}，比率属性为万分数
         /// </summary>
         public static async ETTask<DData> CMD_G2G_ROLE_ATTRIB(PlayerComponent self, DData args)
         {
@@ -56,7 +56,8 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError("Role_Not_Exist");
             }
-            return new DData("value", role.ProfitData.GetAttr(config.Key));
+            Fix64 value = role.ProfitData.GetAttr(config.Key);
+            return new DData("value", config.IsValue ? value.int_value : (value * 10000).int_value);
         }
     }
 }
