@@ -5,6 +5,14 @@ namespace ETHotfix
     public static class RoleSystem
     {
         /// <summary>
+        /// 带角色标识的错误日志（疑似作弊、数据异常）
+        /// </summary>
+        public static void LogError(this Role self, string message)
+        {
+            Log.Error($"[{self.Guid}-{self.Name}] {message}");
+        }
+
+        /// <summary>
         /// 刚开放探索时的数据：从现在开始累积
         /// </summary>
         public static DData CreateExploreDBase()

@@ -1,3 +1,5 @@
+using System;
+
 namespace ETModel
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace ETModel
     public class HalloweenWishConfig : ThemeConfig
     {
         public bool HasLock { get; set; }
+    }
+
+    public class HalloweenWishConfigCategory : ThemeConfigCategory
+    {
+        protected override Type RowType => typeof(HalloweenWishConfig);
     }
 }

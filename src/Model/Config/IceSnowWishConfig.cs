@@ -1,3 +1,5 @@
+using System;
+
 namespace ETModel
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace ETModel
     public class IceSnowWishConfig : ThemeConfig
     {
         public bool HasLock { get; set; }
+    }
+
+    public class IceSnowWishConfigCategory : ThemeConfigCategory
+    {
+        protected override Type RowType => typeof(IceSnowWishConfig);
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace ETModel
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace ETModel
     /// </summary>
     public class SpringExchangeConfig : ThemeConfig
     {
+    }
+
+    public class SpringExchangeConfigCategory : ThemeConfigCategory
+    {
+        protected override Type RowType => typeof(SpringExchangeConfig);
     }
 }

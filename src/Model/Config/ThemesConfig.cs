@@ -75,6 +75,11 @@ namespace ETModel
 
         public int HolyItemLv { get; set; }
 
+        /// <summary>
+        /// 关卡掉落的概率（百分比）
+        /// </summary>
+        public int DropProp { get; set; }
+
         public string GetEntityType() => string.IsNullOrEmpty(this.EntityType) ? null : this.EntityType;
 
         public string GetHandlerType() => string.IsNullOrEmpty(this.Handler) ? null : this.Handler;
