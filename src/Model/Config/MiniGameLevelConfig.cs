@@ -6,25 +6,11 @@ namespace ETModel
     /// <summary>
     /// 小游戏的星星：第 Level 关最高分达到 Score 得到这颗星，可领 Items（物品 id 与数量成对）
     /// </summary>
-    public abstract class MiniGameLevelConfig : IConfig
+    public abstract class MiniGameLevelConfig : ThemeConfig
     {
-        public int Id { get; set; }
-
         public int Level { get; set; }
 
         public int Score { get; set; }
-
-        public int[] Items { get; set; }
-
-        public List<BonusInfo> GetBonusInfos()
-        {
-            List<BonusInfo> infos = new List<BonusInfo>();
-            for (int i = 0; this.Items != null && i + 1 < this.Items.Length; i += 2)
-            {
-                infos.Add(BonusInfo.Build(this.Items[i], this.Items[i + 1]));
-            }
-            return infos;
-        }
     }
 
     public abstract class MiniGameLevelConfigCategory<TSelf, T> : ConfigCategory<TSelf, T> where TSelf : MiniGameLevelConfigCategory<TSelf, T>, new() where T : MiniGameLevelConfig
