@@ -83,6 +83,11 @@ namespace ETModel
 
         public ThemesGroup Group => new ThemesGroup { Configs = ThemesConfigCategory.Instance.Values.Where(c => c.GroupId == this.GroupId).ToList() };
 
+        /// <summary>
+        /// 关卡掉落的概率（百分比）
+        /// </summary>
+        public int DropProp { get; set; }
+
         public string GetEntityType() => string.IsNullOrEmpty(this.EntityType) ? null : this.EntityType;
 
         public string GetHandlerType() => string.IsNullOrEmpty(this.Handler) ? null : this.Handler;
