@@ -38,11 +38,6 @@ namespace ETHotfix
 
         public static int GetHeroBagLimit(Player player) => player.Role.GetHeroBagLimit();
 
-        public static void LogError(this Role self, string message)
-        {
-            Log.Error($"[{self.Guid}] {message}");
-        }
-
         /// <summary>
         /// 通知在线的客户端刷新某项数据（模拟支付的通知带上 fake）
         /// </summary>
