@@ -176,5 +176,53 @@ namespace ETHotfix
             Pools.Release(candidates);
             return selected;
         }
+        /// <summary>
+        /// 圣光祈愿的一抽：距上次出英雄满 guardTimes 抽必出英雄；连续 10 抽没出十连保底项时从中按权重出一项；
+        /// 否则按权重（有门槛的项距上次抽中不足门槛时按比例降低）。drawTimes 为各项距上次抽中的抽数（按奖池下标）
+        /// </summary>
+        public static WishDrawPropConfig DrawThemeShape(int themeId, int hero, int guardTimes, Dictionary<int, int> drawTimes, List<WishDrawPropConfig> tenGuards,
+            ref int heroTimes, ref int totalTimes, ref int tenGuardTimes, out bool isTenGuard, RandomX random)
+        {
+            List<WishDrawPropConfig> pool = WishDrawPropConfigCategory.Instance.GetPool(themeId, hero);
+            heroTimes++;
+            totalTimes++;
+            tenGuardTimes++;
+            isTenGuard = false;
+            WishDrawPropConfig result;
+            if (heroTimes >= guardTimes)
+            {
+                result = pool[0];
+            }
+            else if (tenGuardTimes >= 10 && tenGuards.Count > 0)
+            {
+                result = random.Select(tenGuards, c => c.Weight);
+                isTenGuard = true;
+            }
+            else
+            {
+                int heroDrawn = heroTimes, total = totalTimes;
+                result = random.Select(pool, (p, j) => !drawTimes.TryGetValue(j, out int times) ? p.Weight
+                    : p.Index != 0 ? (p.Threshold > 0 && times < p.Threshold ? times * p.Weight / p.Threshold : p.Weight)
+                    : (p.HeroThreshold > 0 && heroDrawn < p.HeroThreshold && total > p.HeroThreshold ? 0 : p.Weight));
+            }
+
+            foreach (int key in drawTimes.Keys)
+            {
+                drawTimes[key]++;
+            }
+            if (drawTimes.ContainsKey(result.Index))
+            {
+                drawTimes[result.Index] = 0;
+            }
+            if (result.Index == 0)
+            {
+                heroTimes = 0;
+            }
+            if (result.Index == 0 || result.IsTenGuard)
+            {
+                tenGuardTimes = 0;
+            }
+            return result;
+        }
     }
 }

@@ -60,6 +60,7 @@ namespace ETHotfix
             scene.AddComponent<GiftPackComponent>();
             scene.AddComponent<RankComponent>();
             scene.AddComponent<LogRecordComponent>();
+            scene.AddComponent<RedPacketComponent>();
             scene.AddComponent<MessageTrackerComponent>();
             scene.AddComponent<MailComponent>();
             scene.AddComponent<FriendComponent>();

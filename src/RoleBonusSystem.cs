@@ -13,7 +13,7 @@ namespace ETHotfix
         /// </summary>
         public const int SilentMagic = 1;
 
-        public static void GiveBonus(this Role self, int classId, int amount, string logFrom, int magicType = 0, long seed = 0)
+        public static void GiveBonus(this Role self, int classId, int amount, string logFrom, int reward = 0, long seed = 0)
         {
             if (classId <= 0 || amount <= 0)
             {
@@ -22,17 +22,17 @@ namespace ETHotfix
             if (seed != 0 && BoxConfigCategory.Instance.GetConfig(classId) != null)
             {
                 using RandomX random = RandomX.Get(seed);
-                self.OpenBox(BoxConfigCategory.Instance.GetConfig(classId), amount, logFrom, magicType, random, null, false);
+                self.OpenBox(BoxConfigCategory.Instance.GetConfig(classId), amount, logFrom, reward, random, null, false);
                 return;
             }
             ItemConfig config = ItemConfigCategory.Instance.Get(classId);
             if (config != null)
             {
-                self.GiveBonus(config.ItemType, classId, amount, logFrom, magicType);
+                self.GiveBonus(config.ItemType, classId, amount, logFrom, reward);
             }
             else if (UnitConfigCategory.Instance.Get(classId) != null)
             {
-                self.GiveBonus(ItemType.Unit, classId, amount, logFrom, magicType);
+                self.GiveBonus(ItemType.Unit, classId, amount, logFrom, reward);
             }
             else
             {
@@ -138,6 +138,14 @@ namespace ETHotfix
                 return;
             }
             self.GiveBonus(piece, SingleComponent<ItemHelper>.Instance.GetUnitPieceNum(quality), logFrom);
+        }
+
+        /// <summary>
+        /// 只记进 Rewards 给客户端展示（如活动积分），不发放
+        /// </summary>
+        public static void AddReward(this Role self, int classId, int amount)
+        {
+            self.Rewards.Add(classId, amount);
         }
 
         /// <summary>

@@ -102,6 +102,11 @@ namespace ETHotfix
             self.LogEquip(item, item.Amount, amount, logFrom, LogActionType.Decrease);
         }
 
+        public static void Cost(this Role self, int classId, int amount, string logFrom)
+        {
+            self.CostItem(classId, amount, logFrom);
+        }
+
         /// <summary>
         /// 能否放下这项奖励：背包满且是新的背包道具时为 "Bag_Full"，否则为 null
         /// </summary>
@@ -118,7 +123,7 @@ namespace ETHotfix
         /// <summary>
         /// 检查是否够
         /// </summary>
-        public static bool CheckCost(this Role self, int itemId, int value)
+        public static bool CheckCost(this Role self, int itemId, int value = 1)
         {
             return value <= 0 || self.GetItemNum(itemId) >= value;
         }

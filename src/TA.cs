@@ -94,5 +94,10 @@ namespace ETHotfix
         {
             Track(player.Guid, "unlock", "kind", unlockKind, "name", name);
         }
+
+        public static void LogTheme(Player player, int themeId, int no)
+        {
+            Track(player.Guid, "theme_charge", "theme", themeId, "no", no);
+        }
     }
 }

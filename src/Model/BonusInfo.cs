@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ETModel
 {
     /// <summary>
@@ -12,6 +14,19 @@ namespace ETModel
         public static BonusInfo Build(int classId, int amount = 0)
         {
             return new BonusInfo { ClassId = classId, Amount = amount };
+        }
+
+        /// <summary>
+        /// （道具 id, 数量）对转成奖励列表
+        /// </summary>
+        public static List<BonusInfo> BuildList(int[] pairs)
+        {
+            List<BonusInfo> infos = new List<BonusInfo>();
+            for (int i = 0; pairs != null && i + 1 < pairs.Length; i += 2)
+            {
+                infos.Add(Build(pairs[i], pairs[i + 1]));
+            }
+            return infos;
         }
 
         public DData Export()

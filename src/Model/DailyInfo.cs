@@ -26,5 +26,15 @@ namespace ETModel
         /// 每日任务进度：{类型: 进度}
         /// </summary>
         public DData Tasks { get => this.m_Data.QueryData("Tasks"); set => this.Set("Tasks", value); }
+
+        /// <summary>
+        /// 当日发出的红包：{发出时间: 红包类型}
+        /// </summary>
+        public DData RedPacketDailyHistory { get => this.m_Data.QueryData("RedPacketDailyHistory"); set => this.Set("RedPacketDailyHistory", value); }
+
+        /// <summary>
+        /// 当日抢红包次数
+        /// </summary>
+        public int RedPacketDailyTimes { get => this.m_Data.QueryInt("RedPacketDailyTimes"); set => this.Set("RedPacketDailyTimes", value); }
     }
 }

@@ -13,5 +13,9 @@ namespace ETModel
         RemnantDraw = 5,
         TohnePass = 6,
         SoulStone = 7,
+        IceSnowDraw = 8,
+        SpringOutingDraw = 9,
+        WishDraw = 10,
+        WishDraw2 = 11,
     }
 }

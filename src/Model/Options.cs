@@ -42,5 +42,10 @@ namespace ETModel
         /// 开放 GM 功能（测试服）
         /// </summary>
         public bool OpenGM;
+
+        /// <summary>
+        /// 主题特权购买时另发特权卡道具（VER.UseVipFakeItem）
+        /// </summary>
+        public bool UseVipFakeItem;
     }
 }

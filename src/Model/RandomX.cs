@@ -138,6 +138,31 @@ namespace ETModel
         }
 
         /// <summary>
+        /// 按 weight(元素) 给出的权重选一个元素
+        /// </summary>
+        public T Select<T>(IList<T> items, Func<T, int> weight)
+        {
+            return this.Select(items, (item, i) => weight(item));
+        }
+
+        /// <summary>
+        /// 按权重独立选 times 次：{下标: 选中次数}
+        /// </summary>
+        public Dictionary<int, int> SelectMulti(IList<int> weights, int times)
+        {
+            Dictionary<int, int> result = new Dictionary<int, int>();
+            for (int i = 0; i < times; i++)
+            {
+                int index = this.Select(weights);
+                if (index >= 0)
+                {
+                    result[index] = result.GetValueOrDefault(index) + 1;
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
         /// 按权重选键
         /// </summary>
         public K Select<K>(IDictionary<K, int> weights)

@@ -17,7 +17,7 @@ namespace ETModel
             return new DData(ErrType.ErrKey, ErrType.CommonError);
         }
 
-        public static DData CommonError(string key)
+        public static DData CommonError(this string key)
         {
             return new DData(ErrType.ErrKey, ErrType.CommonError, ErrType.MsgKey, key);
         }

@@ -40,5 +40,6 @@ namespace ETHotfix
         BannerTreasure = 32,
         CastlePeak = 33,
         GodRegion = 34,
+        TohnoTower = 35,
     }
 }

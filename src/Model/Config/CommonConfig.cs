@@ -140,6 +140,34 @@ namespace ETHotfix
         /// </summary>
         public static int HeroBagLimit;
 
+        /// <summary>
+        /// 主题抽奖每抽另给的道具（与主题道具按下标对应）：冰雪、踏青、市场、星光摩天轮
+        /// </summary>
+        public static int[] IceSnowDrawExtraItems = new int[0];
+        public static int[] SpringOutingDrawExtraItems = new int[0];
+        public static int[] MarketDrawExtraItems = new int[0];
+        public static int[] MarketStarDrawExtraItems = new int[0];
+
+        /// <summary>
+        /// 限时市场各抽奖道具（与主题道具按下标对应）一抽的积分
+        /// </summary>
+        public static int[] MarketDrawScore = new int[0];
+
+        /// <summary>
+        /// 远野之战第几次扫荡（下标）花的钻石
+        /// </summary>
+        public static int[] ThemeTohnoTowerCost = new int[0];
+
+        /// <summary>
+        /// 美味 2048 合成出各级食物（下标）得的分
+        /// </summary>
+        public static int[] YummySynthesisAddScroe = new int[0];
+
+        /// <summary>
+        /// 发到战区（跨服）的游戏日志类型
+        /// </summary>
+        public static string[] ZoneServerLogRecords = new string[0];
+
         static CommonConfig()
         {
             Reload();

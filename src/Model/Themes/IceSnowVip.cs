@@ -1,0 +1,12 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 限时抽卡特惠礼包：ProgValue 为可领取的份数
+    /// </summary>
+    public class IceSnowVip : Theme
+    {
+        public IceSnowVip(ThemeContainer container, string index, DData entityDB) : base(container, index, entityDB)
+        {
+        }
+    }
+}
