@@ -53,8 +53,6 @@ namespace ETModel
             entity.SetDirty();
         }
 
-        public void Set(T entity, int id, bool value) => this.Set(entity, id, value ? 1 : 0);
-
         public void Clear(T entity)
         {
             entity.GetReadOnlyData().Remove(this.Key);

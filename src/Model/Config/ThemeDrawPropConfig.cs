@@ -4,14 +4,10 @@ using System.Linq;
 namespace ETModel
 {
     /// <summary>
-    /// 主题抽奖的奖池：同一奖池（主题 id 或抽奖道具）的各项按 Id 排序，权重与之对应
+    /// 主题抽奖的奖池（主题分表的行）：Group 为奖池（主题 id 或抽奖道具），组内按 No 排序，Weight 为权重
     /// </summary>
-    public class ThemeDrawPropConfig : IConfig
+    public class ThemeDrawPropConfig : ThemeConfig
     {
-        public int Id { get; set; }
-
-        public int Pool { get; set; }
-
         public int ItemId { get; set; }
 
         public int Num { get; set; }
@@ -24,20 +20,12 @@ namespace ETModel
         public bool IsBroadcast { get; set; }
     }
 
-    public class ThemeDrawPropConfigCategory : ConfigCategory<ThemeDrawPropConfigCategory, ThemeDrawPropConfig>
+    public class ThemeDrawPropConfigCategory : ThemeConfigCategory
     {
-        private Dictionary<int, List<ThemeDrawPropConfig>> m_Pools;
+        protected override System.Type RowType => typeof(ThemeDrawPropConfig);
 
-        private Dictionary<int, int[]> m_Weights;
+        public new List<ThemeDrawPropConfig> GetConfigs(int pool) => base.GetConfigs(pool).Values.Cast<ThemeDrawPropConfig>().ToList();
 
-        protected override void EndInit()
-        {
-            this.m_Pools = this.Values.OrderBy(c => c.Id).GroupBy(c => c.Pool).ToDictionary(g => g.Key, g => g.ToList());
-            this.m_Weights = this.m_Pools.ToDictionary(p => p.Key, p => p.Value.Select(c => c.Weight).ToArray());
-        }
-
-        public List<ThemeDrawPropConfig> GetConfigs(int pool) => this.m_Pools.GetValueOrDefault(pool);
-
-        public int[] GetWeights(int pool) => this.m_Weights.GetValueOrDefault(pool);
+        public int[] GetWeights(int pool) => this.GetConfigs(pool).Select(c => c.Weight).ToArray();
     }
 }

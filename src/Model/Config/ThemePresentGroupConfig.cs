@@ -1,33 +1,21 @@
-using System.Collections.Generic;
-using System.Linq;
-
 namespace ETModel
 {
     /// <summary>
-    /// 百分比进度奖励的可选奖励：每组 No 为 0 的一项是未选择时的默认奖励
+    /// 百分比进度奖励的可选奖励（主题分表的行，选择时用 Id）；组 0 的第 No 档是奖励组 No 未选择时的默认奖励
     /// </summary>
-    public class ThemePresentGroupConfig : IConfig
+    public class ThemePresentGroupConfig : ThemeConfig
     {
-        public int Id { get; set; }
-
-        public int Group { get; set; }
-
-        public int No { get; set; }
-
         public int ItemId { get; set; }
 
         public int Num { get; set; }
     }
 
-    public class ThemePresentGroupConfigCategory : ConfigCategory<ThemePresentGroupConfigCategory, ThemePresentGroupConfig>
+    public class ThemePresentGroupConfigCategory : ThemeConfigCategory
     {
-        private Dictionary<(int, int), ThemePresentGroupConfig> m_Groups;
+        protected override System.Type RowType => typeof(ThemePresentGroupConfig);
 
-        protected override void EndInit()
-        {
-            this.m_Groups = this.Values.ToDictionary(c => (c.Group, c.No));
-        }
+        public new ThemePresentGroupConfig Get(int id) => base.Get(id) as ThemePresentGroupConfig;
 
-        public ThemePresentGroupConfig GetConfig(int group, int no) => this.m_Groups.GetValueOrDefault((group, no));
+        public new ThemePresentGroupConfig GetConfig(int no, int group) => base.GetConfig(no, group) as ThemePresentGroupConfig;
     }
 }

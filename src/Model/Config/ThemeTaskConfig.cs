@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -50,9 +52,12 @@ namespace ETModel
             }
             if (!s_Categories.TryGetValue(name, out ThemeTaskConfigCategory category))
             {
+                // 表名 Xxx 或 Xxx_后缀 对应行类 Xxx（有则用它）
+                Type rowType = typeof(ThemeTaskConfig).Assembly.GetType($"ETModel.{name.Split('_')[0]}");
+                rowType = rowType != null && typeof(ThemeTaskConfig).IsAssignableFrom(rowType) ? rowType : typeof(ThemeTaskConfig);
                 category = new ThemeTaskConfigCategory();
                 category.Load(ConfigHelper.ExistText(name)
-                    ? JsonConvert.DeserializeObject<List<ThemeTaskConfig>>(ConfigHelper.GetText(name), DData.Settings)
+                    ? ((IEnumerable)JsonConvert.DeserializeObject(ConfigHelper.GetText(name), typeof(List<>).MakeGenericType(rowType), DData.Settings)).Cast<ThemeTaskConfig>()
                     : new List<ThemeTaskConfig>());
                 s_Categories[name] = category;
             }

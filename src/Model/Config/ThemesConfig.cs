@@ -75,6 +75,8 @@ namespace ETModel
 
         public int HolyItemLv { get; set; }
 
+        public ThemeGroup Group => new ThemeGroup(this.GroupId);
+
         public string GetEntityType() => string.IsNullOrEmpty(this.EntityType) ? null : this.EntityType;
 
         public string GetHandlerType() => string.IsNullOrEmpty(this.Handler) ? null : this.Handler;

@@ -14,10 +14,10 @@ namespace ETModel
         /// </summary>
         public int DrawToken { get => this.m_Data.QueryInt("DrawToken"); set => this.Set("DrawToken", value); }
 
-        private static readonly DBits<Theme> s_ExchangeTimes = new DBits<Theme>("ExchangeTimes", 16);
+        private static readonly ThemeFlag s_ExchangeTimes = new ThemeFlag("ExchangeTimes");
 
         public int GetExchangeTimes(int no) => s_ExchangeTimes.Get(this, no);
 
-        public void AddExchangeTimes(int no, int num) => s_ExchangeTimes.Set(this, no, this.GetExchangeTimes(no) + num);
+        public void AddExchangeTimes(int no, int num) => s_ExchangeTimes.Add(this, no, num);
     }
 }

@@ -13,7 +13,7 @@ namespace ETModel
         {
         }
 
-        private static readonly DBits<Theme> s_DrawBonus = new DBits<Theme>("DrawBonus", 16);
+        private static readonly ThemeFlag s_DrawBonus = new ThemeFlag("DrawBonus");
 
         /// <summary>
         /// 第 no 档选择的奖励（ThemePresentGroupConfig.Id），0 为未选

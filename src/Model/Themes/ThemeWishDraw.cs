@@ -9,9 +9,9 @@ namespace ETModel
         {
         }
 
-        private static readonly DBits<Theme> s_FirstItemGuard = new DBits<Theme>("FirstItemGuard");
+        private static readonly ThemeFlag s_FirstItemGuard = new ThemeFlag("FirstItemGuard");
 
-        private static readonly DBits<Theme> s_DrawTimes = new DBits<Theme>("DrawTimes", 16);
+        private static readonly ThemeFlag s_DrawTimes = new ThemeFlag("DrawTimes");
 
         /// <summary>
         /// 奖池第 index 项的首次必出已触发
@@ -26,5 +26,10 @@ namespace ETModel
         public int GetDrawTimes(int no) => s_DrawTimes.Get(this, no);
 
         public void SetDrawTimes(int no, int times) => s_DrawTimes.Set(this, no, times);
+
+        /// <summary>
+        /// 累计次数奖励：总抽数达到 times
+        /// </summary>
+        public override bool IsFinish(int times) => this.ProgValue3 >= times;
     }
 }

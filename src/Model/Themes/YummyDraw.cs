@@ -9,9 +9,9 @@ namespace ETModel
         {
         }
 
-        private static readonly DBits<Theme> s_Diced = new DBits<Theme>("Diced");
+        private static readonly ThemeFlag s_Diced = new ThemeFlag("Diced");
 
-        private static readonly DBits<Theme> s_TileBonused = new DBits<Theme>("TileBonused");
+        private static readonly ThemeFlag s_TileBonused = new ThemeFlag("TileBonused");
 
         /// <summary>
         /// 棋盘等级（从 1 起）
