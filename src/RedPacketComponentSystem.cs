@@ -1,3 +1,4 @@
+using System;
 using ETModel;
 
 namespace ETHotfix
@@ -42,8 +43,8 @@ namespace ETHotfix
                     return ResponseUtil.CommonError("RedPacket_Empty");
                 }
 
-                // 最后一份拿走剩余，其余每份在 [1, 平均数的两倍) 中随机，保证后面每份至少 1
-                num = count == 1 ? left : RandomX.I.Select(1, System.Math.Max(1, System.Math.Min(left - count + 1, left * 2 / count - 1)));
+                // 最后一份拿走剩余；其余每份在 1 到平均数的两倍之间随机，并给后面每份留至少 1
+                num = count == 1 ? left : RandomX.I.Select(1, Math.Max(1, Math.Min(left - count + 1, left * 2 / count - 1)));
                 packet.SetInt("left", left - num);
                 grabs.Set(role.Guid, new DData("name", role.Name, "num", num));
                 role.GiveBonus(packet.QueryInt("item"), num, "抢红包");

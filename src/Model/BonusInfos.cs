@@ -1,29 +1,32 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ETModel
 {
     /// <summary>
-    /// 一批奖励（同一道具的数量合并）
+    /// 合并中的一组奖励：同一道具的数量相加
     /// </summary>
     public class BonusInfos
     {
-        private readonly List<BonusInfo> m_Infos = new List<BonusInfo>();
+        private readonly Dictionary<int, int> m_Amounts = new Dictionary<int, int>();
 
         public static BonusInfos Create() => new BonusInfos();
 
-        public bool IsEmpty => this.m_Infos.Count == 0;
+        public bool IsEmpty => this.m_Amounts.Count == 0;
 
         public void Add(BonusInfo info)
         {
-            BonusInfo same = this.m_Infos.Find(b => b.ClassId == info.ClassId);
-            if (same != null)
-            {
-                same.Amount += info.Amount;
-                return;
-            }
-            this.m_Infos.Add(BonusInfo.Build(info.ClassId, info.Amount));
+            this.m_Amounts.AddValue(info.ClassId, info.Amount);
         }
 
-        public List<BonusInfo> Export() => new List<BonusInfo>(this.m_Infos);
+        public void Add(IEnumerable<BonusInfo> infos)
+        {
+            foreach (BonusInfo info in infos)
+            {
+                this.Add(info);
+            }
+        }
+
+        public List<BonusInfo> Export() => this.m_Amounts.Select(p => BonusInfo.Build(p.Key, p.Value)).ToList();
     }
 }

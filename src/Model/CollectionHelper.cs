@@ -12,5 +12,13 @@ namespace ETModel
             dict.TryGetValue(key, out int old);
             dict[key] = old + value;
         }
+
+        /// <summary>
+        /// 键对应的值，没有时为默认值
+        /// </summary>
+        public static V GetValue<K, V>(this Dictionary<K, V> dict, K key)
+        {
+            return dict.TryGetValue(key, out V value) ? value : default;
+        }
     }
 }

@@ -58,14 +58,6 @@ namespace ETModel
             this.Name = account;
         }
 
-        /// <summary>
-        /// 记一条与这个角色有关的错误
-        /// </summary>
-        public void LogError(string message)
-        {
-            Log.Error($"{this.Guid}({this.Name}) {message}");
-        }
-
         #region 角色自身状态与成长
 
         private DData m_Other;

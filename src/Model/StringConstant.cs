@@ -1,12 +1,12 @@
 namespace ETModel
 {
     /// <summary>
-    /// 常用文案键
+    /// 常用的回复字符串
     /// </summary>
     public static class StringConstant
     {
         /// <summary>
-        /// 错误文案键（ResponseUtil.CommonError）
+        /// 错误键
         /// </summary>
         public static class Errors
         {

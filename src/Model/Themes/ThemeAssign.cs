@@ -29,18 +29,14 @@ namespace ETModel
         public ThemeConfigCategory GetGroupCategory() => this.GetConfig().GetCategory2<ThemeConfigCategory>();
 
         /// <summary>
-        /// 把上次结算以来的产出计入 ProgValue；不强制时距上次结算不足一分钟不结算
+        /// 把上次结算以来的产出计入 ProgValue（第一次结算只开始计时）；不强制时同一秒内不重复结算
         /// </summary>
         public void Balance(bool force = false)
         {
             int now = DateMgr.Game.Now;
-            int elapsed = now - this.BalanceTime;
-            if (this.BalanceTime <= 0 || elapsed <= 0 || (!force && elapsed < 60))
+            if (this.BalanceTime <= 0 || !force && this.BalanceTime >= now)
             {
-                if (this.BalanceTime <= 0)
-                {
-                    this.BalanceTime = now;
-                }
+                this.BalanceTime = this.BalanceTime <= 0 ? now : this.BalanceTime;
                 return;
             }
 
@@ -54,7 +50,7 @@ namespace ETModel
                 }
             }
 
-            long total = this.BalanceValue + speed * elapsed;
+            long total = this.BalanceValue + speed * (now - this.BalanceTime);
             this.ProgValue += (int)(total / 3600);
             this.BalanceValue = (int)(total % 3600);
             this.BalanceTime = now;

@@ -28,6 +28,11 @@ namespace ETModel
         public new Dictionary<int, IThemePresentConfig> GetConfigs() => base.GetConfigs().Values.OfType<IThemePresentConfig>().ToDictionary(c => c.No);
 
         /// <summary>
+        /// 清除各档已领（重新开始抽）
+        /// </summary>
+        public void ClearBonused() => BonusFlag.Clear(this);
+
+        /// <summary>
         /// 已抽的次数
         /// </summary>
         public int GetDrawCount() => this.TotalBonused();
