@@ -41,5 +41,7 @@ namespace ETHotfix
         CastlePeak = 33,
         GodRegion = 34,
         TohnoTower = 35,
+        ThemeBoss = 36,
+        ThemeHeroPVP = 37,
     }
 }

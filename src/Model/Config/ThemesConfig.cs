@@ -77,6 +77,11 @@ namespace ETModel
 
         public ThemeGroup Group => new ThemeGroup(this.GroupId);
 
+        /// <summary>
+        /// 关卡掉落的概率（百分比）
+        /// </summary>
+        public int DropProp { get; set; }
+
         public string GetEntityType() => string.IsNullOrEmpty(this.EntityType) ? null : this.EntityType;
 
         public string GetHandlerType() => string.IsNullOrEmpty(this.Handler) ? null : this.Handler;
