@@ -14,7 +14,7 @@ namespace ETHotfix
         /// </summary>
         public const int SilentMagic = 1;
 
-        public static void GiveBonus(this Role self, int classId, int amount, string logFrom, int magicType = 0, long seed = 0)
+        public static void GiveBonus(this Role self, int classId, int amount, string logFrom, int reward = 0, long seed = 0)
         {
             if (classId <= 0 || amount <= 0)
             {
@@ -23,17 +23,17 @@ namespace ETHotfix
             if (seed != 0 && BoxConfigCategory.Instance.GetConfig(classId) != null)
             {
                 using RandomX random = RandomX.Get(seed);
-                self.OpenBox(BoxConfigCategory.Instance.GetConfig(classId), amount, logFrom, magicType, random, null, false);
+                self.OpenBox(BoxConfigCategory.Instance.GetConfig(classId), amount, logFrom, reward, random, null, false);
                 return;
             }
             ItemConfig config = ItemConfigCategory.Instance.Get(classId);
             if (config != null)
             {
-                self.GiveBonus(config.ItemType, classId, amount, logFrom, magicType);
+                self.GiveBonus(config.ItemType, classId, amount, logFrom, reward);
             }
             else if (UnitConfigCategory.Instance.Get(classId) != null)
             {
-                self.GiveBonus(ItemType.Unit, classId, amount, logFrom, magicType);
+                self.GiveBonus(ItemType.Unit, classId, amount, logFrom, reward);
             }
             else
             {
@@ -150,6 +150,7 @@ namespace ETHotfix
         }
 
         /// <summary>
+<<<<<<< HEAD
         /// 直接发放奖励（boxNo 为来源标记）；背包放不下的部分改用邮件（标题 title，正文 overflow）寄出
         /// </summary>
         public static void SendBonus(this Role self, IList<BonusInfo> bonusInfos, string title, string overflow, string logFrom = null, int boxNo = 0)
@@ -170,6 +171,13 @@ namespace ETHotfix
             {
                 Mail.Personal.Create(title, overflow).SetAttach(mail.Select(b => b.Export()).ToArray(), logFrom).Post(self.Guid);
             }
+=======
+        /// 只记进 Rewards 给客户端展示（如活动积分），不发放
+        /// </summary>
+        public static void AddReward(this Role self, int classId, int amount)
+        {
+            self.Rewards.Add(classId, amount);
+>>>>>>> main
         }
 
         /// <summary>

@@ -22,6 +22,14 @@ namespace ETHotfix
             return self.IID2Slot.Keys.Count(iid => self.Domain?.GetUnit(iid)?.IsHero() == true);
         }
 
+        /// <summary>
+        /// 上阵的守卫数（单位类型为 Guard）
+        /// </summary>
+        public static int GetGuardCount(this TeamEns self)
+        {
+            return self.IID2Slot.Keys.Count(iid => self.Domain?.GetUnit(iid)?.Config()?.UnitType == UnitType.Guard);
+        }
+
         public static List<long> GetUnitIds(this TeamEns self)
         {
             return self.IID2Slot.Keys.ToList();

@@ -176,7 +176,7 @@ namespace ETHotfix
                 {
                     int[] items = cfg.Items;
                     int[] nums = cfg.Nums;
-                    role.GiveBonus(items[Math.Min(level, items.Length) - 1], nums[Math.Min(level, nums.Length - 1)],
+                    role.GiveBonus(items[Math.Min(level, items.Length) - 1], nums[Math.Min(level, nums.Length) - 1],
                         config.Name);
                     break;
                 }

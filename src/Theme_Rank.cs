@@ -37,6 +37,11 @@ namespace ETHotfix
         public void DoRankBonus(List<RankRecord> list, long time, long date)
         {
             ThemeConfigCategory category = ThemeConfigCategory.Load<ThemeConfigCategory>(this.Config.RankConfig);
+            if (category == null)
+            {
+                Log.Error($"{this.Name}/{this.ID}没有排行奖励表");
+                return;
+            }
             foreach (RankRecord record in list)
             {
                 foreach (ThemeConfig config in category.GetConfigs().Values)

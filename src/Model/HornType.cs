@@ -13,6 +13,13 @@ namespace ETModel
         RemnantDraw = 5,
         TohnePass = 6,
         SoulStone = 7,
+<<<<<<< HEAD
         RallyMatchReplace = 8,
+=======
+        IceSnowDraw = 8,
+        SpringOutingDraw = 9,
+        WishDraw = 10,
+        WishDraw2 = 11,
+>>>>>>> main
     }
 }

@@ -1,6 +1,7 @@
 namespace ETModel
 {
     /// <summary>
+<<<<<<< HEAD
     /// 主题活动类型（ThemesConfig.ThemeId）中购买 VIP 时有联动的几类
     /// </summary>
     public enum ThemeHandlerType
@@ -26,5 +27,16 @@ namespace ETModel
         Dress_IceSnowFireworksWhoWillWin = 114,
 
         Dress_SpringOutingFireworksWhoWillWin = 115,
+=======
+    /// 主题活动类型（Theme.Type）中按类型查找的装扮主题
+    /// </summary>
+    public enum ThemeHandlerType
+    {
+        Dress_IceSnowIcePalace = 113,
+        Dress_IceSnowFireworksWhoWillWin = 114,
+        Dress_SpringAppointment = 115,
+        Dress_SpringOutingSprintCar = 120,
+        Dress_SpringOutingFireworksWhoWillWin = 121,
+>>>>>>> main
     }
 }

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 namespace ETModel
 {
     /// <summary>
-    /// 主题活动的全服数据模块：每个活动 id 一份本期数据，存入 Redis 的 ThemeModule 哈希（字段为模块名）
+    /// 主题活动的全服数据模块：每个活动 id 一份本期数据；存档（Save）为进程内的快照（没有数据库，存档不跨进程）
     /// </summary>
     public abstract class ThemeModule
     {
-        private const string RedisKey = "ThemeModule";
+        private static readonly Dictionary<string, string> s_Saved = new Dictionary<string, string>();
 
         protected readonly Dictionary<int, ThemeModuleData> m_Datas = new Dictionary<int, ThemeModuleData>();
 
@@ -68,16 +68,17 @@ namespace ETModel
             {
                 all[data.ThemeId.ToString()] = new DData("start", data.StartTime, "working", data.Working, "data", new DData(data));
             }
-            await Redis.COMMON.SafeSetHashAsync(RedisKey, this.Name, all.ToJson());
+            s_Saved[this.Name] = all.ToJson();
+            await ETTask.CompletedTask;
         }
 
         public async ETTask RestoreAsync()
         {
-            string json = await Redis.COMMON.GetHashAsync(RedisKey, this.Name);
-            if (string.IsNullOrEmpty(json))
+            if (!s_Saved.TryGetValue(this.Name, out string json))
             {
                 return;
             }
+            await ETTask.CompletedTask;
             this.m_Datas.Clear();
             foreach (KeyValuePair<string, object> pair in DData.FromJson(json))
             {

@@ -76,6 +76,8 @@ namespace ETModel
 
         public int HolyItemLv { get; set; }
 
+        public ThemeGroup Group => new ThemeGroup(this.GroupId);
+
         /// <summary>
         /// 跨服活动（由 Zone 服撮合）
         /// </summary>

@@ -1,8 +1,12 @@
 namespace ETModel
 {
     /// <summary>
+<<<<<<< HEAD
     /// 志向派遣：派出的图纸（Normal）与王座（Thrones）按分表 2 中各自那一行的 Worth 每小时产出活动道具，
     /// 产出累计在 ProgValue（领取时发放），不足一份的余数在 BalanceValue，BalanceTime 为已结算到的时间
+=======
+    /// 志向：派驻的图纸（Normal）与王座（Thrones）按各自配置的 Worth 每小时产出活动道具，累计在 ProgValue，不足一份的余量在 BalanceValue
+>>>>>>> main
     /// </summary>
     public class ThemeAssign : Theme
     {
@@ -10,6 +14,7 @@ namespace ETModel
         {
         }
 
+<<<<<<< HEAD
         public int[] Normal { get => this.GetArray("Normal"); set => this.Set("Normal", value); }
 
         public int[] Thrones { get => this.GetArray("Thrones"); set => this.Set("Thrones", value); }
@@ -59,6 +64,53 @@ namespace ETModel
             this.ProgValue += (int)(value / 3600);
             this.BalanceValue = (int)(value % 3600);
             this.BalanceTime += elapsed;
+=======
+        public int[] Normal { get => this.m_Data.QueryIntArray("Normal"); set => this.Set("Normal", value); }
+
+        public int[] Thrones { get => this.m_Data.QueryIntArray("Thrones"); set => this.Set("Thrones", value); }
+
+        /// <summary>
+        /// 不足一份的产出（份数 × 3600）
+        /// </summary>
+        public int BalanceValue { get => this.m_Data.QueryInt("BalanceValue"); set => this.Set("BalanceValue", value); }
+
+        /// <summary>
+        /// 上次结算时间
+        /// </summary>
+        public int BalanceTime { get => this.m_Data.QueryInt("BalanceTime"); set => this.Set("BalanceTime", value); }
+
+        /// <summary>
+        /// 可派驻项的配置（按图纸或王座 id）
+        /// </summary>
+        public ThemeConfigCategory GetGroupCategory() => this.GetConfig().GetCategory2<ThemeConfigCategory>();
+
+        /// <summary>
+        /// 把上次结算以来的产出计入 ProgValue（第一次结算只开始计时）；不强制时同一秒内不重复结算
+        /// </summary>
+        public void Balance(bool force = false)
+        {
+            int now = DateMgr.Game.Now;
+            if (this.BalanceTime <= 0 || !force && this.BalanceTime >= now)
+            {
+                this.BalanceTime = this.BalanceTime <= 0 ? now : this.BalanceTime;
+                return;
+            }
+
+            ThemeConfigCategory category = this.GetGroupCategory();
+            long speed = 0;
+            foreach (int[] group in new[] { this.Normal, this.Thrones })
+            {
+                for (int i = 0; group != null && i < group.Length; i++)
+                {
+                    speed += category.GetConfig(group[i])?.Worth ?? 0;
+                }
+            }
+
+            long total = this.BalanceValue + speed * (now - this.BalanceTime);
+            this.ProgValue += (int)(total / 3600);
+            this.BalanceValue = (int)(total % 3600);
+            this.BalanceTime = now;
+>>>>>>> main
         }
     }
 }

@@ -1,3 +1,5 @@
+using ETHotfix;
+
 namespace ETModel
 {
     /// <summary>
@@ -16,5 +18,23 @@ namespace ETModel
         public void SetTohnoTowerFlagValue(int no, int value) => TohnoTowerFlag.Set(this, no, value);
 
         public bool CheckTohnoTowerUnlock(int no) => no <= 1 || this.GetTohnoTowerFlagValue(no - 1) != 0;
+
+        /// <summary>
+        /// 三星通关（三位都是 1）的关才能扫荡，扫荡次数（ProgValue）以花费表为限
+        /// </summary>
+        public string CheckTohnoTowerSweep(int no)
+        {
+            if (this.GetTohnoTowerFlagValue(no) != 7)
+            {
+                return "Theme_TohnoTower_NoSweep";
+            }
+
+            if (this.ProgValue >= CommonConfig.ThemeTohnoTowerCost.Length)
+            {
+                return "Theme_TohnoTower_NoWipeCount";
+            }
+
+            return this.Domain.CheckDiamond(CommonConfig.ThemeTohnoTowerCost[this.ProgValue]) ? null : "NotEnough_Diamond";
+        }
     }
 }
