@@ -13,19 +13,11 @@ namespace ETHotfix
         }
 
         /// <summary>
-<<<<<<< HEAD
-        /// 主题活动礼包到账
-        /// </summary>
-        public static void LogTheme(Player player, int themeId, int no, bool shipViaMail, bool isFakePay)
-        {
-            Log.Event("theme", $"{player?.Guid} theme {themeId} gift {no} mail {shipViaMail} fake {isFakePay}");
-=======
         /// 主题活动礼包到账（isFree 为免费领取，isMail 为经邮件发放）
         /// </summary>
         public static void LogTheme(Player player, int themeId, int no, bool isFree, bool isMail)
         {
             Log.Event("theme", $"{player.Guid} theme {themeId} gift {no} free {isFree} mail {isMail}");
->>>>>>> main
         }
 
         public static void UnitRebirth(Player player, UnitEns unit, int oldLevel)

@@ -150,7 +150,6 @@ namespace ETHotfix
         }
 
         /// <summary>
-<<<<<<< HEAD
         /// 直接发放奖励（boxNo 为来源标记）；背包放不下的部分改用邮件（标题 title，正文 overflow）寄出
         /// </summary>
         public static void SendBonus(this Role self, IList<BonusInfo> bonusInfos, string title, string overflow, string logFrom = null, int boxNo = 0)
@@ -171,13 +170,14 @@ namespace ETHotfix
             {
                 Mail.Personal.Create(title, overflow).SetAttach(mail.Select(b => b.Export()).ToArray(), logFrom).Post(self.Guid);
             }
-=======
+        }
+
+        /// <summary>
         /// 只记进 Rewards 给客户端展示（如活动积分），不发放
         /// </summary>
         public static void AddReward(this Role self, int classId, int amount)
         {
             self.Rewards.Add(classId, amount);
->>>>>>> main
         }
 
         /// <summary>

@@ -142,11 +142,6 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 扣除（同 CostItem）
-        /// </summary>
-        public static void Cost(this Role self, int classId, int amount, string logFrom) => self.CostItem(classId, amount, logFrom);
-
-        /// <summary>
         /// 能否放下这些奖励：第一项放不下的错误键，都放得下为 null
         /// </summary>
         public static string CheckBonus(this Role self, IList<BonusInfo> bonusInfos)

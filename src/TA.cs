@@ -45,14 +45,6 @@ namespace ETHotfix
             Track(relic.Domain.Guid, "relic_upgrade", "relic", relic.ClassId, "level", relic.Level);
         }
 
-        public static void LogTheme(Player player, int themeId, int no)
-        {
-            if (player != null)
-            {
-                Track(player.Guid, "theme_charge", "theme", themeId, "gift", no);
-            }
-        }
-
         /// <summary>
         /// 活动 Boss：500 挑战，501 扫荡
         /// </summary>

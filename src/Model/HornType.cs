@@ -13,13 +13,10 @@ namespace ETModel
         RemnantDraw = 5,
         TohnePass = 6,
         SoulStone = 7,
-<<<<<<< HEAD
-        RallyMatchReplace = 8,
-=======
         IceSnowDraw = 8,
         SpringOutingDraw = 9,
         WishDraw = 10,
         WishDraw2 = 11,
->>>>>>> main
+        RallyMatchReplace = 12,
     }
 }

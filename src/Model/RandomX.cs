@@ -153,8 +153,6 @@ namespace ETModel
             return index < 0 ? default : items[index];
         }
 
-        public T Select<T>(IList<T> items, Func<T, int> weight) => this.Select(items, (item, i) => weight(item));
-
         /// <summary>
         /// 按 weight(元素) 给出的权重选一个元素
         /// </summary>

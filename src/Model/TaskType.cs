@@ -9,17 +9,9 @@ namespace ETModel
         public const int EquipStar = 1062;
         public const int EquipCompose = 1063;
         public const int EquipStrengthLevel = 1064;
-<<<<<<< HEAD
-
-        /// <summary>
-        /// 花园兑换（活动任务 16，ActivityTaskRefreshType.GardenExchange）同时计入的花园任务
-        /// </summary>
-        public const int GardenC = 17;
-=======
         /// <summary>
         /// 花园收集（任务 16 的进度同时计入）
         /// </summary>
         public const int GardenC = 1016;
->>>>>>> main
     }
 }

@@ -83,8 +83,6 @@ namespace ETModel
         /// </summary>
         public bool Cross { get; set; }
 
-        public ThemesGroup Group => new ThemesGroup { Configs = ThemesConfigCategory.Instance.Values.Where(c => c.GroupId == this.GroupId).ToList() };
-
         /// <summary>
         /// 关卡掉落的概率（百分比）
         /// </summary>

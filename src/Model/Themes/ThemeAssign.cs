@@ -1,12 +1,7 @@
 namespace ETModel
 {
     /// <summary>
-<<<<<<< HEAD
-    /// 志向派遣：派出的图纸（Normal）与王座（Thrones）按分表 2 中各自那一行的 Worth 每小时产出活动道具，
-    /// 产出累计在 ProgValue（领取时发放），不足一份的余数在 BalanceValue，BalanceTime 为已结算到的时间
-=======
     /// 志向：派驻的图纸（Normal）与王座（Thrones）按各自配置的 Worth 每小时产出活动道具，累计在 ProgValue，不足一份的余量在 BalanceValue
->>>>>>> main
     /// </summary>
     public class ThemeAssign : Theme
     {
@@ -14,57 +9,6 @@ namespace ETModel
         {
         }
 
-<<<<<<< HEAD
-        public int[] Normal { get => this.GetArray("Normal"); set => this.Set("Normal", value); }
-
-        public int[] Thrones { get => this.GetArray("Thrones"); set => this.Set("Thrones", value); }
-
-        public int BalanceValue { get => this.GetInt("BalanceValue"); set => this.Set("BalanceValue", value); }
-
-        public int BalanceTime { get => this.GetInt("BalanceTime"); set => this.Set("BalanceTime", value); }
-
-        private int[] GetArray(string key) => this.m_Data.Query(key) as int[] ?? this.m_Data.QueryIntArray(key);
-
-        public ThemeConfigCategory GetGroupCategory() => this.GetConfig().GetCategory2<ThemeConfigCategory>();
-
-        /// <summary>
-        /// 每小时的产出
-        /// </summary>
-        private int GetOutput()
-        {
-            ThemeConfigCategory category = this.GetGroupCategory();
-            int output = 0;
-            foreach (int[] items in new[] { this.Normal, this.Thrones })
-            {
-                for (int i = 0; items != null && i < items.Length; i++)
-                {
-                    output += category.GetConfig(items[i])?.Worth ?? 0;
-                }
-            }
-            return output;
-        }
-
-        /// <summary>
-        /// 把上次结算到现在（不超过活动结束）的产出计入：force 时结算到此刻，否则只结算整小时
-        /// </summary>
-        public void Balance(bool force = false)
-        {
-            int now = System.Math.Min(DateMgr.Game.Now, this.EndTime);
-            int elapsed = now - this.BalanceTime;
-            if (this.BalanceTime == 0 || elapsed <= 0)
-            {
-                this.BalanceTime = System.Math.Max(this.BalanceTime, now);
-                return;
-            }
-            if (!force)
-            {
-                elapsed -= elapsed % 3600;
-            }
-            long value = this.BalanceValue + (long)this.GetOutput() * elapsed;
-            this.ProgValue += (int)(value / 3600);
-            this.BalanceValue = (int)(value % 3600);
-            this.BalanceTime += elapsed;
-=======
         public int[] Normal { get => this.m_Data.QueryIntArray("Normal"); set => this.Set("Normal", value); }
 
         public int[] Thrones { get => this.m_Data.QueryIntArray("Thrones"); set => this.Set("Thrones", value); }
@@ -110,7 +54,6 @@ namespace ETModel
             this.ProgValue += (int)(total / 3600);
             this.BalanceValue = (int)(total % 3600);
             this.BalanceTime = now;
->>>>>>> main
         }
     }
 }
