@@ -1,1 +1,0 @@
-namespace ETModel { public class ThemeWishDraw : ThemeHeroDraw { public ThemeWishDraw(ThemeContainer c, string i, DData d) : base(c, i, d) {} } public class YummyDrawPropConfig {} public class YummyDrawLevelConfig {} }
