@@ -63,27 +63,17 @@ namespace ETModel
 
         public int QueryInt(string key) => this.Columns != null && this.Columns.TryGetValue(key, out JToken value) ? value.Value<int>() : 0;
 
-        protected static List<BonusInfo> ToBonusInfos(int[] pairs)
-        {
-            List<BonusInfo> infos = new List<BonusInfo>();
-            for (int i = 0; pairs != null && i + 1 < pairs.Length; i += 2)
-            {
-                infos.Add(BonusInfo.Build(pairs[i], pairs[i + 1]));
-            }
-            return infos;
-        }
-
         /// <summary>
         /// 基础奖励
         /// </summary>
-        public List<BonusInfo> GetBasicBonusInfo() => ToBonusInfos(this.Items);
+        public List<BonusInfo> GetBasicBonusInfo() => BonusInfo.BuildList(this.Items);
 
-        public List<BonusInfo> GetVipBonusInfos() => ToBonusInfos(this.VipItems);
+        public List<BonusInfo> GetVipBonusInfos() => BonusInfo.BuildList(this.VipItems);
 
         /// <summary>
         /// 全部奖励：基础加 VIP
         /// </summary>
-        public List<BonusInfo> GetBonusInfos() => ToBonusInfos(this.Items).Concat(ToBonusInfos(this.VipItems)).ToList();
+        public List<BonusInfo> GetBonusInfos() => BonusInfo.BuildList(this.Items).Concat(BonusInfo.BuildList(this.VipItems)).ToList();
 
         /// <summary>
         /// 实际发放的奖励：全部奖励按道具合并

@@ -13,15 +13,7 @@ namespace ETModel
 
         public int[] Items { get; set; }
 
-        public List<BonusInfo> GetBonusInfos()
-        {
-            List<BonusInfo> infos = new List<BonusInfo>();
-            for (int i = 0; this.Items != null && i + 1 < this.Items.Length; i += 2)
-            {
-                infos.Add(BonusInfo.Build(this.Items[i], this.Items[i + 1]));
-            }
-            return infos;
-        }
+        public List<BonusInfo> GetBonusInfos() => BonusInfo.BuildList(this.Items);
     }
 
     public class ThemeWeekCardConfigCategory : ConfigCategory<ThemeWeekCardConfigCategory, ThemeWeekCardConfig>
