@@ -14,6 +14,10 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError("Role_Not_Exist");
             }
+            if (player.GetTeam(TeamType.ArenaDefence) == null)
+            {
+                return ResponseUtil.CommonError("Team_Not_Exist");
+            }
             return new DData("data", player.GetTeamDb(TeamType.ArenaDefence));
         }
     }

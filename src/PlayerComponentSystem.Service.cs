@@ -29,6 +29,10 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError("Role_Not_Exist");
             }
+            if (player.GetTeam((TeamType)args.QueryInt("team")) == null)
+            {
+                return ResponseUtil.CommonError("Team_Not_Exist");
+            }
             return new DData("data", player.GetTeamDb((TeamType)args.QueryInt("team")));
         }
 
@@ -41,6 +45,10 @@ namespace ETHotfix
             if (player == null)
             {
                 return ResponseUtil.CommonError("Role_Not_Exist");
+            }
+            if (player.GetTeam((TeamType)args.QueryInt("team")) == null)
+            {
+                return ResponseUtil.CommonError("Team_Not_Exist");
             }
             return new DData("power", player.GetTeamDb((TeamType)args.QueryInt("team")).GetTempTeamPower());
         }

@@ -684,7 +684,7 @@ namespace ETHotfix
             return self.Other.QueryLongList("NewUnitList");
         }
 
-        public static void AddBattle(this Player self, BattleType battleType, long seed, TeamType teamType, bool tactics = true, DData teamDb = null)
+        public static void AddBattle(this Player self, BattleType battleType, long seed, TeamType teamType = TeamType.MainPVE, bool tactics = true, DData teamDb = null)
         {
             int type = (int)battleType;
             if (teamDb == null)

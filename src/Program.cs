@@ -57,6 +57,7 @@ namespace ETHotfix
             scene.AddComponent<DebugComponent>();
             scene.AddComponent<ThinkingDataComponent>();
             scene.AddComponent<ItemHelper>();
+            scene.AddComponent<DrawHelper>();
             scene.AddComponent<GiftPackComponent>();
             scene.AddComponent<RankComponent>();
             scene.AddComponent<LogRecordComponent>();

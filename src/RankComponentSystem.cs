@@ -96,6 +96,14 @@ namespace ETHotfix
             return record;
         }
 
+        /// <summary>
+        /// 排行功能（解锁 11 本服、12 跨服）解锁时，角色以当前最高战力进入该功能的排行榜
+        /// </summary>
+        public static void TryUnlock(this RankComponent self, Role role, int unlockKind)
+        {
+            TryInsertAsync(self, unlockKind, 0, role.Guid, role.MaxPower).Coroutine();
+        }
+
         public static async ETTask<bool> TryInsertAsync(RankComponent self, int type, int subType, string guid, long score, long rankDate = 0, long joinTime = 0)
         {
             return Upsert(self, type, subType, guid, score, rankDate, joinTime, false) != null;

@@ -109,6 +109,13 @@ namespace ETModel
         public int OnlineRewardStartTime { get => this.GetInt("OnlineRewardStartTime"); set => this.SetInt("OnlineRewardStartTime", value); }
 
         /// <summary>
+        /// 战斗结果与服务器校验不符的次数
+        /// </summary>
+        public int CheatCount { get => this.GetInt("CheatCount"); set => this.SetInt("CheatCount", value); }
+
+        public void AddCheatCount(int count) => this.CheatCount += count;
+
+        /// <summary>
         /// 势力塔每天的挑战次数
         /// </summary>
         public int RaceBattleNum { get => this.GetInt("RaceBattleNum"); set => this.SetInt("RaceBattleNum", value); }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ETHotfix;
 
 namespace ETModel
 {
@@ -10,9 +11,7 @@ namespace ETModel
     {
         protected override DEntity CreateEntry(string index, DData data)
         {
-            string themeType = ThemesConfigCategory.Instance.Get(int.Parse(index))?.GetEntityType() ?? "ThemeCommon";
-            return SingleComponent<ThemeComponent>.Instance.Constructors.TryGetValue(themeType, out var info)
-                ? info.Invoke(new object[] { this, index, data }) as Theme : null;
+            return SingleComponent<ThemeComponent>.Instance.Construct(this, index, data);
         }
 
         public new IEnumerable<Theme> Values => base.Values.Cast<Theme>();

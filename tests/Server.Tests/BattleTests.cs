@@ -46,8 +46,8 @@ namespace Server.Tests
         public void Command8001RunsTheBattleToItsEndAndTheStrongerTeamWins()
         {
             Program.Start();
-            string strong = Team((101, 1001, 10), (102, 1002, 10));
-            string weak = Team((101, 1001, 1));
+            string strong = Team((101, 6001, 10), (102, 6002, 10));
+            string weak = Team((101, 6001, 1));
 
             DData win = Server(7, strong, weak);
             DData lose = Server(7, weak, strong);
@@ -66,8 +66,8 @@ namespace Server.Tests
         public void EveryImpactFiresInAMixedBattleThatEnds()
         {
             GlobalConstant.PrintBattleLog = true;
-            BaseBattleField battle = Enter(Team((101, 1004, 5), (102, 1005, 5), (103, 1006, 5), (104, 1002, 5), (105, 1001, 5)),
-                Team((101, 1001, 8), (102, 1004, 8)));
+            BaseBattleField battle = Enter(Team((101, 6004, 5), (102, 6005, 5), (103, 6006, 5), (104, 6002, 5), (105, 6001, 5)),
+                Team((101, 6001, 8), (102, 6004, 8)));
             List<SubUnit> units = battle.PlayerTeam.Units;
             SubUnit priest = units[2], archer = units[3], swordsman = units[4];
             // Each mark is left by an impact: Summon and Split (summons of 100402/100502), Relive (the split slime alive again),
@@ -94,7 +94,7 @@ namespace Server.Tests
             GlobalConstant.PrintBattleLog = false;
 
             Assert.True(battle.IsWin && battle.FrameTimer.FixedMSTime < battle.BattleTime * 1000);
-            Assert.Superset(new HashSet<string> { "master100402", "master100502", "1005aliveFalse", "1005aliveTrue", "stealth", "unlockedWhileWaiting", "swordsmanMain", "stolenShield", "liveBuff", "buffRemovedWhileItsSourceLives" }, seen);
+            Assert.Superset(new HashSet<string> { "master100402", "master100502", "6005aliveFalse", "6005aliveTrue", "stealth", "unlockedWhileWaiting", "swordsmanMain", "stolenShield", "liveBuff", "buffRemovedWhileItsSourceLives" }, seen);
             Assert.Contains(battle.BattleInfo.Logs, l => l.Contains("减少CD"));
             Assert.Contains(battle.BattleInfo.Logs, l => l.Contains("重置CD"));
             Assert.True(priest.Stat.Cure > 0 && archer.Stat.Damage > 0 && swordsman.Stat.Damage > 0);
@@ -103,7 +103,7 @@ namespace Server.Tests
         [Fact]
         public void ShieldsAbsorbDamageGetStolenOnHitAndShrinkOnANegativeUpdate()
         {
-            BaseBattleField battle = Enter(Team((101, 1001, 1)), Team((101, 1001, 1)));
+            BaseBattleField battle = Enter(Team((101, 6001, 1)), Team((101, 6001, 1)));
             SubUnit unit = battle.PlayerTeam.Units[0];
             SubUnit enemy = battle.GetCampTeams(BattleCamp.Enemy)[0].Units[0];
             int hp = unit.LifeComponent.CurHp;
@@ -137,7 +137,7 @@ namespace Server.Tests
         [Fact]
         public void CooldownsFireOnceWhenTheirTimeHasPassed()
         {
-            BaseBattleField battle = Enter(Team((101, 1001, 1)), Team((101, 1001, 1)));
+            BaseBattleField battle = Enter(Team((101, 6001, 1)), Team((101, 6001, 1)));
             BattleCoolDownComponent coolDown = battle.GetComponent<BattleCoolDownComponent>();
             int fired = 0;
             CoolDownInfo info = coolDown.AddCoolDownInfo(1, "test", 0.5f, i => fired++);
@@ -166,7 +166,7 @@ namespace Server.Tests
         [Fact]
         public void BleedHurtReadsItsOwnAttribute()
         {
-            BaseBattleField battle = Enter(Team((101, 1001, 1)), Team((101, 1001, 1)));
+            BaseBattleField battle = Enter(Team((101, 6001, 1)), Team((101, 6001, 1)));
             UnitData unit = battle.PlayerTeam.UnitDatas[0];
             unit.Groups.Refresh(30, "BleedHurt", Fix64.New(0.5f));
 
@@ -177,7 +177,7 @@ namespace Server.Tests
         [Fact]
         public void HolyItemCoreAttributesStayInTheirOwnGroup()
         {
-            BaseBattleField battle = Enter("{\"team\":{\"HolyItemResonanceLv\":1,\"SlotInfos\":[{\"Slot\":101,\"UnitId\":1001,\"Level\":1}]}}", Team((101, 1001, 1)));
+            BaseBattleField battle = Enter("{\"team\":{\"HolyItemResonanceLv\":1,\"SlotInfos\":[{\"Slot\":101,\"UnitId\":6001,\"Level\":1}]}}", Team((101, 6001, 1)));
             UnitData unit = battle.PlayerTeam.UnitDatas[0];
             int hp = unit.Hp;
             unit.Refresh(false);
