@@ -62,6 +62,30 @@ namespace Server.Tests
             Assert.Equal("Battle_Error", Server(7, "null", weak).QueryString("msg"));
         }
 
+        private static DData Wait(ETTask<DData> task)
+        {
+            while (!task.IsCompleted)
+            {
+                Game.EventSystem.Update();
+            }
+            return task.GetResult();
+        }
+
+        [Fact]
+        public void BattleHelperRefusesMissingTeamsAndClaimsTheServerDisproves()
+        {
+            Program.Start();
+            Assert.Equal("Battle_Error", Wait(BattleHelper.QueryBattle(BattleType.Normal, new DData())).QueryString("msg"));
+
+            DData server = Server(7, Team((101, 6001, 10)), Team((101, 6001, 1)));
+            DData Claim(bool isWin, long cbv) => Wait(BattleHelper.ResponseBattle(new DData("type", (int)BattleType.Normal, "iswin", isWin,
+                "fseed", server.QueryLong("fseed"), "cbv", cbv, "sbv", CommonConfig.BattleVersion, "response", server.CopyData())));
+
+            Assert.True(Claim(true, CommonConfig.BattleVersion).IsSuccess());
+            Assert.Equal("Battle_Check_Error", Claim(false, CommonConfig.BattleVersion).QueryString("msg"));
+            Assert.Equal("Battle_Check_Version", Claim(false, CommonConfig.BattleVersion + 1).QueryString("msg"));
+        }
+
         [Fact]
         public void EveryImpactFiresInAMixedBattleThatEnds()
         {

@@ -42,6 +42,12 @@ namespace ETHotfix
             try
             {
                 result = await this.ExecuteBattle(args);
+                if ((BattleCheckKind)args.QueryInt("checkKind") == BattleCheckKind.Lazy)
+                {
+                    // 延后校验没有回复：在这里把服务端结果与客户端上报的结果比对
+                    args.SetData("response", result);
+                    await BattleHelper.ResponseBattle(args);
+                }
             }
             catch (System.Exception e)
             {
@@ -98,35 +104,32 @@ namespace ETHotfix
                 return ResponseUtil.CommonError("Battle_Error");
             }
             BaseBattleField battle = this.BattleMgr.CreateBattle((BattleType)args.QueryInt("type"));
-            try
+            battle.FillData(args);
+            DData result = null;
+            if (!await BattleHelper.RunBattle(battle, 0, over => result = GetCheckResult(over)) || result == null)
             {
-                battle.FillData(args);
-                await Executor.I.Wait(async () =>
-                {
-                    await battle.EnterBattle(battle.BattleInfo.Level, true);
-                    await battle.BattleInfo.RunBattleServer(null);
-                }, "RunBattle");
+                return ResponseUtil.CommonError("Battle_Error");
+            }
+            return result;
+        }
 
-                List<DamageInfo> self = battle.GetDamageInfos(BattleCamp.Player);
-                long damage = 0;
-                foreach (DamageInfo info in self)
-                {
-                    damage += info.Damage;
-                }
-                return new DData
-                {
-                    { "iswin", battle.IsWin },
-                    { "fseed", (long)battle.BattleInfo.FightRandom.Next(int.MaxValue) },
-                    { "time", (int)(battle.FrameTimer.FixedMSTime / 1000) },
-                    { "checklv", battle.BattleInfo.Level },
-                    { "stat", new DData("self", self, "enemy", battle.GetDamageInfos(BattleCamp.Enemy)) },
-                    { "checkData", new DData("damage", damage, "step", 0) },
-                };
-            }
-            finally
+        private static DData GetCheckResult(BaseBattleField battle)
+        {
+            List<DamageInfo> self = battle.GetDamageInfos(BattleCamp.Player);
+            long damage = 0;
+            foreach (DamageInfo info in self)
             {
-                this.BattleMgr.RemoveBattleId(battle.BattleId);
+                damage += info.Damage;
             }
+            return new DData
+            {
+                { "iswin", battle.IsWin },
+                { "fseed", (long)battle.BattleInfo.FightRandom.Next(int.MaxValue) },
+                { "time", (int)(battle.FrameTimer.FixedMSTime / 1000) },
+                { "checklv", battle.BattleInfo.Level },
+                { "stat", new DData("self", self, "enemy", battle.GetDamageInfos(BattleCamp.Enemy)) },
+                { "checkData", new DData("damage", damage, "step", 0) },
+            };
         }
     }
 }
