@@ -76,7 +76,7 @@ public static partial class PlayerExtension
 			if (!flag && exDrawType == ExDrawType.SSS && self.DrawInfo.TotalNormalTimes < 500)
 			{
 				flag = self.GetRecord(1539, (int)exDrawType) < 1;
-				self.AddRecord(1539, (int)exDrawType);
+				self.AddRecord(1539, (int)exDrawType, 1);
 			}
 			if (flag)
 			{
@@ -97,7 +97,7 @@ public static partial class PlayerExtension
 						break;
 				}
 				id = random.SelectItem(colleciton);
-				self.SetRecord(507, (int)exDrawType);
+				self.SetRecord(507, (int)exDrawType, true);
 			}
 		}
 		else if (drawType == DrawType.Race && self.DrawInfo.TotalRaceTimes + index >= 5 && !self.HasRecord(13))
