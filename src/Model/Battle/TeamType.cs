@@ -1,7 +1,7 @@
 namespace ETHotfix
 {
     /// <summary>
-    /// 队伍类型；同一队伍的几个名字取同一值（GodFall/GodFall1/GodFallA，Boss/BossRise）
+    /// 队伍类型；同一队伍的几个名字取同一值（GodFall/GodFall1/GodFallA，Boss/BossRise，TheHero/HeroPlay）
     /// </summary>
     public enum TeamType
     {
@@ -37,6 +37,6 @@ namespace ETHotfix
         PlayerBattle = 24,
         RoboteTest = 25,
         SZPVPTeamHero = 26,
-        TheHero = 27,
+        TheHero = HeroPlay,
     }
 }

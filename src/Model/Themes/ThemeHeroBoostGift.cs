@@ -16,11 +16,7 @@ namespace ETModel
         public List<BonusInfo> GetHeroBoostBonus(int no)
         {
             List<BonusInfo> infos = new List<BonusInfo>(this.GetConfig(no)?.GetBonusInfos() ?? new List<BonusInfo>());
-            int[] items = HeroBoostGiftUnitConfigCategory.Instance.GetConfig(this.ID, this.SelectUnit, no)?.Items;
-            for (int i = 0; items != null && i + 1 < items.Length; i += 2)
-            {
-                infos.Add(BonusInfo.Build(items[i], items[i + 1]));
-            }
+            infos.AddRange(BonusInfo.BuildList(HeroBoostGiftUnitConfigCategory.Instance.GetConfig(this.ID, this.SelectUnit, no)?.Items));
             return infos;
         }
     }
