@@ -56,6 +56,7 @@ namespace ETHotfix
             scene.AddComponent<BattleServerComponent>();
             scene.AddComponent<DebugComponent>();
             scene.AddComponent<ThinkingDataComponent>();
+            scene.AddComponent<PowerComponent>();
             scene.AddComponent<ItemHelper>();
             scene.AddComponent<DrawHelper>();
             scene.AddComponent<GiftPackComponent>();

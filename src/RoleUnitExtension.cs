@@ -120,6 +120,7 @@ namespace ETHotfix
             unit.Quality = quality == 0 ? config.Quality : quality;
             unit.Level = 1;
             unit.Type = ensType != 0 ? ensType : config.IsHero ? (int)UnitType.Hero : (int)config.UnitType;
+            unit.RefreshPower();
             return unit;
         }
 

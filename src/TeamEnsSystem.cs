@@ -60,6 +60,7 @@ namespace ETHotfix
             }
             self.IID2Slot[unit.IID] = slot;
             self.SetDirty();
+            self.ChainUnitPower(unit.IID);
         }
 
         /// <summary>
@@ -94,6 +95,18 @@ namespace ETHotfix
                 self.IID2Appoint.Remove(skill);
             }
             self.SetDirty();
+            PowerModifiableValue.s_ChangeAction?.Invoke(self.Domain);
+        }
+
+        /// <summary>
+        /// 单位战力变了：单位在这支队伍里时，队伍战力也变了
+        /// </summary>
+        public static void ChainUnitPower(this TeamEns self, long unitIID)
+        {
+            if (self.HasUnit(unitIID))
+            {
+                PowerModifiableValue.s_ChangeAction?.Invoke(self.Domain);
+            }
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ETModel;
 
@@ -105,12 +106,37 @@ namespace ETHotfix
         public static void RefreshHoly(this UnitEns self) => self.RefreshUnitAttr();
 
         /// <summary>
-        /// 单位数据变了：通知客户端刷新该英雄
+        /// 单位数据变了：重算战力，通知客户端刷新该英雄
         /// </summary>
         public static void RefreshUnitAttr(this UnitEns self)
         {
+            self.RefreshPower();
             self.SetDirty();
             self.Domain?.Player?.AddExtraMessage(MsgType.HeroData, self.IID);
+        }
+
+        /// <summary>
+        /// 战力：单位的出战数据（等级、品质、觉醒、装备、纹章、圣物等级）在不打仗的战场里建出的战斗属性的战力。
+        /// 变了时记下，并连到英雄战力记录与队伍战力
+        /// </summary>
+        public static void RefreshPower(this UnitEns self)
+        {
+            DData info = self.GetReadOnlyData().CopyData();
+            info.SetInt("HolyItemLv", Math.Max(0, self.Domain.Player?.GetHolyItemLevel(self.UnitId) ?? 0));
+            BaseBattleField field = new BaseBattleField();
+            field.Awake(BattleType.None, null);
+            TeamData team = new TeamData();
+            team.Awake(field, BattleCamp.Player, new DData("SlotInfos", new List<DData> { info }));
+            long power = team.UnitDatas[0].Power.Power;
+            team.Dispose();
+            field.Dispose();
+            if (power == self.Power)
+            {
+                return;
+            }
+            self.Power = power;
+            self.Domain.TrySetMaxHeroPower(self);
+            PowerModifiableValue.s_ChangeUnitAction?.Invoke(self.Domain, self.IID);
         }
     }
 }

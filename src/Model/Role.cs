@@ -461,6 +461,22 @@ namespace ETModel
         /// </summary>
         public long MaxPower { get; set; }
 
+        /// <summary>
+        /// 主队伍（MainPVE）：它的战力是角色的队伍战力
+        /// </summary>
+        public TeamEns Team => this.GetTeam(TeamType.MainPVE);
+
+        /// <summary>
+        /// 队伍战力超过历史最高时记下
+        /// </summary>
+        public void SetMaxPower(long power)
+        {
+            if (power > this.MaxPower)
+            {
+                this.MaxPower = power;
+            }
+        }
+
         private T Ens<T>(ref T field) where T : DEntity, new()
         {
             return field ??= new T { Domain = this };

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using ETHotfix;
 
 namespace ETModel
 {
@@ -35,5 +37,10 @@ namespace ETModel
         /// 援军设置
         /// </summary>
         public DData Reinforcements => this.GetObject<DData>("Reinforcements");
+
+        /// <summary>
+        /// 队伍战力：上阵单位的战力之和
+        /// </summary>
+        public TeamPower TotalPower => new TeamPower { Power = this.IID2Slot.Keys.Sum(iid => this.Domain.GetUnit(iid)?.Power ?? 0) };
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace ETModel
@@ -7,6 +8,16 @@ namespace ETModel
     /// </summary>
     public class PowerModifiableValue
     {
+        /// <summary>
+        /// 角色的队伍战力变了（PowerComponent 设置）
+        /// </summary>
+        public static Action<Role> s_ChangeAction;
+
+        /// <summary>
+        /// 角色的某个单位（实例 id）战力变了（PowerComponent 设置）
+        /// </summary>
+        public static Action<Role, long> s_ChangeUnitAction;
+
         private readonly List<(BaseAttr, Fix64)> m_Attrs = new List<(BaseAttr, Fix64)>();
 
         public bool IsUnit { get; private set; }
