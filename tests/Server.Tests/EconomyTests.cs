@@ -70,7 +70,7 @@ namespace Server.Tests
             }
             Assert.Equal(0, role.UseBox(2003, 3, "test", out _, 0, true));
             Assert.Equal("Bag_Full", role.CheckBonus(1052, 1));
-            Assert.Null(role.CheckBonus(1239, 1));
+            Assert.Null(role.CheckBonus(90000 + RoleItemSystem.BagSpace - 1, 1));
         }
 
         [Fact]
