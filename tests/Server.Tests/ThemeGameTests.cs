@@ -129,5 +129,26 @@ namespace Server.Tests
             Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
             Assert.Equal(diamond + 50, role.GetItemNum(1002));
         }
+
+        [Fact]
+        public void HeroPlayFightsWithTheHeroPlayTeamAndLendsTheNextChapterHeroes()
+        {
+            ThemeHeroPlay theme = Open<ThemeHeroPlay>(out Role role, 4103);
+            DData battle = new DData("id", 4103, "no", 1);
+            Assert.Equal("Team_Cant_Empty", Error(Run(Themes.CMD_THEME_HERO_BATTLE(role, battle))));
+            role.AddUnit(3001, 1, "测试");
+            foreach (UnitEns unit in role.UnitContainer.Values)
+            {
+                role.Teams.Create((int)TeamType.HeroPlay, false).UnitUp(0, unit);
+            }
+            Assert.True(Run(Themes.CMD_THEME_HERO_BATTLE(role, battle)).ContainsKey("seed"));
+
+            DData reply = Run(Themes.CMD_THEME_HERO_BALANCE(role, new DData("id", 4103, "no", 1, "isWin", true)));
+            Assert.Equal(200, reply.QueryData("bonus").QueryData("1001").QueryInt("Num"));
+            Assert.Equal(1, theme.ProgValue);
+            // 下一关借用的英雄中没有的（3002）按下一关的品质与等级借给玩家
+            UnitEns lent = Assert.Single(role.SpecialUnit.Values);
+            Assert.Equal((3002, 20, 4), (lent.UnitId, lent.Level, lent.Quality));
+        }
     }
 }

@@ -220,7 +220,7 @@ namespace ETHotfix
         public static int[] JumpMapGameAutoScore;
 
         /// <summary>
-        /// 万圣节抽选每抽额外获得的物品（id, 数量）
+        /// 万圣节抽选每抽额外获得的各活动道具数（与 ThemesConfig.Items 同序）
         /// </summary>
         public static int[] HalloweenDrawExtraItems;
 
