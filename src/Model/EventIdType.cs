@@ -11,11 +11,6 @@ namespace ETModel
         public const string TaskProg = "TaskProg";
 
         /// <summary>
-        /// 主题活动进度：(Role, 主题类型, 增加的进度, 条件)
-        /// </summary>
-        public const string ThemeProg = "ThemeProg";
-
-        /// <summary>
         /// 英雄升品：(Role, 单位配置 id, 新品质)
         /// </summary>
         public const string OnUnitQualityLevelUp = "OnUnitQualityLevelUp";

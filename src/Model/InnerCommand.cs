@@ -26,8 +26,6 @@ namespace ETModel
             s_Handlers[command] = handler;
         }
 
-        public static bool Contains(ushort command) => s_Handlers.ContainsKey(command);
-
         /// <summary>
         /// 在本进程执行一条命令
         /// </summary>
