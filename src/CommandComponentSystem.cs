@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using ETModel;
 
 namespace ETHotfix
@@ -30,6 +32,69 @@ namespace ETHotfix
             {
                 self.GMCommands.Add(type.Name, Activator.CreateInstance(type));
             }
+            self.RegisterHandlers();
+        }
+
+        /// <summary>
+        /// 登记与 GameMessage 成员同名的静态处理函数：参数含 Player 或 Role 的是客户端命令，其余是服务器消息
+        /// </summary>
+        private static void RegisterHandlers(this CommandComponent self)
+        {
+            ILookup<string, MethodInfo> methods = Game.EventSystem.GetTypes().Where(t => t.IsAbstract && t.IsSealed)
+                .SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.Static)).ToLookup(m => m.Name);
+            foreach (GameMessage message in Enum.GetValues(typeof(GameMessage)))
+            {
+                MethodInfo method = methods[message.ToString()].FirstOrDefault();
+                if (method == null)
+                {
+                    continue;
+                }
+                Func<Player, DData, object>[] getters = method.GetParameters().Select(p => GetArgument(p.ParameterType)).ToArray();
+                Func<Player, DData, ETTask<DData>> handler = async (player, args) =>
+                {
+                    object result = method.Invoke(null, getters.Select(get => get(player, args)).ToArray());
+                    if (result is ETTask<DData> reply)
+                    {
+                        return await reply;
+                    }
+                    await (ETTask)result;
+                    return ResponseUtil.Success;
+                };
+                if (method.GetParameters().Any(p => p.ParameterType == typeof(Player) || p.ParameterType == typeof(Role)))
+                {
+                    self.Commands[(ushort)message] = handler;
+                }
+                else
+                {
+                    InnerCommand.Register((ushort)message, args => handler(null, args));
+                }
+            }
+        }
+
+        /// <summary>
+        /// 处理函数的参数：玩家、角色、参数、单例组件（如 ThemeComponent），或角色名下该类型的数据（如挑战副本）
+        /// </summary>
+        private static Func<Player, DData, object> GetArgument(Type type)
+        {
+            if (type == typeof(Player))
+            {
+                return (player, args) => player;
+            }
+            if (type == typeof(Role))
+            {
+                return (player, args) => player.Role;
+            }
+            if (type == typeof(DData))
+            {
+                return (player, args) => args;
+            }
+            PropertyInfo instance = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+            if (instance != null)
+            {
+                return (player, args) => instance.GetValue(null);
+            }
+            PropertyInfo data = typeof(Role).GetProperties().First(p => p.PropertyType == type);
+            return (player, args) => data.GetValue(player.Role);
         }
 
         /// <summary>
@@ -39,6 +104,10 @@ namespace ETHotfix
         {
             if (self.Commands.TryGetValue(msgId, out object command))
             {
+                if (command is Func<Player, DData, ETTask<DData>> handler)
+                {
+                    return await handler(player, args);
+                }
                 return await ((RoleCommand)command).ProcessCommand(player, args);
             }
             if (self.ServiceCommands.TryGetValue(msgId, out ServiceCommandInfo info))

@@ -170,6 +170,20 @@ namespace ETHotfix
             }
         }
 
+        /// <summary>
+        /// 消息号：数字，或 GameMessage 成员的名字
+        /// </summary>
+        private static bool TryParseMessage(string text, out ushort msgId)
+        {
+            if (ushort.TryParse(text, out msgId))
+            {
+                return true;
+            }
+            bool found = Enum.TryParse(text, out GameMessage message) && Enum.IsDefined(message);
+            msgId = (ushort)message;
+            return found;
+        }
+
         private static DData Reply(ETTask<DData> task)
         {
             try
@@ -224,7 +238,7 @@ namespace ETHotfix
                     {
                         return ResponseUtil.CommonError("Role_Not_Login");
                     }
-                    if (parts.Length < 2 || !ushort.TryParse(parts[1], out ushort msgId))
+                    if (parts.Length < 2 || !TryParseMessage(parts[1], out ushort msgId))
                     {
                         return ResponseUtil.CommonError("Args_Error");
                     }
@@ -236,7 +250,7 @@ namespace ETHotfix
                     }
                     return await CommandComponent.Instance.HandleGMAsync(Current, parts[1], args);
                 case "server":
-                    if (parts.Length < 2 || !ushort.TryParse(parts[1], out ushort serverMsgId))
+                    if (parts.Length < 2 || !TryParseMessage(parts[1], out ushort serverMsgId))
                     {
                         return ResponseUtil.CommonError("Args_Error");
                     }

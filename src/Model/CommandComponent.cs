@@ -17,7 +17,7 @@ namespace ETModel
     public class CommandComponent : SingleComponent<CommandComponent>
     {
         /// <summary>
-        /// 消息号 → 命令类的实例（RoleCommand）
+        /// 消息号 → 命令类的实例（RoleCommand），或按 GameMessage 名字登记的静态处理函数
         /// </summary>
         public readonly Dictionary<ushort, object> Commands = new Dictionary<ushort, object>();
 

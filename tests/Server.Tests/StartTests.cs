@@ -35,5 +35,16 @@ namespace Server.Tests
             Assert.Equal("Args_Error", DData.FromJson(lines[1]).QueryString("msg"));
             Assert.False(DData.FromJson(lines[2]).IsSuccess());
         }
+
+        [Fact]
+        public void ClientCommandsReachTheirStaticHandlersByNameOrNumber()
+        {
+            string[] lines = RunLines("login routed\ncmd CMD_THEME_BONUS {\"id\":1003}\ncmd 5005 {\"id\":1003}\ncmd CMD_NONE {}\ncmd 2201 {\"iid\":1}\n");
+
+            Assert.Equal("Activity_Expired", DData.FromJson(lines[2]).QueryString("msg"));
+            Assert.Equal("Activity_Expired", DData.FromJson(lines[3]).QueryString("msg"));
+            Assert.Equal("Args_Error", DData.FromJson(lines[4]).QueryString("msg"));
+            Assert.Equal("Unit_NoFound", DData.FromJson(lines[5]).QueryString("msg"));
+        }
     }
 }
