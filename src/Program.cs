@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using ETModel;
@@ -224,7 +225,9 @@ namespace ETHotfix
                     Current = await PlayerComponent.Instance.LoginAsync(parts[1]);
                     Role role = Current.Role;
                     return new DData("guid", Current.Guid, "name", Current.Name, "level", role.Level, "exp", role.Castle.Exp,
-                        "icon", role.Figure.Icon, "frame", role.Figure.Frame, "title", role.Figure.Title, "vip", role.Charge.Level);
+                        "icon", role.Figure.Icon, "frame", role.Figure.Frame, "title", role.Figure.Title, "vip", role.Charge.Level,
+                        "units", role.UnitContainer.Values.Select(u => new DData("iid", u.IID, "id", u.UnitId, "equips", u.GetEquipIIDs())).ToList(),
+                        "mails", role.Mails.Values.Select(m => m.GetReadOnlyData()).ToList());
                 case "logout":
                     if (Current == null)
                     {

@@ -288,7 +288,7 @@ namespace ETHotfix
         {
             long e = args.QueryLong("e");
 
-            var mats = args.Query("items") as Dictionary<int, long>;
+            var mats = args.Query<Dictionary<int, long>>("items");
             EquipEns equip = player.GetEquip(e);
             if (equip == null) equip = player.GetHeroEquip(e);
             if (equip == null)
@@ -440,7 +440,7 @@ namespace ETHotfix
         public static async ETTask<DData> CMD_EQUIP_AWAKE(Player player, DData args)
         {
             long iId = args.QueryLong("e");
-            var mats = args.Query("items") as Dictionary<int, long>;
+            var mats = args.Query<Dictionary<int, long>>("items");
             EquipEns equip = player.GetEquip(iId);
             if (equip == null) equip = player.GetHeroEquip(iId);
             if (equip == null)

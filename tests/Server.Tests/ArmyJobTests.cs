@@ -60,11 +60,12 @@ namespace Server.Tests
             Player player = Login("army_rebirth");
             UnitEns hero = AddHero(player, 3001);
             hero.Level = 4;
+            int bag = player.GetBagEquip(5101)?.Amount ?? 0;
             player.Role.AddBagEquip(5101, false);
             EquipEns bagEquip = player.GetBagEquip(5101);
             player.TakeOnEquip(hero, bagEquip);
             Assert.NotEqual(0, hero.GetEquip(EquipType.Weapon));
-            Assert.Null(player.GetBagEquip(5101));
+            Assert.Equal(bag, player.GetBagEquip(5101)?.Amount ?? 0);
             long gold = player.GetItemNum(1001);
 
             Assert.Null(player.RebirthUnit(hero.IID, true, true));
@@ -72,7 +73,7 @@ namespace Server.Tests
             Assert.Equal(1, hero.Level);
             Assert.Equal(gold + 700, player.GetItemNum(1001));
             Assert.Equal(0, hero.GetEquip(EquipType.Weapon));
-            Assert.Equal(1, player.GetBagEquip(5101).Amount);
+            Assert.Equal(bag + 1, player.GetBagEquip(5101).Amount);
         }
 
         [Fact]
@@ -166,8 +167,6 @@ namespace Server.Tests
         {
             Player player = Login("army_equip");
             UnitEns hero = AddHero(player, 3001);
-            player.Role.GiveBonus(5101, 4, "测试");
-            player.Role.GiveBonus(1001, 1000, "测试");
 
             DData on = Run(EquipEnsExtension.CMD_EQUIP_TAKEON(player, new DData("uid", hero.IID, "eid", 5101L)));
             Assert.Equal(new List<int> { 910001 }, on.Query<List<int>>("s"));
@@ -180,9 +179,10 @@ namespace Server.Tests
             Assert.Equal("NotEnough_Item", Run(EquipEnsExtension.CMD_EQUIP_COMPOSE(player, new DData("item", 5102, "amount", 1))).QueryString("msg"));
 
             Run(EquipEnsExtension.CMD_EQUIP_TAKEOFF(player, new DData("uid", hero.IID, "eid", hero.GetEquip(EquipType.Weapon))));
+            long mats = player.GetItemNum(1306);
             Run(EquipEnsExtension.CMD_EQUIP_DECOMPOSE(player, new DData("iid", 5101L)));
             Assert.Null(player.GetBagEquip(5101));
-            Assert.Equal(2, player.GetItemNum(1306));
+            Assert.Equal(mats + 2, player.GetItemNum(1306));
         }
     }
 }

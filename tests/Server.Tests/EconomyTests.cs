@@ -18,13 +18,14 @@ namespace Server.Tests
         public void BonusGoesToBagOrCurrencyAndIsExportedOnce()
         {
             Role role = NewRole();
+            long diamond = role.GetItemNum(1002), gold = role.GetItemNum(1001);
             role.GiveBonus(1239, 20, "test");
             role.GiveBonus(ItemType.Diamond, 50, "test");
             role.GiveBonus(1001, 10, "test", RoleBonusSystem.SilentMagic);
 
             Assert.Equal(20, role.GetItemNum(1239));
-            Assert.Equal(50, role.GetItemNum(1002));
-            Assert.Equal(10, role.GetItemNum(1001));
+            Assert.Equal(diamond + 50, role.GetItemNum(1002));
+            Assert.Equal(gold + 10, role.GetItemNum(1001));
             DData bonus = role.ExportBonus();
             Assert.Equal(new[] { "1002", "1239" }, bonus.Keys.OrderBy(k => k));
             Assert.Equal(20, bonus.QueryData("1239").QueryInt("Num"));
@@ -35,6 +36,7 @@ namespace Server.Tests
         public void CostsAreCheckedAndAShortCostChangesNothing()
         {
             Role role = NewRole();
+            role.Player.UseDiamond((int)role.Profile.Diamond, "test");
             Assert.False(role.CheckCost(1263, 1));
             role.GiveBonus(1263, 2, "test");
             role.GiveBonus(1002, 30, "test");
@@ -56,6 +58,7 @@ namespace Server.Tests
         public void BoxesGiveAllOrOneItemAndStopWhenTheBagIsFull()
         {
             Role role = NewRole();
+            role.Player.UseGold((int)role.Profile.Gold, "test");
             Assert.Equal(2, role.UseBox(2001, 2, "test", out Dictionary<int, int> gift));
             Assert.Equal(2000, role.GetItemNum(1001));
             Assert.Equal(100, gift[1002]);

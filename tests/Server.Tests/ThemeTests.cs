@@ -1,3 +1,4 @@
+using System.Linq;
 using ETHotfix;
 using ETModel;
 
@@ -108,6 +109,19 @@ namespace Server.Tests
             Assert.True(theme.IsVip);
             Assert.True(Run(themes.CMD_THEME_BONUS(role, new DData("id", 1002, "no", 1))).IsSuccess());
             Assert.Equal(diamond + 10, role.Profile.Diamond);
+        }
+
+        [Fact]
+        public void CrossServerRankBalancePaysEachRankItsTierByMail()
+        {
+            Role first = Login("theme_rank1");
+            Run(Program.Execute("login theme_rank2"));
+            Role second = Program.Current.Role;
+            string list = $"[{{\"Guid\":\"{first.Guid}\",\"Rank\":1}},{{\"Guid\":\"{second.Guid}\",\"Rank\":2}}]";
+            Assert.True(Run(Program.Execute($"server CMD_CS2G_THEME_RANK_BALANCE {{\"id\":4121,\"list\":{list}}}")).IsSuccess());
+            Assert.Equal(100, first.Mails.Values.Single().Attach[0].QueryInt("Num"));
+            Assert.Equal(50, second.Mails.Values.Single().Attach[0].QueryInt("Num"));
+            Assert.Equal("IThemeRankHandler", Error(Run(Program.Execute("server 7201 {\"id\":1001}"))));
         }
     }
 }
