@@ -59,6 +59,7 @@ namespace ETHotfix
             scene.AddComponent<PowerComponent>();
             scene.AddComponent<ItemHelper>();
             scene.AddComponent<DrawHelper>();
+            scene.AddComponent<DiceMapHelper>();
             scene.AddComponent<GiftPackComponent>();
             scene.AddComponent<RankComponent>();
             scene.AddComponent<LogRecordComponent>();

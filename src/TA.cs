@@ -40,6 +40,14 @@ namespace ETHotfix
                 "index", index, "card", card, "guard", isGuard, "draw_times", drawTimes, "normal_times", normalTimes, "free", isFree);
         }
 
+        /// <summary>
+        /// 挑战副本：关卡状态（ChallengeDungeonState）、章*10+关、战斗阶段、次数
+        /// </summary>
+        public static void LogChallengeDungeon(Role role, int state, int level, BattleState battleState, int times)
+        {
+            Track(role.Guid, "challenge_dungeon", "state", state, "level", level, "battle_state", battleState.ToString(), "times", times);
+        }
+
         public static void LogRelicUpgrade(RelicEns relic)
         {
             Track(relic.Domain.Guid, "relic_upgrade", "relic", relic.ClassId, "level", relic.Level);

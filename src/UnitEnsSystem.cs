@@ -20,6 +20,14 @@ namespace ETHotfix
         }
 
         /// <summary>
+        /// 队长（充能者）英雄：上阵在 201 位
+        /// </summary>
+        public static bool IsLeader(this UnitEns self)
+        {
+            return self.IsHero() && self.Config().UnitType == UnitType.Charger;
+        }
+
+        /// <summary>
         /// 可养成（升级、重生、回退）：自己拥有的英雄，特殊单位不行
         /// </summary>
         public static bool CanDevelop(this UnitEns self)

@@ -7,7 +7,9 @@ namespace ETHotfix.Api
     /// </summary>
     public static class Player
     {
-        public static async ETTask<DData> GetTeamAsync(string guid, TeamType teamType)
-            => (await PlayerComponentSystem.CMD_G2G_ROLE_TEAM(PlayerComponent.Instance, MsgArgs.BuildTeamArgs(RadixHelper.UID(guid), teamType))).QueryData("data");
+        public static ETTask<DData> GetTeamAsync(string guid, TeamType teamType) => GetTeamAsync(RadixHelper.UID(guid), teamType);
+
+        public static async ETTask<DData> GetTeamAsync(long actorId, TeamType teamType)
+            => (await PlayerComponentSystem.CMD_G2G_ROLE_TEAM(PlayerComponent.Instance, MsgArgs.BuildTeamArgs(actorId, teamType))).QueryData("data");
     }
 }

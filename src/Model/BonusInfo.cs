@@ -23,6 +23,14 @@ namespace ETModel
         }
 
         /// <summary>
+        /// 掉落表的一项（类型, 道具 id, 数量, 概率）：类型由道具配置得出，概率由调用方掷过
+        /// </summary>
+        public static BonusInfo Build(int type, int classId, int amount, float rate)
+        {
+            return Build(classId, amount);
+        }
+
+        /// <summary>
         /// （道具 id, 数量）对转成奖励列表
         /// </summary>
         public static List<BonusInfo> BuildList(int[] pairs)

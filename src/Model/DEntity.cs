@@ -1,3 +1,5 @@
+using System;
+
 namespace ETModel
 {
     /// <summary>
@@ -40,6 +42,15 @@ namespace ETModel
         public long GetLong(string key) => this.m_Data.QueryLong(key);
 
         public int GetInt(string key) => this.m_Data.QueryInt(key);
+
+        public void SetInt(string key, int value) => this.Set(key, value);
+
+        /// <summary>
+        /// 定点数按 decimals 倍存成整数
+        /// </summary>
+        public Fix64 GetFix64(string key, int decimals) => (Fix64)this.GetLong(key) / decimals;
+
+        public void SetFix64(string key, Fix64 value, int decimals) => this.Set(key, (long)Math.Round(value.dbl_value * decimals));
 
         /// <summary>
         /// 存在数据里的可变对象（集合等）：读回的值先转换成 T 再放回，之后的修改即存档

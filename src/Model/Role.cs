@@ -90,7 +90,7 @@ namespace ETModel
         private RecordInfo m_DailyRecords;
 
         /// <summary>
-        /// 每日状态，跨天后第一次读取时清空（连同每日记录）
+        /// 每日状态，跨天后第一次读取时清空（连同每日记录），挑战副本做每日更新
         /// </summary>
         public DailyInfo Daily
         {
@@ -124,6 +124,7 @@ namespace ETModel
                 this.m_DailyRecords.Clear();
                 this.m_Daily.Time = today;
                 this.m_Daily.ServerDay = App.GetOpenDays();
+                this.ChallengeDungeonInfo.UpdateDaily();
             }
         }
 
@@ -373,6 +374,13 @@ namespace ETModel
         /// 称号
         /// </summary>
         public AppellationInfo Appellation => this.m_Appellation ??= new AppellationInfo { Domain = this };
+
+        private ChallengeDungeonInfo m_ChallengeDungeonInfo;
+
+        /// <summary>
+        /// 挑战副本
+        /// </summary>
+        public ChallengeDungeonInfo ChallengeDungeonInfo => this.m_ChallengeDungeonInfo ??= new ChallengeDungeonInfo { Domain = this };
 
         private CastlePeakInfo m_CastlePeakInfo;
 

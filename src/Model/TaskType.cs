@@ -9,6 +9,7 @@ namespace ETModel
         public const int EquipStar = 1062;
         public const int EquipCompose = 1063;
         public const int EquipStrengthLevel = 1064;
+        public const int ChallengeDungeon = 1065;
         /// <summary>
         /// 花园收集（任务 16 的进度同时计入）
         /// </summary>

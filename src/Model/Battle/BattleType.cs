@@ -43,5 +43,7 @@ namespace ETHotfix
         TohnoTower = 35,
         ThemeBoss = 36,
         ThemeHeroPVP = 37,
+        Challenge = 38,
+        ChallengeSingle = 39,
     }
 }

@@ -30,6 +30,11 @@ namespace ETHotfix
         public static readonly int[] AllTrialSlot = { 101, 102, 103, 104, 105, 106, 201, 202 };
 
         /// <summary>
+        /// 英雄上阵槽位：前排 101-106，队长位 201
+        /// </summary>
+        public static readonly System.Collections.Generic.List<int> AllHeroSlot = new System.Collections.Generic.List<int> { 101, 102, 103, 104, 105, 106, 201 };
+
+        /// <summary>
         /// 机械师（炮台机器人）的槽位
         /// </summary>
         public static readonly int TurretRoboteSlot = 302;

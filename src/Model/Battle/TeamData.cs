@@ -40,6 +40,41 @@ namespace ETHotfix
 
         public UnitData Castle => this.GetUnitBySlot(CastleSlot);
 
+        /// <summary>
+        /// 队伍快照的战力
+        /// </summary>
+        public static long GetTempTeamPower(DData teamDb) => teamDb.GetTempTeamPower();
+
+        /// <summary>
+        /// 照 baseTeam 复制的机器人队伍：新的 ActorId，队伍加成 plus
+        /// </summary>
+        public static DData CreateRefRobotTeam(long actorId, DData baseTeam, Fix64 plus)
+        {
+            DData teamDb = baseTeam.CopyData();
+            teamDb.SetLong("ActorId", actorId);
+            teamDb.SetBoolean("IsRobot", true);
+            teamDb.PlusFix64("TeamPlus", plus);
+            return teamDb;
+        }
+
+        /// <summary>
+        /// 把快照各单位的战力按比例调到总和为 target，返回调整后的队伍战力
+        /// </summary>
+        public static long GetTempTeamPower2Target(DData teamDb, long target)
+        {
+            long power = teamDb.GetTempTeamPower();
+            List<DData> slotInfos = (teamDb.QueryData("team") ?? teamDb).QueryDataList("SlotInfos");
+            if (power <= 0 || slotInfos == null)
+            {
+                return power;
+            }
+            foreach (DData slot in slotInfos)
+            {
+                slot.SetLong("Power", slot.QueryLong("Power") * target / power);
+            }
+            return teamDb.GetTempTeamPower();
+        }
+
         public void Awake(BaseBattleField battleField, BattleCamp camp, DData data)
         {
             this.BattleField = battleField;

@@ -229,6 +229,18 @@ namespace ETHotfix
         /// </summary>
         public static int[] IceSnowWishSelectCount;
 
+        /// <summary>
+        /// 骰子地图中算作普通格的事件类型
+        /// </summary>
+        public static List<int> DiceMapNormalType = new List<int>();
+
+        /// <summary>
+        /// 挑战副本祝福：[停留天数, 此后每天加成]…，最多 Max，当天每通关一次乘以 Down（不足 1 为 0）
+        /// </summary>
+        public static Fix64[] ChallengeDungeonBless = new Fix64[0];
+        public static Fix64 ChallengeDungeonBlessDown;
+        public static Fix64 ChallengeDungeonBlessMax;
+
         static CommonConfig()
         {
             Reload();
