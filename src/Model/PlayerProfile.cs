@@ -47,8 +47,6 @@ namespace ETModel
 
         public static readonly DBits<PlayerProfile> ExerciseRewards = new DBits<PlayerProfile>("ExerciseRewards");
 
-        private void SetInt(string key, int value) => this.Set(key, value);
-
         public long Gold { get => this.m_Data.QueryLong("gold"); set => this.Set("gold", value); }
 
         public long Diamond { get => this.m_Data.QueryLong("diamond"); set => this.Set("diamond", value); }

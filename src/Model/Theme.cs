@@ -215,7 +215,5 @@ namespace ETModel
         /// 主题英雄圣物额外等级（ThemeTower 类活动的配置）
         /// </summary>
         public int GetThemeHeroHolyItemLv() => this.IsOpening() ? this.GetConfig().HolyItemLv : 0;
-
-        public void SetInt(string key, int value) => this.Set(key, value);
     }
 }
