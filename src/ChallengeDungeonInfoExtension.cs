@@ -447,8 +447,8 @@ namespace ETHotfix
             }
 
             var chapter = self.Chapter;
-            var level = self.Level;
-            if (level == 1)
+            var level = self.Level - 1;
+            if (level == 0)
             {
                 chapter--;
                 level = MaxLevel;

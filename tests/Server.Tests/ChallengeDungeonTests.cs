@@ -63,6 +63,10 @@ namespace Server.Tests
             Assert.True(Cmd("cmd CMD_CHALLENGEDUNGEON_SWEEP {\"chapter\":1,\"level\":1}").IsSuccess());
             Assert.Equal(gold + 200, role.Profile.Gold);
             Assert.Equal(1, role.ChallengeDungeonInfo.ChallengeTimes);
+            role.Castle.Level = 110;
+            reply = Cmd("cmd CMD_CHALLENGEDUNGEON_QUICK {}");
+            Assert.Equal((4, 1, 1, gold + 1000), (reply.QueryInt("times"), reply.QueryInt("chapter"), reply.QueryInt("level"), role.Profile.Gold));
+            Assert.Equal("ChallengeDungeon_NoTimes", Error(Cmd("cmd CMD_CHALLENGEDUNGEON_QUICK {}")));
         }
 
         [Fact]
