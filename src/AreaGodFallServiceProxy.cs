@@ -59,7 +59,7 @@ namespace ETHotfix
 
         public override async ETTask ResetAsync()
         {
-            Drop(2031, (int)PlayServiceId.AreaGodFall, self.Timer.StartTime);
+            Drop(2031, self.Timer.StartTime);
             self.Data.Profile.Clear();
             self.Data.Members.Clear();
             CreateTimer();

@@ -4,7 +4,7 @@ namespace ETHotfix
 {
     /// <summary>
     /// 上线：新角色发放初始物品与单位；每次上线记登录天数、档案的登录处理、修正数据、升级所需经验、
-    /// 已开放功能的每日重置
+    /// 已开放功能的每日重置；参加过的神之陨落赛季已结束时，未领的奖励发邮件并报名新赛季
     /// </summary>
     [AsyncEvent]
     public class EnterWorld_Profile : AAsyncEvent<AsyncEvent.EnterWorld>
@@ -40,6 +40,11 @@ namespace ETHotfix
             if (player.IsUnlock(160))
             {
                 player.JobTrialInfo.UpdateDaily();
+            }
+            if (role.GodFallInfo.Service > 0 && !role.GodFallInfo.IsJoin())
+            {
+                role.GodFallInfo.TryDoExpireBonus();
+                GodFallInfoExtension.JoinAreaGodFall(player);
             }
         }
     }

@@ -17,5 +17,13 @@ namespace ETHotfix
             return UnitSlotConfigCategory.Instance.GetSortConfigs()
                     .Where(c => c.SlotUnlockType == SlotUnlockType.Level && c.SlotUnlockValue > beforeLevel && c.SlotUnlockValue <= level).ToList();
         }
+
+        /// <summary>
+        /// 不属于角色的单位上阵的槽位数据
+        /// </summary>
+        public DData BuildSlot(int slot, int unitId, int level, int quality)
+        {
+            return new DData { { "Slot", slot }, { "UnitId", unitId }, { "Level", level }, { "Quality", quality } };
+        }
     }
 }

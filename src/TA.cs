@@ -112,5 +112,13 @@ namespace ETHotfix
         {
             Track(player.Guid, "theme_charge", "theme", themeId, "no", no);
         }
+
+        /// <summary>
+        /// 神之陨落的战斗结果：赛季、推送前后的状态
+        /// </summary>
+        public static void LogGodFallBattle(Player player, int eventId, string season, DData before, DData after)
+        {
+            Track(player.Guid, "god_fall_battle", "event", eventId, "season", season, "before", before.ToJson(), "after", after.ToJson());
+        }
     }
 }

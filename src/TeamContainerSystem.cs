@@ -43,6 +43,22 @@ namespace ETHotfix
             return team;
         }
 
+        /// <summary>
+        /// 照 PvP 队伍（离线 PvP 队伍，没有时为主队伍）布阵；useCache 时已有的队伍直接用
+        /// </summary>
+        public static TeamEns CopyFromPvp(this TeamContainer self, TeamType teamType, bool useCache = false)
+        {
+            int teamNo = TeamConfig.GetTeam(teamType);
+            TeamEns team = self.Get(teamNo);
+            if (team != null && useCache)
+            {
+                return team;
+            }
+            team ??= self.Create(teamNo, false);
+            team.CopySlots(self.Get(TeamConfig.GetTeam(TeamType.PVPOffline)) ?? self.Get(TeamConfig.GetTeam(TeamType.MainPVE)));
+            return team;
+        }
+
         public static void Drop(this TeamContainer self, int teamNo)
         {
             self.Remove(teamNo.ToString());

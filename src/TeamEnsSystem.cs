@@ -78,10 +78,18 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 一键布阵：按 槽位 → 单位 重排整支队伍（0 为空槽）
+        /// 一键布阵：按 槽位 → 单位 重排整支队伍（0 为空槽）；同组（RoleTeamConfig.Group）还没有的队伍照主队伍建立
         /// </summary>
         public static void QuickTeam(this TeamEns self, TeamType teamType, Dictionary<int, long> slots)
         {
+            int group = RoleTeamConfigCategory.Instance.GetConfig(self.No)?.Group ?? 0;
+            foreach (RoleTeamConfig config in group > 0 ? RoleTeamConfigCategory.Instance.GetConfigs(group) : new List<RoleTeamConfig>())
+            {
+                if (!self.Domain.ExistTeam(config.Id))
+                {
+                    self.Domain.Teams.Create(config.Id);
+                }
+            }
             self.IID2Slot.Clear();
             foreach (KeyValuePair<int, long> pair in slots)
             {

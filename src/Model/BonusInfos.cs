@@ -27,6 +27,14 @@ namespace ETModel
             }
         }
 
+        /// <summary>
+        /// 按（类型, 数量, 道具 id）加一项；类型由道具 id 决定
+        /// </summary>
+        public void Add(ItemType type, int amount, int classId)
+        {
+            this.m_Amounts.AddValue(classId, amount);
+        }
+
         public List<BonusInfo> Export() => this.m_Amounts.Select(p => BonusInfo.Build(p.Key, p.Value)).ToList();
     }
 }

@@ -31,6 +31,13 @@ namespace ETModel
 
         public bool IsGreaterOrEqual(int state) => this.State >= state;
 
+        public string StartTimeDesc => DateMgr.Game.GetTimeDesc(this.StartTime);
+
+        /// <summary>
+        /// 本周期进入某状态的时间
+        /// </summary>
+        public long GetStateTime(int state) => this.StartTime + this.m_Nodes.Find(n => n.state == state).offset;
+
         public static ChainTimer Create(string name)
         {
             return new ChainTimer { m_Name = name };
@@ -97,10 +104,18 @@ namespace ETModel
 
         public void Start()
         {
-            this.RunAsync().Coroutine();
+            this.RunAsync(0, 0).Coroutine();
         }
 
-        private async ETVoid RunAsync()
+        /// <summary>
+        /// 接着保存的进度启动：version 为本周期的起始时间时，state 及之前的节点已处理过，不再进入
+        /// </summary>
+        public void Start(long version, int state)
+        {
+            this.RunAsync(version, state).Coroutine();
+        }
+
+        private async ETVoid RunAsync(long version, int doneState)
         {
             if (this.m_Nodes.Count == 0)
             {
@@ -117,10 +132,12 @@ namespace ETModel
             {
                 index = this.m_Nodes.Count;
             }
-            if (!this.m_SkipNode && index > 0)
+            int done = version == period && doneState > 0 ? this.m_Nodes.FindIndex(n => n.state == doneState) + 1 : 0;
+            if (!this.m_SkipNode && index > done)
             {
                 await this.Enter(period, this.m_Nodes[index - 1].state);
             }
+            index = Math.Max(index, done);
             while (!this.m_Disposed)
             {
                 if (index >= this.m_Nodes.Count)

@@ -28,9 +28,9 @@ namespace ETModel
         /// </summary>
         public static class Personal
         {
-            public static Mail Create(string title, string content)
+            public static Mail Create(string display, string content)
             {
-                Mail mail = new Mail { IID = IdGenerater.GenerateId(), Title = title, Content = content };
+                Mail mail = new Mail { IID = IdGenerater.GenerateId(), Title = display, Content = content };
                 mail.SetSendTime(DateMgr.Game.Now);
                 return mail;
             }
@@ -63,6 +63,11 @@ namespace ETModel
             this.Set("attach", attach);
             this.Set("from", logFrom);
             return this;
+        }
+
+        public Mail SetAttach(List<BonusInfo> bonus, string from)
+        {
+            return this.SetAttach(bonus.ConvertAll(b => b.Export()).ToArray(), from);
         }
 
         public Mail SetImportant()

@@ -248,6 +248,13 @@ namespace ETModel
         /// </summary>
         public HolyVaultInfo HolyVaultInfo => this.m_HolyVaultInfo ??= new HolyVaultInfo { Domain = this };
 
+        private GodFallInfo m_GodFallInfo;
+
+        /// <summary>
+        /// 神之陨落
+        /// </summary>
+        public GodFallInfo GodFallInfo => this.m_GodFallInfo ??= new GodFallInfo { Domain = this };
+
         private PowerChipInfo m_PowerChip;
 
         /// <summary>

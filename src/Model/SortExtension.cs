@@ -29,12 +29,13 @@ namespace ETModel
         }
 
         /// <summary>
-        /// 把 value 写入从第 start 位起的 len 位
+        /// 把 value 写入从第 start 位起的 len 位；reverse 时写入其反值（这一段小的排在前）
         /// </summary>
-        public static void SetSortValueBits(ref this ulong self, int start, int len, long value)
+        public static void SetSortValueBits(ref this ulong self, int start, int len, long value, bool reverse = false)
         {
-            ulong mask = (len >= 64 ? ulong.MaxValue : (1UL << len) - 1) << start;
-            self = (self & ~mask) | (((ulong)value << start) & mask);
+            ulong bits = len >= 64 ? ulong.MaxValue : (1UL << len) - 1;
+            ulong mask = bits << start;
+            self = (self & ~mask) | ((((ulong)value ^ (reverse ? bits : 0)) << start) & mask);
         }
     }
 }

@@ -35,6 +35,12 @@ namespace ETHotfix
         public static readonly int TurretRoboteSlot = 302;
 
         /// <summary>
+        /// 机器人队伍的守卫与冲锋英雄槽位
+        /// </summary>
+        public static readonly int[] GuardRoboteSlot = { 101, 102, 103, 104, 105, 106 };
+        public static readonly int[] ChargerRoboteSlot = { 201 };
+
+        /// <summary>
         /// 答题活动持续的天数
         /// </summary>
         public static readonly int QuestionDay = 7;

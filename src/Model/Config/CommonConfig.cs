@@ -228,6 +228,13 @@ namespace ETHotfix
         /// 冰雪祝愿可选的奖励数：[0] 未购买，[1] 已购买
         /// </summary>
         public static int[] IceSnowWishSelectCount;
+        /// <summary>
+        /// 机器人队伍可用的造型与部件（手臂、护甲、炮台）
+        /// </summary>
+        public static int[] RobotShape;
+        public static int[] RobotArmy;
+        public static int[] RobotArmor;
+        public static int[] RobotTurret;
 
         static CommonConfig()
         {

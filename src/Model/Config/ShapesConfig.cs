@@ -18,6 +18,10 @@ namespace ETHotfix
         public int Item;
         public int Quality;
         public int Skill;
+        /// <summary>
+        /// 排序（一键配技能时同等级的先后）
+        /// </summary>
+        public int Sort;
         public int MaxStar;
         public string Attr;
         public Fix64 AttrValue;

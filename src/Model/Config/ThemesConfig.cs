@@ -131,5 +131,10 @@ namespace ETModel
     public class ThemesConfigCategory : ConfigCategory<ThemesConfigCategory, ThemesConfig>
     {
         public bool CanUpgrade(int id) => this.Get(id)?.CanUpgrade() ?? false;
+
+        /// <summary>
+        /// 某主题类型（ThemeId）的全部活动
+        /// </summary>
+        public List<ThemesConfig> GetThemeList(int themeId) => this.Values.Where(c => c.ThemeId == themeId).ToList();
     }
 }

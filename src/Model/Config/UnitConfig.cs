@@ -141,5 +141,15 @@ namespace ETHotfix
         public UnitRace GetUnitRace(int unitId) => this.Get(unitId)?.UnitRace ?? UnitRace.None;
 
         public bool IsUnitDisable(int unitId, Player player) => this.Get(unitId)?.Disable ?? true;
+
+        public List<int> GetUnitIdList(UnitType type, Quality quality, bool isHero)
+        {
+            return this.Values.Where(c => c.UnitType == type && c.Quality == (int)quality && c.IsHero == isHero).Select(c => c.Id).ToList();
+        }
+
+        /// <summary>
+        /// 机器人队伍不用的单位（Other.RobotDisable）
+        /// </summary>
+        public bool GetRobotDisable(int unitId) => this.Get(unitId)?.Other.QueryBoolean("RobotDisable") ?? true;
     }
 }
