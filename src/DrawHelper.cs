@@ -224,5 +224,24 @@ namespace ETHotfix
             }
             return result;
         }
+
+        /// <summary>
+        /// 训练营转盘的一抽：距上次大奖 turn 抽达到大奖的保底数 Guard 时必出大奖；已中大奖数 prizeNum 不少于
+        /// 按权重在 total 抽中应中的数时，大奖本抽权重为 0。weights 填入本抽各项的权重，返回选中的下标，无可选时为 -1
+        /// </summary>
+        public static int GetDynamicCastleTrainCampDrawIndex(List<CastleTrainCampDrawConfig> configs, List<int> weights, int totalWeight, int total, int prizeNum, int turn)
+        {
+            weights.Clear();
+            for (int i = 0; i < configs.Count; i++)
+            {
+                CastleTrainCampDrawConfig config = configs[i];
+                if (config.IsGrandPrize && config.Guard > 0 && turn >= config.Guard)
+                {
+                    return i;
+                }
+                weights.Add(config.IsGrandPrize && (long)prizeNum * totalWeight >= (long)total * config.Weight ? 0 : config.Weight);
+            }
+            return RandomX.I.Select(weights);
+        }
     }
 }

@@ -3,7 +3,7 @@ using ETModel;
 namespace ETHotfix
 {
     /// <summary>
-    /// 上线：新角色发放初始物品与单位；每次上线记登录天数、档案的登录处理、修正数据、升级所需经验、
+    /// 上线：新角色发放初始物品与单位、建立训练营抢夺队伍；每次上线记登录天数、档案的登录处理、修正数据、升级所需经验、
     /// 已开放功能的每日重置
     /// </summary>
     [AsyncEvent]
@@ -23,6 +23,8 @@ namespace ETHotfix
                 {
                     player.AddUnit(unitId, "创角", RoleBonusSystem.SilentMagic);
                 }
+                // 训练营抢夺的队伍跟随主队伍
+                role.Teams.CopyFromPve(TeamConfig.GetTeam(TeamType.CastleSnatch), true);
             }
             int today = DateMgr.Game.GetDayStartTime();
             if (role.Profile.LoginTime != today)

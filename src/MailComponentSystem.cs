@@ -5,7 +5,7 @@ namespace ETHotfix
     public static class MailComponentSystem
     {
         /// <summary>
-        /// 投递到 guid 对应角色的邮箱
+        /// 投递到 guid 对应角色的邮箱（记一条邮件流水）
         /// </summary>
         public static bool Post(Mail mail, string guid)
         {
@@ -15,6 +15,7 @@ namespace ETHotfix
                 Log.Error($"邮件投递失败，找不到角色：{guid}");
                 return false;
             }
+            Log.Event("mail", $"{guid} {mail.GetReadOnlyData().ToJson()}");
             player.Role.Mails.New(mail.IID.UID(), mail.GetReadOnlyData());
             return true;
         }

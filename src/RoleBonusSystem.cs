@@ -114,11 +114,11 @@ namespace ETHotfix
             }
         }
 
-        public static void GiveBonus(this Role self, BonusInfo info, string logFrom, int magicType = 0)
+        public static void GiveBonus(this Role self, BonusInfo info, string logFrom, int magicType = 0, long seed = 0)
         {
             if (info != null)
             {
-                self.GiveBonus(info.ClassId, info.Amount, logFrom, magicType);
+                self.GiveBonus(info.ClassId, info.Amount, logFrom, magicType, seed);
             }
         }
 

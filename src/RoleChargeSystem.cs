@@ -15,6 +15,11 @@ namespace ETHotfix
             return self.Charge.MonthCardTime > (time > 0 ? time : DateMgr.Game.Now);
         }
 
+        public static bool IsInFantasyCard(this Role self, long time = 0)
+        {
+            return self.Charge.FantasyCardTime > (time > 0 ? time : DateMgr.Game.Now);
+        }
+
         public static bool IsInSeasonCard(this Role self, long time = 0)
         {
             return self.Charge.SeasonCardTime > (time > 0 ? time : DateMgr.Game.Now);

@@ -27,11 +27,16 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 为角色处理某分类客户端命令的服务：分类只有一个服务时就是它，否则为第一个
+        /// 为角色处理某分类客户端命令的服务：角色加入的服务（训练营 8100 为 CastleTrainCampInfo.Service），未加入时为第一个
         /// </summary>
         public static IPlayServiceProxy GetHandler(this PlayServiceComponent self, Role role, ushort category)
         {
-            return self.Categories.TryGetValue(category, out List<IPlayServiceProxy> proxies) ? proxies[0] : null;
+            if (!self.Categories.TryGetValue(category, out List<IPlayServiceProxy> proxies))
+            {
+                return null;
+            }
+            int service = category == 8100 ? role.CastleTrainCampInfo.Service : 0;
+            return service == 0 ? proxies[0] : proxies.Find(p => p.Service == service);
         }
     }
 }

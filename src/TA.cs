@@ -112,5 +112,14 @@ namespace ETHotfix
         {
             Track(player.Guid, "theme_charge", "theme", themeId, "no", no);
         }
+
+        /// <summary>
+        /// 训练营：1 开始训练，2 抢夺，4 结束训练，5 打机器人
+        /// </summary>
+        public static void LogCastleTrialCamp(Player player, int action, bool isNormal, bool isWin, DData extra, DData details, DData enemy, DData other)
+        {
+            Track(player.Guid, "castle_train_camp", "action", action, "normal", isNormal, "win", isWin, "extra", extra?.ToJson() ?? "",
+                "details", details?.ToJson() ?? "", "enemy", enemy?.ToJson() ?? "", "other", other?.ToJson() ?? "");
+        }
     }
 }

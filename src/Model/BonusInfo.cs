@@ -40,6 +40,11 @@ namespace ETModel
             return new DData("ID", this.ClassId, "Num", this.Amount);
         }
 
+        public static DData Export(int classId, int amount)
+        {
+            return Build(classId, amount).Export();
+        }
+
         /// <summary>
         /// （道具 id, 数量）对转成附件数组
         /// </summary>

@@ -15,5 +15,10 @@ namespace ETModel
         /// 特权卡的购买时间
         /// </summary>
         public long FeatureCardTime { get => this.m_Data.QueryLong("FeatureCardTime"); set => this.Set("FeatureCardTime", value); }
+
+        /// <summary>
+        /// 幻想卡的到期时间
+        /// </summary>
+        public long FantasyCardTime { get => this.m_Data.QueryLong("FantasyCardTime"); set => this.Set("FantasyCardTime", value); }
     }
 }

@@ -24,6 +24,21 @@ namespace ETModel
         public int ShapeScore { get => this.m_Data.QueryInt("ss"); set => this.Set("ss", value); }
 
         /// <summary>
+        /// 训练营初级/超级转盘：累计抽数、距上次大奖的抽数、已中大奖数
+        /// </summary>
+        public int CastleTrainCampLowTotal { get => this.m_Data.QueryInt("ctlt"); set => this.Set("ctlt", value); }
+
+        public int CastleTrainCampLowTurnDraw { get => this.m_Data.QueryInt("ctltd"); set => this.Set("ctltd", value); }
+
+        public int CastleTrainCampLowPrizeNum { get => this.m_Data.QueryInt("ctlp"); set => this.Set("ctlp", value); }
+
+        public int CastleTrainCampHightTotal { get => this.m_Data.QueryInt("ctht"); set => this.Set("ctht", value); }
+
+        public int CastleTrainCampHightTurnDraw { get => this.m_Data.QueryInt("cthtd"); set => this.Set("cthtd", value); }
+
+        public int CastleTrainCampHightPrizeNum { get => this.m_Data.QueryInt("cthp"); set => this.Set("cthp", value); }
+
+        /// <summary>
         /// 某阵营（普通召唤为 0）设置的心愿英雄
         /// </summary>
         public int[] GetRaceWishs(int race)

@@ -15,6 +15,11 @@ namespace ETModel
 
         public int Frame { get => this.m_Data.QueryInt("Frame"); set => this.Set("Frame", value); }
 
+        /// <summary>
+        /// 对战时展示的战力：角色的最高战力
+        /// </summary>
+        public long PvpPower => this.Domain?.MaxPower ?? 0;
+
         public int Title { get => this.m_Data.QueryInt("Title"); set => this.Set("Title", value); }
 
         /// <summary>

@@ -18,5 +18,7 @@ namespace ETModel
         WishDraw = 10,
         WishDraw2 = 11,
         RallyMatchReplace = 12,
+        CastleTrainCampDrawLow = 13,
+        CastleTrainCampDrawHight = 14,
     }
 }

@@ -7,6 +7,8 @@ namespace ETModel
     {
         int Id { get; }
 
+        int Service { get; }
+
         void Initialize(PlayServiceConfig config);
 
         ETTask LoadAsync();

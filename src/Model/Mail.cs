@@ -35,6 +35,14 @@ namespace ETModel
                 return mail;
             }
 
+            /// <summary>
+            /// 正文带格式参数（args 为空时原样）
+            /// </summary>
+            public static Mail Create(string title, string content, object[] args)
+            {
+                return Create(title, args == null ? content : string.Format(content, args));
+            }
+
             public static Mail Import(DData data)
             {
                 Mail mail = new Mail();
@@ -63,6 +71,11 @@ namespace ETModel
             this.Set("attach", attach);
             this.Set("from", logFrom);
             return this;
+        }
+
+        public Mail SetAttach(DData[] attach, string logFrom, bool important)
+        {
+            return important ? this.SetAttach(attach, logFrom).SetImportant() : this.SetAttach(attach, logFrom);
         }
 
         public Mail SetImportant()

@@ -381,6 +381,13 @@ namespace ETModel
         /// </summary>
         public CastlePeakInfo CastlePeakInfo => this.m_CastlePeakInfo ??= new CastlePeakInfo { Domain = this };
 
+        private CastleTrainCampInfo m_CastleTrainCampInfo;
+
+        /// <summary>
+        /// 堡垒训练营
+        /// </summary>
+        public CastleTrainCampInfo CastleTrainCampInfo => this.m_CastleTrainCampInfo ??= new CastleTrainCampInfo { Domain = this };
+
         #endregion
 
         #region 单位、队伍与养成

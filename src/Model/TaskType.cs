@@ -13,5 +13,12 @@ namespace ETModel
         /// 花园收集（任务 16 的进度同时计入）
         /// </summary>
         public const int GardenC = 1016;
+        /// <summary>
+        /// 训练营：得到的积分（1135）与道具（1136），开始训练次数，抢夺次数
+        /// </summary>
+        public const int CastleTrainCampSenior = 1101;
+        public const int CastleTrainCampNormal = 1102;
+        public const int CastleTrainCampStart = 1103;
+        public const int CastleTrainCampSnatch = 1104;
     }
 }

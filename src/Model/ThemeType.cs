@@ -9,5 +9,9 @@ namespace ETModel
         public const int K1 = 21;
         public const int StarHarbor = 22;
         public const int ThemeTower = 23;
+        /// <summary>
+        /// 个人活动：训练营开始训练的次数
+        /// </summary>
+        public const int PERSONAL_CASTLECAMP = 24;
     }
 }

@@ -43,5 +43,6 @@ namespace ETHotfix
         TohnoTower = 35,
         ThemeBoss = 36,
         ThemeHeroPVP = 37,
+        CastleTrainCamp = 38,
     }
 }

@@ -228,6 +228,17 @@ namespace ETHotfix
         /// 冰雪祝愿可选的奖励数：[0] 未购买，[1] 已购买
         /// </summary>
         public static int[] IceSnowWishSelectCount;
+        /// <summary>
+        /// 训练营：阵营数，一次训练的时长与每轮收获的间隔（秒），抢夺次数，可转阵营次数，
+        /// 各次购买抢夺次数的钻石（长度为可购买次数），幻想卡的收获加成
+        /// </summary>
+        public static int CastleTrainCampCampNum;
+        public static int CastleTrainCampTrainTime;
+        public static int CastleTrainCampHarvestTime;
+        public static int CastleTrainCampSnatchTimes;
+        public static int CastleTrainCampChangeCampNum;
+        public static int[] CastleTrainCampBuyBattleDiamond = new int[0];
+        public static Fix64 CastleTrainCampVipAddition;
 
         static CommonConfig()
         {
