@@ -45,5 +45,6 @@ namespace ETHotfix
         ThemeHeroPVP = 37,
         Challenge = 38,
         ChallengeSingle = 39,
+        CastleTrainCamp = 40,
     }
 }
