@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -26,6 +28,28 @@ namespace ETHotfix
         public static LevelBonusConfig GetLevelBouns(this LevelHelper self, LevelType levelType, int level)
         {
             return LevelBonusConfigCategory.Instance.GetConfig((int)levelType, level);
+        }
+
+        /// <summary>
+        /// 主线第 chapter 章的关卡数
+        /// </summary>
+        public static int GetLevelNum(this LevelHelper self, int chapter)
+        {
+            return LevelBonusConfigCategory.Instance.Values.Count(c => c.Type == (int)LevelType.Main && c.Chapter == chapter);
+        }
+
+        public static LevelConfig GetLevel(this LevelHelper self, int chapter, int level)
+        {
+            return LevelConfigCategory.Instance.GetLevel(chapter, level);
+        }
+
+        /// <summary>
+        /// 关卡的敌方队伍（战斗参数 eteam）：配置队伍的槽位单位与城堡
+        /// </summary>
+        public static DData GetLevelTeam(this LevelHelper self, LevelConfig config)
+        {
+            List<DData> slots = BattleHelper.ExchangeDb(TeamConfigCategory.Instance.Get(config.Team));
+            return slots == null ? null : new DData("team", new DData("SlotInfos", slots));
         }
     }
 }

@@ -54,6 +54,7 @@ namespace ETHotfix
             scene.AddComponent<BehaviourComponent>();
             scene.AddComponent<MapComponent>();
             scene.AddComponent<BattleServerComponent>();
+            scene.AddComponent<BattleServerTestComponent>();
             scene.AddComponent<DebugComponent>();
             scene.AddComponent<ThinkingDataComponent>();
             scene.AddComponent<PowerComponent>();

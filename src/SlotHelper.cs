@@ -17,5 +17,13 @@ namespace ETHotfix
             return UnitSlotConfigCategory.Instance.GetSortConfigs()
                     .Where(c => c.SlotUnlockType == SlotUnlockType.Level && c.SlotUnlockValue > beforeLevel && c.SlotUnlockValue <= level).ToList();
         }
+
+        /// <summary>
+        /// 一个槽位的单位数据：槽位、单位 id、等级、品质
+        /// </summary>
+        public DData BuildSlot(int slot, int id, int lv, int quality)
+        {
+            return new DData { { "Slot", slot }, { "UnitId", id }, { "Level", lv }, { "Quality", quality } };
+        }
     }
 }

@@ -160,6 +160,7 @@ namespace ETHotfix
                 return ResponseUtil.CommonError(error);
             }
             long seed = IdGenerater.GenerateId();
+            role.Player.AddBattleFills(no == 9 ? BattleType.CarnivalDungeonBoss : BattleType.CarnivalDungeon, new DData("cpt", theme.ID, "lv", no));
             if (no == 9)       //boss
             {
                 role.Player.Other.SetInt("CarnivalDungeon", theme.ID);

@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace ETModel
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace ETModel
     /// </summary>
     public class LevelHelper : SingleComponent<LevelHelper>
     {
+        /// <summary>
+        /// 主线的最后一章
+        /// </summary>
+        public int MaxBattleChapter => LevelBonusConfigCategory.Instance.Values.Where(c => c.Type == (int)LevelType.Main).Select(c => c.Chapter).DefaultIfEmpty().Max();
     }
 }

@@ -68,7 +68,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 读入战斗参数：种子、双方队伍（team/eteam）、等级
+        /// 读入战斗参数：种子、双方队伍（team/eteam）、等级；敌方没有槽位时取 fill 所指关卡的队伍
         /// </summary>
         public virtual void FillData(DData data)
         {
@@ -76,6 +76,17 @@ namespace ETHotfix
             this.BattleInfo = new BattleInfo(this, data.QueryLong("seed"));
             this.BattleInfo.Level = data.QueryInt("checklv", data.QueryData("fill")?.QueryInt("lv") ?? 0);
             this.IsPvP = (data.QueryData("eteam")?.QueryLong("ActorId") ?? 0) > 0;
+            DData fill = data.QueryData("fill");
+            DData eteam = data.QueryData("eteam");
+            if (fill != null && (eteam?.QueryData("team") ?? eteam)?.QueryDataList("SlotInfos") == null)
+            {
+                // 打电脑：敌方为 fill 中第 cpt 章第 lv 关配置的怪物
+                LevelConfig level = SingleComponent<LevelHelper>.Instance.GetLevel(fill.QueryInt("cpt"), fill.QueryInt("lv"));
+                if (level != null)
+                {
+                    data.SetData("eteam", SingleComponent<LevelHelper>.Instance.GetLevelTeam(level));
+                }
+            }
         }
 
         public async ETTask EnterBattle(int level, bool isServer)

@@ -28,6 +28,11 @@ namespace ETHotfix
                 case BattleType.Abyss:
                     battle = new AbyssBattleField();
                     break;
+#pragma warning disable CS0618
+                case BattleType.Arena:
+                    battle = new ArenaBattleField();
+                    break;
+#pragma warning restore CS0618
                 default:
                     battle = new PlayerBattleField();
                     break;

@@ -35,6 +35,12 @@ namespace ETHotfix
         public static readonly int TurretRoboteSlot = 302;
 
         /// <summary>
+        /// 机器人队伍中英灵与先锋依次所在的槽位
+        /// </summary>
+        public static readonly int[] GuardRoboteSlot = { 101, 102, 103, 104, 105, 106 };
+        public static readonly int[] ChargerRoboteSlot = { 201, 202 };
+
+        /// <summary>
         /// 答题活动持续的天数
         /// </summary>
         public static readonly int QuestionDay = 7;

@@ -229,6 +229,14 @@ namespace ETHotfix
         /// </summary>
         public static int[] IceSnowWishSelectCount;
 
+        /// <summary>
+        /// 机器人队伍（平衡测试等）可用的外形与三部件：兵营、护甲、炮台的单位 id
+        /// </summary>
+        public static int[] RobotShape;
+        public static int[] RobotArmy;
+        public static int[] RobotArmor;
+        public static int[] RobotTurret;
+
         static CommonConfig()
         {
             Reload();

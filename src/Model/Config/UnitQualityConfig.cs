@@ -56,5 +56,21 @@ namespace ETHotfix
             UnitQualityConfig config = this.Values.FirstOrDefault(c => c.UnitId == unitId && c.Quality == quality);
             return config == null ? level : System.Math.Min(level, config.MaxLevel);
         }
+
+        /// <summary>
+        /// 单位升到 level 所需的最低品质；超过最高品质的等级上限时 level 降为该上限。没有品质档时为单位的初始品质
+        /// </summary>
+        public int GetQualityByLv(int unitId, ref int level)
+        {
+            int lv = level;
+            UnitQualityConfig[] configs = this.Values.Where(c => c.UnitId == unitId).OrderBy(c => QualityExtension.GetQualityNo(c.Quality)).ToArray();
+            if (configs.Length == 0)
+            {
+                return UnitConfigCategory.Instance.Get(unitId)?.Quality ?? 0;
+            }
+            UnitQualityConfig config = configs.FirstOrDefault(c => c.MaxLevel >= lv) ?? configs[configs.Length - 1];
+            level = System.Math.Min(level, config.MaxLevel);
+            return config.Quality;
+        }
     }
 }
