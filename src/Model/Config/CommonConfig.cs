@@ -229,7 +229,7 @@ namespace ETHotfix
         /// </summary>
         public static int[] IceSnowWishSelectCount;
         /// <summary>
-        /// 机器人队伍可用的造型与部件（手臂、护甲、炮台）
+        /// 机器人队伍（神之陨落、平衡测试）可用的外形与三部件：兵营、护甲、炮台的单位 id
         /// </summary>
         public static int[] RobotShape;
         public static int[] RobotArmy;
