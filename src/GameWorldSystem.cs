@@ -13,5 +13,10 @@ namespace ETHotfix
         {
             self.PassTohne.Add(chapter);
         }
+
+        public static void ClearPassTohne(this GameWorld self)
+        {
+            self.PassTohne.Clear();
+        }
     }
 }

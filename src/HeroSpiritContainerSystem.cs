@@ -56,5 +56,32 @@ namespace ETHotfix
             }
             return attrs;
         }
+
+        public static void SetChapterResetTime(this HeroSpiritInfo self, int chapter, int time)
+        {
+            DData times = self.ChapterResetTimes ?? new DData();
+            times.SetInt(chapter.ToString(), time);
+            self.ChapterResetTimes = times;
+        }
+
+        /// <summary>
+        /// 记下方案 plan 用掉的道具
+        /// </summary>
+        public static void AddPlanItemUse(this HeroSpiritInfo self, int plan, int itemId, int num)
+        {
+            DData plans = self.PlanItemUses ?? new DData();
+            DData items = plans.QueryData(plan.ToString()) ?? new DData();
+            items.AddInt(itemId.ToString(), num);
+            plans.SetData(plan.ToString(), items);
+            self.PlanItemUses = plans;
+        }
+
+        /// <summary>
+        /// 英魂星数或激活变了：重算英魂属性
+        /// </summary>
+        public static void AfterEnsRefresh(this HeroSpiritEns self)
+        {
+            self.Domain.CultivateData.RefreshHeroSpirit();
+        }
     }
 }

@@ -111,5 +111,49 @@ namespace ETHotfix
         {
             PlayerProfile.CollectionGroups.Set(self, group, level);
         }
+
+        public static void SetShapeFetterLevel(this PlayerProfile self, int id, int level)
+        {
+            PlayerProfile.ShapeFetters.Set(self, id, level);
+        }
+
+        public static void SetGotHeadIcon(this PlayerProfile self, int icon)
+        {
+            PlayerProfile.GotFigures.Set(self, icon, 1);
+        }
+
+        /// <summary>
+        /// 卸下引擎 1..maxId 级镶嵌的晶体
+        /// </summary>
+        public static void ResetEngineCrystal(this PlayerProfile self, int maxId)
+        {
+            for (int id = 1; id <= maxId; id++)
+            {
+                PlayerProfile.EngineCrystals.Set(self, id, 0);
+            }
+        }
+
+        public static void SetExercise(this PlayerProfile self, int id, bool flag)
+        {
+            PlayerProfile.Exercises.Set(self, id, flag ? 1 : 0);
+        }
+
+        public static void SetExerciseReward(this PlayerProfile self, int id, bool flag)
+        {
+            PlayerProfile.ExerciseRewards.Set(self, id, flag ? 1 : 0);
+        }
+
+        public static void SetTitleTaskBonused(this PlayerProfile self, int id, bool flag)
+        {
+            PlayerProfile.TitleTaskBonus.Set(self, id, flag ? 1 : 0);
+        }
+
+        /// <summary>
+        /// 收藏值属性（CollectValueAttrConfig）回到未激活
+        /// </summary>
+        public static void ResetCollectAttrBonus(this PlayerProfile self, int id)
+        {
+            PlayerProfile.CollectAttrFlagValue.Set(self, id, 0);
+        }
     }
 }

@@ -39,6 +39,8 @@ namespace ETHotfix
             scene.AddComponent<ChargeComponent>();
             scene.AddComponent<ShopComponent>();
             scene.AddComponent<CupMatchComponent>();
+            scene.AddComponent<CastlePeakComponent>();
+            scene.AddComponent<ZoneGodRegionComponent>();
             scene.AddComponent<LegionComponent>();
             scene.AddComponent<LegionWarComponent>();
             scene.AddComponent<LadderComponent>();

@@ -1,3 +1,4 @@
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -16,6 +17,20 @@ namespace ETHotfix
                 activity.ID = id;
             }
             return activity;
+        }
+
+        /// <summary>
+        /// 角色某类活动（配置中该类型的第一个）的数据；没有该类配置时为 null
+        /// </summary>
+        public static Activity GetActivity(this Role self, ActivityType type)
+        {
+            ActivityConfig config = ActivityConfigCategory.Instance.Values.FirstOrDefault(c => c.Type == type);
+            return config == null ? null : self.GetActivity(config.Id);
+        }
+
+        public static T GetActivity<T>(this Role self, ActivityType type) where T : Activity
+        {
+            return self.GetActivity(type) as T;
         }
 
         /// <summary>

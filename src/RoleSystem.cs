@@ -64,5 +64,27 @@ namespace ETHotfix
         {
             return CommonConfig.ExploreMaxTime + self.GetProfitInt("ExploreMaxTime");
         }
+
+        /// <summary>
+        /// 清空探索数据（之后按未开放探索处理）
+        /// </summary>
+        public static void ExploreClear(this Role self)
+        {
+            self.Explore.Import(new DData());
+            self.Explore.SetDirty();
+        }
+
+        /// <summary>
+        /// 停留关卡的天数从今天重新计：记下当前关卡与今天
+        /// </summary>
+        public static void UpdateBattleLevelCache(this Role self)
+        {
+            self.Other.Set("BattleLevelCache", new DData("level", self.TotalPassLevel, "time", DateMgr.Game.GetDayStartTime()));
+        }
+
+        public static void SetVipLevel(this Role self, int level)
+        {
+            self.Charge.Level = level;
+        }
     }
 }

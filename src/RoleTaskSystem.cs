@@ -93,5 +93,21 @@ namespace ETHotfix
                 self.Tasks.AppendBonus = append;
             }
         }
+
+        public static void SetTaskRecord(this Role self, int type, int value)
+        {
+            Records(self.Tasks).SetInt(type.ToString(), value);
+            self.Tasks.SetDirty();
+        }
+
+        /// <summary>
+        /// 主线任务的等级
+        /// </summary>
+        public static void SetTaskLevel(this TaskInfo self, int id, int level)
+        {
+            DData tasks = self.MainTasks ?? new DData();
+            tasks.SetInt(id.ToString(), level);
+            self.MainTasks = tasks;
+        }
     }
 }

@@ -34,7 +34,7 @@ namespace ETHotfix
         /// <summary>
         /// 照主队伍布阵（没有这支队伍就新建）；link 时此后出战跟随主队伍
         /// </summary>
-        public static TeamEns CopyFromPve(this TeamContainer self, int teamNo, bool link)
+        public static TeamEns CopyFromPve(this TeamContainer self, int teamNo, bool link = false)
         {
             TeamEns team = self.Get(teamNo) ?? self.Create(teamNo, false);
             int pveNo = TeamConfig.GetTeam(TeamType.MainPVE);

@@ -71,5 +71,33 @@ namespace ETHotfix
             }
             return null;
         }
+
+        /// <summary>
+        /// 重新开始试炼：清空本轮的英雄状态、装备、遗物与节点
+        /// </summary>
+        public static void RefreshData(this TrialInfo self, Player player)
+        {
+            self.Import(new DData());
+            self.SetDirty();
+            player.TrialNodeContainer.Clear();
+        }
+
+        /// <summary>
+        /// 试炼塔跨天：今天的挑战次数从 0 开始
+        /// </summary>
+        public static void OnDaily(this TrialTowerInfo self)
+        {
+            self.DailyTimes = 0;
+            self.DailyTime = DateMgr.Game.GetDayStartTime();
+        }
+
+        /// <summary>
+        /// 重新开始迷宫：清空本轮的遗物、装备与单位状态
+        /// </summary>
+        public static async ETTask RefreshData(this MazeInfo self, Player player)
+        {
+            self.Import(new DData());
+            self.SetDirty();
+        }
     }
 }

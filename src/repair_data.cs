@@ -401,7 +401,7 @@ namespace ETHotfix
 							continue;
 						}
 						int ensId = HeroSpiritEns.GetEnsId(plan, config.Id);
-						var ens = part.Get(ensId);
+						var ens = part.Get((long)ensId);
 						int num = 0;
 						if (ens == null)
                         {

@@ -16,5 +16,15 @@ namespace ETModel
         /// 英雄增益
         /// </summary>
         HeroBoost = 2,
+
+        /// <summary>
+        /// 每日签到
+        /// </summary>
+        DailySign = 3,
+
+        /// <summary>
+        /// 冒险之旅（VIP 成长）
+        /// </summary>
+        AdventureAct = 4,
     }
 }

@@ -26,6 +26,16 @@ namespace ETModel
         /// <summary>
         /// 某阵营（普通召唤为 0）设置的心愿英雄
         /// </summary>
+        public int TotalNormalDiamondTimes { get => this.m_Data.QueryInt("tndt"); set => this.Set("tndt", value); }
+
+        public int TotalNormalTokenTimes { get => this.m_Data.QueryInt("tntt"); set => this.Set("tntt", value); }
+
+        public int GuardNormalTimes { get => this.m_Data.QueryInt("gnt"); set => this.Set("gnt", value); }
+
+        public int OrangeSSSNormalTimes { get => this.m_Data.QueryInt("osnt"); set => this.Set("osnt", value); }
+
+        public int DimmingNormalTimes { get => this.m_Data.QueryInt("dnt"); set => this.Set("dnt", value); }
+
         public int[] GetRaceWishs(int race)
         {
             return this.m_Data.QueryData("wish")?.QueryIntArray(race.ToString());

@@ -31,5 +31,10 @@ namespace ETModel
         /// 展示的遗物（RelicConfig.BuildFigure），按等级从高到低
         /// </summary>
         public int[] Relics { get => this.m_Data.Query("Relics") as int[] ?? this.m_Data.QueryIntArray("Relics"); set => this.Set("Relics", value); }
+
+        /// <summary>
+        /// 城堡外形
+        /// </summary>
+        public int Shape { get => this.m_Data.QueryInt("Shape"); set => this.Set("Shape", value); }
     }
 }

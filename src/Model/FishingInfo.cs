@@ -15,5 +15,16 @@ namespace ETModel
         public int FishingRodStar { get => this.m_Data.QueryInt("FishingRodStar"); set => this.Set("FishingRodStar", value); }
 
         public int FishingRodLevel { get => this.m_Data.QueryInt("FishingRodLevel"); set => this.Set("FishingRodLevel", value); }
+
+        /// <summary>
+        /// 免费鱼饵
+        /// </summary>
+        public int FreeBait { get => this.m_Data.QueryInt("FreeBait"); set => this.Set("FreeBait", value); }
+
+        public void Clear()
+        {
+            this.m_Data.Clear();
+            this.SetDirty();
+        }
     }
 }

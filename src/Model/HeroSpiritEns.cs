@@ -7,6 +7,8 @@ namespace ETModel
     {
         public int Star { get => this.m_Data.QueryInt("Star"); set => this.Set("Star", value); }
 
+        public bool IsActive { get => this.m_Data.QueryBoolean("IsActive"); set => this.Set("IsActive", value); }
+
         public static int GetEnsId(int plan, int configId) => plan * 100000 + configId;
     }
 }

@@ -14,5 +14,11 @@ namespace ETModel
         /// 天梯名次，0 为未上榜
         /// </summary>
         public int Rank { get => this.m_Data.QueryInt("Rank"); set => this.Set("Rank", value); }
+
+        public void Clear()
+        {
+            this.m_Data.Clear();
+            this.SetDirty();
+        }
     }
 }

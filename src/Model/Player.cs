@@ -79,6 +79,12 @@ namespace ETModel
 
         public CastlePeakInfo CastlePeakInfo => this.Role.CastlePeakInfo;
 
+        public CastleTrainCampInfo CastleTrainCampInfo => this.Role.CastleTrainCampInfo;
+
+        public TaskInfo TaskInfo => this.Role.Tasks;
+
+        public HomeGuardInfo HomeGuardInfo => this.Role.HomeGuardInfo;
+
         public int TotalPassLevel => this.Role.TotalPassLevel;
 
         public int Icon => this.Role.Figure.Icon;

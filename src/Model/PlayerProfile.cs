@@ -47,6 +47,13 @@ namespace ETModel
 
         public static readonly DBits<PlayerProfile> ExerciseRewards = new DBits<PlayerProfile>("ExerciseRewards");
 
+        /// <summary>
+        /// 引擎各级镶嵌的晶体
+        /// </summary>
+        public static readonly DBits<PlayerProfile> EngineCrystals = new DBits<PlayerProfile>("EngineCrystals", 8);
+
+        public static readonly DBits<PlayerProfile> TitleTaskBonus = new DBits<PlayerProfile>("TitleTaskBonus");
+
         private void SetInt(string key, int value) => this.Set(key, value);
 
         public long Gold { get => this.m_Data.QueryLong("gold"); set => this.Set("gold", value); }

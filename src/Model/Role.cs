@@ -159,9 +159,9 @@ namespace ETModel
 
         public TaskInfo Tasks => this.m_Tasks ??= new TaskInfo { Domain = this };
 
-        private DContainer<Activity> m_Activities;
+        private ActivityContainer m_Activities;
 
-        public DContainer<Activity> Activities => this.m_Activities ??= new DContainer<Activity> { Domain = this };
+        public ActivityContainer Activities => this.m_Activities ??= new ActivityContainer { Domain = this };
 
         private ThemeContainer m_Themes;
 
@@ -381,6 +381,13 @@ namespace ETModel
         /// </summary>
         public CastlePeakInfo CastlePeakInfo => this.m_CastlePeakInfo ??= new CastlePeakInfo { Domain = this };
 
+        private CastleTrainCampInfo m_CastleTrainCampInfo;
+
+        /// <summary>
+        /// 堡垒训练营
+        /// </summary>
+        public CastleTrainCampInfo CastleTrainCampInfo => this.m_CastleTrainCampInfo ??= new CastleTrainCampInfo { Domain = this };
+
         #endregion
 
         #region 单位、队伍与养成
@@ -480,6 +487,39 @@ namespace ETModel
         private T Ens<T>(ref T field) where T : DEntity, new()
         {
             return field ??= new T { Domain = this };
+        }
+
+        private HomeGuardInfo m_HomeGuardInfo;
+
+        /// <summary>
+        /// 家园守卫
+        /// </summary>
+        public HomeGuardInfo HomeGuardInfo => this.Ens(ref this.m_HomeGuardInfo);
+
+        private HeroPoetryInfo m_HeroPoetryInfo;
+
+        /// <summary>
+        /// 英雄史诗
+        /// </summary>
+        public HeroPoetryInfo HeroPoetryInfo => this.Ens(ref this.m_HeroPoetryInfo);
+
+        private GodFallInfo m_GodFallInfo;
+
+        /// <summary>
+        /// 诸神黄昏
+        /// </summary>
+        public GodFallInfo GodFallInfo => this.Ens(ref this.m_GodFallInfo);
+
+        /// <summary>
+        /// 角色杂项数据的刷新通知（AddExtraMessage(UpdateType.Set, …) 的 value）
+        /// </summary>
+        public static class ExtraMessageType
+        {
+            public const int MysteryNum = 1;
+            public const int ZodiacStarCount = 2;
+            public const int ArtifactNum = 3;
+            public const int VIPChange = 4;
+            public const int HeroSpiritNum = 5;
         }
 
         #endregion

@@ -24,5 +24,10 @@ namespace ETModel
         /// {条件类型: 达到的值}
         /// </summary>
         public DData AppendBonus { get => this.m_Data.QueryData("AppendBonus"); set => this.Set("AppendBonus", value); }
+
+        /// <summary>
+        /// {主线任务 id: 任务等级}
+        /// </summary>
+        public DData MainTasks { get => this.m_Data.QueryData("MainTasks"); set => this.Set("MainTasks", value); }
     }
 }

@@ -9,5 +9,6 @@ namespace ETModel
         public const int K1 = 21;
         public const int StarHarbor = 22;
         public const int ThemeTower = 23;
+        public const int NationalPresent = 61;
     }
 }

@@ -8,5 +8,11 @@ namespace ETModel
         public int GetLevel(int id) => this.m_Data.QueryInt(id.ToString());
 
         public void SetLevel(int id, int level) => this.Set(id.ToString(), level);
+
+        public void Clear()
+        {
+            this.m_Data.Clear();
+            this.SetDirty();
+        }
     }
 }

@@ -228,6 +228,10 @@ namespace ETHotfix
         /// 冰雪祝愿可选的奖励数：[0] 未购买，[1] 已购买
         /// </summary>
         public static int[] IceSnowWishSelectCount;
+        /// <summary>
+        /// 家园守卫每关的奖励档（按星数）
+        /// </summary>
+        public static int[] HomeGuardReward;
 
         static CommonConfig()
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ETHotfix;
 
 namespace ETModel
 {
@@ -12,6 +13,11 @@ namespace ETModel
         public int Id { get; set; }
 
         public int Type { get; set; }
+
+        /// <summary>
+        /// 单位的头像：对应的单位 id
+        /// </summary>
+        public int Unit { get; set; }
     }
 
     public class FigureItemConfigCategory : ConfigCategory<FigureItemConfigCategory, FigureItemConfig>
@@ -30,6 +36,21 @@ namespace ETModel
                 }
             }
             return images;
+        }
+
+        /// <summary>
+        /// 单位的头像，没有为 0
+        /// </summary>
+        public int GetUnitIcon(UnitConfig config)
+        {
+            foreach (FigureItemConfig item in this.Values)
+            {
+                if (item.Unit == config.Id)
+                {
+                    return item.Id;
+                }
+            }
+            return 0;
         }
 
         /// <summary>

@@ -21,6 +21,13 @@ namespace ETModel
 
         public Fix64 AttrValue { get; set; }
 
+        /// <summary>
+        /// 最高星数，与激活和每升一星要的材料（道具 id）
+        /// </summary>
+        public int Star { get; set; }
+
+        public int[] Needs { get; set; } = new int[0];
+
         public bool IsSkill() => this.Skill > 0;
 
         public int GetSkillId() => this.Skill;

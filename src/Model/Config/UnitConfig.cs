@@ -136,6 +136,8 @@ namespace ETHotfix
             return this.Values.Where(c => c.UnitRace == race && c.Quality == (int)quality).Select(c => c.Id).ToList();
         }
 
+        public List<UnitConfig> GetAllHero() => this.Values.Where(c => c.IsHero).ToList();
+
         public int GetUnitQuality(int unitId) => this.Get(unitId)?.Quality ?? 0;
 
         public UnitRace GetUnitRace(int unitId) => this.Get(unitId)?.UnitRace ?? UnitRace.None;

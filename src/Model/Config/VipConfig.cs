@@ -12,6 +12,13 @@ namespace ETModel
         public Fix64 ChargeDecBuff { get; set; }
 
         public int[] TeamTypes { get; set; }
+
+        /// <summary>
+        /// 该 VIP 等级给的属性
+        /// </summary>
+        public string Attr { get; set; }
+
+        public Fix64 AttrValue { get; set; }
     }
 
     public class VipConfigCategory : ConfigCategory<VipConfigCategory, VipConfig>

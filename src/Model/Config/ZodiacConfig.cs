@@ -18,6 +18,12 @@ namespace ETHotfix
         public UnitJob Job;
         public ZodiacType Type;
         public int MaxLv;
+
+        /// <summary>
+        /// 每级给的属性
+        /// </summary>
+        public string Attr;
+        public Fix64 AttrValue;
     }
 
     public class ZodiacConfigCategory : ConfigCategory<ZodiacConfigCategory, ZodiacConfig>
