@@ -13,5 +13,7 @@ namespace ETModel
         /// 个人活动：训练营开始训练的次数
         /// </summary>
         public const int PERSONAL_CASTLECAMP = 24;
+
+        public const int NationalPresent = 61;
     }
 }

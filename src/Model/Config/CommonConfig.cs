@@ -260,6 +260,11 @@ namespace ETHotfix
         public static int[] CastleTrainCampBuyBattleDiamond = new int[0];
         public static Fix64 CastleTrainCampVipAddition;
 
+        /// <summary>
+        /// 家园守卫每关的奖励档（按星数）
+        /// </summary>
+        public static int[] HomeGuardReward;
+
         static CommonConfig()
         {
             Reload();
