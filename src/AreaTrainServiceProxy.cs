@@ -35,6 +35,14 @@ namespace ETHotfix
             CheckTimeUpAsync().Coroutine();
         }
 
+        public override async ETTask ResetAsync()
+        {
+            self.Members.Clear();
+            self.Seats.Clear();
+            self.Robots.Clear();
+            self.Battles.Clear();
+        }
+
         private async ETVoid CheckTimeUpAsync()
         {
             TimerComponent timer = TimerComponent.Instance;
