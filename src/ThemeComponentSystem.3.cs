@@ -572,6 +572,7 @@ namespace ETHotfix
             //创建本次战斗
             long seed = IdGenerater.GenerateId();
             role.Player.AddBattle(BattleType.TohnoTower, seed, TeamType.PlayerBattle, true);
+            role.Player.AddBattleFills(BattleType.TohnoTower, new DData("cpt", themeId, "lv", themeNo));
             return new DData("seed", seed);
         }
 

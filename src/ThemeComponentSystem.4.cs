@@ -584,6 +584,7 @@ namespace ETHotfix
 			else
 			{
 				role.Player.AddBattle(BattleType.ThemeHero, seed, TeamType.TheHero, true);
+				role.Player.AddBattleFills(BattleType.ThemeHero, new DData("cpt", theme.ID, "lv", no));
 			}
 
 			return new DData("seed", seed);
