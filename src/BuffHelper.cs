@@ -41,11 +41,41 @@ namespace ETHotfix
             buff.Value = template.Value;
             buff.LastTime = template.LastTime;
             buff.DamagePercent = template.DamagePercent;
+            buff.MaxCount = template.MaxCount;
+            buff.FromSkillRelease = template.FromSkillRelease;
+            buff.Prob = template.Prob;
+            buff.Area = template.Area;
+            buff.Other = template.Other;
             if (scale && buff.DamagePercent >= Fix64.zero && source?.UnitData != null && BuffComponent.IsShield(buff.Config.BuffType))
             {
                 buff.Value = buff.Value * (Fix64.one + source.UnitData.ShieldPercent);
             }
             target.BuffComponent.Add(buff);
+        }
+
+        /// <summary>
+        /// 给目标加配置的 Buff（唯一 id 为 id）；已有该 Buff 时叠一层（不超过叠加上限）
+        /// </summary>
+        public void AddBuff(int buffId, SubUnit target, SubUnit source, long id)
+        {
+            BuffData exist = target?.BuffComponent?.GetBuff(id);
+            if (exist != null)
+            {
+                if (exist.RefCounter.RefCount < exist.MaxCount)
+                {
+                    exist.RefCounter.Retain();
+                }
+                return;
+            }
+            BuffConfig config = BuffConfigCategory.Instance.Get(buffId);
+            if (config == null)
+            {
+                return;
+            }
+            BuffData template = BuffData.Create(config, source);
+            template.Id = id;
+            this.AddBuff(template, source, target);
+            template.Dispose();
         }
 
         /// <summary>

@@ -15,6 +15,11 @@ namespace ETHotfix
             return AttrConfigCategory.Instance.GetConfig(key)?.IsValue ?? true;
         }
 
+        public bool ExistKey(string key)
+        {
+            return AttrConfigCategory.Instance.GetFullConfig(key).Item1 != null;
+        }
+
         public void Invoke(BattleData battleData, AttribCfg attrib)
         {
             string key = attrib.SubKey > 0 ? $"{attrib.KeyStr}#{attrib.SubKey}" : attrib.KeyStr;

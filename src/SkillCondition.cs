@@ -108,6 +108,8 @@ namespace ETHotfix
 			return false;
 		}
 
+		protected bool CheckValue(bool value) => CheckValue(value, true);
+
 		protected virtual bool CheckValue(bool value, bool targetValue)
 		{
 			switch (Operator)

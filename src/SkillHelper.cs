@@ -5,7 +5,7 @@ namespace ETHotfix
     /// <summary>
     /// 技能辅助：技能 id、伤害加成、施放前等待、射击时间、技能 Buff、召唤
     /// </summary>
-    public class SkillHelper : SingleComponent<SkillHelper>
+    public partial class SkillHelper : SingleComponent<SkillHelper>
     {
         /// <summary>
         /// 技能 id = 基础 id × 100 + 等级
@@ -83,7 +83,7 @@ namespace ETHotfix
         /// <summary>
         /// 加上（或移除）技能配置的 Buff
         /// </summary>
-        public void AddBuff(SkillData skillData, SubUnit target, bool add, long releaseID, bool log, bool includeSelf)
+        public void AddBuff(SkillData skillData, SubUnit target, bool add, long releaseID, bool log = false, bool includeSelf = false)
         {
             if (target == null)
             {

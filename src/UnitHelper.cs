@@ -32,6 +32,60 @@ namespace ETHotfix
         }
 
         /// <summary>
+        /// 添加属性节点：各属性（× percent，有上限时累计不超过上限）计入属性组 group（属于能力标签的计入能力），reset 时先清空该组；
+        /// addFeature 时返回移除这些加成的动作
+        /// </summary>
+        public System.Action Feature_RefOther(BattleData battleData, CharacterAbility ability, long group, SubUnit from, SubUnit to, System.Collections.Generic.List<FeatureData> featureDatas, UnitSkillConfig config, Fix64 percent, bool reset, bool addFeature)
+        {
+            if (reset)
+            {
+                battleData.Groups.Clear(group);
+            }
+            System.Action remove = null;
+            foreach (FeatureData featureData in featureDatas)
+            {
+                Fix64 value = featureData.RealValue * percent;
+                if (ability != null && System.Enum.TryParse(featureData.Key, out AbilityTag tag))
+                {
+                    ability.AddAbility(tag, value);
+                    remove += () => ability.AddAbility(tag, -value);
+                    continue;
+                }
+                if (featureData.Upper > 0)
+                {
+                    value = Fix64.Max(Fix64.zero, Fix64.Min(value, (Fix64)featureData.Upper - (battleData.Groups.GetGroup(group)?.GetValue(featureData.Key) ?? Fix64.zero)));
+                }
+                battleData.Groups.Refresh(group, featureData.Key, value);
+                remove += () => battleData.Groups.Refresh(group, featureData.Key, -value);
+            }
+            return addFeature ? remove : null;
+        }
+
+        /// <summary>
+        /// 记下绑定关系：绑定目标时目标记住来源，死亡移除时来源记住目标
+        /// </summary>
+        public void Feature_Bind(SubUnit from, SubUnit to, bool bindTarget, bool addBindTarget, System.Action action)
+        {
+            if (bindTarget)
+            {
+                to.BattleData.SetOther("BindId", from.Id);
+            }
+            if (addBindTarget)
+            {
+                from.BattleData.SetOther("BindId", to.Id);
+            }
+        }
+
+        /// <summary>
+        /// 按属性配置 id 取单位的属性值
+        /// </summary>
+        public Fix64 GetRealValue(UnitData unitData, Fix64 attrId)
+        {
+            string key = AttrConfigCategory.Instance.Get(attrId.int_value)?.Key;
+            return key == null ? Fix64.zero : unitData.UnitAttr.Get(key);
+        }
+
+        /// <summary>
         /// 品质倍数（0 表示不加成）
         /// </summary>
         public Fix64 GetQualityFactor(UnitType unitType, int unitId, int quality, string key)

@@ -57,6 +57,37 @@ namespace ETModel
             return System.Array.IndexOf(this.Array, value, 0, this.m_Count) >= 0;
         }
 
+        public void Remove(long value)
+        {
+            this.RemoveAll(v => v == value);
+        }
+
+        public void RemoveAll(Predicate<long> match)
+        {
+            int count = 0;
+            for (int i = 0; i < this.m_Count; i++)
+            {
+                if (!match(this.Array[i]))
+                {
+                    this.Array[count++] = this.Array[i];
+                }
+            }
+            this.m_Count = count;
+        }
+
+        /// <summary>
+        /// 只留前 count 个
+        /// </summary>
+        public void Truncate(int count)
+        {
+            this.m_Count = Math.Min(this.m_Count, Math.Max(0, count));
+        }
+
+        public void Sort(Comparison<long> comparison)
+        {
+            System.Array.Sort(this.Array, 0, this.m_Count, Comparer<long>.Create(comparison));
+        }
+
         public LongArray Copy()
         {
             LongArray copy = Create(this.m_Count);

@@ -7,10 +7,12 @@ namespace NPBehave
     [Serializable]
     public class SerializedFieldList<T> : List<T>
     {
+        public List<T> List => this;
     }
 
     [Serializable]
     public class SerializeReferenceList<T> : List<T>
     {
+        public List<T> List => this;
     }
 }

@@ -7,6 +7,7 @@ namespace ETModel
     {
         None = 0,
         Physical = 1,
+        Physics = 1,
         Magic = 2,
     }
 }

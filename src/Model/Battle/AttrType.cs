@@ -40,6 +40,21 @@ namespace ETHotfix
             return null;
         }
 
+        /// <summary>
+        /// 属性的编号：有分类细分（ExtAttrConfig）的属性为 ExtAttrType.Exist，否则为属性配置 id
+        /// </summary>
+        public static int GetType(string key)
+        {
+            foreach (ExtAttrConfig config in ExtAttrConfigCategory.Instance.Values)
+            {
+                if (config.AttrKey == key)
+                {
+                    return (int)ExtAttrType.Exist;
+                }
+            }
+            return AttrConfigCategory.Instance.GetConfig(key)?.Id ?? 0;
+        }
+
         public static long BuildKey(int type, int id)
         {
             return (long)type * 1000000 + id;

@@ -45,6 +45,39 @@ namespace ETHotfix
 
         public readonly List<TeamData> Teams = new List<TeamData>();
 
+        public FightComponent FightComponent { get; }
+
+        /// <summary>
+        /// 服务器上的战斗只跑逻辑，没有表现层
+        /// </summary>
+        public bool IsLogic => true;
+
+        public BaseBattleField()
+        {
+            this.FightComponent = new FightComponent(this);
+        }
+
+        /// <summary>
+        /// 一方的队伍：isPlayer 为我方，否则敌方
+        /// </summary>
+        public TeamData GetTeam(bool isPlayer) => this.GetCampTeams(isPlayer ? BattleCamp.Player : BattleCamp.Enemy).Find(t => t != null);
+
+        /// <summary>
+        /// 单位所在阵营（isEnemy 时为其敌方阵营）的队伍
+        /// </summary>
+        public List<TeamData> GetCampTeamsByUnit(bool isEnemy, SubUnit unit) => this.GetCampTeams(unit.GetBattleCamp(isEnemy));
+
+        public bool IsCampLose(BattleCamp camp) => !this.ExistFighter(camp);
+
+        /// <summary>
+        /// 敌方总血量上限变化（表现层刷新血条）
+        /// </summary>
+        public void AddEnemyMaxHp(int hp) => this.MsgManager.Publish("AddEnemyMaxHp", hp);
+
+        public void RefreshTeamHp(TeamData team) => this.MsgManager.Publish("RefreshTeamHp", team);
+
+        public void SlowTimeScale(bool slow) => this.MsgManager.Publish("SlowTimeScale", slow);
+
         public TeamData PlayerTeam => this.GetCampTeams(BattleCamp.Player).Find(t => t != null);
 
         public void Awake(BattleType battleType, object config)

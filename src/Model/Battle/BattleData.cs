@@ -28,6 +28,10 @@ namespace ETHotfix
         public int Defy;
         public Fix64 OnceShieldAdd;
         public int AtkNums;
+        /// <summary>
+        /// 大于 0 时不能释放技能
+        /// </summary>
+        public int CantRelease;
 
         public static BattleData Create(UnitData unitData, bool isUnit)
         {
@@ -55,9 +59,32 @@ namespace ETHotfix
 
         public long QuerySkillId(string key) => this.m_Other.QueryLong(key);
 
+        public long QueryLong(string key) => this.m_Other.QueryLong(key);
+
+        public bool ExistKey(string key) => this.m_Other.ContainsKey(key);
+
         public void SetOther(string key, object value)
         {
             this.m_Other[key] = value;
+        }
+
+        public void SetBoolean(string key, bool value) => this.m_Other.SetBoolean(key, value);
+
+        public void RemoveOther(string key) => this.m_Other.Remove(key);
+
+        /// <summary>
+        /// 技能整场生效一次，返回是否已达 maxTimes 次
+        /// </summary>
+        public bool UpdateSkillEffectTimes(int skillId, int maxTimes)
+        {
+            this.m_Other.SetInt("SkillEffectMax" + skillId, maxTimes);
+            return this.m_Other.AddInt("SkillEffectTimes" + skillId) >= maxTimes;
+        }
+
+        public bool IsSkillMaxLimit(int skillId)
+        {
+            int max = this.m_Other.QueryInt("SkillEffectMax" + skillId);
+            return max > 0 && this.m_Other.QueryInt("SkillEffectTimes" + skillId) >= max;
         }
 
         /// <summary>

@@ -33,6 +33,15 @@ namespace ETHotfix
             this.DisplayRandom = RandomX.Get(seed + 1);
         }
 
+        /// <summary>
+        /// 一方存活的单位数
+        /// </summary>
+        public int GetAllNum(bool isPlayer)
+        {
+            BattleCamp camp = isPlayer ? BattleCamp.Player : BattleCamp.Enemy;
+            return this.BattleField.BattleUnit.Alives.FindAll(u => !u.IsDie && u.UnitData.BattleCamp == camp).Count;
+        }
+
         public void AddLog(string log, bool isEnemy)
         {
             this.Logs.Add($"[{this.BattleField.FrameTimer.FixedTime}]{(isEnemy ? "[敌]" : "[我]")}{log}");

@@ -50,7 +50,7 @@ namespace ETHotfix
             }
             else if (!string.IsNullOrEmpty(buff.Config.Attr))
             {
-                unit.UnitData.Groups.Refresh(GroupKey(buff), buff.Config.Attr, buff.Config.Value);
+                unit.UnitData.Groups.Refresh(GroupKey(buff), buff.Config.Attr, buff.Value);
             }
             unit.UnitData.SetEffectType(buff.Config.EffectType, true);
             if (buff.LastTime > Fix64.zero)

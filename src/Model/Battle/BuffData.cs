@@ -17,20 +17,31 @@ namespace ETHotfix
         public bool IsActive;
         public RefCounter RefCounter;
         public SubUnit Owner;
+        public long FromSkillRelease;
+        public Fix64 Prob;
+        public Fix64 Area;
+        public int MaxCount;
+        public DData Other;
 
-        public int MaxCount => this.Config.MaxCount;
+        /// <summary>
+        /// Other 中的低血量界限值
+        /// </summary>
+        public const string LowHpLine = "LowHpLine";
 
         public string Effect => this.Config.Effect;
 
         public bool SpecialShieldBuff => this.Config.SpecialShieldBuff;
 
-        public static BuffData Create(BuffConfig config, SubUnit source)
+        public static BuffData Create(BuffConfig config, SubUnit source = null)
         {
             BuffData buff = Take(true);
             buff.Config = config;
             buff.SourceId = source?.Id ?? 0;
             buff.Value = config.Value;
             buff.LastTime = config.LastTime;
+            buff.MaxCount = config.MaxCount;
+            buff.FromSkillRelease = 0;
+            buff.Other = null;
             buff.RefCounter = Pool<RefCounter>.Take(true);
             buff.RefCounter.Retain();
             return buff;

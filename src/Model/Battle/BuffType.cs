@@ -20,5 +20,7 @@ namespace ETHotfix
         Floor3Shield = 12,
         ReduceCdRate_I = 13,
         Attr = 14,
+        DazyAll = 15,
+        LastPoison = 16,
     }
 }

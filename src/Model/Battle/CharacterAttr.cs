@@ -62,6 +62,11 @@ namespace ETHotfix
             return this.GetBaseAttr(key)?.Initial?.Value.int_value ?? 0;
         }
 
+        public Fix64 GetBaseValue(string key)
+        {
+            return this.GetBaseAttr(key)?.Initial?.Value ?? Fix64.zero;
+        }
+
         private static string SubKeyName(string key, int subKey) => $"{key}#{subKey}";
 
         public void Refresh(string key, PropertyValue value)

@@ -5,6 +5,7 @@ namespace ETHotfix
     /// </summary>
     public enum ExtAttrType
     {
+        Exist = 100000,
         SP_Summon = 109001,
         AtkKind_Close = 105001,
         AtkKind_Remote = 105002,

@@ -17,6 +17,11 @@ namespace ETHotfix
         public static bool PrintBattleLog;
 
         /// <summary>
+        /// 定点数比较的容差
+        /// </summary>
+        public static readonly Fix64 Fix64TOLERANCE = 0.0001f;
+
+        /// <summary>
         /// 部件（炮台、护甲、增幅器）的技能等级：每两档品质升一级
         /// </summary>
         public static int GetPartSkillLevel(int quality)

@@ -7,5 +7,7 @@ namespace ETHotfix
     {
         None = 0,
         Boss = 1,
+        Orchin = 2,
+        Elite = 3,
     }
 }

@@ -24,6 +24,8 @@ namespace ETHotfix
 
         public bool InSkill => this.m_InSkill > 0;
 
+        public bool ExistActive => this.MainSkill != null;
+
         public void Init()
         {
             SubUnit unit = this.Unit;
@@ -63,7 +65,7 @@ namespace ETHotfix
         /// </summary>
         public bool Update()
         {
-            if (this.InSkill)
+            if (this.InSkill || this.Unit.BattleData.CantRelease > 0)
             {
                 return false;
             }

@@ -143,7 +143,24 @@ namespace ETHotfix
             return percent * (Fix64.one + this.ExtDamagePercent);
         }
 
-        public DData GetReleaseData(bool create)
+        public bool IsDamageSkill => this.Config.IsDamageSkill;
+
+        public bool IsCureSkill => this.Config.IsCureSkill;
+
+        /// <summary>
+        /// 释放者阵亡后仍生效
+        /// </summary>
+        public bool IsDieTrigger => this.Other.QueryBoolean("IsDieTrigger");
+
+        /// <summary>
+        /// 范围：未指定时为技能施放距离，再没有时为单位攻击距离
+        /// </summary>
+        public Fix64 GetArea(Fix64 area)
+        {
+            return area > Fix64.zero ? area : this.Config.Range > Fix64.zero ? this.Config.Range : this.Unit.UnitData.AtkArea;
+        }
+
+        public DData GetReleaseData(bool create = false)
         {
             return this.BattleField.SkillRelease.Get(this.ReleaseID);
         }

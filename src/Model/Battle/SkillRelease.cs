@@ -34,11 +34,11 @@ namespace ETHotfix
             return this.m_Datas.TryGetValue(releaseId, out DData data) ? data : null;
         }
 
-        public void RefRetain(long releaseId)
+        public void RefRetain(long releaseId, int count = 1)
         {
             if (this.m_Refs.ContainsKey(releaseId))
             {
-                this.m_Refs[releaseId]++;
+                this.m_Refs[releaseId] += count;
             }
         }
 

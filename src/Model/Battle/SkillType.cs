@@ -7,5 +7,7 @@ namespace ETHotfix
     {
         Normal = 0,
         Summon = 1,
+        Shoot = 2,
+        Link = 3,
     }
 }

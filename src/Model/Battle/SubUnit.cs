@@ -74,6 +74,68 @@ namespace ETHotfix
             }
         }
 
+        public BattleCamp BattleCamp => this.UnitData.BattleCamp;
+
+        public BattleCamp EnemyCamp => this.UnitData.EnemyCamp;
+
+        public BattleCamp RealCamp => this.UnitData.RealCamp;
+
+        public BattleCamp GetBattleCamp(bool isEnemy) => isEnemy ? this.EnemyCamp : this.BattleCamp;
+
+        public BattleUnitData BattleUnitData => this.UnitData as BattleUnitData;
+
+        public bool IsGuard => this.UnitData.IsGuard;
+
+        public bool IsBoss => this.UnitData.IsBoss;
+
+        public bool IsCastle => this.UnitData.IsCastle;
+
+        public bool IsArmor => this.UnitData.IsArmor;
+
+        public int Hp => this.LifeComponent.CurHp;
+
+        public Fix64 HpPercent => this.MaxHp > 0 ? (Fix64)this.Hp / this.MaxHp : Fix64.zero;
+
+        public string Id2Key => this.Id.ToString();
+
+        public UnitState UnitState { get; private set; }
+
+        public bool FlipX { get; private set; }
+
+        public SpineBone SpineBone => this.Logic?.GetComponent<SpineBone>();
+
+        private readonly System.Collections.Generic.Dictionary<long, int> m_DamageEx = new System.Collections.Generic.Dictionary<long, int>();
+
+        /// <summary>
+        /// 对该目标造成的伤害
+        /// </summary>
+        public int GetDamageEx(long targetId) => this.m_DamageEx.TryGetValue(targetId, out int damage) ? damage : 0;
+
+        public void SetFlipX(bool flipX)
+        {
+            this.FlipX = flipX;
+        }
+
+        /// <summary>
+        /// 动作时长（秒）：单位配置 Other.AnimTime 中的该动作
+        /// </summary>
+        public float GetAnimTime(string anim)
+        {
+            return this.RefData.Other.QueryData("AnimTime")?.QueryFloat(anim) ?? 0;
+        }
+
+        /// <summary>
+        /// 切换动作状态；onEnd 在该动作播完时执行
+        /// </summary>
+        public void SetUnitState(UnitState state, Action onEnd = null)
+        {
+            this.UnitState = state;
+            if (onEnd != null)
+            {
+                this.BattleField.FrameTimer.Delay(this.BattleField.FrameTimer.FixedMSTime + this.GetAnimTime(state.ToString()).MicroSec(), onEnd);
+            }
+        }
+
         public bool CanSelect => !this.IsDie && this.m_UnselectCount == 0;
 
         public bool InCustomAI => this.m_CustomAICount > 0;
@@ -131,7 +193,7 @@ namespace ETHotfix
         /// <summary>
         /// 自定义行为期间暂停 AI
         /// </summary>
-        public void RefreshCustomeAI(bool custom, int layer = 0)
+        public void RefreshCustomeAI(bool custom = false, int layer = 0)
         {
             this.m_CustomAICount = custom ? this.m_CustomAICount + 1 : Math.Max(0, this.m_CustomAICount - 1);
         }
@@ -169,6 +231,7 @@ namespace ETHotfix
             }
             this.IsDie = true;
             this.Stat.IsDie = true;
+            this.BattleData.SetOther("DieSourceId", killerId);
             this.LifeComponent.FixHp(0);
             this.UnitData.Shield.ClearShields(this);
             this.BattleField.BattleUnit.RefreshDieUnits();
@@ -193,6 +256,10 @@ namespace ETHotfix
                 if (source != null)
                 {
                     source.Stat.Damage += value;
+                }
+                if (from != null)
+                {
+                    from.m_DamageEx[this.Id] = from.GetDamageEx(this.Id) + value;
                 }
             }
             else if (type == 2 && source != null)

@@ -118,17 +118,20 @@ namespace ETHotfix
             return (cur, max);
         }
 
-        public int GetBattleHerosCount(bool includeDie)
+        public int GetBattleHerosCount(bool includeDie = false) => this.Count(u => u.UnitData.IsHero, includeDie);
+
+        public int GetBattleGuardsCount() => this.Count(u => u.IsGuard, false);
+
+        public int GetBattleLeadersCount() => this.Count(u => u.UnitData.IsCharger, false);
+
+        /// <summary>
+        /// 有存活的装甲（装甲在时英灵不能被选中）
+        /// </summary>
+        public bool ExistBattleBottom() => this.Count(u => u.IsArmor, false) > 0;
+
+        private int Count(Predicate<SubUnit> match, bool includeDie)
         {
-            int count = 0;
-            foreach (SubUnit unit in this.Units)
-            {
-                if (unit.UnitData.IsHero && (includeDie || !unit.IsDie))
-                {
-                    ++count;
-                }
-            }
-            return count;
+            return this.Units.FindAll(u => match(u) && (includeDie || !u.IsDie)).Count;
         }
 
         /// <summary>

@@ -53,6 +53,19 @@ namespace ETHotfix
         public Fix64 OtherValue;
         public int[] Buffs = new int[0];
         public DData Other = new DData();
+        /// <summary>
+        /// 行为树取目标时的配置：目标层、是否敌方、范围类型与大小、选择方式、需求、数量
+        /// </summary>
+        public SkillSite SkillSite = SkillSite.All;
+        public bool IsEnemy = true;
+        public SkillScope SkillScope;
+        public Fix64 Area;
+        public bool IsRandom;
+        public UnitAI UnitAI;
+        public SkillRequire SkillRequire;
+        public int SkillCount;
+        public bool IsDamageSkill = true;
+        public bool IsCureSkill;
 
         public void CopyDB(DData data)
         {

@@ -1,0 +1,9 @@
+using System;
+
+namespace ETHotfix
+{
+    [Serializable]
+    public class FeatureDataList : NPBehave.SerializedFieldList<FeatureData>
+    {
+    }
+}
