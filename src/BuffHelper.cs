@@ -29,7 +29,7 @@ namespace ETHotfix
         /// <summary>
         /// 按模板给目标加一个 Buff；护盾值按来源的护盾加成放大（DamagePercent 为负时按原值）
         /// </summary>
-        public void AddBuff(BuffData template, SubUnit source, SubUnit target, bool scale = true)
+        public void AddBuff(BuffData template, SubUnit target, SubUnit source, bool scale = true)
         {
             if (target == null || target.IsDie)
             {
@@ -63,7 +63,7 @@ namespace ETHotfix
             {
                 if (exist.RefCounter.RefCount < exist.MaxCount)
                 {
-                    exist.RefCounter.Retain();
+                    target.BuffComponent.AddStack(exist);
                 }
                 return;
             }
@@ -74,7 +74,7 @@ namespace ETHotfix
             }
             BuffData template = BuffData.Create(config, source);
             template.Id = id;
-            this.AddBuff(template, source, target);
+            this.AddBuff(template, target, source);
             template.Dispose();
         }
 

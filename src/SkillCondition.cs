@@ -93,9 +93,9 @@ namespace ETHotfix
 				case "NoEqual": //!=
 					return Fix64.Abs(value - targetValue) > GlobalConstant.Fix64TOLERANCE;
 				case "Greater": //>
-					return value-targetValue > -GlobalConstant.Fix64TOLERANCE;
+					return value-targetValue > GlobalConstant.Fix64TOLERANCE;
 				case "Smaller": //<
-					return value-targetValue < GlobalConstant.Fix64TOLERANCE;
+					return value-targetValue < -GlobalConstant.Fix64TOLERANCE;
 				case "GreaterEqual": // >=
 					return value-targetValue >= -GlobalConstant.Fix64TOLERANCE;
 				case "SmallerEqual": // <=

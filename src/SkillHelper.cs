@@ -103,7 +103,7 @@ namespace ETHotfix
                 }
                 BuffData template = BuffData.Create(config, skillData.Unit);
                 template.SkillId = skillData.SkillID;
-                SingleComponent<BuffHelper>.Instance.AddBuff(template, skillData.Unit, target);
+                SingleComponent<BuffHelper>.Instance.AddBuff(template, target, skillData.Unit);
                 template.Dispose();
             }
         }

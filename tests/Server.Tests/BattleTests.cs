@@ -7,7 +7,7 @@ namespace Server.Tests
 {
     public class BattleTests
     {
-        private static string Team(params (int slot, int unitId, int level)[] units)
+        internal static string Team(params (int slot, int unitId, int level)[] units)
         {
             List<string> slots = new List<string>();
             foreach ((int slot, int unitId, int level) in units)
@@ -17,7 +17,7 @@ namespace Server.Tests
             return $"{{\"team\":{{\"SlotInfos\":[{string.Join(",", slots)}]}}}}";
         }
 
-        private static DData Server(long seed, string team, string eteam)
+        internal static DData Server(long seed, string team, string eteam)
         {
             ETTask<DData> task = Program.Execute($"server 8001 {{\"type\":1,\"seed\":{seed},\"team\":{team},\"eteam\":{eteam}}}");
             while (!task.IsCompleted)
@@ -27,7 +27,7 @@ namespace Server.Tests
             return task.GetResult();
         }
 
-        private static BaseBattleField Enter(string team, string eteam, long seed = 1)
+        internal static BaseBattleField Enter(string team, string eteam, long seed = 1)
         {
             Program.Start();
             BaseBattleField battle = BattleServerComponent.Instance.BattleMgr.CreateBattle(BattleType.Normal);
@@ -36,7 +36,7 @@ namespace Server.Tests
             return battle;
         }
 
-        private static void Step(BaseBattleField battle)
+        internal static void Step(BaseBattleField battle)
         {
             battle.FrameTimer.Tick();
             battle.UpdateFrame();

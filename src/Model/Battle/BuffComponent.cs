@@ -61,6 +61,22 @@ namespace ETHotfix
             }
         }
 
+        /// <summary>
+        /// 叠一层：属性 Buff 再加一份数值，护盾再加一份护盾值
+        /// </summary>
+        public void AddStack(BuffData buff)
+        {
+            buff.RefCounter.Retain();
+            if (IsShield(buff.Config.BuffType))
+            {
+                this.Unit.UnitData.Shield.UpdateShields(buff.Id, buff.Value.int_value);
+            }
+            else if (!string.IsNullOrEmpty(buff.Config.Attr))
+            {
+                this.Unit.UnitData.Groups.Refresh(GroupKey(buff), buff.Config.Attr, buff.Value);
+            }
+        }
+
         internal void OnRemove(BuffData buff)
         {
             if (!this.m_Buffs.Remove(buff))
