@@ -50,7 +50,7 @@ namespace ETHotfix
             }
             else if (!string.IsNullOrEmpty(buff.Config.Attr))
             {
-                unit.UnitData.Groups.Refresh(GroupKey(buff), buff.Config.Attr, buff.Config.Value);
+                unit.UnitData.Groups.Refresh(GroupKey(buff), buff.Config.Attr, buff.Value);
             }
             unit.UnitData.SetEffectType(buff.Config.EffectType, true);
             if (buff.LastTime > Fix64.zero)
@@ -58,6 +58,22 @@ namespace ETHotfix
                 long id = buff.Id;
                 BaseBattleField battleField = unit.BattleField;
                 battleField.FrameTimer.Delay(battleField.FrameTimer.FixedMSTime + buff.LastTime.MicroSec(), () => this.GetBuff(id)?.Dispose());
+            }
+        }
+
+        /// <summary>
+        /// 叠一层：属性 Buff 再加一份数值，护盾再加一份护盾值
+        /// </summary>
+        public void AddStack(BuffData buff)
+        {
+            buff.RefCounter.Retain();
+            if (IsShield(buff.Config.BuffType))
+            {
+                this.Unit.UnitData.Shield.UpdateShields(buff.Id, buff.Value.int_value);
+            }
+            else if (!string.IsNullOrEmpty(buff.Config.Attr))
+            {
+                this.Unit.UnitData.Groups.Refresh(GroupKey(buff), buff.Config.Attr, buff.Value);
             }
         }
 
