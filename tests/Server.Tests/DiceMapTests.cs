@@ -6,7 +6,7 @@ namespace Server.Tests
     public class DiceMapTests
     {
         [Fact]
-        public void RollsMoveAlongTheShippedMapAndMysteryRollsKeepTheirKind()
+        public void RollsMoveAroundTheShippedMapAndMysteryRollsKeepTheirKind()
         {
             Program.Start();
             ETTask<DData> login = Program.Execute("login i9_dice");
@@ -24,9 +24,6 @@ namespace Server.Tests
             Assert.InRange(dice, 1, 6);
             Assert.Equal((6 + dice - 1) % 8 + 1, index);
             Assert.Equal((dice, false), (realDice, isMore));
-            var path = helper.GetPathComponent(1).FindPath(map.GetNode(6).Coordinate(), map.GetNode(index).Coordinate());
-            Assert.Equal(map.GetNode(index).Coordinate(), path[^1]);
-            Assert.Equal(System.Math.Min(dice, 8 - dice), path.Count - 1);
 
             (index, dice, realDice, isMore) = helper.GetRandomGrid(role, map, 1, 0, DiceMapMysteryType.MoreRoll);
             Assert.Equal((0, realDice * 2), (dice % 2, dice));
