@@ -68,5 +68,23 @@ namespace Server.Tests
             Assert.True(player.Lodes.Contains("1"));
             Assert.True(player.IsUnlock(116));
         }
+
+        [Fact]
+        public void UnlockCommandChargesItsCostOrAnswersTheUnmetCondition()
+        {
+            Program.Start();
+            Run(Program.Execute("login i19_unlock"));
+            Player player = Program.Current;
+            long diamond = player.Profile.Diamond;
+            Assert.True(Run(Program.Execute("cmd CMD_UNLOCK_SYSTEM {\"id\":119}")).IsSuccess());
+            Assert.True(player.IsUnlock(119));
+            Assert.Equal(diamond - 50, player.Profile.Diamond);
+            Assert.Equal(20, player.GetItemNum(1139));
+
+            player.UseGold((int)player.Profile.Gold - 999, "测试");
+            Assert.Equal("NotEnough_Gold", Run(Program.Execute("cmd CMD_UNLOCK_SYSTEM {\"id\":171}")).QueryString("msg"));
+            Assert.False(player.IsUnlock(171));
+            Assert.Equal(999, player.Profile.Gold);
+        }
     }
 }
