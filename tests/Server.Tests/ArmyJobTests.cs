@@ -184,5 +184,22 @@ namespace Server.Tests
             Assert.Null(player.GetBagEquip(5101));
             Assert.Equal(mats + 2, player.GetItemNum(1306));
         }
+
+        [Fact]
+        public void StarUpSpendsChipsAndRaisesTheAwakeLimit()
+        {
+            Player player = Login("i19_star");
+            EquipEns equip = player.GetBagEquip(5101);
+            equip.Awake = 1;
+            Assert.Equal("Equip_Awake_LimitLevel", Run("cmd CMD_EQUIP_AWAKE {\"e\":5101,\"items\":{\"1306\":5}}").QueryString("msg"));
+            player.CostItem(15101, (int)player.GetItemNum(15101) - 4, "测试");
+            Assert.Equal("NotEnough_Item", Run("cmd CMD_EQUIP_STARUP {\"e\":5101}").QueryString("msg"));
+
+            player.GiveBonus(15101, 1, "测试");
+            Assert.True(Run("cmd CMD_EQUIP_STARUP {\"e\":5101}").IsSuccess());
+            Assert.Equal((1, 0L), (equip.Star, player.GetItemNum(15101)));
+            Run("cmd CMD_EQUIP_AWAKE {\"e\":5101,\"items\":{\"1306\":5}}");
+            Assert.Equal(2, equip.Awake);
+        }
     }
 }

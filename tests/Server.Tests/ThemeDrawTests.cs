@@ -24,6 +24,7 @@ namespace Server.Tests
         {
             Role role = await Login("icesnow");
             IceSnowDraw theme = role.GetTheme<IceSnowDraw>(9003);
+            role.CostItem(1152, role.GetItemNum(1152), "test");
             role.GiveBonus(1152, 12, "test");
             role.ExportBonus();
 
