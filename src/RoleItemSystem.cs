@@ -69,7 +69,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 扣除道具或货币（调用方先检查数量）；背包道具扣完即移除
+        /// 扣除道具、装备或货币（调用方先检查数量）；背包道具扣完即移除
         /// </summary>
         public static void CostItem(this Role self, int classId, int amount, string logFrom, bool addThemeProg = true)
         {
@@ -88,6 +88,11 @@ namespace ETHotfix
                 case CurrencyType.UnitExp:
                     self.UseUnitExp(amount, logFrom);
                     return;
+            }
+            if (ItemConfigCategory.Instance.GetItemType(classId) == ItemType.Equip)
+            {
+                self.Equips.CostEquip(classId, amount, logFrom);
+                return;
             }
             ItemEns item = self.Items.Get(classId);
             if (item == null || item.Amount < amount)

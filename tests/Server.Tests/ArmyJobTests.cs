@@ -201,5 +201,18 @@ namespace Server.Tests
             Run("cmd CMD_EQUIP_AWAKE {\"e\":5101,\"items\":{\"1306\":5}}");
             Assert.Equal(2, equip.Awake);
         }
+
+        [Fact]
+        public void StrengthSpendsAnEquipmentMaterial()
+        {
+            Player player = Login("i19_strength");
+            player.Role.AddBagEquip(5102, false);
+            long gold = player.GetItemNum(1001);
+
+            Assert.True(Run("cmd CMD_EQUIP_STRENGTH {\"e\":5102,\"items\":{\"5101\":1}}").IsSuccess());
+            Assert.Equal(3, player.GetBagEquip(5101).Amount);
+            Assert.Equal(gold - 10, player.GetItemNum(1001));
+            Assert.Equal(1, player.GetBagEquip(5102).Level);
+        }
     }
 }
