@@ -62,6 +62,17 @@ namespace Server.Tests
             Assert.Equal("Battle_Error", Server(7, "null", weak).QueryString("msg"));
         }
 
+        [Fact]
+        public void EveryHeroFightsWithItsSkills()
+        {
+            Program.Start();
+            foreach (UnitConfig hero in UnitConfigCategory.Instance.Values.Where(c => c.IsHero))
+            {
+                DData result = Server(7, Team((101, hero.Id, 1)), Team((101, 6001, 1)));
+                Assert.True(result.QueryData("logDb").QueryData("checkData").QueryLong("damage") > 0, $"{hero.Id}");
+            }
+        }
+
         private static DData Wait(ETTask<DData> task)
         {
             while (!task.IsCompleted)
