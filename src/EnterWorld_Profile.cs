@@ -3,7 +3,7 @@ using ETModel;
 namespace ETHotfix
 {
     /// <summary>
-    /// 上线：新角色发放初始物品与单位、建立训练营抢夺队伍；每次上线记登录天数、档案的登录处理、修正数据、升级所需经验、
+    /// 上线：新角色发放初始物品与单位（单位上主队伍）、建立战斗玩法的队伍与训练营抢夺队伍；每次上线记登录天数、档案的登录处理、修正数据、升级所需经验、
     /// 已开放功能的每日重置；参加过的神之陨落赛季已结束时，未领的奖励发邮件并报名新赛季
     /// </summary>
     [AsyncEvent]
@@ -22,6 +22,20 @@ namespace ETHotfix
                 foreach (int unitId in CommonConfig.RoleInitUnits)
                 {
                     player.AddUnit(unitId, "创角", RoleBonusSystem.SilentMagic);
+                }
+                // 初始单位从 101 号槽位起上主队伍；战斗玩法读的队伍（Boss 接力 4102 的各队）照主队伍建立
+                int slot = 101;
+                foreach (UnitEns unit in role.UnitContainer.Values)
+                {
+                    role.Team.UnitUp(slot++, unit);
+                }
+                foreach (TeamType teamType in new[] { TeamType.Attack, TeamType.PlayerBattle, TeamType.Boss, TeamType.HeroPlay, TeamType.ArenaDefence })
+                {
+                    role.Teams.Create(TeamConfig.GetTeam(teamType));
+                }
+                foreach (RoleTeamConfig config in RoleTeamConfigCategory.Instance.GetConfigsByTheme(4102))
+                {
+                    role.Teams.Create(config.Id);
                 }
                 // 训练营抢夺的队伍跟随主队伍
                 role.Teams.CopyFromPve(TeamConfig.GetTeam(TeamType.CastleSnatch), true);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ETHotfix;
 using ETModel;
 
@@ -93,12 +94,26 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void NewRoleStandsItsUnitsInTheMainTeamAndHasTheTeamsBattlesRead()
+        {
+            Player player = Login("army_new" + IdGenerater.GenerateId());
+            Assert.Equal(new[] { 101, 102 }, player.GetTeam(TeamType.MainPVE).IID2Slot.Values.OrderBy(s => s).ToArray());
+            Assert.Contains(player.GetTeam(TeamType.MainPVE).IID2Slot.Keys, iid => player.GetUnit(iid).IsHero());
+            foreach (int no in new[] { 7, 17, 18, 21, 24, 28 })
+            {
+                Assert.Equal(2, player.GetTeam(no).IID2Slot.Count);
+            }
+            Assert.Null(player.GetTeam(TeamType.Maze));
+        }
+
+        [Fact]
         public void TeamsFollowUnitsAndExportSlots()
         {
             Player player = Login("army_team");
             UnitEns a = AddHero(player, 3001);
             UnitEns b = AddHero(player, 3002);
             TeamEns team = player.GetTeam(TeamType.MainPVE);
+            team.IID2Slot.Clear();
             team.UnitUp(101, a);
             team.UnitUp(101, b);
             team.UnitUp(201, a);

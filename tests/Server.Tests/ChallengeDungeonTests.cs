@@ -46,6 +46,7 @@ namespace Server.Tests
 
             Assert.True(Cmd("cmd CMD_CHALLENGEDUNGEON_MATCH " + Level(1, 1)).QueryData("teamDb").QueryBoolean("IsRobot"));
             Role rival = Login("i9_rival");
+            rival.Player.AddUnit(3001, "test");
             Cmd("cmd CMD_CHALLENGEDUNGEON_INIT {}");
             Login("i9_round");
             DData team = Cmd("cmd CMD_CHALLENGEDUNGEON_MATCH " + Level(1, 1)).QueryData("teamDb");

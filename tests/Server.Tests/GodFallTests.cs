@@ -61,6 +61,11 @@ namespace Server.Tests
             for (int i = 0; i < 2; i++)
             {
                 Run($"login {accounts[i]}");
+                // 新角色的队伍相同：第二个角色的单位等级高，交战分出胜负
+                foreach (UnitEns unit in Program.Current.Role.UnitContainer.Values)
+                {
+                    unit.Level = 1 + 9 * i;
+                }
                 Assert.True(Run("cmd CMD_AREA_GODFALL_JOIN").IsSuccess());
                 roles[i] = Program.Current.Role;
             }

@@ -30,8 +30,7 @@ namespace Server.Tests
             Assert.Equal(2, entry.Rank);
             Assert.Equal(50, entry.Score);
 
-            Assert.Equal("Team_Not_Exist", (await Run($"server {(ushort)GameMessage.G2G_ROLE_TEAM} {{\"actor\":{actorId},\"team\":{(int)TeamType.ArenaDefence}}}")).QueryString("msg"));
-            PlayerComponent.Instance.Get(actorId).Role.Teams.Create(TeamConfig.GetTeam(TeamType.ArenaDefence));
+            Assert.Equal("Team_Not_Exist", (await Run($"server {(ushort)GameMessage.G2G_ROLE_TEAM} {{\"actor\":{actorId},\"team\":{(int)TeamType.Maze}}}")).QueryString("msg"));
             DData team = (await Run($"server {(ushort)GameMessage.G2G_ROLE_TEAM} {{\"actor\":{actorId},\"team\":{(int)TeamType.ArenaDefence}}}")).QueryData("data");
             Assert.Equal(actorId, team.QueryLong("ActorId"));
             Assert.Equal(team.GetTempTeamPower(), await Default.GetTeamPowerAsync(guid, TeamType.ArenaDefence));

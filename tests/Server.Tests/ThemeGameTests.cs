@@ -135,6 +135,7 @@ namespace Server.Tests
         {
             ThemeHeroPlay theme = Open<ThemeHeroPlay>(out Role role, 4103);
             DData battle = new DData("id", 4103, "no", 1);
+            role.Teams.Drop((int)TeamType.HeroPlay);
             Assert.Equal("Team_Cant_Empty", Error(Run(Themes.CMD_THEME_HERO_BATTLE(role, battle))));
             role.AddUnit(3001, 1, "测试");
             foreach (UnitEns unit in role.UnitContainer.Values)
