@@ -280,6 +280,8 @@ namespace ETHotfix
             var fills = new DData();
             fills.Set("day", day);
             fills.Set("bless", bless);
+            fills.Set("cpt", (int)LevelType.ChallengeDungeon);
+            fills.Set("lv", chapter * 10 + level);
             player.AddBattleFills(type, fills);
             
             var taLevel = chapter*10 + level;

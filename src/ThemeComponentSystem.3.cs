@@ -732,6 +732,7 @@ namespace ETHotfix
             long seed = IdGenerater.GenerateId();
             var response = new DData("seed", seed);
             role.Player.AddBattle(BattleType.BossRise, seed, TeamType.Boss, true);
+            role.Player.AddBattleFills(BattleType.BossRise, new DData("cpt", themeId, "lv", handler.Stage));
             theme.ProgValue3 = args.QueryInt("burdensBit");
             var bossInfo = theme.GetBossRiseBattleData(handler.Stage);
             args.SetInt("level", bossInfo.level);

@@ -473,6 +473,7 @@ namespace ETHotfix
 					role.Player.AddBattleTeam(type, BattleCamp.Player, config.TeamType, true);	
 				}
 			}
+			role.Player.AddBattleFills(type, new DData("cpt", theme.ID, "lv", self.GetRankHandler(theme.ID).Stage));
 
 			return new DData("seed", seed);
 		}

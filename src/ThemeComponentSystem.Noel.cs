@@ -30,6 +30,7 @@ namespace ETHotfix
 			long seed = IdGenerater.GenerateId();
 			var battleType = BattleType.ThemeBoss;
 			player.AddBattle(battleType, seed, TeamType.Attack);
+			player.AddBattleFills(battleType, new DData("cpt", themeId, "lv", handler.Stage));
 			var battleResult = await BattleHelper.QueryBattle(battleType, player, args);
 			if (!ErrType.IsSuccess(battleResult))
 				return battleResult;

@@ -37,6 +37,7 @@ namespace Server.Tests
             Assert.False(lose.QueryBoolean("iswin"));
             Assert.True(win.QueryBoolean("iswin"));
             Assert.Equal(new[] { 6001, 6002, 6004 }, Enemies(Stage(1, 3, strong)));
+            Assert.Equal("Battle_Error", Stage(9, 9, strong).QueryString("msg"));
         }
 
         [Fact]

@@ -60,6 +60,7 @@ namespace Server.Tests
             Assert.Equal(win.QueryData("logDb").ToJson(), again.QueryData("logDb").ToJson());
             Assert.NotEqual(win.QueryLong("fseed"), Server(8, strong, weak).QueryLong("fseed"));
             Assert.Equal("Battle_Error", Server(7, "null", weak).QueryString("msg"));
+            Assert.Equal("Battle_Error", Server(7, strong, "null").QueryString("msg"));
         }
 
         [Fact]

@@ -151,5 +151,60 @@ namespace Server.Tests
             UnitEns lent = Assert.Single(role.SpecialUnit.Values);
             Assert.Equal((3002, 20, 4), (lent.UnitId, lent.Level, lent.Quality));
         }
+
+        [Fact]
+        public void ThemeBossBattleFightsItsLevelAndPaysStepsThenSweepAndReceive()
+        {
+            ThemeBoss theme = Open<ThemeBoss>(out Role role, 4118);
+            IThemeHandler handler = Themes.GetHandler(4118);
+            Themes.GetModule(nameof(ThemeBoss)).Clear(handler);
+            DData boss = new DData("id", 4118);
+            Assert.Equal("Daily_Boss_CantSweep", Error(Run(Themes.CMD_THEME_BOSS_SWEEP(role, boss))));
+
+            Assert.True(Run(Themes.CMD_THEME_BOSS_BATTLE(role, boss)).ContainsKey("seed"));
+            Assert.True(theme.BossStep > 0 && theme.BossDamage > 0);
+            long gold = role.GetItemNum(1001);
+            Assert.Null(Error(Run(Themes.CMD_THEME_BOSS_SWEEP(role, boss))));
+            Assert.True(role.GetItemNum(1001) >= gold + 1000);
+
+            // 全服伤害到第 1 档后领该档奖励
+            Assert.Equal("Activity_NoBonus", Error(Run(Themes.CMD_THEME_BOSS_RECEIVE(role, boss))));
+            Run(((Theme_ThemeBoss)handler).AddDamageAsync(role, 100000));
+            gold = role.GetItemNum(1001);
+            Assert.Null(Error(Run(Themes.CMD_THEME_BOSS_RECEIVE(role, boss))));
+            Assert.Equal(gold + 2000, role.GetItemNum(1001));
+            Themes.GetModule(nameof(ThemeBoss)).Clear(handler);
+        }
+
+        [Fact]
+        public void TohnoTowerBattleJumpsOnTheBattleServer()
+        {
+            ThemeTohnoTower theme = Open<ThemeTohnoTower>(out Role role, 4111);
+            long seed = Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE(role, new DData("id", 4111, "no", 1))).QueryLong("seed");
+            Assert.Equal("Battle_NotMatch", Error(Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed + 1)))));
+            Assert.NotNull(Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed))).QueryData("resultDb"));
+            Assert.Equal(1, theme.ProgValue2);
+        }
+
+        [Fact]
+        public void BossRisePlayFightsTheStageBossAndTheBalanceScoresItsDamage()
+        {
+            BossRiseBattle theme = Open<BossRiseBattle>(out Role role, 4101);
+            Assert.NotNull(Run(Themes.CMD_BOSS_RISE_PLAY(role, new DData("id", 4101))).QueryData("resultDb"));
+            DData reply = Run(Themes.CMD_BOSS_RISE_BALANCE_GAME(role, new DData("id", 4101, "isJump", true)));
+            Assert.True(reply.QueryLong("p2") > 0);
+            Assert.Equal(reply.QueryLong("p2") / 200000, theme.ProgValue);
+        }
+
+        [Fact]
+        public void BossRelayStartsWithItsThemeTeamsJumpsAndBalancesTheDamage()
+        {
+            BossRelayBattle theme = Open<BossRelayBattle>(out Role role, 4102);
+            long seed = Run(Themes.CMD_THEME_BOSS_RELAY_START(role, new DData("id", 4102))).QueryLong("seed");
+            DData jump = Run(Themes.CMD_THEME_BOSS_RELAY_JUMP(role, new DData("theme", 4102, "seed", seed))).QueryData("resultDb");
+            Assert.Null(Error(Run(Themes.CMD_THEME_BOSS_RELAY_BALANCE(role, new DData("theme", 4102, "isWin", jump.QueryBoolean("iswin"), "isJump", true)))));
+            Assert.Equal(1, theme.JoinTimes);
+            Assert.True(theme.ProgValue > 0);
+        }
     }
 }

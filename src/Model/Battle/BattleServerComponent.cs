@@ -95,7 +95,8 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 用参数中的种子与双方队伍跑一场战斗：iswin、结束种子、双方统计（stat.self/enemy）、我方总伤害（checkData.damage）
+        /// 用参数中的种子与双方队伍跑一场战斗：iswin、结束种子、双方统计（stat.self/enemy）、我方总伤害（checkData.damage）、
+        /// 阶段（checkData.step，击杀的敌方单位数，Boss 战按它发阶段奖励）
         /// </summary>
         public async ETTask<DData> DoCheck(DData args)
         {
@@ -105,9 +106,13 @@ namespace ETHotfix
             }
             BaseBattleField battle = this.BattleMgr.CreateBattle((BattleType)args.QueryInt("type"));
             battle.FillData(args);
+            DData eteam = args.QueryData("eteam");
             DData result = null;
-            if (!await BattleHelper.RunBattle(battle, 0, over => result = GetCheckResult(over)) || result == null)
+            // 没有敌方（关卡不在 LevelConfig、没给 eteam）的战斗是错误，不是胜利
+            if ((eteam?.QueryData("team") ?? eteam)?.QueryDataList("SlotInfos") is not { Count: > 0 }
+                || !await BattleHelper.RunBattle(battle, 0, over => result = GetCheckResult(over)) || result == null)
             {
+                this.BattleMgr.RemoveBattleId(battle.BattleId);
                 return ResponseUtil.CommonError("Battle_Error");
             }
             return result;
@@ -116,6 +121,7 @@ namespace ETHotfix
         private static DData GetCheckResult(BaseBattleField battle)
         {
             List<DamageInfo> self = battle.GetDamageInfos(BattleCamp.Player);
+            List<DamageInfo> enemy = battle.GetDamageInfos(BattleCamp.Enemy);
             long damage = 0;
             foreach (DamageInfo info in self)
             {
@@ -127,8 +133,8 @@ namespace ETHotfix
                 { "fseed", (long)battle.BattleInfo.FightRandom.Next(int.MaxValue) },
                 { "time", (int)(battle.FrameTimer.FixedMSTime / 1000) },
                 { "checklv", battle.BattleInfo.Level },
-                { "stat", new DData("self", self, "enemy", battle.GetDamageInfos(BattleCamp.Enemy)) },
-                { "checkData", new DData("damage", damage, "step", 0) },
+                { "stat", new DData("self", self, "enemy", enemy) },
+                { "checkData", new DData("damage", damage, "step", enemy.FindAll(info => info.IsDie).Count) },
             };
         }
     }
