@@ -177,6 +177,7 @@ namespace ETModel
         CMD_CARNIVAL_DUNGEON_BATTLE = 5115,
         CMD_CARNIVAL_DUNGEON_JUMP = 5116,
         CMD_CARNIVAL_DUNGEON_BALANCE = 5117,
+        TohnoTowerSettlement = 5118,
 
         // 玩法服务的客户端命令（分类 9400 诸神黄昏、9900 幸运码）
         CMD_AREA_GODFALL_JOIN = 9401,

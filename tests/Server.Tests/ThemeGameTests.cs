@@ -177,13 +177,14 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void TohnoTowerBattleJumpsOnTheBattleServer()
+        public void TohnoTowerBattleJumpsOnTheBattleServerAndSettlesItsResult()
         {
             ThemeTohnoTower theme = Open<ThemeTohnoTower>(out Role role, 4111);
             long seed = Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE(role, new DData("id", 4111, "no", 1))).QueryLong("seed");
             Assert.Equal("Battle_NotMatch", Error(Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed + 1)))));
-            Assert.NotNull(Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed))).QueryData("resultDb"));
+            DData jump = Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed))).QueryData("resultDb");
             Assert.Equal(1, theme.ProgValue2);
+            Assert.Equal("Battle_NotMatch", Error(Run(role.TohnoTowerSettlement(new DData("id", 4111, "no", 1, "isWin", !jump.QueryBoolean("iswin"), "isJump", true)))));
         }
 
         [Fact]
