@@ -60,6 +60,18 @@ namespace Server.Tests
             Assert.Equal(win.QueryData("logDb").ToJson(), again.QueryData("logDb").ToJson());
             Assert.NotEqual(win.QueryLong("fseed"), Server(8, strong, weak).QueryLong("fseed"));
             Assert.Equal("Battle_Error", Server(7, "null", weak).QueryString("msg"));
+            Assert.Equal("Battle_Error", Server(7, strong, "null").QueryString("msg"));
+        }
+
+        [Fact]
+        public void EveryHeroFightsWithItsSkills()
+        {
+            Program.Start();
+            foreach (UnitConfig hero in UnitConfigCategory.Instance.Values.Where(c => c.IsHero))
+            {
+                DData result = Server(7, Team((101, hero.Id, 1)), Team((101, 6001, 1)));
+                Assert.True(result.QueryData("logDb").QueryData("checkData").QueryLong("damage") > 0, $"{hero.Id}");
+            }
         }
 
         private static DData Wait(ETTask<DData> task)
