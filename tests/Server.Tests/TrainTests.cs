@@ -90,6 +90,11 @@ namespace Server.Tests
             Run("cmd 8101 {}");
             Assert.Equal(2, attacker.CastleTrainCampInfo.Camp);
             attacker.Teams.Get(TeamConfig.GetTeam(TeamType.MainPVE)).UnitUp(0, attacker.UnitContainer.Values.First());
+            // 双方新角色的队伍相同：进攻方单位等级高，必胜
+            foreach (UnitEns unit in attacker.UnitContainer.Values)
+            {
+                unit.Level = 10;
+            }
 
             long target = Run("cmd 8113 {}").QueryLong("target");
             Assert.Equal(defender.ActorId, target);
