@@ -29,6 +29,58 @@ namespace Server.Tests
         private static string Error(DData reply) => reply.QueryString(ErrType.MsgKey);
 
         [Fact]
+        public void CarnivalDrawSpendsOneItemADrawAndPaysOneWeightedPrizeEach()
+        {
+            Program.Start();
+            Role role = Login("cd");
+            long gold = role.GetItemNum(1001), diamond = role.GetItemNum(1002);
+            Assert.Null(Error(Cmd("CMD_CARNIVAL_DRAW", "{\"id\":4413,\"num\":10}")));
+            Assert.Equal(10, role.GetItemNum(1306));
+            Assert.Equal(10, (role.GetItemNum(1001) - gold) / 300 + (role.GetItemNum(1002) - diamond) / 100);
+            Assert.Equal("NotEnough_Item", Error(Cmd("CMD_CARNIVAL_DRAW", "{\"id\":4413,\"num\":11}")));
+        }
+
+        [Fact]
+        public void RallyDrawWantsAConfiguredFavorShapeFirst()
+        {
+            Program.Start();
+            Role role = Login("rd");
+            Assert.Equal("Rally_Draw_Empty", Error(Cmd("CMD_RALLY_DRAW", "{\"id\":4402,\"num\":1}")));
+            Assert.Equal("Rally_Draw_Empty", Error(Cmd("CMD_RALLY_DRAW_SET_FAVOR", "{\"id\":4402,\"no\":3}")));
+            Assert.Null(Error(Cmd("CMD_RALLY_DRAW_SET_FAVOR", "{\"id\":4402,\"no\":2}")));
+            Assert.Null(Error(Cmd("CMD_RALLY_DRAW", "{\"id\":4402,\"num\":5}")));
+            Assert.Equal(15, role.GetItemNum(1306));
+            Assert.Equal(2, role.GetTheme(4402).ProgValue3);
+        }
+
+        [Fact]
+        public void SpringOutingDrawSwitchesOnlyToAListedPoolAndDrawsFromIt()
+        {
+            Program.Start();
+            Role role = Login("sd");
+            Assert.Equal("Data_Error", Error(Cmd("CMD_SPRINGOUTING_DRAW_CHANGE", "{\"id\":4411,\"pool\":2}")));
+            Assert.Null(Error(Cmd("CMD_SPRINGOUTING_DRAW_CHANGE", "{\"id\":4411,\"pool\":1}")));
+            long gold = role.GetItemNum(1001);
+            Assert.Null(Error(Cmd("CMD_SPRINGOUTING_DRAW", "{\"id\":4411,\"num\":3}")));
+            Assert.Equal(7, role.GetItemNum(1152));
+            Assert.Equal(1500, role.GetItemNum(1001) - gold + role.GetItemNum(1003));
+        }
+
+        [Fact]
+        public void SpringOutingWishTogglesFreeWishesButNotLockedOrUnpaidOnes()
+        {
+            Program.Start();
+            Role role = Login("sw");
+            SpringOutingWish theme = role.GetTheme<SpringOutingWish>(4412);
+            Assert.Null(Error(Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":4412,\"item\":1}")));
+            Assert.Equal("Theme_IceSnow_CantCancel", Error(Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":4412,\"item\":3}")));
+            Assert.Equal("Theme_IceSnow_ChargeUnlock", Error(Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":4412,\"item\":4}")));
+            Assert.True(theme.CheckBonusSelect(1));
+            Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":4412,\"item\":1}");
+            Assert.False(theme.CheckBonusSelect(1));
+        }
+
+        [Fact]
         public void CarnivalDungeonGoesLevelByLevelUpToTheBossAndPaysItsDamageTiers()
         {
             Program.Start();
