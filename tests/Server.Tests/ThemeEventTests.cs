@@ -54,6 +54,49 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void RallyPuzzleFlipsACellForAHundredItemsAndPaysTheLinesItCompletes()
+        {
+            Program.Start();
+            Role role = Login("rp");
+            RallyPuzzle theme = role.GetTheme<RallyPuzzle>(4401);
+            for (int no = 1; no <= 24; no++)
+            {
+                theme.SetBonused(no == 5 ? 25 : no);
+            }
+            long diamond = role.GetItemNum(1002);
+            DData reply = Cmd("CMD_RALLY_PUZZLE", "{\"id\":4401}");
+            // 第 5 格在第一行、第五列与副对角上，又是最后一格
+            Assert.Equal(5, reply.QueryInt("no"));
+            Assert.Equal(1900, role.GetItemNum(1136));
+            Assert.Equal(diamond + 40, role.GetItemNum(1002));
+            Assert.Equal(1, role.GetItemNum(1263));
+            Assert.Equal("Activity_AllBonused", Error(Cmd("CMD_RALLY_PUZZLE", "{\"id\":4401}")));
+            Assert.Equal("Data_Error", Error(Cmd("CMD_RALLY_BUY_PUZZLE", "{\"id\":4401,\"num\":100}")));
+        }
+
+        [Fact]
+        public void ThemeRushDrawsFromItsGroupAndFeedsTheServerProgressAndTheWishPoolPacks()
+        {
+            Program.Start();
+            Role role = Login("tr");
+            ThemeModuleData server = ThemeComponent.Instance.GetModule(nameof(ThemeRush)).Get(4405, role.GetTheme(4405).StartTime);
+            int progress = server.QueryInt("progress");
+            Assert.Equal("Theme_IceSnow_Vip_Empty", Error(Cmd("CMD_SPRINGOUTING_VIP_REC", "{\"id\":4410}")));
+            Assert.Equal("传入数量错误！", Error(Cmd("CMD_THEME_RUSH_USE", "{\"id\":4405,\"num\":3}")));
+
+            long gold = role.GetItemNum(1001), diamond = role.GetItemNum(1002);
+            DData reply = Cmd("CMD_THEME_RUSH_USE", "{\"id\":4405,\"num\":10}");
+            Assert.NotNull(reply.QueryData("bonus"));
+            Assert.Equal(10, role.GetItemNum(1306));
+            Assert.Equal(10, (role.GetItemNum(1001) - gold) / 200 + (role.GetItemNum(1002) - diamond) / 10);
+            Assert.Equal(progress + 100, server.QueryInt("progress"));
+
+            // 许愿池特惠礼包按城堡冲刺用掉的道具数累计份数
+            Assert.Null(Error(Cmd("CMD_SPRINGOUTING_VIP_REC", "{\"id\":4410}")));
+            Assert.Equal(20, role.GetItemNum(1152));
+        }
+
+        [Fact]
         public void SpringOutingDrawSwitchesOnlyToAListedPoolAndDrawsFromIt()
         {
             Program.Start();
