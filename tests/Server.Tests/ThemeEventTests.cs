@@ -124,6 +124,24 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void RallyRushBetsOneNumberAnOpenRoundWithADailyCoin()
+        {
+            Program.Start();
+            Role role = Login("rr");
+            ThemesConfig config = ThemesConfigCategory.Instance.Get(4403);
+            int open = (DateMgr.Game.Now - config.StartTime) / config.StepTime + 1;
+            Assert.Equal(6, Cmd("CMD_RALLY_RUSH_EASY", "{\"id\":4403}").QueryInt("coin"));
+            Assert.Null(Error(Cmd("CMD_RALLY_RUSH_BET", $"{{\"id\":4403,\"round\":{open},\"no\":3}}")));
+            Assert.Equal("Rally_Rush_Bet_Limit", Error(Cmd("CMD_RALLY_RUSH_BET", $"{{\"id\":4403,\"round\":{open},\"no\":4}}")));
+            Assert.Equal("", Error(Cmd("CMD_RALLY_RUSH_BET", $"{{\"id\":4403,\"round\":{open - 1},\"no\":4}}")));
+            DData easy = Cmd("CMD_RALLY_RUSH_EASY", "{\"id\":4403}");
+            Assert.Equal(3, easy.QueryIntArray("list")[open - 1]);
+            Assert.Equal(5, easy.QueryInt("coin"));
+            Assert.True(Cmd("CMD_RALLY_RUSH_SEED", $"{{\"id\":4403,\"round\":{open}}}").QueryLong("seed") > 0);
+            Assert.Equal(30, Cmd("CMD_RALLY_RUSH_SEED", "{\"id\":4403}").QueryIntArray("list").Length);
+        }
+
+        [Fact]
         public void CarnivalDungeonGoesLevelByLevelUpToTheBossAndPaysItsDamageTiers()
         {
             Program.Start();
