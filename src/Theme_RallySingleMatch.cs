@@ -15,6 +15,19 @@ namespace ETHotfix
             this.Module.Start(this);
         }
 
+        /// <summary>
+        /// 加入本期的角色排在擂台的末位
+        /// </summary>
+        public override void Sync(Role role)
+        {
+            base.Sync(role);
+            ThemeModuleData data = this.Data;
+            if (data != null && GetRank(data, role.Guid) == 0)
+            {
+                data[(data.Keys.Select(int.Parse).DefaultIfEmpty().Max() + 1).ToString()] = role.Guid;
+            }
+        }
+
         private ThemeModule Module => SingleComponent<ThemeComponent>.Instance.GetModule(nameof(RallyMatch));
 
         private ThemeModuleData Data => this.IsOpening() ? this.Module.Get(this.ID, this.StartTime) : null;
@@ -53,8 +66,7 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError("Data_Error");
             }
-            DData team = await Api.Player.GetTeamAsync(guid, TeamType.ArenaDefence);
-            return new DData(DKey.Opponent, new DData(DKey.ActorId, guid.UID(), DKey.Team, team));
+            return new DData(DKey.Opponent, await Api.Player.GetTeamAsync(guid, TeamType.ArenaDefence));
         }
 
         public string DefeatOpponent(string guid, int rank, string opponent)

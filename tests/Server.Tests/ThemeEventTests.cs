@@ -142,6 +142,31 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void RallyMatchLadderTakesJoinersAtTheBottomAndAWinnerTakesTheBeatenRank()
+        {
+            Program.Start();
+            Role first = Login("rm");
+            Role second = Login("rm");
+            Assert.Equal(2, Cmd("CMD_RALLY_MATCH_SELFRANK", "{\"id\":4404}").QueryInt("rank"));
+            Assert.Equal("NotEnough_Item", Error(Cmd("CMD_RALLY_MATCH_WEAK", "{\"id\":4404,\"round\":1,\"rank\":1,\"num\":2}")));
+            foreach (UnitEns unit in second.UnitContainer.Values)
+            {
+                unit.Level = 30;
+            }
+
+            long diamond = second.GetItemNum(1002);
+            Cmd("CMD_RALLY_MATCH_OPPONENT", "{\"id\":4404,\"round\":1,\"no\":1,\"rank\":1}");
+            Assert.True(Cmd("CMD_RALLY_MATCH_CHALLENGE", "{\"id\":4404,\"round\":1,\"no\":1,\"rank\":1}").QueryBoolean("isWin"));
+            Cmd("CMD_RALLY_MATCH_STARBOX", "{\"id\":4404,\"round\":1}");
+            Assert.Equal(diamond + 20, second.GetItemNum(1002));
+
+            Cmd("CMD_RALLY_MATCH_OPPONENT", "{\"id\":4404,\"round\":1,\"no\":2,\"rank\":1}");
+            Assert.True(Cmd("CMD_RALLY_MATCH_CHALLENGE", "{\"id\":4404,\"round\":1,\"no\":2,\"rank\":1}").QueryBoolean("isWin"));
+            Assert.Equal(diamond, second.GetItemNum(1002));
+            Assert.Equal(new[] { second.Guid, first.Guid }, Cmd("CMD_RALLY_MATCH_ROLES", "{\"id\":4404}").QueryDataList("list").Select(r => r.QueryString("guid")));
+        }
+
+        [Fact]
         public void CarnivalDungeonGoesLevelByLevelUpToTheBossAndPaysItsDamageTiers()
         {
             Program.Start();
