@@ -167,6 +167,45 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void ValentineQuizScoresEachAnswerAndPaysTheReachedTierOnceTheTimesAreUsed()
+        {
+            Program.Start();
+            Role role = Login("vq");
+            long gold = role.GetItemNum(1001);
+            Assert.Null(Error(Cmd("CMD_VALENTINE_QUESTION_START", "{\"id\":4406}")));
+            DData reply = Cmd("CMD_VALENTINE_QUESTION_VERIFY", "{\"id\":4406,\"p1\":1}");
+            Assert.True(reply.QueryBoolean("continue"));
+            Cmd("CMD_VALENTINE_QUESTION_VERIFY", "{\"id\":4406,\"p1\":1}");
+            reply = Cmd("CMD_VALENTINE_QUESTION_VERIFY", "{\"id\":4406,\"p1\":1}");
+            Assert.True(reply.QueryBoolean("finish"));
+            Assert.True(role.GetItemNum(1001) >= gold + 200);
+
+            Cmd("CMD_VALENTINE_QUESTION_START", "{\"id\":4406}");
+            Cmd("CMD_VALENTINE_QUESTION_START", "{\"id\":4406}");
+            Assert.Equal("Activity_NoTimes", Error(Cmd("CMD_VALENTINE_QUESTION_START", "{\"id\":4406}")));
+            long diamond = role.GetItemNum(1002);
+            Assert.Null(Error(Cmd("CMD_VALENTINE_QUESTION_BUY_TIMES", "{\"id\":4406,\"num\":1}")));
+            Assert.Equal(diamond - 50, role.GetItemNum(1002));
+            Assert.Null(Error(Cmd("CMD_VALENTINE_QUESTION_START", "{\"id\":4406}")));
+        }
+
+        [Fact]
+        public void WelcomeBackPaysTheFirstRewardTheSignedDayAndTheLoggedInDaysOnce()
+        {
+            Program.Start();
+            Role role = Login("wb");
+            long gold = role.GetItemNum(1001), diamond = role.GetItemNum(1002);
+            Assert.NotNull(Cmd("CMD_WELCOMEBACK_FIRST_REWARD", "{}").QueryData("bonus"));
+            Assert.Null(Cmd("CMD_WELCOMEBACK_FIRST_REWARD", "{}").QueryData("bonus"));
+            Assert.Null(Error(Cmd("CMD_WELCOMEBACK_SIGN_REWARD", "{\"id\":4408,\"day\":1}")));
+            Assert.Equal("Data_Error", Error(Cmd("CMD_WELCOMEBACK_SIGN_REWARD", "{\"id\":4408,\"day\":1}")));
+            Cmd("CMD_WELCOMEBACK_DAILY_REWARD", "{\"id\":4409}");
+            Cmd("CMD_WELCOMEBACK_DAILY_REWARD", "{\"id\":4409}");
+            Assert.Equal(diamond + 100, role.GetItemNum(1002));
+            Assert.Equal(gold + 100 + 500, role.GetItemNum(1001));
+        }
+
+        [Fact]
         public void CarnivalDungeonGoesLevelByLevelUpToTheBossAndPaysItsDamageTiers()
         {
             Program.Start();
