@@ -203,7 +203,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 执行一条命令：login/logout/cmd/server/gm
+        /// 执行一条命令：login/logout/cmd/server/gm/sync
         /// </summary>
         public static async ETTask<DData> Execute(string line)
         {
@@ -228,6 +228,12 @@ namespace ETHotfix
                     }
                     Current = await PlayerComponent.Instance.LoginAsync(parts[1]);
                     Role role = Current.Role;
+                    string token = args.QueryString("token");
+                    if (token != null)
+                    {
+                        PushNotificationComponent.Instance.SetToken(Current.Guid, token);
+                        role.SerProfile.FirebaseToken = token;
+                    }
                     return new DData("guid", Current.Guid, "name", Current.Name, "level", role.Level, "exp", role.Castle.Exp,
                         "icon", role.Figure.Icon, "frame", role.Figure.Frame, "title", role.Figure.Title, "vip", role.Charge.Level,
                         "units", role.UnitContainer.Values.Select(u => new DData("iid", u.IID, "id", u.UnitId, "equips", u.GetEquipIIDs())).ToList(),
@@ -262,6 +268,18 @@ namespace ETHotfix
                         return ResponseUtil.CommonError("Args_Error");
                     }
                     return await InnerCommand.Handle(serverMsgId, args);
+                case "sync":
+                    if (Current == null)
+                    {
+                        return ResponseUtil.CommonError("Role_Not_Login");
+                    }
+                    DData sync = new DData("msgs", Current.Messages.ToList());
+                    Current.Messages.Clear();
+                    if (parts.Length > 1)
+                    {
+                        sync.Set("theme", Current.Role.GetTheme(int.Parse(parts[1]))?.GetReadOnlyData());
+                    }
+                    return sync;
                 default:
                     return ResponseUtil.CommonError("Unknown_Command");
             }

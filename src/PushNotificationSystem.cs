@@ -36,6 +36,7 @@ namespace ETHotfix
         public static void SetToken(this PushNotificationComponent self, string guid, string token)
         {
             Redis.USER.SetHashAsync(RolePushToken, guid, token).Coroutine();
+            Redis.USER.SetHashAsync(RedisConst.GenerateKey(guid, "sp"), "fbt", token).Coroutine();
         }
         public static void PushToRole(this PushNotificationComponent self, Role role, string title, string content)
         {

@@ -43,9 +43,10 @@ namespace Server.Tests
             Assert.Equal("Server_Join_Area_Error", (await Default.SendDist(9, (ushort)GameMessage.G2G_QUERY_PALYER, new DData())).QueryString("msg"));
             Assert.Equal("Server_Command_Missing", (await Default.SendArea(10201, new DData())).QueryString("msg"));
 
-            await Redis.USER.SetHashAsync(RedisConst.GenerateKey("pushrole", "sp"), "fbt", "tok-direct");
-            Assert.True((await Run($"server {(ushort)GameMessage.AS2G_PUSHNOTIFACTION} {{\"guid\":\"pushrole\",\"title\":\"T\",\"content\":\"C\"}}")).IsSuccess());
-            Assert.Equal("tok-direct", PushNotificationComponent.Instance.PN.Sent.Single().token);
+            string pushGuid = (await Run("login pushrole {\"token\":\"tok-login\"}")).QueryString("guid");
+            Assert.True((await Run($"server {(ushort)GameMessage.AS2G_PUSHNOTIFACTION} {{\"guid\":\"{pushGuid}\",\"title\":\"T\",\"content\":\"C\"}}")).IsSuccess());
+            PushNotificationComponent.Instance.PushToRole(Program.Current.Role, "T", "C");
+            Assert.Equal(new[] { "tok-login", "tok-login" }, PushNotificationComponent.Instance.PN.Sent.Select(s => s.token));
 
             Assert.Equal("Server_Command_Missing", (await Run("cmd 9999 {}")).QueryString("msg"));
             Assert.Equal("Server_Command_Missing", (await Run("server 9999 {}")).QueryString("msg"));

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using ETHotfix;
 using ETModel;
 
@@ -45,6 +46,27 @@ namespace Server.Tests
             Assert.Equal("Activity_Expired", DData.FromJson(lines[3]).QueryString("msg"));
             Assert.Equal("Args_Error", DData.FromJson(lines[4]).QueryString("msg"));
             Assert.Equal("Unit_NoFound", DData.FromJson(lines[5]).QueryString("msg"));
+        }
+
+        [Fact]
+        public async Task SyncHandsTheQueuedMessagesOverOnceAndTheThemeData()
+        {
+            Program.Start();
+            long actor = (await Program.Execute("login synca")).QueryString("guid").UID();
+            await Program.Execute("login syncb");
+            await Program.Execute($"server G2G_ROLE_MESSAGE {{\"actor\":{actor},\"id\":501}}");
+            await Program.Execute("server G2G_HORN_SERVER {\"type\":1}");
+            await Program.Execute("login synca");
+
+            DData sync = await Program.Execute("sync");
+            Assert.Equal(501, sync.QueryDataList("msgs")[0].QueryInt("id"));
+            Assert.Equal(1, sync.QueryDataList("msgs")[1].QueryInt("horn"));
+            Assert.Empty((await Program.Execute("sync")).QueryDataList("msgs"));
+
+            // 小游戏的本局种子只在主题数据里
+            await Program.Execute("cmd CMD_HALLOWEEN_BUBBLE_START {\"id\":4105,\"level\":1}");
+            long seed = (await Program.Execute("sync 4105")).QueryData("theme").QueryLong("Seed");
+            Assert.True((await Program.Execute($"cmd CMD_HALLOWEEN_BUBBLE_BALANCE {{\"id\":4105,\"seed\":{seed},\"lv\":1,\"score\":200,\"check\":{{\"k1\":10,\"k2\":5}}}}")).IsSuccess());
         }
     }
 }
