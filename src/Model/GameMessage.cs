@@ -32,8 +32,9 @@ namespace ETModel
         CMD_CS2G_THEME_RANK_BALANCE = 7201,
         MSG_CS2G_THEME_BOSS_SYNC = 7202,
 
-        // 功能解锁（CMD_UNLOCK_SYSTEM.cs）
+        // 功能解锁（CMD_UNLOCK_SYSTEM.cs）、完成引导（CMD_SET_TUTORIAL.cs）
         CMD_UNLOCK_SYSTEM = 2001,
+        CMD_SET_TUTORIAL = 2002,
 
         // 装备（Role.Equip.cs）
         CMD_EQUIP_TAKEON = 2201,

@@ -77,7 +77,7 @@ namespace Server.Tests
         public void DodgeBallBoundsInvincibilityHitsAndScoreByTheHero()
         {
             DodgeBall theme = Open<DodgeBall>(out Role role, 4108);
-            role.Profile.SetTutorials(TutorialMgr.Instance.GetTypeKey("DodgeBall"), true);
+            Run(Program.Execute("cmd CMD_SET_TUTORIAL {\"key\":\"DodgeBall\"}"));
             Assert.Equal("Theme_IceSnow_Game_Select", Error(Run(Themes.CMD_ICESNOW_DODGEBALL_START(role, new DData("id", 4108, "no", 5)))));
 
             // 英雄 2 的血量为标准 3 的 1.5 倍：可挨 4 下，无敌不过 6 秒
