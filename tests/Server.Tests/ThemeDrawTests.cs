@@ -89,5 +89,18 @@ namespace Server.Tests
             Assert.Equal(10, theme.DailyDrawTimes);
             Assert.Equal(10, theme.GetLeftDrawTimes());
         }
+
+        private static async Task<DData> Cmd(string line) => await Program.Execute("cmd " + line);
+
+        [Fact]
+        public async Task LimitedDrawChangesToAPoolOfItsConfigAndDrawsFromIt()
+        {
+            Role role = await Login("i21pool" + IdGenerater.GenerateId());
+            Assert.Equal("Data_Error", (await Cmd("""CMD_ICESNOW_DRAW_CHANGE {"id":9003,"pool":5}""")).QueryString("msg"));
+            Assert.True((await Cmd("""CMD_ICESNOW_DRAW_CHANGE {"id":9003,"pool":1}""")).IsSuccess());
+            int fragments = role.GetItemNum(1306);
+            await Cmd("""CMD_ICESNOW_DRAW {"id":9003,"num":2}""");
+            Assert.Equal(fragments + 10, role.GetItemNum(1306));
+        }
     }
 }
