@@ -18,6 +18,8 @@ namespace Server.Tests
 
         private static string Error(DData reply) => reply.IsSuccess() ? null : reply.QueryString("msg");
 
+        private static DData Cmd(string line) => Run(Program.Execute("cmd " + line));
+
         private static T Open<T>(out Role role, int id, int startedDaysAgo = 0) where T : Theme
         {
             Program.Start();
@@ -106,28 +108,29 @@ namespace Server.Tests
         public void NewSpringSignTakesTodayRetroactivePastDaysAndStepRewards()
         {
             ThemeNewSpringSign theme = Open<ThemeNewSpringSign>(out Role role, 4107, 4);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 3)))));
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 4)))));
-            Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 4)))));
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":3}""")));
+            Assert.Null(Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":4}""")));
+            Assert.Equal("Activity_Bonused", Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":4}""")));
 
             // 补签只补过去的天，用掉补签次数
-            DData retro = new DData("id", 4107, "d", 1, "isr", true);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, retro))));
+            string retro = """CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":1,"isr":true}""";
+            Assert.Equal("Data_Error", Error(Cmd(retro)));
             theme.Retroactive = 1;
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, retro))));
+            Assert.Null(Error(Cmd(retro)));
             Assert.Equal(0, theme.Retroactive);
             Assert.True(theme.IsBonused(2));
 
-            // 签满 5 天的阶段奖励
-            DData step = new DData("id", 4107, "d", 5);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            // 签满 5 天的阶段奖励（连同签满 1 天的）
+            string step = """CMD_NEWSPRINGSIGN_STEP {"id":4107,"d":5}""";
+            Assert.Equal("Data_Error", Error(Cmd(step)));
             theme.SetBonused(1);
             theme.SetBonused(3);
             theme.SetBonused(4);
             long diamond = role.GetItemNum(1002);
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
-            Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            Assert.Null(Error(Cmd(step)));
+            Assert.Equal("Activity_Bonused", Error(Cmd(step)));
             Assert.Equal(diamond + 50, role.GetItemNum(1002));
+            Assert.True(ThemeNewSpringSign.StepValue.Check(theme, 1));
         }
 
         [Fact]
