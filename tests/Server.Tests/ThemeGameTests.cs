@@ -133,6 +133,24 @@ namespace Server.Tests
             Assert.True(ThemeNewSpringSign.StepValue.Check(theme, 1));
         }
 
+        private static Role Login(string account)
+        {
+            Program.Start();
+            Run(Program.Execute($"login {account}{IdGenerater.GenerateId()}"));
+            return Program.Current.Role;
+        }
+
+        [Fact]
+        public void CustomGiftTakesAChoiceOfEachSlotsGroup()
+        {
+            ThemeCustomGift theme = Login("i21gift").GetTheme<ThemeCustomGift>(4301);
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_CUSTOMGIFT_SET {"id":4301,"no":1,"list":[1,3]}""")));
+            Assert.False(theme.CheckFillCustom(1));
+            Assert.Null(Error(Cmd("""CMD_CUSTOMGIFT_SET {"id":4301,"no":1,"list":[1,2,2,1]}""")));
+            Assert.True(theme.CheckFillCustom(1));
+            Assert.Equal((1152, 1263), (theme.GetCustomBonus(1, 1).ClassId, theme.GetCustomBonus(1, 2).ClassId));
+        }
+
         [Fact]
         public void HeroPlayFightsWithTheHeroPlayTeamAndLendsTheNextChapterHeroes()
         {
