@@ -102,5 +102,17 @@ namespace Server.Tests
             await Cmd("""CMD_ICESNOW_DRAW {"id":9003,"num":2}""");
             Assert.Equal(fragments + 10, role.GetItemNum(1306));
         }
+
+        [Fact]
+        public async Task YummyDrawRollsUnusedFacesAlongTheBoardForDice()
+        {
+            Role role = await Login("i21yummy" + IdGenerater.GenerateId());
+            Assert.Equal("NotEnough_Item", (await Cmd("""CMD_YUMMY_DRAW {"id":4302,"times":2}""")).QueryString("msg"));
+            await Cmd("""CMD_UNLOCK_SYSTEM {"id":119}""");
+            int[] dice = (await Cmd("""CMD_YUMMY_DRAW {"id":4302,"times":2}""")).QueryIntArray("d");
+            Assert.NotEqual(dice[0], dice[1]);
+            Assert.Equal(dice.Sum(), role.GetTheme<YummyDraw>(4302).ProgValue);
+            Assert.Equal(18, role.GetItemNum(1139));
+        }
     }
 }
