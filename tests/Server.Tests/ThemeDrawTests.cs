@@ -114,5 +114,32 @@ namespace Server.Tests
             Assert.Equal(dice.Sum(), role.GetTheme<YummyDraw>(4302).ProgValue);
             Assert.Equal(18, role.GetItemNum(1139));
         }
+
+        [Fact]
+        public async Task MarketDrawSpendsTheChosenTokenAndExchangesDiamondsUpToTheLimit()
+        {
+            Role role = await Login("i21market" + IdGenerater.GenerateId());
+            Assert.Equal("Theme_MarketDraw_Empty", (await Cmd("""CMD_MARKET_DRAW {"id":4303,"num":5}""")).QueryString("msg"));
+            Assert.Equal("NotEnough_Item", (await Cmd("""CMD_MARKET_CHANGETOKEN {"id":4303,"item":1151}""")).QueryString("msg"));
+            await Cmd("""CMD_MARKET_CHANGETOKEN {"id":4303,"item":1306}""");
+            DData bonus = await Cmd("""CMD_MARKET_DRAW {"id":4303,"num":5}""");
+            Assert.Equal((15, 5), (role.GetItemNum(1306), bonus.QueryData("1153").QueryInt("Num")));
+
+            int diamond = role.GetItemNum(1002);
+            Assert.True((await Cmd("""CMD_MARKET_EXCHANGE {"id":4303,"no":1,"num":2}""")).IsSuccess());
+            Assert.Equal((diamond - 200, 2), (role.GetItemNum(1002), role.GetItemNum(1263)));
+            Assert.Equal("Theme_MarketDraw_CountLimit", (await Cmd("""CMD_MARKET_EXCHANGE {"id":4303,"no":1,"num":4}""")).QueryString("msg"));
+        }
+
+        [Fact]
+        public async Task MarketStarDrawSpendsItsItemForEachDraw()
+        {
+            Role role = await Login("i21star" + IdGenerater.GenerateId());
+            int gold = role.GetItemNum(1001), diamond = role.GetItemNum(1002);
+            Assert.True((await Cmd("""CMD_MARKET_STARDRAW {"id":4304,"num":5}""")).IsSuccess());
+            Assert.Equal(5, (role.GetItemNum(1001) - gold) / 300 + (role.GetItemNum(1002) - diamond) / 20);
+            Assert.Equal(15, role.GetItemNum(1306));
+            Assert.Equal("NotEnough_Item", (await Cmd("""CMD_MARKET_STARDRAW {"id":4304,"num":50}""")).QueryString("msg"));
+        }
     }
 }
