@@ -152,6 +152,35 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void IceSnowVipPaysItsItemOncePerMarketDraw()
+        {
+            Role role = Login("i21vip");
+            Assert.Equal("Theme_IceSnow_Vip_Empty", Error(Cmd("""CMD_ICESNOW_VIP_REC {"id":4305}""")));
+            role.AddThemeProg(103, 3);
+            long tickets = role.GetItemNum(1152);
+            Assert.Null(Error(Cmd("""CMD_ICESNOW_VIP_REC {"id":4305}""")));
+            Assert.Equal(tickets + 3, role.GetItemNum(1152));
+        }
+
+        [Fact]
+        public void IceSnowHouseRefreshesUnfinishedRoomsAndPaysItsDiamondBox()
+        {
+            Role role = Login("i21house");
+            IceSnowHouse theme = role.GetTheme<IceSnowHouse>(4306);
+            string refresh = """CMD_ICESNOW_HOUSE_REFRESH {"id":4306,"task":1}""";
+            Assert.Null(Error(Cmd(refresh)));
+            Assert.InRange(IceSnowHouse.DiamondTaskFlag.Get(theme, 1), 1, 2);
+            role.AddThemeProg(103, 1);
+            Assert.Equal("Task_Finished", Error(Cmd(refresh)));
+
+            Assert.Equal("Theme_IceSnow_House_Lock", Error(Cmd("""CMD_ICESNOW_HOUSE_BOX {"id":4306}""")));
+            theme.Diamond = 20000;
+            long diamond = role.GetItemNum(1002);
+            Assert.Null(Error(Cmd("""CMD_ICESNOW_HOUSE_BOX {"id":4306}""")));
+            Assert.Equal((diamond + 20000, 0, 1), (role.GetItemNum(1002), theme.Diamond, theme.ProgValue));
+        }
+
+        [Fact]
         public void HeroPlayFightsWithTheHeroPlayTeamAndLendsTheNextChapterHeroes()
         {
             ThemeHeroPlay theme = Open<ThemeHeroPlay>(out Role role, 4103);
