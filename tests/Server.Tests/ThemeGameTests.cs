@@ -18,6 +18,8 @@ namespace Server.Tests
 
         private static string Error(DData reply) => reply.IsSuccess() ? null : reply.QueryString("msg");
 
+        private static DData Cmd(string line) => Run(Program.Execute("cmd " + line));
+
         private static T Open<T>(out Role role, int id, int startedDaysAgo = 0) where T : Theme
         {
             Program.Start();
@@ -106,28 +108,76 @@ namespace Server.Tests
         public void NewSpringSignTakesTodayRetroactivePastDaysAndStepRewards()
         {
             ThemeNewSpringSign theme = Open<ThemeNewSpringSign>(out Role role, 4107, 4);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 3)))));
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 4)))));
-            Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 4)))));
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":3}""")));
+            Assert.Null(Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":4}""")));
+            Assert.Equal("Activity_Bonused", Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":4}""")));
 
             // 补签只补过去的天，用掉补签次数
-            DData retro = new DData("id", 4107, "d", 1, "isr", true);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, retro))));
+            string retro = """CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":1,"isr":true}""";
+            Assert.Equal("Data_Error", Error(Cmd(retro)));
             theme.Retroactive = 1;
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, retro))));
+            Assert.Null(Error(Cmd(retro)));
             Assert.Equal(0, theme.Retroactive);
             Assert.True(theme.IsBonused(2));
 
-            // 签满 5 天的阶段奖励
-            DData step = new DData("id", 4107, "d", 5);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            // 签满 5 天的阶段奖励（连同签满 1 天的）
+            string step = """CMD_NEWSPRINGSIGN_STEP {"id":4107,"d":5}""";
+            Assert.Equal("Data_Error", Error(Cmd(step)));
             theme.SetBonused(1);
             theme.SetBonused(3);
             theme.SetBonused(4);
             long diamond = role.GetItemNum(1002);
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
-            Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            Assert.Null(Error(Cmd(step)));
+            Assert.Equal("Activity_Bonused", Error(Cmd(step)));
             Assert.Equal(diamond + 50, role.GetItemNum(1002));
+            Assert.True(ThemeNewSpringSign.StepValue.Check(theme, 1));
+        }
+
+        private static Role Login(string account)
+        {
+            Program.Start();
+            Run(Program.Execute($"login {account}{IdGenerater.GenerateId()}"));
+            return Program.Current.Role;
+        }
+
+        [Fact]
+        public void CustomGiftTakesAChoiceOfEachSlotsGroup()
+        {
+            ThemeCustomGift theme = Login("i21gift").GetTheme<ThemeCustomGift>(4301);
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_CUSTOMGIFT_SET {"id":4301,"no":1,"list":[1,3]}""")));
+            Assert.False(theme.CheckFillCustom(1));
+            Assert.Null(Error(Cmd("""CMD_CUSTOMGIFT_SET {"id":4301,"no":1,"list":[1,2,2,1]}""")));
+            Assert.True(theme.CheckFillCustom(1));
+            Assert.Equal((1152, 1263), (theme.GetCustomBonus(1, 1).ClassId, theme.GetCustomBonus(1, 2).ClassId));
+        }
+
+        [Fact]
+        public void IceSnowVipPaysItsItemOncePerMarketDraw()
+        {
+            Role role = Login("i21vip");
+            Assert.Equal("Theme_IceSnow_Vip_Empty", Error(Cmd("""CMD_ICESNOW_VIP_REC {"id":4305}""")));
+            role.AddThemeProg(103, 3);
+            long tickets = role.GetItemNum(1152);
+            Assert.Null(Error(Cmd("""CMD_ICESNOW_VIP_REC {"id":4305}""")));
+            Assert.Equal(tickets + 3, role.GetItemNum(1152));
+        }
+
+        [Fact]
+        public void IceSnowHouseRefreshesUnfinishedRoomsAndPaysItsDiamondBox()
+        {
+            Role role = Login("i21house");
+            IceSnowHouse theme = role.GetTheme<IceSnowHouse>(4306);
+            string refresh = """CMD_ICESNOW_HOUSE_REFRESH {"id":4306,"task":1}""";
+            Assert.Null(Error(Cmd(refresh)));
+            Assert.InRange(IceSnowHouse.DiamondTaskFlag.Get(theme, 1), 1, 2);
+            role.AddThemeProg(103, 1);
+            Assert.Equal("Task_Finished", Error(Cmd(refresh)));
+
+            Assert.Equal("Theme_IceSnow_House_Lock", Error(Cmd("""CMD_ICESNOW_HOUSE_BOX {"id":4306}""")));
+            theme.Diamond = 20000;
+            long diamond = role.GetItemNum(1002);
+            Assert.Null(Error(Cmd("""CMD_ICESNOW_HOUSE_BOX {"id":4306}""")));
+            Assert.Equal((diamond + 20000, 0, 1), (role.GetItemNum(1002), theme.Diamond, theme.ProgValue));
         }
 
         [Fact]
