@@ -293,7 +293,7 @@ namespace ETModel
         }
 
         /// <summary>
-        /// JSON 读回的值：对象成为 DData，数组成为 List，数成为 long 或 double
+        /// JSON 读回的值：对象成为 DData，数组成为 List，整数在 int 范围内成为 int（否则 long），小数成为 double
         /// </summary>
         private static object FromToken(JToken token)
         {
@@ -308,8 +308,11 @@ namespace ETModel
                     return data;
                 case JArray array:
                     return array.Select(FromToken).ToList();
+                case JValue value when value.Type == JTokenType.Integer:
+                    long number = Convert.ToInt64(value.Value);
+                    return number >= int.MinValue && number <= int.MaxValue ? (object)(int)number : number;
                 case JValue value:
-                    return value.Type == JTokenType.Integer ? Convert.ToInt64(value.Value) : value.Value;
+                    return value.Value;
                 default:
                     return token.ToString();
             }

@@ -76,6 +76,47 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void YummyFlappyScoresARoundItsPickupsCoverAndSellsMoreRounds()
+        {
+            Role role = Login("i20flappy");
+            YummyFlappy theme = role.GetTheme<YummyFlappy>(4201);
+            string start = """CMD_YUMMY_FLAPPY_START {"id":4201}""";
+            // 拾取物 30 + 6*10 + 3*20 = 150 分；挨了 4 下的一局作废
+            Cmd(start);
+            Assert.Equal("Data_Error", Error(Cmd($$"""CMD_YUMMY_FLAPPY_BALANCE {"id":4201,"seed":{{theme.Seed}},"score":150,"nums":[1,30,2,6,3,3,98,4]}""")));
+            Cmd(start);
+            Assert.Null(Error(Cmd($$"""CMD_YUMMY_FLAPPY_BALANCE {"id":4201,"seed":{{theme.Seed}},"score":150,"nums":[1,30,2,6,3,3,98,1]}""")));
+            Assert.Equal(150, theme.MaxScore);
+
+            Cmd(start);
+            Assert.Equal("Activity_NoTimes", Error(Cmd(start)));
+            int diamond = role.GetItemNum(1002);
+            Assert.Null(Error(Cmd("""CMD_YUMMY_FLAPPY_BUY {"id":4201,"num":2}""")));
+            Assert.Equal(diamond - 100, role.GetItemNum(1002));
+            Assert.Null(Error(Cmd(start)));
+        }
+
+        [Fact]
+        public void YummySynthesisScoresMergesByTheirLevelAndItsStarsOpenTheNextLevel()
+        {
+            Role role = Login("i20synthesis");
+            YummySynthesis theme = role.GetTheme<YummySynthesis>(4202);
+            Assert.Equal("Activity_OutTime", Error(Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":2}""")));
+            Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":1}""");
+            // 5 次合成 64、4 次合成 32：448 分
+            Assert.Equal("Data_Error", Error(Cmd($$"""CMD_YUMMY_SYNTHESIS_BALANCE {"id":4202,"lv":1,"dic":{"4":5,"3":4},"seed":{{theme.Seed}},"score":500}""")));
+            Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":1}""");
+            Assert.Null(Error(Cmd($$"""CMD_YUMMY_SYNTHESIS_BALANCE {"id":4202,"lv":1,"dic":{"4":5,"3":4},"seed":{{theme.Seed}},"score":448}""")));
+            Assert.Equal(2, theme.Step);
+
+            int gold = role.GetItemNum(1001);
+            Cmd("""CMD_YUMMY_SYNTHESIS_STAR_REWARD {"id":4202,"lv":1}""");
+            Cmd("""CMD_YUMMY_SYNTHESIS_STAR_REWARD {"id":4202,"lv":1}""");
+            Assert.Equal(gold + 500, role.GetItemNum(1001));
+            Assert.Null(Error(Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":2}""")));
+        }
+
+        [Fact]
         public void DodgeBallBoundsInvincibilityHitsAndScoreByTheHero()
         {
             DodgeBall theme = Open<DodgeBall>(out Role role, 4108);
