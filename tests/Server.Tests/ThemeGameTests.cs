@@ -268,14 +268,26 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void TohnoTowerBattleJumpsOnTheBattleServerAndSettlesItsResult()
+        public void TohnoTowerBattleJumpsSettlesItsStarsAndSweepsAThreeStarLevel()
         {
-            ThemeTohnoTower theme = Open<ThemeTohnoTower>(out Role role, 4111);
-            long seed = Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE(role, new DData("id", 4111, "no", 1))).QueryLong("seed");
-            Assert.Equal("Battle_NotMatch", Error(Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed + 1)))));
-            DData jump = Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed))).QueryData("resultDb");
+            Role role = Login("i20tohno");
+            ThemeTohnoTower theme = role.GetTheme<ThemeTohnoTower>(4111);
+            string battle = """CMD_THEME_TOHNOTOWER_BATTLE {"id":4111,"no":1}""";
+            string jump = """CMD_THEME_TOHNOTOWER_BATTLE_JUPM {"id":4111,"no":1,"seed":""";
+            long seed = Cmd(battle).QueryLong("seed");
+            Assert.Equal("Battle_NotMatch", Error(Cmd(jump + (seed + 1) + "}")));
+            Assert.True(Cmd(jump + seed + "}").QueryData("resultDb").QueryBoolean("iswin"));
             Assert.Equal(1, theme.ProgValue2);
-            Assert.Equal("Battle_NotMatch", Error(Run(role.TohnoTowerSettlement(new DData("id", 4111, "no", 1, "isWin", !jump.QueryBoolean("iswin"), "isJump", true)))));
+            Assert.Equal("Battle_NotMatch", Error(Cmd("""TohnoTowerSettlement {"id":4111,"no":1,"isWin":false,"isJump":true}""")));
+
+            // 三星（B 的三位）通关后可扫荡：第一次 10 钻，得扫荡表的奖励
+            string wipe = """CMD_THEME_TOHNOTOWER_WIPE {"id":4111,"no":1}""";
+            Assert.Equal("Theme_TohnoTower_NoSweep", Error(Cmd(wipe)));
+            Cmd(jump + Cmd(battle).QueryLong("seed") + "}");
+            Assert.Equal(300, Cmd("""TohnoTowerSettlement {"id":4111,"no":1,"isWin":true,"isJump":true,"B":7}""").QueryData("bonus").QueryData("1001").QueryInt("Num"));
+            int diamond = role.GetItemNum(1002), gold = role.GetItemNum(1001);
+            Assert.Null(Error(Cmd(wipe)));
+            Assert.Equal((diamond - 10, gold + 300), (role.GetItemNum(1002), role.GetItemNum(1001)));
         }
 
         [Fact]
