@@ -24,6 +24,8 @@ namespace Server.Tests
 
         private static string Error(DData reply) => reply.QueryString(ErrType.MsgKey);
 
+        private static DData Cmd(string line) => Run(Program.Execute("cmd " + line));
+
         [Fact]
         public void EnterWorldJoinsOpenThemesAndDropsClosedOrOldOnes()
         {
@@ -80,6 +82,45 @@ namespace Server.Tests
             Assert.True(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 2, "num", 4))).IsSuccess());
             Assert.Equal(0, role.GetItemNum(1239));
             Assert.Equal("NotEnough_Item", Error(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 2, "num", 1)))));
+        }
+
+        [Fact]
+        public void FavorPassAndHeroGradeTakeAnIndexOfTheirTableGroupsUntilProgressStarts()
+        {
+            Role role = Login("i20favor" + IdGenerater.GenerateId());
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_SET_FAVOR_PASS {"id":4203,"index":2}""")));
+            Assert.True(Cmd("""CMD_THEME_SET_FAVOR_PASS {"id":4203,"index":1}""").IsSuccess());
+            Assert.Equal(1, role.GetTheme<ThemeFavorPass>(4203).ProgValue2);
+
+            // 纪念册的进度为所选英雄（ThemeHeroFavorConfig 第 index 个）的毕业记录
+            role.SetRecord(ETModel.Record.HeroPassGrade, 3004, 5);
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_HERO_GRADE_FAVOR {"id":4204,"index":2}""")));
+            Assert.True(Cmd("""CMD_THEME_HERO_GRADE_FAVOR {"id":4204,"index":1}""").IsSuccess());
+            Assert.Equal(5, role.GetTheme<ThemeHeroGrade>(4204).ProgValue);
+            Assert.Equal("Theme_Favor_Pass_Bonused", Error(Cmd("""CMD_THEME_HERO_GRADE_FAVOR {"id":4204,"index":0}""")));
+        }
+
+        [Fact]
+        public void ChainGiftGroupAndHeroBoostUnitAreChosenFromTheirConfig()
+        {
+            Role role = Login("i20gift" + IdGenerater.GenerateId());
+            Assert.True(Cmd("""CMD_CHAIN_GROUP_SELECT {"id":4208,"g":2}""").IsSuccess());
+            Assert.Equal("Theme_Gift_GroupSelected", Error(Cmd("""CMD_CHAIN_GROUP_SELECT {"id":4208,"g":1}""")));
+            Assert.Equal(2, role.GetTheme<ThemeChainGift>(4208).SelectGroup);
+
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_HERO_BOOST_SELECT {"id":4114,"unit":3004}""")));
+            Assert.True(Cmd("""CMD_HERO_BOOST_SELECT {"id":4114,"unit":3002}""").IsSuccess());
+            Assert.Equal(60, role.GetTheme<ThemeHeroBoostGift>(4114).GetHeroBoostBonus(1).Single().Amount);
+        }
+
+        [Fact]
+        public void RankThumbPaysThirtyDiamondsOnce()
+        {
+            Role role = Login("i20thumb" + IdGenerater.GenerateId());
+            int diamond = role.GetItemNum(1002);
+            Assert.True(Cmd("""CMD_THEME_RANK_THUMB {"id":4205}""").IsSuccess());
+            Assert.Equal("Rank_Worshiped_Players", Error(Cmd("""CMD_THEME_RANK_THUMB {"id":4205}""")));
+            Assert.Equal(diamond + 30, role.GetItemNum(1002));
         }
 
         [Fact]
