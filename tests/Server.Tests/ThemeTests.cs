@@ -124,6 +124,36 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void PresentDrawsEachTierOnceForItsDrawCostAndPaysTheChosenReward()
+        {
+            Role role = Login("i20present" + IdGenerater.GenerateId());
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_PERSENT_SELECT {"id":4206,"no":1,"group":9}""")));
+            Assert.True(Cmd("""CMD_THEME_PERSENT_SELECT {"id":4206,"no":1,"group":3}""").IsSuccess());
+            int gold = role.GetItemNum(1001), fragments = role.GetItemNum(1306);
+            Assert.Equal(1306, Cmd("""CMD_THEME_PERSENT_DRAW {"id":4206}""").QueryInt("item"));
+            Assert.Equal((gold - 100, fragments + 10), (role.GetItemNum(1001), role.GetItemNum(1306)));
+            Assert.Equal("Theme_Bonus_CantChange", Error(Cmd("""CMD_THEME_PERSENT_SELECT {"id":4206,"no":2,"group":3}""")));
+            Assert.Equal(1002, Cmd("""CMD_THEME_PERSENT_DRAW {"id":4206}""").QueryInt("item"));
+            Assert.Equal("Activity_AllBonused", Error(Cmd("""CMD_THEME_PERSENT_DRAW {"id":4206}""")));
+        }
+
+        [Fact]
+        public void RedPacketSpendsItsItemAndEachRoleGrabsOneShare()
+        {
+            Role sender = Login("i20packet" + IdGenerater.GenerateId());
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_RED_PACKET_SEND {"id":4207,"p1":1002,"p3":1}""")));
+            DData sent = Cmd("""CMD_THEME_RED_PACKET_SEND {"id":4207,"p1":1306,"p3":1}""");
+            Assert.Equal(19, sender.GetItemNum(1306));
+            string packet = sent.QueryData("packet").QueryString("id");
+
+            Run(Program.Execute("login i20grab" + IdGenerater.GenerateId()));
+            string grab = $$"""CMD_THEME_RED_PACKET_REWARD {"id":4207,"p1":"{{packet}}"}""";
+            DData reply = Cmd(grab);
+            Assert.Equal(300, sent.QueryInt("num") + reply.QueryInt("num") + reply.QueryData("packet").QueryInt("left"));
+            Assert.Equal("RedPacket_Rewarded", Error(Cmd(grab)));
+        }
+
+        [Fact]
         public void VipUpgradeStaysUnpaidUntilBillingConfirms()
         {
             Role role = Login("theme_vip");
