@@ -76,7 +76,8 @@ namespace Server.Tests
             role.Profile.Diamond = 30;
             Assert.Equal("NotEnough_Diamond", Error(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1)))));
             role.Profile.Diamond = 50;
-            Assert.True(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1))).IsSuccess());
+            Assert.True(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 1, "num", 1))).IsSuccess());
+            Assert.Equal(0, role.Profile.Diamond);
             Assert.Equal("Activity_Sellout", Error(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1)))));
 
             Assert.True(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 2, "num", 4))).IsSuccess());
