@@ -18,6 +18,8 @@ namespace Server.Tests
 
         private static string Error(DData reply) => reply.IsSuccess() ? null : reply.QueryString("msg");
 
+        private static DData Cmd(string line) => Run(Program.Execute("cmd " + line));
+
         private static T Open<T>(out Role role, int id, int startedDaysAgo = 0) where T : Theme
         {
             Program.Start();
@@ -74,10 +76,51 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void YummyFlappyScoresARoundItsPickupsCoverAndSellsMoreRounds()
+        {
+            Role role = Login("i20flappy");
+            YummyFlappy theme = role.GetTheme<YummyFlappy>(4201);
+            string start = """CMD_YUMMY_FLAPPY_START {"id":4201}""";
+            // 拾取物 30 + 6*10 + 3*20 = 150 分；挨了 4 下的一局作废
+            Cmd(start);
+            Assert.Equal("Data_Error", Error(Cmd($$"""CMD_YUMMY_FLAPPY_BALANCE {"id":4201,"seed":{{theme.Seed}},"score":150,"nums":[1,30,2,6,3,3,98,4]}""")));
+            Cmd(start);
+            Assert.Null(Error(Cmd($$"""CMD_YUMMY_FLAPPY_BALANCE {"id":4201,"seed":{{theme.Seed}},"score":150,"nums":[1,30,2,6,3,3,98,1]}""")));
+            Assert.Equal(150, theme.MaxScore);
+
+            Cmd(start);
+            Assert.Equal("Activity_NoTimes", Error(Cmd(start)));
+            int diamond = role.GetItemNum(1002);
+            Assert.Null(Error(Cmd("""CMD_YUMMY_FLAPPY_BUY {"id":4201,"num":2}""")));
+            Assert.Equal(diamond - 100, role.GetItemNum(1002));
+            Assert.Null(Error(Cmd(start)));
+        }
+
+        [Fact]
+        public void YummySynthesisScoresMergesByTheirLevelAndItsStarsOpenTheNextLevel()
+        {
+            Role role = Login("i20synthesis");
+            YummySynthesis theme = role.GetTheme<YummySynthesis>(4202);
+            Assert.Equal("Activity_OutTime", Error(Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":2}""")));
+            Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":1}""");
+            // 5 次合成 64、4 次合成 32：448 分
+            Assert.Equal("Data_Error", Error(Cmd($$"""CMD_YUMMY_SYNTHESIS_BALANCE {"id":4202,"lv":1,"dic":{"4":5,"3":4},"seed":{{theme.Seed}},"score":500}""")));
+            Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":1}""");
+            Assert.Null(Error(Cmd($$"""CMD_YUMMY_SYNTHESIS_BALANCE {"id":4202,"lv":1,"dic":{"4":5,"3":4},"seed":{{theme.Seed}},"score":448}""")));
+            Assert.Equal(2, theme.Step);
+
+            int gold = role.GetItemNum(1001);
+            Cmd("""CMD_YUMMY_SYNTHESIS_STAR_REWARD {"id":4202,"lv":1}""");
+            Cmd("""CMD_YUMMY_SYNTHESIS_STAR_REWARD {"id":4202,"lv":1}""");
+            Assert.Equal(gold + 500, role.GetItemNum(1001));
+            Assert.Null(Error(Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":2}""")));
+        }
+
+        [Fact]
         public void DodgeBallBoundsInvincibilityHitsAndScoreByTheHero()
         {
             DodgeBall theme = Open<DodgeBall>(out Role role, 4108);
-            role.Profile.SetTutorials(TutorialMgr.Instance.GetTypeKey("DodgeBall"), true);
+            Run(Program.Execute("cmd CMD_SET_TUTORIAL {\"key\":\"DodgeBall\"}"));
             Assert.Equal("Theme_IceSnow_Game_Select", Error(Run(Themes.CMD_ICESNOW_DODGEBALL_START(role, new DData("id", 4108, "no", 5)))));
 
             // 英雄 2 的血量为标准 3 的 1.5 倍：可挨 4 下，无敌不过 6 秒
@@ -106,28 +149,76 @@ namespace Server.Tests
         public void NewSpringSignTakesTodayRetroactivePastDaysAndStepRewards()
         {
             ThemeNewSpringSign theme = Open<ThemeNewSpringSign>(out Role role, 4107, 4);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 3)))));
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 4)))));
-            Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, new DData("id", 4107, "d", 4)))));
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":3}""")));
+            Assert.Null(Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":4}""")));
+            Assert.Equal("Activity_Bonused", Error(Cmd("""CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":4}""")));
 
             // 补签只补过去的天，用掉补签次数
-            DData retro = new DData("id", 4107, "d", 1, "isr", true);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, retro))));
+            string retro = """CMD_NEWSPRINGSIGN_DAILY {"id":4107,"d":1,"isr":true}""";
+            Assert.Equal("Data_Error", Error(Cmd(retro)));
             theme.Retroactive = 1;
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_DAILY(role, retro))));
+            Assert.Null(Error(Cmd(retro)));
             Assert.Equal(0, theme.Retroactive);
             Assert.True(theme.IsBonused(2));
 
-            // 签满 5 天的阶段奖励
-            DData step = new DData("id", 4107, "d", 5);
-            Assert.Equal("Data_Error", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            // 签满 5 天的阶段奖励（连同签满 1 天的）
+            string step = """CMD_NEWSPRINGSIGN_STEP {"id":4107,"d":5}""";
+            Assert.Equal("Data_Error", Error(Cmd(step)));
             theme.SetBonused(1);
             theme.SetBonused(3);
             theme.SetBonused(4);
             long diamond = role.GetItemNum(1002);
-            Assert.Null(Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
-            Assert.Equal("Activity_Bonused", Error(Run(Themes.CMD_NEWSPRINGSIGN_STEP(role, step))));
+            Assert.Null(Error(Cmd(step)));
+            Assert.Equal("Activity_Bonused", Error(Cmd(step)));
             Assert.Equal(diamond + 50, role.GetItemNum(1002));
+            Assert.True(ThemeNewSpringSign.StepValue.Check(theme, 1));
+        }
+
+        private static Role Login(string account)
+        {
+            Program.Start();
+            Run(Program.Execute($"login {account}{IdGenerater.GenerateId()}"));
+            return Program.Current.Role;
+        }
+
+        [Fact]
+        public void CustomGiftTakesAChoiceOfEachSlotsGroup()
+        {
+            ThemeCustomGift theme = Login("i21gift").GetTheme<ThemeCustomGift>(4301);
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_CUSTOMGIFT_SET {"id":4301,"no":1,"list":[1,3]}""")));
+            Assert.False(theme.CheckFillCustom(1));
+            Assert.Null(Error(Cmd("""CMD_CUSTOMGIFT_SET {"id":4301,"no":1,"list":[1,2,2,1]}""")));
+            Assert.True(theme.CheckFillCustom(1));
+            Assert.Equal((1152, 1263), (theme.GetCustomBonus(1, 1).ClassId, theme.GetCustomBonus(1, 2).ClassId));
+        }
+
+        [Fact]
+        public void IceSnowVipPaysItsItemOncePerMarketDraw()
+        {
+            Role role = Login("i21vip");
+            Assert.Equal("Theme_IceSnow_Vip_Empty", Error(Cmd("""CMD_ICESNOW_VIP_REC {"id":4305}""")));
+            role.AddThemeProg(103, 3);
+            long tickets = role.GetItemNum(1152);
+            Assert.Null(Error(Cmd("""CMD_ICESNOW_VIP_REC {"id":4305}""")));
+            Assert.Equal(tickets + 3, role.GetItemNum(1152));
+        }
+
+        [Fact]
+        public void IceSnowHouseRefreshesUnfinishedRoomsAndPaysItsDiamondBox()
+        {
+            Role role = Login("i21house");
+            IceSnowHouse theme = role.GetTheme<IceSnowHouse>(4306);
+            string refresh = """CMD_ICESNOW_HOUSE_REFRESH {"id":4306,"task":1}""";
+            Assert.Null(Error(Cmd(refresh)));
+            Assert.InRange(IceSnowHouse.DiamondTaskFlag.Get(theme, 1), 1, 2);
+            role.AddThemeProg(103, 1);
+            Assert.Equal("Task_Finished", Error(Cmd(refresh)));
+
+            Assert.Equal("Theme_IceSnow_House_Lock", Error(Cmd("""CMD_ICESNOW_HOUSE_BOX {"id":4306}""")));
+            theme.Diamond = 20000;
+            long diamond = role.GetItemNum(1002);
+            Assert.Null(Error(Cmd("""CMD_ICESNOW_HOUSE_BOX {"id":4306}""")));
+            Assert.Equal((diamond + 20000, 0, 1), (role.GetItemNum(1002), theme.Diamond, theme.ProgValue));
         }
 
         [Fact]
@@ -177,14 +268,26 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void TohnoTowerBattleJumpsOnTheBattleServerAndSettlesItsResult()
+        public void TohnoTowerBattleJumpsSettlesItsStarsAndSweepsAThreeStarLevel()
         {
-            ThemeTohnoTower theme = Open<ThemeTohnoTower>(out Role role, 4111);
-            long seed = Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE(role, new DData("id", 4111, "no", 1))).QueryLong("seed");
-            Assert.Equal("Battle_NotMatch", Error(Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed + 1)))));
-            DData jump = Run(Themes.CMD_THEME_TOHNOTOWER_BATTLE_JUPM(role, new DData("id", 4111, "no", 1, "seed", seed))).QueryData("resultDb");
+            Role role = Login("i20tohno");
+            ThemeTohnoTower theme = role.GetTheme<ThemeTohnoTower>(4111);
+            string battle = """CMD_THEME_TOHNOTOWER_BATTLE {"id":4111,"no":1}""";
+            string jump = """CMD_THEME_TOHNOTOWER_BATTLE_JUPM {"id":4111,"no":1,"seed":""";
+            long seed = Cmd(battle).QueryLong("seed");
+            Assert.Equal("Battle_NotMatch", Error(Cmd(jump + (seed + 1) + "}")));
+            Assert.True(Cmd(jump + seed + "}").QueryData("resultDb").QueryBoolean("iswin"));
             Assert.Equal(1, theme.ProgValue2);
-            Assert.Equal("Battle_NotMatch", Error(Run(role.TohnoTowerSettlement(new DData("id", 4111, "no", 1, "isWin", !jump.QueryBoolean("iswin"), "isJump", true)))));
+            Assert.Equal("Battle_NotMatch", Error(Cmd("""TohnoTowerSettlement {"id":4111,"no":1,"isWin":false,"isJump":true}""")));
+
+            // 三星（B 的三位）通关后可扫荡：第一次 10 钻，得扫荡表的奖励
+            string wipe = """CMD_THEME_TOHNOTOWER_WIPE {"id":4111,"no":1}""";
+            Assert.Equal("Theme_TohnoTower_NoSweep", Error(Cmd(wipe)));
+            Cmd(jump + Cmd(battle).QueryLong("seed") + "}");
+            Assert.Equal(300, Cmd("""TohnoTowerSettlement {"id":4111,"no":1,"isWin":true,"isJump":true,"B":7}""").QueryData("bonus").QueryData("1001").QueryInt("Num"));
+            int diamond = role.GetItemNum(1002), gold = role.GetItemNum(1001);
+            Assert.Null(Error(Cmd(wipe)));
+            Assert.Equal((diamond - 10, gold + 300), (role.GetItemNum(1002), role.GetItemNum(1001)));
         }
 
         [Fact]

@@ -24,6 +24,8 @@ namespace Server.Tests
 
         private static string Error(DData reply) => reply.QueryString(ErrType.MsgKey);
 
+        private static DData Cmd(string line) => Run(Program.Execute("cmd " + line));
+
         [Fact]
         public void EnterWorldJoinsOpenThemesAndDropsClosedOrOldOnes()
         {
@@ -74,12 +76,82 @@ namespace Server.Tests
             role.Profile.Diamond = 30;
             Assert.Equal("NotEnough_Diamond", Error(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1)))));
             role.Profile.Diamond = 50;
-            Assert.True(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1))).IsSuccess());
+            Assert.True(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 1, "num", 1))).IsSuccess());
+            Assert.Equal(0, role.Profile.Diamond);
             Assert.Equal("Activity_Sellout", Error(Run(themes.CMD_THEME_BUY(role, new DData("id", 1004, "no", 1, "num", 1)))));
 
             Assert.True(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 2, "num", 4))).IsSuccess());
             Assert.Equal(0, role.GetItemNum(1239));
             Assert.Equal("NotEnough_Item", Error(Run(themes.CMD_THEME_SHOP(role, new DData("id", 1004, "no", 2, "num", 1)))));
+        }
+
+        [Fact]
+        public void FavorPassAndHeroGradeTakeAnIndexOfTheirTableGroupsUntilProgressStarts()
+        {
+            Role role = Login("i20favor" + IdGenerater.GenerateId());
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_SET_FAVOR_PASS {"id":4203,"index":2}""")));
+            Assert.True(Cmd("""CMD_THEME_SET_FAVOR_PASS {"id":4203,"index":1}""").IsSuccess());
+            Assert.Equal(1, role.GetTheme<ThemeFavorPass>(4203).ProgValue2);
+
+            // 纪念册的进度为所选英雄（ThemeHeroFavorConfig 第 index 个）的毕业记录
+            role.SetRecord(ETModel.Record.HeroPassGrade, 3004, 5);
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_HERO_GRADE_FAVOR {"id":4204,"index":2}""")));
+            Assert.True(Cmd("""CMD_THEME_HERO_GRADE_FAVOR {"id":4204,"index":1}""").IsSuccess());
+            Assert.Equal(5, role.GetTheme<ThemeHeroGrade>(4204).ProgValue);
+            Assert.Equal("Theme_Favor_Pass_Bonused", Error(Cmd("""CMD_THEME_HERO_GRADE_FAVOR {"id":4204,"index":0}""")));
+        }
+
+        [Fact]
+        public void ChainGiftGroupAndHeroBoostUnitAreChosenFromTheirConfig()
+        {
+            Role role = Login("i20gift" + IdGenerater.GenerateId());
+            Assert.True(Cmd("""CMD_CHAIN_GROUP_SELECT {"id":4208,"g":2}""").IsSuccess());
+            Assert.Equal("Theme_Gift_GroupSelected", Error(Cmd("""CMD_CHAIN_GROUP_SELECT {"id":4208,"g":1}""")));
+            Assert.Equal(2, role.GetTheme<ThemeChainGift>(4208).SelectGroup);
+
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_HERO_BOOST_SELECT {"id":4114,"unit":3004}""")));
+            Assert.True(Cmd("""CMD_HERO_BOOST_SELECT {"id":4114,"unit":3002}""").IsSuccess());
+            Assert.Equal(60, role.GetTheme<ThemeHeroBoostGift>(4114).GetHeroBoostBonus(1).Single().Amount);
+        }
+
+        [Fact]
+        public void RankThumbPaysThirtyDiamondsOnce()
+        {
+            Role role = Login("i20thumb" + IdGenerater.GenerateId());
+            int diamond = role.GetItemNum(1002);
+            Assert.True(Cmd("""CMD_THEME_RANK_THUMB {"id":4205}""").IsSuccess());
+            Assert.Equal("Rank_Worshiped_Players", Error(Cmd("""CMD_THEME_RANK_THUMB {"id":4205}""")));
+            Assert.Equal(diamond + 30, role.GetItemNum(1002));
+        }
+
+        [Fact]
+        public void PresentDrawsEachTierOnceForItsDrawCostAndPaysTheChosenReward()
+        {
+            Role role = Login("i20present" + IdGenerater.GenerateId());
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_PERSENT_SELECT {"id":4206,"no":1,"group":9}""")));
+            Assert.True(Cmd("""CMD_THEME_PERSENT_SELECT {"id":4206,"no":1,"group":3}""").IsSuccess());
+            int gold = role.GetItemNum(1001), fragments = role.GetItemNum(1306);
+            Assert.Equal(1306, Cmd("""CMD_THEME_PERSENT_DRAW {"id":4206}""").QueryInt("item"));
+            Assert.Equal((gold - 100, fragments + 10), (role.GetItemNum(1001), role.GetItemNum(1306)));
+            Assert.Equal("Theme_Bonus_CantChange", Error(Cmd("""CMD_THEME_PERSENT_SELECT {"id":4206,"no":2,"group":3}""")));
+            Assert.Equal(1002, Cmd("""CMD_THEME_PERSENT_DRAW {"id":4206}""").QueryInt("item"));
+            Assert.Equal("Activity_AllBonused", Error(Cmd("""CMD_THEME_PERSENT_DRAW {"id":4206}""")));
+        }
+
+        [Fact]
+        public void RedPacketSpendsItsItemAndEachRoleGrabsOneShare()
+        {
+            Role sender = Login("i20packet" + IdGenerater.GenerateId());
+            Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_RED_PACKET_SEND {"id":4207,"p1":1002,"p3":1}""")));
+            DData sent = Cmd("""CMD_THEME_RED_PACKET_SEND {"id":4207,"p1":1306,"p3":1}""");
+            Assert.Equal(19, sender.GetItemNum(1306));
+            string packet = sent.QueryData("packet").QueryString("id");
+
+            Run(Program.Execute("login i20grab" + IdGenerater.GenerateId()));
+            string grab = $$"""CMD_THEME_RED_PACKET_REWARD {"id":4207,"p1":"{{packet}}"}""";
+            DData reply = Cmd(grab);
+            Assert.Equal(300, sent.QueryInt("num") + reply.QueryInt("num") + reply.QueryData("packet").QueryInt("left"));
+            Assert.Equal("RedPacket_Rewarded", Error(Cmd(grab)));
         }
 
         [Fact]
