@@ -173,12 +173,20 @@ namespace Server.Tests
             Role role = Login("vq");
             long gold = role.GetItemNum(1001);
             Assert.Null(Error(Cmd("CMD_VALENTINE_QUESTION_START", "{\"id\":4406}")));
-            DData reply = Cmd("CMD_VALENTINE_QUESTION_VERIFY", "{\"id\":4406,\"p1\":1}");
+            var theme = role.GetTheme<ValentineQuestion>(4406);
+            // 答案顺序是随机的：每题选一个错的位置，得分（每题 5 分）不随抽签变
+            string Wrong()
+            {
+                int answer = ThemeQuestionPoolConfigCategory.Instance.GetConfig(4406, theme.GetQuestionValue(theme.QuestionIndex)).Answer;
+                return $"{{\"id\":4406,\"p1\":{Enumerable.Range(1, 4).First(i => theme.GetRandomList(i) != answer)}}}";
+            }
+            DData reply = Cmd("CMD_VALENTINE_QUESTION_VERIFY", Wrong());
             Assert.True(reply.QueryBoolean("continue"));
-            Cmd("CMD_VALENTINE_QUESTION_VERIFY", "{\"id\":4406,\"p1\":1}");
-            reply = Cmd("CMD_VALENTINE_QUESTION_VERIFY", "{\"id\":4406,\"p1\":1}");
+            Cmd("CMD_VALENTINE_QUESTION_VERIFY", Wrong());
+            reply = Cmd("CMD_VALENTINE_QUESTION_VERIFY", Wrong());
             Assert.True(reply.QueryBoolean("finish"));
-            Assert.True(role.GetItemNum(1001) >= gold + 200);
+            Assert.Equal(15, theme.Score);
+            Assert.Equal(gold + 200, role.GetItemNum(1001));
 
             Cmd("CMD_VALENTINE_QUESTION_START", "{\"id\":4406}");
             Cmd("CMD_VALENTINE_QUESTION_START", "{\"id\":4406}");

@@ -128,10 +128,11 @@ namespace Server.Tests
 
             role.DrawInfo.CastleTrainCampLowTurnDraw = 49;
             long diamond = role.GetItemNum(1002);
+            int prizes = role.DrawInfo.CastleTrainCampLowPrizeNum;
             Assert.Equal(new[] { 0 }, Run("cmd 8115 {\"num\":1}").Query<int[]>("result"));
             Assert.Equal(diamond + 100, role.GetItemNum(1002));
             Assert.Equal(0, role.DrawInfo.CastleTrainCampLowTurnDraw);
-            Assert.Equal(1, role.DrawInfo.CastleTrainCampLowPrizeNum);
+            Assert.Equal(prizes + 1, role.DrawInfo.CastleTrainCampLowPrizeNum);
             Assert.Equal(0, role.GetItemNum(1135));
         }
 
