@@ -31,12 +31,13 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 对手是真实玩家（PvP）或客户端没有上报结果（由战斗服的结果结算）时等待战斗服的结果；其余打电脑（PvE）时投递给战斗服事后校验
+        /// 对手是真实玩家（PvP）、客户端没有上报结果或按伤害结算的 Boss 战（由战斗服的结果结算）时等待战斗服的结果；其余打电脑（PvE）时投递给战斗服事后校验
         /// </summary>
         public BattleCheckKind GetBattleCheckKind()
         {
             DData eteam = this.GetEnemy();
-            return (eteam?.QueryData("team") ?? eteam)?.QueryLong("ActorId") > 0 || !this.NeedLog ? BattleCheckKind.Battle : BattleCheckKind.Lazy;
+            return (eteam?.QueryData("team") ?? eteam)?.QueryLong("ActorId") > 0 || !this.NeedLog
+                || this.BattleType is BattleType.CarnivalDungeonBoss or BattleType.BossRise or BattleType.BossRelay ? BattleCheckKind.Battle : BattleCheckKind.Lazy;
         }
 
         /// <summary>

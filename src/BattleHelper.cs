@@ -159,6 +159,7 @@ namespace ETHotfix
                     {
                         result = await InnerCommand.Send(GetSession(battleType), ExecuteBattleCmd, args);
                         DealCheckData(result.QueryData("logDb"));
+                        DealCheckData(result);
                         break;
                     }
                 case BattleCheckKind.Direct:

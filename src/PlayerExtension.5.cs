@@ -776,6 +776,7 @@ namespace ETHotfix
                 self.BuildMazeBattleDate(teamData);
             }
             data.Set("team", teamData);
+            data.Set("Power", teamData.QueryLong("Power"));
 
             //提取装备信息
             DData equips = new DData();

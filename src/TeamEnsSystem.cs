@@ -118,7 +118,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 出战数据：每个上阵单位的数据加上 IID、Slot 与圣物等级，按槽位排列
+        /// 出战数据：每个上阵单位的数据加上 IID、Slot 与圣物等级，按槽位排列，及队伍战力（各单位战力之和）
         /// </summary>
         public static DData ExportInfos(this TeamEns self)
         {
@@ -136,7 +136,9 @@ namespace ETHotfix
                 info.SetInt("HolyItemLv", System.Math.Max(0, self.Domain.Player.GetHolyItemLevel(unit.UnitId)));
                 slotInfos.Add(info);
             }
-            return new DData("TeamNo", self.No, "Shape", self.Shape, "SlotInfos", slotInfos, "SkillAppoint", self.SkillAppoint.CopyData());
+            DData team = new DData("TeamNo", self.No, "Shape", self.Shape, "SlotInfos", slotInfos, "SkillAppoint", self.SkillAppoint.CopyData());
+            team.SetLong("Power", team.GetTempTeamPower());
+            return team;
         }
 
         public static DData ExportReinforcementsSet(this TeamEns self)

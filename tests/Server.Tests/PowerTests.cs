@@ -33,5 +33,16 @@ namespace Server.Tests
             Assert.Equal(units[0].Power, role.Team.TotalPower.Power);
             Assert.Equal(2 * units[0].Power, role.MaxPower);
         }
+
+        [Fact]
+        public void TeamSnapshotCarriesItsUnitsPowerAsTheTeamPower()
+        {
+            Program.Start();
+            Role role = PlayerComponent.Instance.LoginAsync("power_" + IdGenerater.GenerateId()).GetResult().Role;
+            long power = role.Team.IID2Slot.Keys.Sum(iid => role.GetUnit(iid).Power);
+            DData snapshot = Program.Execute($"server 7026 {{\"actor\":{role.ActorId},\"team\":1}}").GetResult().QueryData("data");
+            Assert.True(power > 0);
+            Assert.Equal((power, power), (snapshot.QueryLong("Power"), snapshot.QueryData("team").QueryLong("Power")));
+        }
     }
 }

@@ -310,5 +310,18 @@ namespace Server.Tests
             Assert.Equal(1, theme.JoinTimes);
             Assert.True(theme.ProgValue > 0);
         }
+
+        [Fact]
+        public void BossRelayBalancedWithoutASkipRecordsTheDamageTheBattleServerComputes()
+        {
+            BossRelayBattle theme = Open<BossRelayBattle>(out Role role, 4102);
+            long seed = Run(Themes.CMD_THEME_BOSS_RELAY_START(role, new DData("id", 4102))).QueryLong("seed");
+            // 跳过时战斗服按同一种子与队伍算出的伤害，就是不跳过的结算再请战斗服算的伤害
+            bool win = Run(Themes.CMD_THEME_BOSS_RELAY_JUMP(role, new DData("theme", 4102, "seed", seed))).QueryData("resultDb").QueryBoolean("iswin");
+            long damage = role.Player.GetBattleDb(BattleType.BossRelay).QueryLong("checkDamage");
+            Assert.Null(Error(Run(Themes.CMD_THEME_BOSS_RELAY_BALANCE(role, new DData("theme", 4102, "isWin", win)))));
+            Assert.True(damage > 0);
+            Assert.Equal(damage, theme.LongProgValue2);
+        }
     }
 }
