@@ -182,6 +182,7 @@ namespace ETModel
         CMD_CARNIVAL_DUNGEON_JUMP = 5116,
         CMD_CARNIVAL_DUNGEON_BALANCE = 5117,
         TohnoTowerSettlement = 5118,
+        BettingFastAsync = 5119,
 
         // 玩法服务的客户端命令（分类 9400 诸神黄昏、9900 幸运码）
         CMD_AREA_GODFALL_JOIN = 9401,

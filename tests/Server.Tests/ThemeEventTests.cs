@@ -142,6 +142,25 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void RallyRushFastBettingPlacesAListOnOpenRoundsAndSplitsTheCoins()
+        {
+            Program.Start();
+            Login("rf");
+            ThemesConfig config = ThemesConfigCategory.Instance.Get(4403);
+            int open = (DateMgr.Game.Now - config.StartTime) / config.StepTime + 1;
+            int[] list = new int[4];
+            FragmentArray32 bets = new FragmentArray32(list, 4);
+            bets.Set(open, 3);
+            bets.Set(open + 1, 5);
+            Assert.Null(Error(Cmd("BettingFastAsync", $"{{\"id\":4403,\"list\":[{string.Join(",", list)}]}}")));
+            DData easy = Cmd("CMD_RALLY_RUSH_EASY", "{\"id\":4403}");
+            Assert.Equal(new[] { 3, 5 }, easy.QueryIntArray("list").Skip(open - 1).Take(2));
+            Assert.Equal(4, easy.QueryInt("coin"));
+            bets.Set(open - 1, 1);
+            Assert.Equal("Rally_Rush_Expired", Error(Cmd("BettingFastAsync", $"{{\"id\":4403,\"list\":[{string.Join(",", list)}]}}")));
+        }
+
+        [Fact]
         public void RallyMatchLadderTakesJoinersAtTheBottomAndAWinnerTakesTheBeatenRank()
         {
             Program.Start();
