@@ -11,13 +11,21 @@ namespace Server.Tests
         public async Task HourlyPushesGoToStoredTokensOfOfflineRolesOnce()
         {
             Program.Start();
-            await Redis.USER.SetHashAsync(RedisConst.PUSH_KEY("push_noti", 1), "offline1", "0");
-            await Redis.USER.SetHashAsync(PushNotificationSystem.RolePushToken, "offline1", "tok-hourly");
+            string key = RedisConst.PUSH_KEY("push_noti", 8);
+            await Redis.USER.RemoveKeyAsync(key);
+            foreach (string account in new[] { "push_online", "push_offline" })
+            {
+                await Program.Execute($"login {account} {{\"token\":\"tok-{account}\"}}");
+                await Program.Execute("cmd CMD_UNLOCK_SYSTEM {\"id\":119}");
+                await Program.Execute("logout");
+            }
+            string online = (await Program.Execute("login push_online")).QueryString("guid");
             Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 3);
             Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 4);
 
-            Assert.Equal(new[] { "tok-hourly" }, PushNotificationComponent.Instance.PN.Sent.Select(s => s.token));
-            Assert.Empty(await Redis.USER.GetHashAllAsync(RedisConst.PUSH_KEY("push_noti", 1)));
+            Assert.Equal(new[] { ("tok-push_offline", "Push_DiceMapTitle", "Push_DiceMapContent") },
+                PushNotificationComponent.Instance.PN.Sent.Where(s => s.title == "Push_DiceMapTitle"));
+            Assert.Equal(new[] { online }, (await Redis.USER.GetHashAllAsync(key)).Keys);
         }
 
         [Fact]
