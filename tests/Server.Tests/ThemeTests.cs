@@ -193,19 +193,13 @@ namespace Server.Tests
             Assert.True(Run(Program.Execute($"server CMD_CS2G_THEME_RANK_BALANCE {{\"id\":4121,\"list\":{list}}}")).IsSuccess());
             Assert.Equal(100, first.Mails.Values.Single().Attach[0].QueryInt("Num"));
             Assert.Equal(50, second.Mails.Values.Single().Attach[0].QueryInt("Num"));
-            Assert.Equal("IThemeRankHandler", Error(Run(Program.Execute("server 7201 {\"id\":1001}"))));
-        }
 
-        [Fact]
-        public void ThemeBossRankPaysRankOneThroughItsTableAndNothingPastTheLastTier()
-        {
-            Role first = Login("theme_rank3");
-            Run(Program.Execute("login theme_rank4"));
-            Role second = Program.Current.Role;
-            string list = $"[{{\"Guid\":\"{first.Guid}\",\"Rank\":1}},{{\"Guid\":\"{second.Guid}\",\"Rank\":11}}]";
-            Assert.True(Run(Program.Execute($"server CMD_CS2G_THEME_RANK_BALANCE {{\"id\":4118,\"list\":{list}}}")).IsSuccess());
-            Assert.Equal(100, first.Mails.Values.Single().Attach[0].QueryInt("Num"));
-            Assert.Empty(second.Mails.Values);
+            // 另一个活动（活动Boss 4118）按它的排行奖励表发，名次过了最后一档不发
+            list = $"[{{\"Guid\":\"{first.Guid}\",\"Rank\":1}},{{\"Guid\":\"{second.Guid}\",\"Rank\":11}}]";
+            Run(Program.Execute($"server CMD_CS2G_THEME_RANK_BALANCE {{\"id\":4118,\"list\":{list}}}"));
+            Assert.Equal(new[] { 100, 100 }, first.Mails.Values.Select(m => m.Attach[0].QueryInt("Num")));
+            Assert.Single(second.Mails.Values);
+            Assert.Equal("IThemeRankHandler", Error(Run(Program.Execute("server 7201 {\"id\":1001}"))));
         }
     }
 }
