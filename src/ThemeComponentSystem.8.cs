@@ -448,7 +448,7 @@ namespace ETHotfix
 			}
 
 			var config = theme.GetCategory().GetConfig(no, 0);
-			if (config == null) return "Data_Error";
+			if (config == null || num <= 0) return "Data_Error";
 
 			if (theme.GetExchangeTimes(no) + num > config.Cond) {
 				return "Theme_MarketDraw_CountLimit";

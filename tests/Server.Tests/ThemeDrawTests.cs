@@ -129,6 +129,7 @@ namespace Server.Tests
             Assert.True((await Cmd("""CMD_MARKET_EXCHANGE {"id":4303,"no":1,"num":2}""")).IsSuccess());
             Assert.Equal((diamond - 200, 2), (role.GetItemNum(1002), role.GetItemNum(1263)));
             Assert.Equal("Theme_MarketDraw_CountLimit", (await Cmd("""CMD_MARKET_EXCHANGE {"id":4303,"no":1,"num":4}""")).QueryString("msg"));
+            Assert.Equal("Data_Error", (await Cmd("""CMD_MARKET_EXCHANGE {"id":4303,"no":1,"num":0}""")).QueryString("msg"));
         }
 
         [Fact]
