@@ -267,6 +267,9 @@ namespace ETHotfix
 				case HalloweenWishConfig halloweenCfg:
 					isLock = halloweenCfg.HasLock;
 					break;
+				case SpringOutingWishConfig springCfg:
+					isLock = springCfg.HasLock;
+					break;
 			}
 			if (isLock) {
 				return "Theme_IceSnow_CantCancel";
@@ -405,6 +408,7 @@ namespace ETHotfix
 				return "Theme_IceSnow_ChargeUnlock";
 			}
 			var cfg = theme.GetCategory().Get(id) as SpringOutingWishConfig;
+			if (cfg == null) return "Data_Error";
 			if (cfg.HasLock) {
 				return "Theme_IceSnow_CantCancel";
 			}

@@ -12,6 +12,7 @@ namespace ETHotfix
 		{
 			int item = args.QueryInt("item");
 			var theme = role.GetTheme<IceSnowWish>(args.QueryInt("id"));
+			if (theme == null) return ResponseUtil.CommonError("Activity_Over");
 			var itemInfo = theme.GetCategory().Get(item);
 			if (itemInfo == null) return ResponseUtil.CommonError("Data_Error");
 

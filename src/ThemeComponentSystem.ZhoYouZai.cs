@@ -113,6 +113,7 @@ namespace ETHotfix
 		{
 			int item = args.QueryInt("item");
 			var theme = role.GetTheme<SpringOutingWish>(args.QueryInt("id"));
+			if (theme == null) return ResponseUtil.CommonError("Activity_Over");
 			var itemInfo = theme.GetCategory().Get(item);
 			if (itemInfo == null) return ResponseUtil.CommonError("Data_Error");
 

@@ -118,6 +118,10 @@ namespace Server.Tests
             Assert.Null(Error(Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":4412,\"item\":1}")));
             Assert.Equal("Theme_IceSnow_CantCancel", Error(Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":4412,\"item\":3}")));
             Assert.Equal("Theme_IceSnow_ChargeUnlock", Error(Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":4412,\"item\":4}")));
+            // 冰雪祝愿的选择命令也不能选许愿池的固定愿望；没有的活动答活动结束
+            Assert.Equal("Theme_IceSnow_CantCancel", Error(Cmd("CMD_ICESNOW_WISH_SELECT", "{\"id\":4412,\"item\":3}")));
+            Assert.Equal("Activity_Over", Error(Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":1003,\"item\":1}")));
+            Assert.Equal("Activity_Over", Error(Cmd("CMD_ICESNOW_WISH_SELECT", "{\"id\":1003,\"item\":1}")));
             Assert.True(theme.CheckBonusSelect(1));
             Cmd("CMD_SPRINGOUTING_WISH_SELECT", "{\"id\":4412,\"item\":1}");
             Assert.False(theme.CheckBonusSelect(1));
