@@ -176,9 +176,12 @@ namespace ETHotfix
 				return "Activity_Over";
 			}
 
-			ThemeChapterConfig chapter = theme.GetConfig().GetCategory2<ThemeChapterConfigCategory>().GetConfig(theme.ProgValue2);
+			ThemeChapterConfig chapter = theme.GetConfig().GetCategory2<ThemeChapterConfigCategory>().GetConfig(level);
 			if (chapter == null) {
 				return string.Empty;
+			}
+			if (theme.ProgValue2 < level) {
+				return "Activity_Locked";
 			}
 
 			if (theme.ProgValue2 > level && !chapter.Repeat) {

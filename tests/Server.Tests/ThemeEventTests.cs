@@ -241,6 +241,8 @@ namespace Server.Tests
         {
             Program.Start();
             Role role = Login("dg");
+            // 没打到的关不能开
+            Assert.Equal("Activity_Locked", Error(Cmd("CMD_CARNIVAL_DUNGEON_BATTLE", "{\"id\":4122,\"no\":1}")));
             Cmd("CMD_CARNIVAL_DUNGEON_BATTLE", "{\"id\":4122,\"no\":0}");
             Cmd("CMD_CARNIVAL_DUNGEON_BALANCE", "{\"id\":4122,\"no\":0,\"isWin\":true}");
             for (int no = 1; no <= 8; no++)
@@ -251,6 +253,8 @@ namespace Server.Tests
                 Assert.True(Cmd("CMD_CARNIVAL_DUNGEON_BALANCE", $"{{\"id\":4122,\"no\":{no},\"isWin\":true}}").QueryBoolean("isWin"));
             }
             Assert.Equal(9, role.GetTheme(4122).ProgValue2);
+            // 到了可重打的 Boss 关，前面的关仍不能重打
+            Assert.Equal("Activity_NoRepeatChapter", Error(Cmd("CMD_CARNIVAL_DUNGEON_BATTLE", "{\"id\":4122,\"no\":3}")));
 
             long seed = Cmd("CMD_CARNIVAL_DUNGEON_BATTLE", "{\"id\":4122,\"no\":9}").QueryLong("seed");
             Cmd("CMD_UNLOCK_SYSTEM", "{\"id\":123}");
