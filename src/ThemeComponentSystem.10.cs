@@ -16,6 +16,8 @@ namespace ETHotfix
             BattleType bt = BattleType.TohnoTower;
             // 活动
             ThemeTohnoTower theme = role.GetTheme<ThemeTohnoTower>(id);
+            if (theme == null)
+                return role.Player.CommonError(bt, "Activity_Over");
             ThemeConfig config = theme.GetConfig(no);
             if (config == null)
                 return role.Player.CommonError(bt, "Data_Error");

@@ -17,6 +17,10 @@ namespace ETHotfix
             }
 
             ThemeConfig rewardConfig = theme.GetCategory().Get(day + 1);
+            if (rewardConfig == null)
+            {
+                return ResponseUtil.CommonError(StringConstant.Errors.DATA_ERROR);
+            }
             if (theme.IsBonused(rewardConfig.No))
             {
                 return ResponseUtil.CommonError(StringConstant.Errors.ACTIVITY_BONUSED);

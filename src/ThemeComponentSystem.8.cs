@@ -133,7 +133,7 @@ namespace ETHotfix
 			if (lhs < 0 || lhs > ceilIndex || rhs < 0 || rhs > ceilIndex) {
 				return string.Empty;
 			}
-			if (theme.IsCardFinish(lhs) || theme.IsCardFinish(rhs)) {
+			if ((lhs != 0 && lhs == rhs) || theme.IsCardFinish(lhs) || theme.IsCardFinish(rhs)) {
 				return string.Empty;
 			}
 

@@ -37,7 +37,7 @@ namespace ETHotfix
             ThemeConfig config = theme.GetConfig(no);
             // Charge items and locked items are never priced in diamonds here, so they get
             // string.Empty.
-            if (num <= 0 || config.IsCharge || !config.IsUnlock(role, theme))
+            if (config == null || num <= 0 || config.IsCharge || !config.IsUnlock(role, theme))
             {
                 return string.Empty;
             }
@@ -64,7 +64,7 @@ namespace ETHotfix
                 return string.Empty;
             }
             ThemeConfig config = theme.GetConfig(no);
-            if (num <= 0 || !config.IsUnlock(role, theme)) 
+            if (config == null || num <= 0 || !config.IsUnlock(role, theme)) 
             {
                 return string.Empty;
             }
