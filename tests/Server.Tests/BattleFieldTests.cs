@@ -51,10 +51,12 @@ namespace Server.Tests
             knight.Level = 10;
             player.Role.Team.UnitUp(101, knight);
 
-            Run(Program.Execute("cmd CMD_CARNIVAL_DUNGEON_BATTLE {\"id\":4122,\"no\":1}"));
-            DData strong = Run(BattleHelper.QueryBattle(BattleType.CarnivalDungeon, player, new DData(), BattleCheckKind.Battle));
             Run(Program.Execute("cmd CMD_CARNIVAL_DUNGEON_BATTLE {\"id\":4122,\"no\":0}"));
             DData weak = Run(BattleHelper.QueryBattle(BattleType.CarnivalDungeon, player, new DData(), BattleCheckKind.Battle));
+            // 第 1 关要先打到
+            player.Role.GetTheme(4122).ProgValue2 = 1;
+            Run(Program.Execute("cmd CMD_CARNIVAL_DUNGEON_BATTLE {\"id\":4122,\"no\":1}"));
+            DData strong = Run(BattleHelper.QueryBattle(BattleType.CarnivalDungeon, player, new DData(), BattleCheckKind.Battle));
 
             Assert.Equal(new[] { 6001, 6002, 6004 }, Enemies(strong));
             Assert.False(strong.QueryBoolean("iswin"));
