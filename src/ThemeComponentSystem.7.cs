@@ -38,7 +38,6 @@ namespace ETHotfix
                 return ResponseUtil.CommonError(res);
             }
             
-            role.CostItem(itemId, times, config.Name);
             int level = theme.Level;
             int progValue2 = theme.ProgValue2;
             YummyDrawLevelConfig levelConfig = YummyDrawLevelConfigCategory.Instance.GetConfig(config.Id, level);
@@ -109,6 +108,7 @@ namespace ETHotfix
                 role.AddDailyRecord(1021); // 每天游玩次数
             }
 
+            role.CostItem(itemId, dice.Count, config.Name); // 本圈走完时提前结束，只扣实际投掷的次数
             TryInsertRank(self, role, theme, theme.ProgValue);
 
             data.Set("d", dice);

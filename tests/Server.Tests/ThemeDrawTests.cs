@@ -113,6 +113,14 @@ namespace Server.Tests
             Assert.NotEqual(dice[0], dice[1]);
             Assert.Equal(dice.Sum(), role.GetTheme<YummyDraw>(4302).ProgValue);
             Assert.Equal(18, role.GetItemNum(1139));
+
+            // 一圈走完时本次投掷提前结束：只扣掷出的骰子
+            role.GiveBonus(1139, 82, "test");
+            for (int left = role.GetItemNum(1139); left > 0; left = role.GetItemNum(1139))
+            {
+                dice = (await Cmd("""CMD_YUMMY_DRAW {"id":4302,"times":3}""")).QueryIntArray("d");
+                Assert.Equal(left - dice.Length, role.GetItemNum(1139));
+            }
         }
 
         [Fact]
