@@ -151,6 +151,10 @@ namespace ETHotfix
         {
             int lv = args.QueryInt("lv", 0);
             YummySynthesis theme = role.GetTheme<YummySynthesis>(args.QueryInt("id", 0));
+            if (theme == null || theme.IsExpired())
+            {
+                return ResponseUtil.CommonError(StringConstant.Errors.ACTIVITY_OVER);
+            }
             List<YummySynthesisLevelConfig> allStar = YummySynthesisLevelConfigCategory.Instance.GetConfigs(lv);
             for (int i = 0, size = allStar.Count; i < size; i++)
             {

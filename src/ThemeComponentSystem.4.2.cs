@@ -147,6 +147,10 @@ namespace ETHotfix
         {
             int lv = args.QueryInt("lv", 0);
             BubbleDragon theme = role.GetTheme<BubbleDragon>(args.QueryInt("id", 0));
+            if (theme == null || theme.IsExpired())
+            {
+                return ResponseUtil.CommonError(StringConstant.Errors.ACTIVITY_OVER);
+            }
             List<HalloweenBubbleLevelConfig> allStar = HalloweenBubbleLevelConfigCategory.Instance.GetConfigs(lv);
             for (int i = 0, size = allStar.Count; i < size; i++)
             {

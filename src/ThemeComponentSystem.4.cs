@@ -647,6 +647,10 @@ namespace ETHotfix
 			int themeId = args.QueryInt("id");
 			var theme = role.GetTheme<ThemeHeroPlay>(themeId);
 			var type = BattleType.ThemeHero;
+			if (theme == null || theme.IsExpired())
+			{
+				return role.Player.CommonError(type, "Activity_Over");
+			}
 			var config = ThemeExtension.GetConfig(theme);
 			var themeConfig = config.GetCategory2<ThemeChapterConfigCategory>();
 			int no = args.QueryInt("no");
@@ -664,7 +668,7 @@ namespace ETHotfix
 					return player.CommonError(type, "Battle_NotMatch");
 				}
 				//2. 主题校验
-				if (role.Player.Other.QueryInt("ThemeHeroPlay") <= 0)
+				if (role.Player.Other.QueryInt("ThemeHeroPlay") != theme.ID)
 				{
 					return player.CommonError(type, "Battle_NotMatch");
 				}
@@ -677,7 +681,7 @@ namespace ETHotfix
 						return player.CommonError(type, battleArgs);//若为战斗进程对象,则需要校验玩家是否可参与
 					}
 				}
-				if (battleArgs != null && battleArgs.QueryBoolean("iswin") != isWin)
+				if (battleArgs == null || battleArgs.QueryBoolean("iswin") != isWin)
 				{
 					//战斗随机值校验
 					return player.CommonError(type, "Battle_NotMatch");

@@ -158,6 +158,10 @@ namespace ETHotfix
             int lv = args.QueryInt("lv", 0);
 
             ThemeJumpMapGame theme = role.GetTheme<ThemeJumpMapGame>(args.QueryInt("id", 0));
+            if (theme == null || theme.IsExpired())
+            {
+                return ResponseUtil.CommonError(StringConstant.Errors.ACTIVITY_OVER);
+            }
             List<JumpMapGameLevelConfig> allStar = JumpMapGameLevelConfigCategory.Instance.GetConfigs(lv);
             for (int i = 0, size = allStar.Count; i < size; i++)
             {
@@ -191,6 +195,10 @@ namespace ETHotfix
             DData args)
         {
             var theme = role.GetTheme<ThemeJumpMapGame>(args.QueryInt("id", 0));
+            if (theme == null)
+            {
+                return ResponseUtil.CommonError(StringConstant.Errors.ACTIVITY_OVER);
+            }
 
             var level = 1;
             if (2 <= theme.Step)

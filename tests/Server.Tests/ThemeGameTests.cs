@@ -113,6 +113,7 @@ namespace Server.Tests
             Cmd("""CMD_YUMMY_SYNTHESIS_STAR_REWARD {"id":4202,"lv":1}""");
             Cmd("""CMD_YUMMY_SYNTHESIS_STAR_REWARD {"id":4202,"lv":1}""");
             Assert.Equal(gold + 500, role.GetItemNum(1001));
+            Assert.Equal("Activity_Over", Error(Cmd("""CMD_YUMMY_SYNTHESIS_STAR_REWARD {"id":1003,"lv":1}""")));
             Assert.Null(Error(Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":2}""")));
         }
 
@@ -241,6 +242,7 @@ namespace Server.Tests
             // 下一关借用的英雄中没有的（3002）按下一关的品质与等级借给玩家
             UnitEns lent = Assert.Single(role.SpecialUnit.Values);
             Assert.Equal((3002, 20, 4), (lent.UnitId, lent.Level, lent.Quality));
+            Assert.Equal("Activity_Over", Error(Run(Themes.CMD_THEME_HERO_BALANCE(role, new DData("id", 1003, "no", 1, "isWin", true)))));
         }
 
         [Fact]
