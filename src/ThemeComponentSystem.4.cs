@@ -98,7 +98,7 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Activity_Over");
 			}
 
-			if (!theme.IsGroupMutex())
+			if (!theme.IsGroupMutex() || selectGroup <= 0 || theme.GetCategory().GetConfigs(selectGroup).Count == 0)
 			{
 				return ResponseUtil.CommonError("Data_Error");
 			}
@@ -856,7 +856,11 @@ namespace ETHotfix
 			{
 				return ResponseUtil.CommonError("");
 			}
-			handle.DoBonus(role, no);
+			result = handle.DoBonus(role, no);
+			if (result != null)
+			{
+				return ResponseUtil.CommonError(result);
+			}
 			return ResponseUtil.Success;
 		}
 	}
