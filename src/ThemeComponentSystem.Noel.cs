@@ -33,7 +33,7 @@ namespace ETHotfix
 			player.AddBattleFills(battleType, new DData("cpt", themeId, "lv", handler.Stage));
 			var battleResult = await BattleHelper.QueryBattle(battleType, player, args);
 			if (!ErrType.IsSuccess(battleResult))
-				return battleResult;
+				return player.CommonError(battleType, battleResult);
 			DData resultDb = battleResult.QueryData("resultDb");
 			DData logDb = battleResult.QueryData("logDb");
 			int step = logDb.QueryInt("checkStep");

@@ -225,6 +225,10 @@ namespace ETHotfix
 		public static async ETTask<DData> CMD_RALLY_MATCH_WEAK(this ThemeComponent self, Role role, DData args)
 		{
 			var theme = role.GetTheme<RallyMatch>(args.QueryInt(DKey.ID));
+			if (theme == null || !theme.IsOpening())
+			{
+				return ResponseUtil.CommonError("Activity_Over");
+			}
 			var time = args.QueryInt(DKey.Num);
 			var rank = args.QueryInt(DKey.Rank); 
 			var round = args.QueryInt(DKey.Round);
@@ -351,6 +355,10 @@ namespace ETHotfix
 			var sb = await BattleResult.GetRallyMatchBattleResult(player.Guid, RadixHelper.UID(oppoId), round, no, isWin);
 			battleDb.Set(nameof(RallyMatch), sb);
 			var args3 = await BalanceBattle(role, isWin, theme, round, no, rank, battleDb);
+			if (!ErrType.IsSuccess(args3))
+			{
+				return args3;
+			}
 			args3.Set(DKey.LogDb, args2);
 			args3.Set(DKey.ID, id);
 			if (isWin && Define.CheckTeam)

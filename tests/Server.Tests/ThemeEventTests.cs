@@ -168,6 +168,7 @@ namespace Server.Tests
             Role second = Login("rm");
             Assert.Equal(2, Cmd("CMD_RALLY_MATCH_SELFRANK", "{\"id\":4404}").QueryInt("rank"));
             Assert.Equal("NotEnough_Item", Error(Cmd("CMD_RALLY_MATCH_WEAK", "{\"id\":4404,\"round\":1,\"rank\":1,\"num\":2}")));
+            Assert.Equal("Activity_Over", Error(Cmd("CMD_RALLY_MATCH_WEAK", "{\"id\":1003,\"round\":1,\"rank\":1,\"num\":2}")));
             foreach (UnitEns unit in second.UnitContainer.Values)
             {
                 unit.Level = 30;
