@@ -548,7 +548,7 @@ namespace ETHotfix
 		{
 			var theme = role.GetTheme<ValentineQuestion>(args.QueryInt(DKey.ID));
 			var index = args.QueryInt("p1");
-			var err = CheckValentineQuestionVerify(self, role, theme, theme.QuestionIndex);
+			var err = CheckValentineQuestionVerify(self, role, theme, theme?.QuestionIndex ?? 0);
 			if (err != null) { return ResponseUtil.CommonError(err); }
 			var questionId = theme.GetQuestionValue(theme.QuestionIndex);
 			var pool = ThemeQuestionPoolConfigCategory.Instance.GetConfig(theme.ID, questionId);
