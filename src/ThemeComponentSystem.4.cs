@@ -98,7 +98,7 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Activity_Over");
 			}
 
-			if (!theme.IsGroupMutex())
+			if (!theme.IsGroupMutex() || selectGroup <= 0 || theme.GetCategory().GetConfigs(selectGroup).Count == 0)
 			{
 				return ResponseUtil.CommonError("Data_Error");
 			}
@@ -647,6 +647,10 @@ namespace ETHotfix
 			int themeId = args.QueryInt("id");
 			var theme = role.GetTheme<ThemeHeroPlay>(themeId);
 			var type = BattleType.ThemeHero;
+			if (theme == null || theme.IsExpired())
+			{
+				return role.Player.CommonError(type, "Activity_Over");
+			}
 			var config = ThemeExtension.GetConfig(theme);
 			var themeConfig = config.GetCategory2<ThemeChapterConfigCategory>();
 			int no = args.QueryInt("no");
@@ -664,7 +668,7 @@ namespace ETHotfix
 					return player.CommonError(type, "Battle_NotMatch");
 				}
 				//2. 主题校验
-				if (role.Player.Other.QueryInt("ThemeHeroPlay") <= 0)
+				if (role.Player.Other.QueryInt("ThemeHeroPlay") != theme.ID)
 				{
 					return player.CommonError(type, "Battle_NotMatch");
 				}
@@ -677,7 +681,7 @@ namespace ETHotfix
 						return player.CommonError(type, battleArgs);//若为战斗进程对象,则需要校验玩家是否可参与
 					}
 				}
-				if (battleArgs != null && battleArgs.QueryBoolean("iswin") != isWin)
+				if (battleArgs == null || battleArgs.QueryBoolean("iswin") != isWin)
 				{
 					//战斗随机值校验
 					return player.CommonError(type, "Battle_NotMatch");
@@ -852,7 +856,11 @@ namespace ETHotfix
 			{
 				return ResponseUtil.CommonError("");
 			}
-			handle.DoBonus(role, no);
+			result = handle.DoBonus(role, no);
+			if (result != null)
+			{
+				return ResponseUtil.CommonError(result);
+			}
 			return ResponseUtil.Success;
 		}
 	}
