@@ -344,13 +344,20 @@ namespace ETHotfix
             }
 
             UnitRollbackConfig config = UnitRollbackConfigCategory.Instance.GetConfig(sourceUnitId, ens.Quality);
+            // A race or common refund item missing from the item config refuses the rollback
+            // before the cost is taken and the unit removed.
+            if (config.Race.Where((q, i) => i % 2 == 0).Any(q => ItemConfigCategory.Instance.GetUnitQualityItemByRaceAndQuality(race, (Quality)q) == 0)
+                || config.Any.Where((q, i) => i % 2 == 0).Any(q => ItemConfigCategory.Instance.GetUnitQualityItemByRaceAndQuality(UnitRace.Common, (Quality)q) == 0))
+            {
+                return "Data_Error";
+            }
             if (needCost)
             {
                 if (!player.Role.CheckCost(config.CostItem, config.RollbackCost))
                 {
                     return "NotEnough_Item";
                 }
-                player.CostItem(config.CostItem, 1, "单位回退");
+                player.CostItem(config.CostItem, config.RollbackCost, "单位回退");
             }
 
             player.RemoveUnit(unitIID, "单位回退");

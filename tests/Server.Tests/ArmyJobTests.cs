@@ -91,6 +91,25 @@ namespace Server.Tests
             Assert.Null(player.GetUnit(diamond.IID));
             Assert.Equal(dust + 500, player.GetItemNum(1239));
             Assert.Equal(3, player.GetUnitList(3001).FindAll(iid => player.GetUnit(iid).Quality == (int)Quality.Red).Count);
+
+            // 回退花费 2 个回退石、还退一个红色种族升品道具（道具表里没有）：先拒绝，不扣不删；去掉后扣足 2 个
+            UnitRollbackConfig config = UnitRollbackConfigCategory.Instance.GetConfig(3001, (int)Quality.Diamond);
+            UnitEns costly = AddHero(player, 3001, (int)Quality.Diamond);
+            player.Role.GiveBonus(1263, 3, "测试");
+            (config.RollbackCost, config.Race) = (2, new[] { (int)Quality.Red, 1 });
+            try
+            {
+                Assert.Equal("Data_Error", player.RollbackUnitQuality(costly.IID, true));
+                Assert.NotNull(player.GetUnit(costly.IID));
+                Assert.Equal(3, player.GetItemNum(1263));
+                config.Race = new int[0];
+                Assert.Null(player.RollbackUnitQuality(costly.IID, true));
+                Assert.Equal(1, player.GetItemNum(1263));
+            }
+            finally
+            {
+                (config.RollbackCost, config.Race) = (1, new int[0]);
+            }
         }
 
         [Fact]
