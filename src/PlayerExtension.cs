@@ -429,7 +429,7 @@ namespace ETHotfix
             switch (itemConfig.ItemType)
             {
                 case ItemType.SoulStone:
-                    ret = player.UseSoulStone(itemConfig, count, out canUse);
+                    ret = player.UseSoulStone(itemConfig, count, out canUse, out count);
                     break;
                 case ItemType.Chip:
                     ret = player.UseChip(itemConfig, count, out canUse, out count);
@@ -476,12 +476,13 @@ namespace ETHotfix
             return null;
         }
 
-        private static DData UseSoulStone(this Player player, ItemConfig itemConfig, int count, out bool canUse)
+        private static DData UseSoulStone(this Player player, ItemConfig itemConfig, int count, out bool canUse, out int realCount)
         {
             canUse = true;
             int orgQ = itemConfig.Quality;
             int actQ = SingleComponent<CollectionUtil>.Instance.IsQualityGreater(orgQ, 3) ? 3 : orgQ;
             int usedCount = count / CommonConfig.SoulStoneCount[orgQ];
+            realCount = usedCount * CommonConfig.SoulStoneCount[orgQ];
             if (usedCount <= 0)
             {
                 return ResponseUtil.CommonError("Server_Error");
@@ -683,7 +684,10 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError("ItemUse_BookLevel");
             }
-            player.ShapeContainer.AddItemShape(itemConfig.Id);
+            for (int i = 0; i < count; i++)
+            {
+                player.ShapeContainer.AddItemShape(itemConfig.Id);
+            }
             canUse = true;
             return null;
         }
@@ -871,7 +875,7 @@ namespace ETHotfix
                 }
                 cards[i] = unitId;
                 states[i] = !self.HasRecord(1509, unitId);
-                if (UnitConfigCategory.Instance.Get(unitId).IsSSS())
+                if (UnitConfigCategory.Instance.Get(unitId)?.IsSSS() ?? false)
                 {
                     self.AddRecord(1083, 1);
                 }

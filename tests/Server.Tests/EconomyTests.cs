@@ -119,6 +119,30 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void ADrawWithNoHeroToGiveEndsAndSoulStonesSpendOnlyWhatTheyDraw()
+        {
+            Role role = NewRole();
+            // 英雄都下架时卡池抽不出英雄：这一抽照样结束，卡为 0
+            List<UnitConfig> heroes = UnitConfigCategory.Instance.Values.Where(c => c.IsHero && !c.Disable).ToList();
+            heroes.ForEach(c => c.Disable = true);
+            try
+            {
+                DrawParam param = new DrawParam(0, 20, 0, 120, 0);
+                Assert.Equal(new[] { 0 }, role.TryDraw(DrawType.Normal, 1, ref param, "test").QueryIntArray("cards"));
+            }
+            finally
+            {
+                heroes.ForEach(c => c.Disable = false);
+            }
+
+            // 蓝色魂石 10 个一抽：用 15 个抽一次，扣 10 个，留 5 个
+            role.GiveBonus(1701, 15, "test");
+            Assert.Null(role.Player.UseItem(1701, 15));
+            Assert.Equal(5, role.GetItemNum(1701));
+            Assert.Single(role.Player.GetUnitList(3005));
+        }
+
+        [Fact]
         public void MailIsPostedIntoTheRolesMailbox()
         {
             Role role = NewRole();
