@@ -81,7 +81,7 @@ namespace ETHotfix
                     var player = SingleComponent<PlayerComponent>.Instance.Get(pair.Key.UID());
                     if (player is { IsConnected: true }) continue;
                     int.TryParse(pair.Value, out int time);
-                    if (time > 0 || time <= now) ids.Add(pair.Key);
+                    if (time > 0 && time <= now) ids.Add(pair.Key);
                 }
 
                 if (ids.Count <= 0) continue;

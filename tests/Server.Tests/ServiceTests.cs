@@ -13,19 +13,34 @@ namespace Server.Tests
             Program.Start();
             string key = RedisConst.PUSH_KEY("push_noti", 8);
             await Redis.USER.RemoveKeyAsync(key);
-            foreach (string account in new[] { "push_online", "push_offline" })
+            // 九点下线：骰子地图的提醒存为今天 12 点，到点前的整点不推送也不删
+            DateMgr.Game.Offset = 0;
+            DateMgr.Game.Offset = DateMgr.Game.GetDayStartTime() + 9 * 3600 - DateMgr.Game.Now;
+            try
             {
-                await Program.Execute($"login {account} {{\"token\":\"tok-{account}\"}}");
-                await Program.Execute("cmd CMD_UNLOCK_SYSTEM {\"id\":119}");
-                await Program.Execute("logout");
-            }
-            string online = (await Program.Execute("login push_online")).QueryString("guid");
-            Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 3);
-            Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 4);
+                foreach (string account in new[] { "push_online", "push_offline" })
+                {
+                    await Program.Execute($"login {account} {{\"token\":\"tok-{account}\"}}");
+                    await Program.Execute("cmd CMD_UNLOCK_SYSTEM {\"id\":119}");
+                    await Program.Execute("logout");
+                }
+                string online = (await Program.Execute("login push_online")).QueryString("guid");
+                Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 9);
+                Assert.DoesNotContain(PushNotificationComponent.Instance.PN.Sent, s => s.title == "Push_DiceMapTitle");
+                Assert.Equal(2, (await Redis.USER.GetHashAllAsync(key)).Count);
 
-            Assert.Equal(new[] { ("tok-push_offline", "Push_DiceMapTitle", "Push_DiceMapContent") },
-                PushNotificationComponent.Instance.PN.Sent.Where(s => s.title == "Push_DiceMapTitle"));
-            Assert.Equal(new[] { online }, (await Redis.USER.GetHashAllAsync(key)).Keys);
+                DateMgr.Game.Offset += 4 * 3600;
+                Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 13);
+                Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 14);
+
+                Assert.Equal(new[] { ("tok-push_offline", "Push_DiceMapTitle", "Push_DiceMapContent") },
+                    PushNotificationComponent.Instance.PN.Sent.Where(s => s.title == "Push_DiceMapTitle"));
+                Assert.Equal(new[] { online }, (await Redis.USER.GetHashAllAsync(key)).Keys);
+            }
+            finally
+            {
+                DateMgr.Game.Offset = 0;
+            }
         }
 
         [Fact]
