@@ -306,7 +306,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Confirm(long actorId, int id, DData args, string content, params object[] msgArgs)
         {
-            PostDist(actorId, 7024, MsgArgs.BuildConfirmArgs(actorId, content, msgArgs));
+            PostDist(actorId, 7024, MsgArgs.BuildConfirmArgs(actorId, id, args, content, msgArgs));
         }
 
         /// <summary>
@@ -592,7 +592,7 @@ namespace ETHotfix
             }
 
             var attr = (await SendDist(actorId, 7028, MsgArgs.BuildAttrArgs(actorId, attrCfg.Id))).QueryInt("value", 0);
-            return attrCfg.IsValue ? attr : attr / 10000;
+            return attrCfg.IsValue ? attr : (Fix64)attr / 10000;
         }
         #endregion
         

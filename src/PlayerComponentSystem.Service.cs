@@ -11,6 +11,11 @@ namespace ETHotfix
 
         public static async ETTask MSG_G2G_ROLE_CONFIRM(PlayerComponent self, DData args)
         {
+            if (args.ContainsKey("id"))
+            {
+                GetOnline(self, args)?.Confirm(args.QueryInt("id"), args.QueryData("data"), args.QueryString("content"), args.Query<object[]>("args"));
+                return;
+            }
             GetOnline(self, args)?.Confirm(args.QueryString("content"), args.Query<object[]>("args"));
         }
 

@@ -37,6 +37,9 @@ namespace Server.Tests
             Assert.Equal(actorId, (await Run($"server {(ushort)GameMessage.G2G_FRIEND_DUEL} {{\"actor\":{actorId}}}")).QueryData("data").QueryLong("ActorId"));
 
             Assert.Equal("svc", (await Run($"server {(ushort)GameMessage.G2G_QUERY_PALYER} {{\"actor\":{actorId}}}")).QueryString("n"));
+            // 比率属性以万分数经区组服传回：1.5 倍不丢小数
+            PlayerComponent.Instance.Get(actorId).Role.ProfitData.AddAttr("GoldGain", 1.5f);
+            Assert.Equal((Fix64)1.5f, await Default.GetAttrAsync(guid, "GoldGain"));
             DData local = await Default.SendDist(App.DistId, (ushort)GameMessage.G2G_QUERY_PALYER, new DData("actor", actorId));
             Assert.Equal("svc", local.QueryString("n"));
             Assert.Equal("Server_Join_Area_Error", (await Default.SendDist(9, (ushort)GameMessage.G2G_QUERY_PALYER, new DData())).QueryString("msg"));
@@ -62,10 +65,14 @@ namespace Server.Tests
             Default.Notice(player.ActorId, "Notice_Key", 1);
             Default.HornServer(HornType.SoulStone, "relay", 2);
             Default.LogRecordServer("p14", "relay", 3);
+            Default.Confirm(player.ActorId, 8103, new DData("room", 2), "Confirm_Key", 4);
 
             Assert.Equal(503, player.Messages[0].QueryInt("id"));
             Assert.Equal("Notice_Key", player.Messages[0].QueryData("args").QueryString("content"));
             Assert.Equal((int)HornType.SoulStone, player.Messages[1].QueryInt("horn"));
+            // 带指令的确认框：玩家确认时要执行的指令与参数随消息到
+            DData confirm = player.Messages[2].QueryData("args");
+            Assert.Equal((501, "Confirm_Key", 8103, 2), (player.Messages[2].QueryInt("id"), confirm.QueryString("content"), confirm.QueryInt("id"), confirm.QueryData("data").QueryInt("room")));
             Assert.Empty(offline.Messages);
             Assert.Single(LogRecordComponent.Instance.Records["p14"]);
         }
