@@ -99,16 +99,14 @@ namespace ETHotfix
             args.Set("add", train.GetVipAddition());
             args.Set("power", role.Figure.PvpPower);
             args.Set("isVip", role.IsInFantasyCard());
-            if (train.InTrain && train.IsSenior && role.IsInFantasyCard() && !train.Lossless)
-            {
-                train.Lossless = true;
-                args.Set("lossless", true);
-            }
+            var losn = train.InTrain && train.IsSenior && role.IsInFantasyCard() && !train.Lossless;
+            args.Set("lossless", losn);
             var response = await SendArea(10103, args);
             if (!ErrType.IsSuccess(response))
             {
                 return response;
             }
+            train.Lossless |= losn;
             TryBonusTrain(role, response);
             TryStartTrain(train, response);
             role.AddTaskRecord(TaskType.CastleTrainCampStart, 1);
@@ -116,7 +114,7 @@ namespace ETHotfix
             var bonus = role.ExportBonus();
             response.Set("bonus", bonus);
             TA.LogCastleTrialCamp(role.Player, 1, false, false, null, new DData("campid", train.Camp, "seat", train.Seat), null, null);
-            return ResponseUtil.Success;
+            return response;
         }
 
         [Command(8104)]
@@ -131,16 +129,14 @@ namespace ETHotfix
             args.Set("power", role.Figure.PvpPower);
             args.Set("add", train.GetVipAddition());
             args.Set("isVip", role.IsInFantasyCard());
-            if (train.InTrain && train.IsSenior && role.IsInFantasyCard() && !train.Lossless)
-            {
-                train.Lossless = true;
-                args.Set("lossless", true);
-            }
+            var losn = train.InTrain && train.IsSenior && role.IsInFantasyCard() && !train.Lossless;
+            args.Set("lossless", losn);
             var response = await SendArea(10104, args);
             if (!ErrType.IsSuccess(response))
             {
                 return response;
             }
+            train.Lossless |= losn;
             TryBonusTrain(role, response);
             TryStartTrain(train, response);
             role.AddTaskRecord(TaskType.CastleTrainCampStart, 1);
@@ -160,7 +156,6 @@ namespace ETHotfix
             var losn = false;
             if (train.InTrain && role.IsInFantasyCard() && !train.Lossless && train.IsSenior)
             {
-                train.Lossless = true;
                 losn = true;
             }
             var response = await SendArea(10105, new DData("me", role.ActorId, "lossless", losn));
@@ -168,6 +163,7 @@ namespace ETHotfix
             {
                 return response;
             }
+            train.Lossless |= losn;
             var extra = new DData("campid", train.Camp, "seat", train.Seat);
             train.StopTrain();
             TryBonusTrain(role, response);
@@ -657,6 +653,7 @@ namespace ETHotfix
             {
                 TryStartTrain(train, response);
                 role.AddTaskRecord(TaskType.CastleTrainCampStart, 1);
+                role.AddThemeProg(ThemeType.PERSONAL_CASTLECAMP, 1);
             }
             var details = new DData("campid", train.Camp, "seat", train.Seat, "s", true);
             TA.LogCastleTrialCamp(role.Player, 5, false, true, extra, details, null, null);
