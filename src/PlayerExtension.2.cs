@@ -199,10 +199,9 @@ public static partial class PlayerExtension
 			int ssssProp = drawPropCfg.SSSOrangeHeroProp;
 			if (param.NormalTimes < drawPropCfg.DynamicTimes)
 			{
-				// The chance ramps up linearly until DynamicTimes. The division runs first, so
-				// with SSSOrangeHeroProp 100, DynamicTimes 50 and NormalTimes 10 it is 2*10 = 20,
-				// and a prop below DynamicTimes stays 0 until the ramp ends.
-				ssssProp = (drawPropCfg.SSSOrangeHeroProp / Math.Max(1, drawPropCfg.DynamicTimes)) * param.NormalTimes;
+				// The chance ramps up linearly until DynamicTimes: with SSSOrangeHeroProp 100,
+				// DynamicTimes 50 and NormalTimes 10 it is 100*10/50 = 20.
+				ssssProp = drawPropCfg.SSSOrangeHeroProp * param.NormalTimes / Math.Max(1, drawPropCfg.DynamicTimes);
 			}
 
 			int totalProp = drawPropCfg.GetTotalProp();
@@ -698,6 +697,7 @@ public static partial class PlayerExtension
 				}
 				self.GiveShapeDrawBonus(itemId, amount, res, logFrom);
 			}
+			Pools.Release(weights);
 			if (!gotHigher)
 			{
 				if (!TryBonusMin2Shape(self, ++totalCount, res, logFrom))
@@ -850,7 +850,9 @@ public static partial class PlayerExtension
 		{
 			weights.Add(item, item.Weight);
 		}
-		return GetShapeDrawConfig(weights);
+		var result = GetShapeDrawConfig(weights);
+		Pools.Release(weights);
+		return result;
 	}
 
 	private static (int, int) GetShapeDrawConfig(Dictionary<BoxConfig, int> weights)
@@ -858,7 +860,6 @@ public static partial class PlayerExtension
 		var cfg = RandomX.I.Select(weights);
 		if (cfg is null)
 		{
-			Pools.Release(weights);
 			// (0, 0) means nothing was selectable, for example when all weights were cleared.
 			return (0, 0);
 		}

@@ -498,7 +498,7 @@ namespace ETHotfix
 		{
 			teamDb.Set("Remains", self.MazeInfo.Remains);
 			DData dData = new DData();
-			List<DData> list = teamDb.QueryDataList("SlotInfos", false);
+			List<DData> list = teamDb.QueryDataList("SlotInfos", false) ?? new List<DData>();
 			using (List<DData>.Enumerator enumerator = list.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
