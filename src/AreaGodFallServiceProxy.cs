@@ -474,7 +474,7 @@ namespace ETHotfix
                             if (mrobot)
                             {
                                 mb = null;
-                                data = await TryStartBattle(IdGenerater.GenerateId(), GetTeamByIndex(ma, mteam), GetRandomRobot(guid, mteam));
+                                data = await TryStartBattle(IdGenerater.GenerateId(), GetTeamByIndex(ma, mteam), GetRandomRobot(ma.Guid, mteam));
                             }
                             else
                             {

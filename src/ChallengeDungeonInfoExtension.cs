@@ -695,7 +695,7 @@ namespace ETHotfix
             
             if (state == ChallengeDungeonState.Repeat)
             {
-                if (self.ChallengeTimes > self.GetMaxChallengeTimes())
+                if (self.ChallengeTimes >= self.GetMaxChallengeTimes())
                 {
                     return "ChallengeDungeon_NoTimes";
                 }

@@ -475,7 +475,7 @@ namespace ETHotfix
 				default:
 				{
 					Log.Error("Not support data repair of " + args.QueryString("module"));
-					break;
+					return ResponseUtil.CommonError($"未支持{module}");
 				}
 			}
 			return ResponseUtil.Success;

@@ -42,8 +42,8 @@ namespace Server.Tests
             Assert.Equal(0, role.Daily.Active);
             Assert.Equal(2, role.Daily.RewardBoardRefreshTimes);
 
-            // 不认识的模块：记错误日志，什么也不改
-            Assert.True(Repair("{\"module\":\"nothing\"}").IsSuccess());
+            // 不认识的模块：记错误日志，回复未支持，什么也不改
+            Assert.Equal("未支持nothing", Error(Repair("{\"module\":\"nothing\"}")));
             Assert.Equal(2, role.Daily.RewardBoardRefreshTimes);
         }
 
