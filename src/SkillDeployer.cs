@@ -235,7 +235,14 @@ namespace ETHotfix
 			{
 				var runtimeTree = ETRuntimeTree.CreateSkill(SkillData.Unit, SkillData.Config.BehaviorId, releaseID);
 				if (runtimeTree == null)
+				{
+					BattleField.SkillRelease.RefRelease(releaseID);
+					if (refCounter != null)
+					{
+						refCounter.Release();
+					}
 					return;
+				}
 				var waitTask = ETTask.Create();
 				runtimeTree.Init(SkillData.Config);
 				runtimeTree.DData.Set("ReleaseTask", waitTask);
@@ -295,7 +302,7 @@ namespace ETHotfix
 				return true;
 			}
 
-			if (m_Impacts == null)
+			if (m_Impacts == null && string.IsNullOrEmpty(m_BehaviourId))
 			{
 				if (noLock)
 				{
@@ -460,6 +467,10 @@ namespace ETHotfix
 				var runtimeTree = ETRuntimeTree.CreateSkill(SkillData.Unit, SkillData.Config.BehaviorId, releaseID);
 				if (runtimeTree == null)
 				{
+					if (noWait)
+					{
+						BattleField.SkillRelease.RefRelease(releaseID);
+					}
 					return true;
 				}
 				var waitTask = ETTask.Create();
@@ -491,11 +502,19 @@ namespace ETHotfix
 					{
 						if (!await m_Impacts[i].DoArray(BattleField, releaseID, null))
 						{
+							if (noWait && !UnAvailable(releaseID))
+							{
+								BattleField.SkillRelease.RefRelease(releaseID);
+							}
 							return false;
 						}
 					}
 					else if (!await m_Impacts[i].DoTarget(BattleField, releaseID, target))
 					{
+						if (noWait && !UnAvailable(releaseID))
+						{
+							BattleField.SkillRelease.RefRelease(releaseID);
+						}
 						return false;
 					}
 

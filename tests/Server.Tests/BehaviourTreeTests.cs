@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using ETHotfix;
 using ETModel;
 using Newtonsoft.Json.Linq;
@@ -14,23 +15,28 @@ namespace Server.Tests
         /// <summary>
         /// Runs the Berserker's skill 100701 with the tree given (null: its Rage tree from config/Behaviour)
         /// </summary>
-        private static T WithTree<T>(string root, Func<T> run)
+        private static T WithTree<T>(string root, Func<T> run, Action<UnitSkillConfig> setup = null)
         {
             Program.Start();
             UnitSkillConfig config = UnitSkillConfigCategory.Instance.Get(RageSkill);
-            string behaviorId = config.BehaviorId;
+            FieldInfo[] fields = typeof(UnitSkillConfig).GetFields();
+            object[] saved = fields.Select(f => f.GetValue(config)).ToArray();
             if (root != null)
             {
                 SingleComponent<BehaviourComponent>.Instance.Add(new NPBehaveData { Id = "TestTree", args = new BehaveInfo(), Root = JToken.Parse(root) });
                 config.BehaviorId = "TestTree";
             }
+            setup?.Invoke(config);
             try
             {
                 return run();
             }
             finally
             {
-                config.BehaviorId = behaviorId;
+                for (int i = 0; i < fields.Length; i++)
+                {
+                    fields[i].SetValue(config, saved[i]);
+                }
             }
         }
 
@@ -163,6 +169,32 @@ namespace Server.Tests
 
             Assert.Equal(1, Picked(1));
             Assert.Equal(2, Picked(2));
+        }
+
+        [Fact]
+        public void NoWaitImpactsRunTheTreeAndFreeTheRelease()
+        {
+            (bool buffed, bool freed) Run(string behaviorId, SelectorType selector, RefTriggerType trigger) => WithTree("{'Sequence':[{'NPBuff':{'Id':41,'BuffId':2,'Value':0.1}}]}", () =>
+            {
+                BaseBattleField battle = Battle(Team((101, 6001, 5)));
+                Release(battle, 1);
+                long releaseId = Berserker(battle).SkillComponent.GetSkillData(RageSkill).GetReleaseData().QueryLong("InReleaseId");
+                for (int i = 0; i < 5; i++)
+                {
+                    Step(battle);
+                }
+                return (Enemies(battle)[0].BuffComponent.GetBuff(41) != null, !battle.SkillRelease.Contains(releaseId));
+            }, config =>
+            {
+                config.BehaviorId = behaviorId;
+                config.SelectorType = selector;
+                config.RefTriggerType = trigger;
+                config.Other = new DData("NoWaitImpacts", true);
+            });
+
+            Assert.Equal((true, true), Run("TestTree", SelectorType.Target, RefTriggerType.None));
+            Assert.Equal((false, true), Run("NoSuchTree", SelectorType.Target, RefTriggerType.None));
+            Assert.Equal((false, true), Run("NoSuchTree", SelectorType.None, RefTriggerType.Target));
         }
     }
 }
