@@ -30,7 +30,7 @@ namespace ETHotfix
 			if (IsNum)
 			{
 				DData releaseData = RuntimeTree.GetReleaseData(IsMain);
-				if (releaseData != null)
+				if (releaseData != null && target != null)
 				{
 					string num1 = "R_" + target.Id2Key;
 					int num2 = releaseData.QueryInt(num1);

@@ -9,7 +9,7 @@ namespace ETHotfix
 	{
 		public override async ETTask<bool> Execute(BaseBattleField battleField, long releaseID, SubUnit target)
 		{
-			if(!target.IsDie)
+			if(target == null || !target.IsDie)
 				return false;
 
 			SubUnit sourceUnit= battleField.SkillRelease.Get(releaseID).Query<SkillData>("SkillData").Unit;

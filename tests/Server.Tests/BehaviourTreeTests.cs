@@ -172,6 +172,22 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void ConditionsOnADeadTargetFailAndTheTreeGoesOn()
+        {
+            string tree = "{'Sequence':[{'NPGetSkillTarget':{'SkillSite':3,'IsEnemy':true,'IsSelectDie':true}},"
+                + "{'Selector':[{'NPCondRecordTarget':{'IsNum':true}},{'NPCondUnitDieSourceCamp':{}},{'NPBuff':{'Id':51,'BuffId':2,'Value':0.1}}]}]}";
+            bool buffed = WithTree(tree, () =>
+            {
+                BaseBattleField battle = Battle(Team((101, 6001, 5), (102, 6001, 5)));
+                Enemies(battle)[0].ForceDead(Berserker(battle).Id, 0);
+                Release(battle, 1);
+                Step(battle);
+                return Enemies(battle)[1].BuffComponent.GetBuff(51) != null;
+            });
+            Assert.True(buffed);
+        }
+
+        [Fact]
         public void NoWaitImpactsRunTheTreeAndFreeTheRelease()
         {
             (bool buffed, bool freed) Run(string behaviorId, SelectorType selector, RefTriggerType trigger) => WithTree("{'Sequence':[{'NPBuff':{'Id':41,'BuffId':2,'Value':0.1}}]}", () =>
