@@ -167,7 +167,7 @@ namespace ETHotfix
             var isNeedSkillId = skillSite == ETHotfix.SkillSite.SkillBindUnit && SkillConfig != null;
             if (isNeedSkillId)
                 subUnit.BattleData.SetOther("TempSkillBindId", SkillConfig.MainID);
-            var inits = model.BattleField.BattleUnit.GetUnitBySkillSite(campe, skillSite, subUnit, IsSelectDie);
+            var inits = model.BattleField.BattleUnit.GetUnitBySkillSite(campe, skillSite, subUnit, isSelectDie);
             if (isNeedSkillId)
                 subUnit.BattleData.SetOther("TempSkillBindId", 0);
             int assignFloor = model.DData.QueryInt("AssignFloor");
@@ -202,13 +202,13 @@ namespace ETHotfix
             }
             
             SingleComponent<SkillHelper>.Instance.CheckTargetsGuard(inits, subUnit, scope, skillSite, isEnemy,
-                IsSelectDie, ignoreArmor, 
+                isSelectDie, ignoreArmor, 
                 IsCastleSort, AssignFloors?.List, AssignColumns?.List,
                 assignFloor,assignFloors, assignColumnsn,assignColumns);
 
             bool isUse = false;
             if (skillRequire == ETHotfix.SkillRequire.ContainBuffFirst)
-                isUse = SingleComponent<SkillHelper>.Instance.CheckTargetsBuff(inits, subUnit, SkillRequireValue2);
+                isUse = SingleComponent<SkillHelper>.Instance.CheckTargetsBuff(inits, subUnit, IsConfig ? skillRequireValue.int_value : SkillRequireValue2);
             else
                 SingleComponent<SkillHelper>.Instance.CheckTargetRequire(inits, subUnit, skillRequire, skillRequireValue,
                     skillAI);

@@ -172,6 +172,38 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void ATargetPickThatReadsTheConfigTakesItsDeadTargetAndBuffRequirement()
+        {
+            string counted = "{'Sequence':[{'NPGetSkillTarget':{'IsConfig':true}},"
+                + "{'NPSetValue':{'Key':'TreeValue','IntValue':1,'IsAdd':true,'ValueType':'MultiTargetsNum'}},"
+                + "{'Selector':[{'Sequence':[{'NPCondTreeValue':{'Key':'TreeValue','Operator':'GreaterEqual','IntValue':2}},{'NPBuff':{'Id':11,'BuffId':2,'Value':0.1}}]},"
+                + "{'NPBuff':{'Id':12,'BuffId':2,'Value':0.1}}]}]}";
+            long[] buffs = WithTree(counted, () =>
+            {
+                BaseBattleField battle = Battle(Team((101, 6001, 5), (102, 6001, 5)));
+                Enemies(battle)[0].ForceDead(0, 0);
+                Release(battle, 1);
+                return Enemies(battle)[1].BuffComponent.Buffs.Select(b => b.Id).ToArray();
+            }, config => config.Other = new DData("SelectDieTarget", true));
+            Assert.Equal(new long[] { 11 }, buffs);
+
+            int picked = WithTree("{'Sequence':[{'NPGetSkillTarget':{'IsConfig':true}},{'NPBuff':{'Id':31,'BuffId':2,'Value':0.1}}]}", () =>
+            {
+                BaseBattleField battle = Battle(Team((101, 6001, 5), (102, 6001, 5), (103, 6001, 5)));
+                SubUnit[] enemies = Enemies(battle);
+                SingleComponent<BuffHelper>.Instance.AddBuff(1, enemies[1], enemies[1], 99);
+                Release(battle, 1);
+                return Array.FindIndex(enemies, u => u.BuffComponent.GetBuff(31) != null);
+            }, config =>
+            {
+                config.SkillRequire = SkillRequire.ContainBuffFirst;
+                config.OtherValue = Fix64.one;
+                config.SkillCount = 1;
+            });
+            Assert.Equal(1, picked);
+        }
+
+        [Fact]
         public void ConditionsOnADeadTargetFailAndTheTreeGoesOn()
         {
             string tree = "{'Sequence':[{'NPGetSkillTarget':{'SkillSite':3,'IsEnemy':true,'IsSelectDie':true}},"
