@@ -23,7 +23,7 @@ namespace ETHotfix
 
 		[ConditionalAttribute("IsFloat", BoolTest.ShowIfTrue)]
 		[CustomLabel("目标值")]
-		public int				FloatValue;
+		public float			FloatValue;
 
 		[ConditionalAttribute("IsLong", BoolTest.ShowIfTrue)]
 		[CustomLabel("目标值")]

@@ -518,10 +518,10 @@ namespace ETHotfix
         {
             if(isCache)
             {
-                SetCacheSkillTargets(array, isAdd, false);
+                SetCacheSkillTargets(array, isAdd, canRepeat);
                 return;
             }
-            SetSkillTargets(array, isAdd, false);
+            SetSkillTargets(array, isAdd, canRepeat);
         }
 
         protected void SetSkillTargets(LongArray array, bool isAdd = false, bool canRepeat=false)
@@ -671,6 +671,7 @@ namespace ETHotfix
                     if (!isSuccess || UnAvailable || releaseID != runtimeTree.ReleaseId)
                     {
                         targets?.Dispose();
+                        battleField.SkillRelease.RefRelease(releaseID);
                         return;
                     }
                     if (taskList[i].IsChangePos)//可能会发生变化，影响后续目标
