@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using ETHotfix;
 using ETModel;
 using Newtonsoft.Json.Linq;
@@ -14,23 +15,28 @@ namespace Server.Tests
         /// <summary>
         /// Runs the Berserker's skill 100701 with the tree given (null: its Rage tree from config/Behaviour)
         /// </summary>
-        private static T WithTree<T>(string root, Func<T> run)
+        private static T WithTree<T>(string root, Func<T> run, Action<UnitSkillConfig> setup = null)
         {
             Program.Start();
             UnitSkillConfig config = UnitSkillConfigCategory.Instance.Get(RageSkill);
-            string behaviorId = config.BehaviorId;
+            FieldInfo[] fields = typeof(UnitSkillConfig).GetFields();
+            object[] saved = fields.Select(f => f.GetValue(config)).ToArray();
             if (root != null)
             {
                 SingleComponent<BehaviourComponent>.Instance.Add(new NPBehaveData { Id = "TestTree", args = new BehaveInfo(), Root = JToken.Parse(root) });
                 config.BehaviorId = "TestTree";
             }
+            setup?.Invoke(config);
             try
             {
                 return run();
             }
             finally
             {
-                config.BehaviorId = behaviorId;
+                for (int i = 0; i < fields.Length; i++)
+                {
+                    fields[i].SetValue(config, saved[i]);
+                }
             }
         }
 
@@ -163,6 +169,80 @@ namespace Server.Tests
 
             Assert.Equal(1, Picked(1));
             Assert.Equal(2, Picked(2));
+        }
+
+        [Fact]
+        public void ATargetPickThatReadsTheConfigTakesItsDeadTargetAndBuffRequirement()
+        {
+            string counted = "{'Sequence':[{'NPGetSkillTarget':{'IsConfig':true}},"
+                + "{'NPSetValue':{'Key':'TreeValue','IntValue':1,'IsAdd':true,'ValueType':'MultiTargetsNum'}},"
+                + "{'Selector':[{'Sequence':[{'NPCondTreeValue':{'Key':'TreeValue','Operator':'GreaterEqual','IntValue':2}},{'NPBuff':{'Id':11,'BuffId':2,'Value':0.1}}]},"
+                + "{'NPBuff':{'Id':12,'BuffId':2,'Value':0.1}}]}]}";
+            long[] buffs = WithTree(counted, () =>
+            {
+                BaseBattleField battle = Battle(Team((101, 6001, 5), (102, 6001, 5)));
+                Enemies(battle)[0].ForceDead(0, 0);
+                Release(battle, 1);
+                return Enemies(battle)[1].BuffComponent.Buffs.Select(b => b.Id).ToArray();
+            }, config => config.Other = new DData("SelectDieTarget", true));
+            Assert.Equal(new long[] { 11 }, buffs);
+
+            int picked = WithTree("{'Sequence':[{'NPGetSkillTarget':{'IsConfig':true}},{'NPBuff':{'Id':31,'BuffId':2,'Value':0.1}}]}", () =>
+            {
+                BaseBattleField battle = Battle(Team((101, 6001, 5), (102, 6001, 5), (103, 6001, 5)));
+                SubUnit[] enemies = Enemies(battle);
+                SingleComponent<BuffHelper>.Instance.AddBuff(1, enemies[1], enemies[1], 99);
+                Release(battle, 1);
+                return Array.FindIndex(enemies, u => u.BuffComponent.GetBuff(31) != null);
+            }, config =>
+            {
+                config.SkillRequire = SkillRequire.ContainBuffFirst;
+                config.OtherValue = Fix64.one;
+                config.SkillCount = 1;
+            });
+            Assert.Equal(1, picked);
+        }
+
+        [Fact]
+        public void ConditionsOnADeadTargetFailAndTheTreeGoesOn()
+        {
+            string tree = "{'Sequence':[{'NPGetSkillTarget':{'SkillSite':3,'IsEnemy':true,'IsSelectDie':true}},"
+                + "{'Selector':[{'NPCondRecordTarget':{'IsNum':true}},{'NPCondUnitDieSourceCamp':{}},{'NPBuff':{'Id':51,'BuffId':2,'Value':0.1}}]}]}";
+            bool buffed = WithTree(tree, () =>
+            {
+                BaseBattleField battle = Battle(Team((101, 6001, 5), (102, 6001, 5)));
+                Enemies(battle)[0].ForceDead(Berserker(battle).Id, 0);
+                Release(battle, 1);
+                Step(battle);
+                return Enemies(battle)[1].BuffComponent.GetBuff(51) != null;
+            });
+            Assert.True(buffed);
+        }
+
+        [Fact]
+        public void NoWaitImpactsRunTheTreeAndFreeTheRelease()
+        {
+            (bool buffed, bool freed) Run(string behaviorId, SelectorType selector, RefTriggerType trigger) => WithTree("{'Sequence':[{'NPBuff':{'Id':41,'BuffId':2,'Value':0.1}}]}", () =>
+            {
+                BaseBattleField battle = Battle(Team((101, 6001, 5)));
+                Release(battle, 1);
+                long releaseId = Berserker(battle).SkillComponent.GetSkillData(RageSkill).GetReleaseData().QueryLong("InReleaseId");
+                for (int i = 0; i < 5; i++)
+                {
+                    Step(battle);
+                }
+                return (Enemies(battle)[0].BuffComponent.GetBuff(41) != null, !battle.SkillRelease.Contains(releaseId));
+            }, config =>
+            {
+                config.BehaviorId = behaviorId;
+                config.SelectorType = selector;
+                config.RefTriggerType = trigger;
+                config.Other = new DData("NoWaitImpacts", true);
+            });
+
+            Assert.Equal((true, true), Run("TestTree", SelectorType.Target, RefTriggerType.None));
+            Assert.Equal((false, true), Run("NoSuchTree", SelectorType.Target, RefTriggerType.None));
+            Assert.Equal((false, true), Run("NoSuchTree", SelectorType.None, RefTriggerType.Target));
         }
     }
 }
