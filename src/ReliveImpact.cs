@@ -19,7 +19,7 @@ namespace ETHotfix
 			var skillData   = releaseData.Query<SkillData>("SkillData");
 			//复活延迟
 			var waitTime = skillData.LastTime;
-			var liveHp = GetLiveHp(skillData);
+			var liveHp = GetLiveHp(skillData, target);
 			if (liveHp <= 0)
 			{
 				Log.Error("复活的血量为0，请检查");
@@ -51,9 +51,9 @@ namespace ETHotfix
 			return true;
 		}
 
-		int GetLiveHp(SkillData skillData)
+		int GetLiveHp(SkillData skillData, SubUnit target)
 		{
-			int hp = skillData.Unit.MaxHp;
+			int hp = target.MaxHp;
 			if (skillData.OtherValue > 0)
 			{
 				hp = (skillData.OtherValue / 100 * hp).int_value;

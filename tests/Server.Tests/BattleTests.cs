@@ -106,16 +106,21 @@ namespace Server.Tests
                 Team((101, 6001, 8), (102, 6004, 8)));
             List<SubUnit> units = battle.PlayerTeam.Units;
             SubUnit priest = units[2], archer = units[3], swordsman = units[4];
+            List<SubUnit> revived = new List<SubUnit>();
+            List<(int hp, int maxHp)> reviveHps = new List<(int hp, int maxHp)>();
             // Each mark is left by an impact: Summon and Split (summons of 100402/100502), Relive (the split slime alive again),
             // Stealth, UnlockSkill then WaitLast, ShootTarget (its waits keep the release open), StealShield, SummonLiveBuff,
             // RemoveSkillBuff; ReduceCd and ResetCd write their change to the battle log; Scene, ShakeCamera, ShootArea, RealSelect
             // and Shoot run in the same chains
             HashSet<string> seen = new HashSet<string>();
             battle.MsgManager.Subscribe("UnitAliveState", new System.Action<long, bool>((id, alive) => seen.Add($"{battle.GetUnit(id, true).UnitId}alive{alive}")));
+            battle.MsgManager.Subscribe("UnitAliveState", new System.Action<long, bool>((id, alive) => { if (alive) revived.Add(battle.GetUnit(id, true)); }));
             for (int i = 0; i < 1500 && battle.InBattle; i++)
             {
                 List<(SubUnit unit, long source)> buffs = battle.BattleUnit.Alives.SelectMany(u => u.BuffComponent.Buffs.Where(b => b.SkillId == 100302).Select(b => (u, b.SourceId))).ToList();
                 Step(battle);
+                reviveHps.AddRange(revived.Select(u => (u.Hp, u.MaxHp)));
+                revived.Clear();
                 foreach (SubUnit unit in battle.BattleUnit.Alives)
                 {
                     seen.Add($"master{unit.UnitData.MasterSkill}");
@@ -134,6 +139,9 @@ namespace Server.Tests
             Assert.Contains(battle.BattleInfo.Logs, l => l.Contains("减少CD"));
             Assert.Contains(battle.BattleInfo.Logs, l => l.Contains("重置CD"));
             Assert.True(priest.Stat.Cure > 0 && archer.Stat.Damage > 0 && swordsman.Stat.Damage > 0);
+            // The priest (Relive, 50%) brings the slime back with half of the slime's own maximum health
+            Assert.NotEmpty(reviveHps);
+            Assert.All(reviveHps, r => Assert.Equal(r.maxHp / 2, r.hp));
         }
 
         [Fact]
