@@ -409,10 +409,20 @@ namespace ETHotfix
                             {
                                 string filePath = $@"e:\HeroBattleTest\Pvp_Lv{lv}_{i}_{l}_{startTime}.csv";
                                 using FileStream fs = File.Open(filePath, FileMode.OpenOrCreate);
-                                fs.SetLength(0);
+                                if (j == 0 && k == 0)
+                                {
+                                    fs.SetLength(0);
+                                }
+                                else
+                                {
+                                    fs.Seek(0, SeekOrigin.End);
+                                }
                                 using StreamWriter sw = new (fs);
                     
-                                sw.WriteLine(GetCsvHead());
+                                if (j == 0 && k == 0)
+                                {
+                                    sw.WriteLine(GetCsvHead());
+                                }
 
                                 int[] defGuardComb = m_GuardComb[l];
                                 List<int[]> defGuardPerm = PermutationHelper.GetAllPermutation(defGuardComb);

@@ -108,6 +108,29 @@ namespace Server.Tests
             Assert.True(Run(Program.Execute("gm battle_test {\"mode\":\"normal\",\"lv\":3}")).IsSuccess());
             Assert.Empty(Directory.GetFiles(".", "e:*Normal_Lv3_*"));
             Assert.Equal("Args_Error", Run(Program.Execute("gm battle_test {\"mode\":\"fly\"}")).QueryString("msg"));
+
+            // 先锋有两种可选（6006 或 6007）：进攻方两种阵容打同一对手组合的结果都留在该组合的文件里
+            HeroBattleTestUnitConfig third = HeroBattleTestUnitConfigCategory.Instance.Get(3);
+            foreach (string file in Directory.GetFiles(".", "e:*Pvp_Lv2_*"))
+            {
+                File.Delete(file);
+            }
+            try
+            {
+                third.ChargerId = 6007;
+                Assert.True(Run(Program.Execute("gm battle_test {\"mode\":\"pvp\",\"lv\":2}")).IsSuccess());
+            }
+            finally
+            {
+                third.ChargerId = 0;
+            }
+            string[] pvp = File.ReadAllLines(Directory.GetFiles(".", "e:*Pvp_Lv2_0_0_*").Single());
+            foreach (string file in Directory.GetFiles(".", "e:*Pvp_Lv2_*"))
+            {
+                File.Delete(file);
+            }
+            Assert.Equal(5, pvp.Length);
+            Assert.Equal(new[] { "3002 6006 ", "3002 6006 ", "3002 6007 ", "3002 6007 " }, pvp.Skip(1).Select(l => l.Split(',')[5]).ToArray());
         }
     }
 }
