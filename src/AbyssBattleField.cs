@@ -67,13 +67,14 @@ namespace ETHotfix
                     var team = teams[i];
                     if(team != null)
                     {
+                        Dictionary<int, int> teamAttrUp = new Dictionary<int, int>(AttrUp);
                         for (int j = 0; j < AttrUpList.Count; j++)
                         {
                             int item = AttrUpList[j];
-                            if (AttrUp.ContainsKey(item))
+                            if (teamAttrUp.ContainsKey(item))
                             {
-                                int count = AttrUp[item];
-                                AttrUp.Remove(item);
+                                int count = teamAttrUp[item];
+                                teamAttrUp.Remove(item);
 
                                 if(item > 0)
                                 {
