@@ -31,7 +31,7 @@ namespace ETHotfix
 			
 			await SkillDeployerFactory.CreateImpact("Summon").DoArray(skillData.BattleField, releaseID);
 			
-			if (battleField.UnAvailableSkill(releaseID))
+			if (!battleField.InBattle)
 				return false;
 			//恢复
 			target.ReleaseCanSelect(-1);
