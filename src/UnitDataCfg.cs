@@ -116,7 +116,7 @@ namespace ETHotfix
             //注意 这里不需要克隆副本
             Equips = data.Equips;
             Awaken = data.Awaken;
-            Emblems = new DData();
+            Emblems = new DData(data.Emblems);
         }
 
         public UnitDataCfg Clone()
