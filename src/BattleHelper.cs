@@ -290,7 +290,7 @@ namespace ETHotfix
                                 descStr += $" 阶段：[c:{step}|s:{checkStep}]";
                             }
 
-                            if (damage != checkDamage)
+                            if (err)
                             {
                                 if (isLv)
                                 {
