@@ -18,7 +18,7 @@ namespace ETHotfix
 			{
 				skillData.SkillComponent?.SetInSkill(false);
 				skillData.ClearAtkTime(releaseID);
-				releaseData.SetBoolean("InSkill", false);
+				battleField.SkillRelease.Get(mainIID).SetBoolean("InSkill", false);
 			}
 			
 			await ETTask.CompletedTask;
