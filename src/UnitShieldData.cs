@@ -417,7 +417,7 @@ namespace ETHotfix
 
                 if (isChange)
                 {
-                    if (unit.Id > 0)
+                    if (unit != null && unit.Id > 0)
                     {
                         m_UnitData.BattleField.MsgManager.Publish("RefreshShield", m_UnitData.Id);
                     }
