@@ -676,7 +676,7 @@ namespace ETHotfix
                 
                 if (battleChapter >= SingleComponent<LevelHelper>.Instance.MaxBattleChapter)
                 {
-                    kvp = new KeyValuePair<int, int>(battleChapter, battleLevel);
+                    kvp = new KeyValuePair<int, int>(0, 0);
                     Log.Error($"通关跳出");
                     break;
                 }
