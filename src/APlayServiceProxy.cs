@@ -306,7 +306,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Confirm(long actorId, int id, DData args, string content, params object[] msgArgs)
         {
-            PostDist(actorId, 7024, MsgArgs.BuildConfirmArgs(actorId, id, args, content, msgArgs));
+            PostDist(actorId, 7024, MsgArgs.BuildOptionArgs(actorId, id, args, content, msgArgs));
         }
 
         /// <summary>

@@ -16,9 +16,6 @@ namespace ETHotfix
         public static DData BuildConfirmArgs(long actorId, string content, object[] msgArgs)
             => new DData("actor", actorId, "content", content, "args", msgArgs);
 
-        public static DData BuildConfirmArgs(long actorId, int id, DData args, string content, object[] msgArgs)
-            => new DData("actor", actorId, "id", id, "data", args, "content", content, "args", msgArgs);
-
         public static DData BuildOptionArgs(long actorId, int id, DData args, string content, object[] msgArgs)
             => new DData("actor", actorId, "id", id, "data", args, "content", content, "args", msgArgs);
 
