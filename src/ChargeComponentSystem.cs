@@ -17,7 +17,7 @@ namespace ETHotfix
                 return;
             }
             role.SerProfile.ChargeRebate = 0;
-            role.GiveBonus(1002, amount, "充值返利", 0, 0);
+            role.GiveBonus((int)CurrencyType.Diamond, amount, "充值返利", 0, 0);
         }
 
         /// <summary>
