@@ -404,10 +404,10 @@ namespace ETHotfix
             {
                 if (win)
                 {
-                    (int s, int f) = Harvest(defender, DateMgr.Game.Now);
-                    score = s * GetConfig(seat).Snatch / 100;
-                    item = f * GetConfig(seat).Snatch / 100;
-                    EndTrain(defender, s - score, f - item, true);
+                    (int harvestScore, int harvestItem) = Harvest(defender, DateMgr.Game.Now);
+                    score = harvestScore * GetConfig(seat).Snatch / 100;
+                    item = harvestItem * GetConfig(seat).Snatch / 100;
+                    EndTrain(defender, harvestScore - score, harvestItem - item, true);
                 }
                 else
                 {

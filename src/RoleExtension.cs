@@ -46,12 +46,12 @@ namespace ETHotfix
             self.Player?.Messages.Add(new DData("extra", type, "value", value, "fake", fake));
         }
 
-        private static RewardInfos GetBox(CurrencyType item, int amount)
+        private static RewardInfos GetBox(CurrencyType currency, int amount)
         {
             RewardInfos rewardInfos = new RewardInfos();
             if (amount > 0)
             {
-                rewardInfos.Add((int)item, amount);
+                rewardInfos.Add((int)currency, amount);
             }
             return rewardInfos;
         }

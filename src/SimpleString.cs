@@ -5,9 +5,9 @@ namespace ETHotfix
         /// <summary>
         /// 皮肤资源名：皮肤_资源
         /// </summary>
-        public static string GetString(string a, string b)
+        public static string GetString(string skin, string name)
         {
-            return $"{a}_{b}";
+            return $"{skin}_{name}";
         }
     }
 }
