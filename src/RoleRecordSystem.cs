@@ -108,26 +108,24 @@ namespace ETHotfix
 
         #region 每日记录
 
-        private static RecordInfo DailyRecords(Role self) => self.DailyRecords;
-
         public static bool SetDailyRecord(this Role self, int type, bool flag, Action callback = null)
         {
-            return Write(DailyRecords(self), type, 0, flag ? 1 : 0, callback);
+            return Write(self.DailyRecords, type, 0, flag ? 1 : 0, callback);
         }
 
         public static bool SetDailyRecord(this Role self, int type, int subType, bool flag, Action callback = null)
         {
-            return Write(DailyRecords(self), type, subType, flag ? 1 : 0, callback);
+            return Write(self.DailyRecords, type, subType, flag ? 1 : 0, callback);
         }
 
         public static void SetDailyRecord(this Role self, int type, int value, Action callback = null)
         {
-            Write(DailyRecords(self), type, 0, value, callback);
+            Write(self.DailyRecords, type, 0, value, callback);
         }
 
         public static void SetDailyRecord(this Role self, int type, int subType, int value, Action callback = null)
         {
-            Write(DailyRecords(self), type, subType, value, callback);
+            Write(self.DailyRecords, type, subType, value, callback);
         }
 
         public static void AddDailyRecord(this Role self, int type, int value = 1, Action callback = null)
@@ -137,38 +135,38 @@ namespace ETHotfix
 
         public static void AddDailyRecord(this Role self, int type, int subType, int value, Action callback = null)
         {
-            RecordInfo records = DailyRecords(self);
+            RecordInfo records = self.DailyRecords;
             Write(records, type, subType, records.Get(type, subType) + value, callback);
         }
 
         public static void RemoveDailyRecord(this Role self, int type, Action callback = null)
         {
-            Write(DailyRecords(self), type, 0, 0, callback);
+            Write(self.DailyRecords, type, 0, 0, callback);
         }
 
         public static void RemoveDailyRecord(this Role self, int type, int subType, Action callback = null)
         {
-            Write(DailyRecords(self), type, subType, 0, callback);
+            Write(self.DailyRecords, type, subType, 0, callback);
         }
 
         public static int GetDailyRecord(this Role self, int type)
         {
-            return DailyRecords(self).Get(type);
+            return self.DailyRecords.Get(type);
         }
 
         public static int GetDailyRecord(this Role self, int type, int subType)
         {
-            return DailyRecords(self).Get(type, subType);
+            return self.DailyRecords.Get(type, subType);
         }
 
         public static bool HasDailyRecord(this Role self, int type)
         {
-            return DailyRecords(self).Get(type) != 0;
+            return self.DailyRecords.Get(type) != 0;
         }
 
         public static bool HasDailyRecord(this Role self, int type, int subType)
         {
-            return DailyRecords(self).Get(type, subType) != 0;
+            return self.DailyRecords.Get(type, subType) != 0;
         }
 
         #endregion
