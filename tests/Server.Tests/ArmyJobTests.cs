@@ -222,7 +222,7 @@ namespace Server.Tests
         [Fact]
         public void StarUpSpendsChipsAndRaisesTheAwakeLimit()
         {
-            Player player = Login("i19_star");
+            Player player = Login("army_star");
             EquipEns equip = player.GetBagEquip(5101);
             equip.Awake = 1;
             Assert.Equal("Equip_Awake_LimitLevel", Run("cmd CMD_EQUIP_AWAKE {\"e\":5101,\"items\":{\"1306\":5}}").QueryString("msg"));
@@ -239,7 +239,7 @@ namespace Server.Tests
         [Fact]
         public void StrengthSpendsAnEquipmentMaterial()
         {
-            Player player = Login("i19_strength");
+            Player player = Login("army_strength");
             player.Role.AddBagEquip(5102, false);
             long gold = player.GetItemNum(1001);
 

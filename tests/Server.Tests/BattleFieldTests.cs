@@ -44,7 +44,7 @@ namespace Server.Tests
         public void CarnivalDungeonBattleIsCheckedAgainstItsLevelEnemies()
         {
             Program.Start();
-            Run(Program.Execute("login i14_" + IdGenerater.GenerateId()));
+            Run(Program.Execute("login field_" + IdGenerater.GenerateId()));
             Player player = Program.Current;
             player.Role.AddUnit(3001, 1, "test");
             UnitEns knight = player.Role.UnitContainer.Values.First(u => u.UnitId == 3001);
@@ -76,7 +76,7 @@ namespace Server.Tests
             Assert.Equal(arena.BattleId, arena.BattleInfo.Other.QueryLong("ArenaId"));
             Assert.IsType<PlayerBattleField>(BattleServerComponent.Instance.BattleMgr.CreateBattle(BattleType.Normal));
 
-            Run(Program.Execute("login i14_" + IdGenerater.GenerateId()));
+            Run(Program.Execute("login field_" + IdGenerater.GenerateId()));
             HookBattleEns hook = Program.Current.Role.HookBattles.TryGet((int)BattleType.Explore);
             hook.BeginTime = DateMgr.Game.Now - 100;
             Run(Program.Execute("logout"));

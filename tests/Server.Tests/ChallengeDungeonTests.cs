@@ -31,7 +31,7 @@ namespace Server.Tests
         public void RoundClearsSingleThenMultiWithAMatchedTeamAndRepeatsTheCleared()
         {
             Program.Start();
-            Role role = Login("i9_round");
+            Role role = Login("dungeon_round");
             role.Player.AddUnit(3001, "test");
             role.Player.AddUnit(3002, "test");
             Assert.True(Cmd("cmd CMD_CHALLENGEDUNGEON_INIT {}").IsSuccess());
@@ -45,10 +45,10 @@ namespace Server.Tests
             Assert.Equal(ChallengeDungeonState.Multi, role.ChallengeDungeonInfo.GetLevelState(1, 1));
 
             Assert.True(Cmd("cmd CMD_CHALLENGEDUNGEON_MATCH " + Level(1, 1)).QueryData("teamDb").QueryBoolean("IsRobot"));
-            Role rival = Login("i9_rival");
+            Role rival = Login("dungeon_rival");
             rival.Player.AddUnit(3001, "test");
             Cmd("cmd CMD_CHALLENGEDUNGEON_INIT {}");
-            Login("i9_round");
+            Login("dungeon_round");
             DData team = Cmd("cmd CMD_CHALLENGEDUNGEON_MATCH " + Level(1, 1)).QueryData("teamDb");
             Assert.Equal(rival.ActorId, team.QueryLong("ActorId"));
             Assert.False(team.QueryBoolean("IsRobot"));
@@ -75,7 +75,7 @@ namespace Server.Tests
         public void HandlersRefuseWrongDayLockedUnclearedSpentAndCompletedLevels()
         {
             Program.Start();
-            Role role = Login("i9_refused");
+            Role role = Login("dungeon_refused");
             ChallengeDungeonInfo info = role.ChallengeDungeonInfo;
             Cmd("cmd CMD_CHALLENGEDUNGEON_INIT {}");
             Assert.Equal("Data_Error", Error(Cmd("cmd CMD_CHALLENGEDUNGEON_START {\"chapter\":1,\"level\":1,\"day\":0}")));
@@ -110,7 +110,7 @@ namespace Server.Tests
         public void DailyResetClearsRepeatTimesAndTurnsTheStayIntoBless()
         {
             Program.Start();
-            Role role = Login("i9_daily");
+            Role role = Login("dungeon_daily");
             ChallengeDungeonInfo info = role.ChallengeDungeonInfo;
             info.ChallengeTimes = 3;
             info.SetStayDay(4);

@@ -9,7 +9,7 @@ namespace Server.Tests
         public void RollsMoveAroundTheShippedMapAndMysteryRollsKeepTheirKind()
         {
             Program.Start();
-            ETTask<DData> login = Program.Execute("login i9_dice");
+            ETTask<DData> login = Program.Execute("login dice_map");
             while (!login.IsCompleted)
             {
                 Game.EventSystem.Update();

@@ -95,13 +95,13 @@ namespace Server.Tests
             {
                 MoveTo(AreaGodFallState.SeasonBalance);
                 Run(Area.ResetAsync());
-                Run("login i11_late");
+                Run("login godfall_late");
                 Assert.Equal("CastleTrainCamp_DontInSeason", Error(Run("cmd CMD_AREA_GODFALL_JOIN")));
                 Assert.Equal(0, Program.Current.Role.GodFallInfo.Service);
                 Assert.True(Run("cmd CMD_AREA_GODFALL_FAKE_JOIN").IsSuccess());
                 Assert.True(Program.Current.Role.GodFallInfo.FakeJoin);
 
-                (Role a, Role b) = JoinTwo("i11_join_a", "i11_join_b");
+                (Role a, Role b) = JoinTwo("godfall_join_a", "godfall_join_b");
                 GodFallInfo info = a.GodFallInfo;
                 Assert.Equal((51, 1000, AreaGodFallState.Round1Match, SeasonStart), (info.Service, info.Score, info.JoinState, info.JoinTime));
                 Assert.True(info.IsJoin());
@@ -121,7 +121,7 @@ namespace Server.Tests
         {
             try
             {
-                (Role a, Role b) = JoinTwo("i11_round_a", "i11_round_b");
+                (Role a, Role b) = JoinTwo("godfall_round_a", "godfall_round_b");
                 Drive(AreaGodFallState.Round1Match, () => a.GodFallInfo.BattleCount > 0 && b.GodFallInfo.BattleCount > 0);
 
                 foreach (Role role in new[] { a, b })
@@ -156,7 +156,7 @@ namespace Server.Tests
         public void DailyAndReachRewardsPayWhatWasEarnedOnce()
         {
             Program.Start();
-            Run("login i11_reward");
+            Run("login godfall_reward");
             Role role = Program.Current.Role;
             (role.GodFallInfo.BattleCount, role.GodFallInfo.WinCount, role.GodFallInfo.MaxScore) = (1, 0, 1000);
 
@@ -181,7 +181,7 @@ namespace Server.Tests
             int start = SeasonStart;
             try
             {
-                (Role a, Role b) = JoinTwo("i11_finish_a", "i11_finish_b");
+                (Role a, Role b) = JoinTwo("godfall_finish_a", "godfall_finish_b");
                 Drive(AreaGodFallState.Round1Match, () => a.GodFallInfo.BattleCount > 0 && b.GodFallInfo.BattleCount > 0);
                 Role winner = a.GodFallInfo.WinCount > 0 ? a : b;
                 Drive(AreaGodFallState.SeasonFinish, () => Service.Data.Profile.State == AreaGodFallState.SeasonFinish);

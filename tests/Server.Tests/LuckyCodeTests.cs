@@ -28,7 +28,7 @@ namespace Server.Tests
         [Fact]
         public void ExchangeTakesAnAreaCodeForEachFinishedTaskUpToTheLimit()
         {
-            Role role = Login("i12_exchange");
+            Role role = Login("lucky_exchange");
             DData args = new DData("id", 4120, "index", 1);
             Assert.Equal("Activity_NotFinish", Error(Cmd(GameMessage.CMD_AREA_LUCKY_CODE_EXCHANGE, args)));
 
@@ -49,7 +49,7 @@ namespace Server.Tests
         [Fact]
         public void DisplayListsThePeriodsCodesAndTheBoardDrawsOneWhenItsStageEnds()
         {
-            Role role = Login("i12_board");
+            Role role = Login("lucky_board");
             role.AddThemeProg(53, 1);
             int code = Cmd(GameMessage.CMD_AREA_LUCKY_CODE_EXCHANGE, new DData("id", 4120, "index", 1)).QueryInt("value");
 

@@ -73,7 +73,7 @@ namespace Server.Tests
         public void UnlockCommandChargesItsCostOrAnswersTheUnmetCondition()
         {
             Program.Start();
-            Run(Program.Execute("login i19_unlock"));
+            Run(Program.Execute("login unlock_command"));
             Player player = Program.Current;
             long diamond = player.Profile.Diamond;
             Assert.True(Run(Program.Execute("cmd CMD_UNLOCK_SYSTEM {\"id\":119}")).IsSuccess());

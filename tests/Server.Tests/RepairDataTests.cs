@@ -28,7 +28,7 @@ namespace Server.Tests
         [Fact]
         public void RolePartResetsTheNamedModuleOnly()
         {
-            Role role = Login("i12_mtask");
+            Role role = Login("repair_mtask");
             role.Tasks.SetTaskLevel(1, 4);
             role.SetDailyRecord(TaskGroupType.TaskPoolDaily, 1, 3);
             role.SetDailyRecord(TaskGroupType.Activity, 2);
@@ -50,7 +50,7 @@ namespace Server.Tests
         [Fact]
         public void ZonePartResetsTheThemeBossDamageThatTheRolePartAdded()
         {
-            Login("i12_boss");
+            Login("repair_boss");
             ThemeComponent themes = SingleComponent<ThemeComponent>.Instance;
             ThemeBossData data = (ThemeBossData)themes.GetModule(nameof(ThemeBoss)).Get(4118, themes.GetHandler(4118).StartTime);
 
@@ -70,7 +70,7 @@ namespace Server.Tests
         [Fact]
         public void AreaPartRunsWhereTheServiceIsConfigured()
         {
-            Role role = Login("i12_area");
+            Role role = Login("repair_area");
             Assert.True(Repair("{\"module\":\"areatrain\"}").IsSuccess());
 
             DebugComponent debug = SingleComponent<DebugComponent>.Instance;

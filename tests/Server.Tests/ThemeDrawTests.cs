@@ -95,7 +95,7 @@ namespace Server.Tests
         [Fact]
         public async Task LimitedDrawChangesToAPoolOfItsConfigAndDrawsFromIt()
         {
-            Role role = await Login("i21pool" + IdGenerater.GenerateId());
+            Role role = await Login("draw_pool" + IdGenerater.GenerateId());
             Assert.Equal("Data_Error", (await Cmd("""CMD_ICESNOW_DRAW_CHANGE {"id":9003,"pool":5}""")).QueryString("msg"));
             Assert.True((await Cmd("""CMD_ICESNOW_DRAW_CHANGE {"id":9003,"pool":1}""")).IsSuccess());
             int fragments = role.GetItemNum(1306);
@@ -106,7 +106,7 @@ namespace Server.Tests
         [Fact]
         public async Task YummyDrawRollsUnusedFacesAlongTheBoardForDice()
         {
-            Role role = await Login("i21yummy" + IdGenerater.GenerateId());
+            Role role = await Login("draw_yummy" + IdGenerater.GenerateId());
             Assert.Equal("NotEnough_Item", (await Cmd("""CMD_YUMMY_DRAW {"id":4302,"times":2}""")).QueryString("msg"));
             await Cmd("""CMD_UNLOCK_SYSTEM {"id":119}""");
             int[] dice = (await Cmd("""CMD_YUMMY_DRAW {"id":4302,"times":2}""")).QueryIntArray("d");
@@ -126,7 +126,7 @@ namespace Server.Tests
         [Fact]
         public async Task MarketDrawSpendsTheChosenTokenAndExchangesDiamondsUpToTheLimit()
         {
-            Role role = await Login("i21market" + IdGenerater.GenerateId());
+            Role role = await Login("draw_market" + IdGenerater.GenerateId());
             Assert.Equal("Theme_MarketDraw_Empty", (await Cmd("""CMD_MARKET_DRAW {"id":4303,"num":5}""")).QueryString("msg"));
             Assert.Equal("NotEnough_Item", (await Cmd("""CMD_MARKET_CHANGETOKEN {"id":4303,"item":1151}""")).QueryString("msg"));
             await Cmd("""CMD_MARKET_CHANGETOKEN {"id":4303,"item":1306}""");
@@ -143,7 +143,7 @@ namespace Server.Tests
         [Fact]
         public async Task MarketStarDrawSpendsItsItemForEachDraw()
         {
-            Role role = await Login("i21star" + IdGenerater.GenerateId());
+            Role role = await Login("draw_star" + IdGenerater.GenerateId());
             int gold = role.GetItemNum(1001), diamond = role.GetItemNum(1002);
             Assert.True((await Cmd("""CMD_MARKET_STARDRAW {"id":4304,"num":5}""")).IsSuccess());
             Assert.Equal(5, (role.GetItemNum(1001) - gold) / 300 + (role.GetItemNum(1002) - diamond) / 20);

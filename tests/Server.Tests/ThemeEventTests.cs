@@ -20,7 +20,7 @@ namespace Server.Tests
 
         private static Role Login(string account)
         {
-            Run(Program.Execute($"login i22{account}{IdGenerater.GenerateId()}"));
+            Run(Program.Execute($"login event_{account}{IdGenerater.GenerateId()}"));
             return Program.Current.Role;
         }
 

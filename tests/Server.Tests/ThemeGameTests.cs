@@ -78,7 +78,7 @@ namespace Server.Tests
         [Fact]
         public void YummyFlappyScoresARoundItsPickupsCoverAndSellsMoreRounds()
         {
-            Role role = Login("i20flappy");
+            Role role = Login("game_flappy");
             YummyFlappy theme = role.GetTheme<YummyFlappy>(4201);
             string start = """CMD_YUMMY_FLAPPY_START {"id":4201}""";
             // 拾取物 30 + 6*10 + 3*20 = 150 分；挨了 4 下的一局作废
@@ -99,7 +99,7 @@ namespace Server.Tests
         [Fact]
         public void YummySynthesisScoresMergesByTheirLevelAndItsStarsOpenTheNextLevel()
         {
-            Role role = Login("i20synthesis");
+            Role role = Login("game_synthesis");
             YummySynthesis theme = role.GetTheme<YummySynthesis>(4202);
             Assert.Equal("Activity_OutTime", Error(Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":2}""")));
             Cmd("""CMD_YUMMY_SYNTHESIS_START {"id":4202,"level":1}""");
@@ -185,7 +185,7 @@ namespace Server.Tests
         [Fact]
         public void CustomGiftTakesAChoiceOfEachSlotsGroup()
         {
-            ThemeCustomGift theme = Login("i21gift").GetTheme<ThemeCustomGift>(4301);
+            ThemeCustomGift theme = Login("game_gift").GetTheme<ThemeCustomGift>(4301);
             Assert.Equal("Data_Error", Error(Cmd("""CMD_CUSTOMGIFT_SET {"id":4301,"no":1,"list":[1,3]}""")));
             Assert.False(theme.CheckFillCustom(1));
             Assert.Null(Error(Cmd("""CMD_CUSTOMGIFT_SET {"id":4301,"no":1,"list":[1,2,2,1]}""")));
@@ -196,7 +196,7 @@ namespace Server.Tests
         [Fact]
         public void IceSnowVipPaysItsItemOncePerMarketDraw()
         {
-            Role role = Login("i21vip");
+            Role role = Login("game_vip");
             Assert.Equal("Theme_IceSnow_Vip_Empty", Error(Cmd("""CMD_ICESNOW_VIP_REC {"id":4305}""")));
             role.AddThemeProg(103, 3);
             long tickets = role.GetItemNum(1152);
@@ -207,7 +207,7 @@ namespace Server.Tests
         [Fact]
         public void IceSnowHouseRefreshesUnfinishedRoomsAndPaysItsDiamondBox()
         {
-            Role role = Login("i21house");
+            Role role = Login("game_house");
             IceSnowHouse theme = role.GetTheme<IceSnowHouse>(4306);
             string refresh = """CMD_ICESNOW_HOUSE_REFRESH {"id":4306,"task":1}""";
             Assert.Null(Error(Cmd(refresh)));
@@ -272,7 +272,7 @@ namespace Server.Tests
         [Fact]
         public void TohnoTowerBattleJumpsSettlesItsStarsAndSweepsAThreeStarLevel()
         {
-            Role role = Login("i20tohno");
+            Role role = Login("game_tohno");
             ThemeTohnoTower theme = role.GetTheme<ThemeTohnoTower>(4111);
             string battle = """CMD_THEME_TOHNOTOWER_BATTLE {"id":4111,"no":1}""";
             string jump = """CMD_THEME_TOHNOTOWER_BATTLE_JUPM {"id":4111,"no":1,"seed":""";

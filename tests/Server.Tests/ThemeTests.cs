@@ -88,7 +88,7 @@ namespace Server.Tests
         [Fact]
         public void FavorPassAndHeroGradeTakeAnIndexOfTheirTableGroupsUntilProgressStarts()
         {
-            Role role = Login("i20favor" + IdGenerater.GenerateId());
+            Role role = Login("theme_favor" + IdGenerater.GenerateId());
             Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_SET_FAVOR_PASS {"id":4203,"index":2}""")));
             Assert.True(Cmd("""CMD_THEME_SET_FAVOR_PASS {"id":4203,"index":1}""").IsSuccess());
             Assert.Equal(1, role.GetTheme<ThemeFavorPass>(4203).ProgValue2);
@@ -104,7 +104,7 @@ namespace Server.Tests
         [Fact]
         public void ChainGiftGroupAndHeroBoostUnitAreChosenFromTheirConfig()
         {
-            Role role = Login("i20gift" + IdGenerater.GenerateId());
+            Role role = Login("theme_gift" + IdGenerater.GenerateId());
             Assert.True(Cmd("""CMD_CHAIN_GROUP_SELECT {"id":4208,"g":2}""").IsSuccess());
             Assert.Equal("Theme_Gift_GroupSelected", Error(Cmd("""CMD_CHAIN_GROUP_SELECT {"id":4208,"g":1}""")));
             Assert.Equal(2, role.GetTheme<ThemeChainGift>(4208).SelectGroup);
@@ -117,7 +117,7 @@ namespace Server.Tests
         [Fact]
         public void RankThumbPaysThirtyDiamondsOnce()
         {
-            Role role = Login("i20thumb" + IdGenerater.GenerateId());
+            Role role = Login("theme_thumb" + IdGenerater.GenerateId());
             int diamond = role.GetItemNum(1002);
             Assert.True(Cmd("""CMD_THEME_RANK_THUMB {"id":4205}""").IsSuccess());
             Assert.Equal("Rank_Worshiped_Players", Error(Cmd("""CMD_THEME_RANK_THUMB {"id":4205}""")));
@@ -127,7 +127,7 @@ namespace Server.Tests
         [Fact]
         public void PresentDrawsEachTierOnceForItsDrawCostAndPaysTheChosenReward()
         {
-            Role role = Login("i20present" + IdGenerater.GenerateId());
+            Role role = Login("theme_present" + IdGenerater.GenerateId());
             Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_PERSENT_SELECT {"id":4206,"no":1,"group":9}""")));
             Assert.True(Cmd("""CMD_THEME_PERSENT_SELECT {"id":4206,"no":1,"group":3}""").IsSuccess());
             int gold = role.GetItemNum(1001), fragments = role.GetItemNum(1306);
@@ -141,13 +141,13 @@ namespace Server.Tests
         [Fact]
         public void RedPacketSpendsItsItemAndEachRoleGrabsOneShare()
         {
-            Role sender = Login("i20packet" + IdGenerater.GenerateId());
+            Role sender = Login("theme_packet" + IdGenerater.GenerateId());
             Assert.Equal("Data_Error", Error(Cmd("""CMD_THEME_RED_PACKET_SEND {"id":4207,"p1":1002,"p3":1}""")));
             DData sent = Cmd("""CMD_THEME_RED_PACKET_SEND {"id":4207,"p1":1306,"p3":1}""");
             Assert.Equal(19, sender.GetItemNum(1306));
             string packet = sent.QueryData("packet").QueryString("id");
 
-            Run(Program.Execute("login i20grab" + IdGenerater.GenerateId()));
+            Run(Program.Execute("login theme_grab" + IdGenerater.GenerateId()));
             string grab = $$"""CMD_THEME_RED_PACKET_REWARD {"id":4207,"p1":"{{packet}}"}""";
             DData reply = Cmd(grab);
             Assert.Equal(300, sent.QueryInt("num") + reply.QueryInt("num") + reply.QueryData("packet").QueryInt("left"));

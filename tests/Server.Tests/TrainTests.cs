@@ -36,7 +36,7 @@ namespace Server.Tests
         public void JoinTrainAndStopMailTheHarvestAndTimeUpSettlesTheFullTraining()
         {
             Program.Start();
-            Role role = Login("i10_train");
+            Role role = Login("train_join");
             Assert.True(Run("cmd 8101 {}").IsSuccess());
             Assert.Equal(1, role.CastleTrainCampInfo.Camp);
             Assert.Equal(11, role.CastleTrainCampInfo.Service);
@@ -83,10 +83,10 @@ namespace Server.Tests
         public void SnatchBattleOnTheBattleServerTakesPartOfTheHarvestAndTheSeat()
         {
             Program.Start();
-            Role defender = Login("i10_def");
+            Role defender = Login("train_def");
             Run("cmd 8101 {}");
             Run("cmd 8104 {\"room\":1}");
-            Role attacker = Login("i10_atk");
+            Role attacker = Login("train_atk");
             Run("cmd 8101 {}");
             Assert.Equal(2, attacker.CastleTrainCampInfo.Camp);
             attacker.Teams.Get(TeamConfig.GetTeam(TeamType.MainPVE)).UnitUp(0, attacker.UnitContainer.Values.First());
@@ -117,7 +117,7 @@ namespace Server.Tests
         public void WheelDrawCostsScoreAndTheGrandPrizeComesAtTheGuard()
         {
             Program.Start();
-            Role role = Login("i10_draw");
+            Role role = Login("train_draw");
             Assert.False(Run("cmd 8115 {\"num\":2}").IsSuccess());
             Assert.Equal("NotEnough_Material", Error(Run("cmd 8115 {\"num\":1}")));
 
@@ -140,7 +140,7 @@ namespace Server.Tests
         public void ScoreBoxesPayOnceAndTheFinalBoxMovesUpAStorey()
         {
             Program.Start();
-            Role role = Login("i10_box");
+            Role role = Login("train_box");
             role.CastleTrainCampInfo.LowScore = 1;
             long gold = role.GetItemNum(1001);
             Run("cmd 8117 {}");
@@ -162,9 +162,9 @@ namespace Server.Tests
         public void CommandsGoToTheServiceTheRoleJoinedAndTheFirstBeforeJoining()
         {
             Program.Start();
-            Role role = Login("i10_route");
+            Role role = Login("train_route");
             Assert.Equal(11, PlayServiceComponent.Instance.GetHandler(role, 8100).Id);
-            Role other = Login("i10_route13");
+            Role other = Login("train_route13");
             Assert.True(Run(PlayServiceComponent.Instance.GetHandler(13).Invoke(8101, other, new DData())).IsSuccess());
             Assert.True(Run("cmd 8104 {\"room\":1}").IsSuccess());
 
@@ -177,7 +177,7 @@ namespace Server.Tests
         public void RoomsOutsideOneToFiveAndCommandsBeforeJoiningAreRefused()
         {
             Program.Start();
-            Login("i10_refuse");
+            Login("train_refuse");
             Assert.Equal("CastleTrainCamp_NoJoin", Error(Run("cmd 8104 {\"room\":1}")));
             Assert.Equal("CastleTrainCamp_NoJoin", Error(Run("cmd 8119 {\"room\":1,\"no\":5}")));
             Run("cmd 8101 {}");
