@@ -57,7 +57,7 @@ namespace Server.Tests
             Assert.Equal(role.ActorId, shown.QueryLong("role"));
             Assert.Empty(Cmd(GameMessage.CMD_AREA_LUCKY_CODE_BOARD, new DData("id", 4120)).QueryDataList("board"));
 
-            DateMgr.Game.Offset += 86400;
+            DateMgr.Game.Offset += DateMgr.Game.SecondADay;
             try
             {
                 DData drawn = Cmd(GameMessage.CMD_AREA_LUCKY_CODE_BOARD, new DData("id", 4120)).QueryDataList("board")[0];
@@ -66,7 +66,7 @@ namespace Server.Tests
             }
             finally
             {
-                DateMgr.Game.Offset -= 86400;
+                DateMgr.Game.Offset -= DateMgr.Game.SecondADay;
             }
 
             Assert.Equal("", Error(Cmd(GameMessage.CMD_AREA_LUCKY_CODE_DISPLAY, new DData("id", 1003))));

@@ -15,7 +15,7 @@ namespace Server.Tests
             await Redis.USER.RemoveKeyAsync(key);
             // 九点下线：骰子地图的提醒存为今天 12 点，到点前的整点不推送也不删
             DateMgr.Game.Offset = 0;
-            DateMgr.Game.Offset = DateMgr.Game.GetDayStartTime() + 9 * 3600 - DateMgr.Game.Now;
+            DateMgr.Game.Offset = DateMgr.Game.GetDayStartTime() + 9 * DateMgr.Game.Hour - DateMgr.Game.Now;
             try
             {
                 foreach (string account in new[] { "push_online", "push_offline" })
@@ -29,7 +29,7 @@ namespace Server.Tests
                 Assert.DoesNotContain(PushNotificationComponent.Instance.PN.Sent, s => s.title == "Push_DiceMapTitle");
                 Assert.Equal(2, (await Redis.USER.GetHashAllAsync(key)).Count);
 
-                DateMgr.Game.Offset += 4 * 3600;
+                DateMgr.Game.Offset += 4 * DateMgr.Game.Hour;
                 Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 13);
                 Game.EventSystem.Publish("Hourly", (long)DateMgr.Game.Now, 14);
 
