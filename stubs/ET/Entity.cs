@@ -15,8 +15,7 @@ namespace ETModel
             {
                 throw new Exception($"AddComponent, component already exist, component: {type.Name}");
             }
-            Component component = ComponentFactory.CreateWithParent(type, this, c => this.m_Components[type] = c);
-            return component;
+            return ComponentFactory.CreateWithParent(type, this, c => this.m_Components[type] = c);
         }
 
         public T AddComponent<T>() where T : Component, new()
