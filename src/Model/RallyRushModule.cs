@@ -1,3 +1,5 @@
+using ETHotfix;
+
 namespace ETModel
 {
     /// <summary>
@@ -7,7 +9,7 @@ namespace ETModel
     {
         protected override ThemeModuleData CreateData()
         {
-            int[] seeds = new int[30];
+            int[] seeds = new int[Theme_RallyRush.Rounds];
             for (int i = 0; i < seeds.Length; i++)
             {
                 seeds[i] = RandomX.I.Next(1, int.MaxValue);
