@@ -352,9 +352,9 @@ namespace ETHotfix
         {
             Groups.Refresh(30, group =>
             {
-                HomeGuardAttrConfig homeGouardAttrCongfig = HomeGuardAttrConfigCategory.Instance.GetConfig(Quality);
-                int startAtk = homeGouardAttrCongfig?.StartAtk ?? 0;
-                SetEnsureGroupAttr(group, "Hp", homeGouardAttrCongfig?.StartHp ?? 0);
+                HomeGuardAttrConfig homeGuardAttrConfig = HomeGuardAttrConfigCategory.Instance.GetConfig(Quality);
+                int startAtk = homeGuardAttrConfig?.StartAtk ?? 0;
+                SetEnsureGroupAttr(group, "Hp", homeGuardAttrConfig?.StartHp ?? 0);
                 SetEnsureGroupAttr(group, "Atn", AtkType == AtkType.Physical ? startAtk : 0);
                 SetEnsureGroupAttr(group, "Def", 0);
                 SetEnsureGroupAttr(group, "Int", AtkType == AtkType.Magic ? startAtk : 0);
@@ -2117,31 +2117,31 @@ namespace ETHotfix
         {
             if (effectType == EffectType.None)
                 return;
-            var temp = isAdd ? 1 : -1;
+            var delta = isAdd ? 1 : -1;
             switch (effectType)
             {
                 case EffectType.Good:
                 case EffectType.Shield:
                 case EffectType.LastCure:
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_GoodCount, temp);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_GoodCount, delta);
                     break;
                 case EffectType.AttrUp:
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_GoodCount, temp);
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_AttrUpCount, temp);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_GoodCount, delta);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_AttrUpCount, delta);
                     break;
                 case EffectType.Bad:
                 case EffectType.Control:
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_BadCount, temp);
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_InAbnormalCount, temp);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_BadCount, delta);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_InAbnormalCount, delta);
                     break;
                 case EffectType.AttrDown:
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_BadCount, temp);
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_AttrDownCount, temp);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_BadCount, delta);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_AttrDownCount, delta);
                     break;
                 case EffectType.LastDamage:
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_BadCount, temp);
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_LastDamageCount, temp);
-                    Ability.AddAbility(ETModel.AbilityTag.Multi_InAbnormalCount, temp);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_BadCount, delta);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_LastDamageCount, delta);
+                    Ability.AddAbility(ETModel.AbilityTag.Multi_InAbnormalCount, delta);
                     break;
             }
         }
@@ -2153,15 +2153,15 @@ namespace ETHotfix
             if (data.ContainsKey("Hp"))
             {
                 Fix64 atn = (Fix64)data.QueryInt("Atn", 0);
-                Fix64 nt = (Fix64)data.QueryInt("Int", 0);
+                Fix64 intValue = (Fix64)data.QueryInt("Int", 0);
                 Fix64 atk;
-                if(atn == Fix64._one || nt == Fix64._one)
+                if(atn == Fix64._one || intValue == Fix64._one)
                 {
                     atk = Fix64._one;
                 }
                 else
                 {
-                    atk = Fix64.Max(atn, nt);
+                    atk = Fix64.Max(atn, intValue);
                 }
                 if (atk != Fix64.zero)
                 {
@@ -2666,8 +2666,8 @@ namespace ETHotfix
                 RefreshShape();
                 int scale = IsRight ? -1 : 1;
                 DisplayCfg.ArmorWidth = Fix64.zero;
-                Fix64 x = ETModel.SingleComponent<CastleHelper>.Instance.GetCastleNodeOffset(CastleModel, (int)ETCastle.Zhui).x;
-                DisplayCfg.BodyWidth = x * scale;
+                Fix64 bodyX = ETModel.SingleComponent<CastleHelper>.Instance.GetCastleNodeOffset(CastleModel, (int)ETCastle.Zhui).x;
+                DisplayCfg.BodyWidth = bodyX * scale;
                 var armorUnit = TeamData.GetUnitBySlot(304);
                 if (armorUnit != null)
                 {
@@ -2675,10 +2675,10 @@ namespace ETHotfix
                     DisplayCfg.BodyWidth = DisplayCfg.BodyWidth + armorBody * scale;
                     DisplayCfg.ArmorWidth = armorBody;
                 }
-                Fix64 x2 = ETModel.SingleComponent<CastleHelper>.Instance.GetCastleNodeOffset(CastleModel, (int)ETCastle.Zhong).x;
-                DisplayCfg.MiddleWidth = x2 * scale;
-                Fix64 x3 = ETModel.SingleComponent<CastleHelper>.Instance.GetCastleNodeOffset(CastleModel, (int)ETCastle.Tou).x;
-                DisplayCfg.HeadWidth = x3 * scale;
+                Fix64 middleX = ETModel.SingleComponent<CastleHelper>.Instance.GetCastleNodeOffset(CastleModel, (int)ETCastle.Zhong).x;
+                DisplayCfg.MiddleWidth = middleX * scale;
+                Fix64 headX = ETModel.SingleComponent<CastleHelper>.Instance.GetCastleNodeOffset(CastleModel, (int)ETCastle.Tou).x;
+                DisplayCfg.HeadWidth = headX * scale;
                 var headUnit = TeamData.GetUnitBySlot(302);
                 if (headUnit != null)
                 {
@@ -3033,8 +3033,8 @@ namespace ETHotfix
         protected void RefreshEmbleBehaveSkill(int skill, int level)
         {
             var config = EmblemSkillConfigCategory.Instance.Get(skill);
-            int k = SkillHelper.GetSkillId(config.Skill, level);
-            var key = UnitSkillConfigCategory.Instance.GetSkillKey(k);
+            int skillId = SkillHelper.GetSkillId(config.Skill, level);
+            var key = UnitSkillConfigCategory.Instance.GetSkillKey(skillId);
             if (string.IsNullOrEmpty(key))
                 return;
             RefreshBehave(key, true);
@@ -3079,24 +3079,24 @@ namespace ETHotfix
         protected void OnRefreshAwakenAttr()
         {
             Groups.Clear(115);
-            var congfig = UnitAwakenHeroConfigCategory.Instance.GetCongfig(UnitId, Awaken);
+            var config = UnitAwakenHeroConfigCategory.Instance.GetCongfig(UnitId, Awaken);
             var dict = new Dictionary<string, Fix64>();
-            if (congfig != null)
+            if (config != null)
             {
-                dict.Add("Hp", congfig.BassValue[0]);
-                dict.Add("Atk", congfig.BassValue[1]);
-                dict.Add("Defend", congfig.BassValue[2]);
-                dict.Add("G_AtkPercent", congfig.BassPer);
-                dict.Add("G_DefPercent", congfig.BassPer);
-                dict.Add("G_HpPercent", congfig.BassPer);
+                dict.Add("Hp", config.BassValue[0]);
+                dict.Add("Atk", config.BassValue[1]);
+                dict.Add("Defend", config.BassValue[2]);
+                dict.Add("G_AtkPercent", config.BassPer);
+                dict.Add("G_DefPercent", config.BassPer);
+                dict.Add("G_HpPercent", config.BassPer);
             }
-            var jobCongfig = UnitAwakenHeroConfigCategory.Instance.GetJobConfig(UnitId, Awaken);
-            if (jobCongfig != null && !string.IsNullOrEmpty(jobCongfig.JobAttr))
+            var jobConfig = UnitAwakenHeroConfigCategory.Instance.GetJobConfig(UnitId, Awaken);
+            if (jobConfig != null && !string.IsNullOrEmpty(jobConfig.JobAttr))
             {
-                if (dict.ContainsKey(jobCongfig.JobAttr))
-                    dict[jobCongfig.JobAttr] += jobCongfig.JobValue;
+                if (dict.ContainsKey(jobConfig.JobAttr))
+                    dict[jobConfig.JobAttr] += jobConfig.JobValue;
                 else
-                    dict.Add(jobCongfig.JobAttr, jobCongfig.JobValue);
+                    dict.Add(jobConfig.JobAttr, jobConfig.JobValue);
             }
             RefreshAwakenAttrData(dict);
         }
@@ -3482,24 +3482,24 @@ namespace ETHotfix
         public Fix64 GetSummonExAttrValue(string type)
         {
             Fix64 value = Fix64.one;
-            string s = string.Empty;
+            string key = string.Empty;
             switch (type)
             {
                 case "Damage":
-                    s = "SummonDamageEx";
+                    key = "SummonDamageEx";
                     break;
                 case "Hp":
-                    s = "SummonHpPercentEx";
+                    key = "SummonHpPercentEx";
                     break;
                 case "Def":
-                    s = "SummonDefPercentEx";
+                    key = "SummonDefPercentEx";
                     break;
                 case "Res":
-                    s = "SummonResPercentEx";
+                    key = "SummonResPercentEx";
                     break;
             }
-            if(!string.IsNullOrEmpty(s))
-                value = UnitAttr.Get(s);
+            if(!string.IsNullOrEmpty(key))
+                value = UnitAttr.Get(key);
             return value;
         }
 
@@ -3520,24 +3520,24 @@ namespace ETHotfix
         #region 数据初始化
         public static K Create<K>(ETModel.Component parent, TeamData team = null, ETModel.DData data = null) where K : UnitData, new()
         {
-            K compant = new K();
+            K unitData = new K();
 
             if (parent != null)
-                compant.Parent = parent;
+                unitData.Parent = parent;
 
             if (data != null)
             {
-                compant.Awake(team, data);
+                unitData.Awake(team, data);
             }
             else if (team != null)
             {
-                compant.Awake(team);
+                unitData.Awake(team);
             }
             else
             {
                 ETModel.Log.Error($"创建了错误的单位数据类型 {typeof(K)}");
             }
-            return compant;
+            return unitData;
         }
         #endregion
     }
