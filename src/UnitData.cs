@@ -1769,8 +1769,7 @@ namespace ETHotfix
                         continue;
                     if (item.ComposeId == subId)
                     {
-                        var rate = item.Value;
-                        value += rate;
+                        value += item.Value;
                     }
                 }
             }
@@ -3190,8 +3189,7 @@ namespace ETHotfix
                     }
                     else
                     {
-                        var childValue = Child.GetLong(attribute);
-                        value += childValue;
+                        value += Child.GetLong(attribute);
                     }
 
                     if (Child.Level != GetChildLevel(i, Level + 1))
@@ -3200,8 +3198,7 @@ namespace ETHotfix
                     }
                     else if (attribute == UnitAttribute.Num || (int)attribute > 5)
                     {
-                        var next = Child.GetLong(attribute);
-                        nextValue += next;
+                        nextValue += Child.GetLong(attribute);
                     }
                 }
                 if (NextNum != Num)
@@ -3210,8 +3207,7 @@ namespace ETHotfix
                     {
                         nextCount++;
                         SetChildLevel(GetChildLevel(i, Level));
-                        var next = Child.GetLong(attribute);
-                        nextValue += next;
+                        nextValue += Child.GetLong(attribute);
                     }
                 }
             }
