@@ -38,9 +38,7 @@ namespace ETHotfix
         }
         private static UnitShieldData Create()
         {
-            UnitShieldData data = Take();
-
-            return data;
+            return Take();
         }
         public static UnitShieldData Create(UnitData unitData)
         {
@@ -166,8 +164,7 @@ namespace ETHotfix
                 }
                 if(damageType >= 9999999 && !unit.BattleField.UnAvailableSkill(damageType))
                 {
-                    Fix64 shieldDamage = unit.BattleField.SkillRelease.Get(damageType).QueryFix64("ShieldDamage");
-                    ShieldDamage += shieldDamage;
+                    ShieldDamage += unit.BattleField.SkillRelease.Get(damageType).QueryFix64("ShieldDamage");
                 }
                 Fix64 ReduceShieldDamage = unit.UnitData.ShieldDamageReduce;
                 bool extraShield = ShieldDamage > Fix64.zero || ReduceShieldDamage > Fix64.zero;
@@ -213,12 +210,12 @@ namespace ETHotfix
             if (RemainShields != null && RemainShields.Count > 0 && damage > 0)
             {
                 bool isChange = false;
-                bool isSky = true;
+                bool isLand = true;
                 bool isPhysics = true;
                 int floor = 1;
                 if (fromUnit != null && fromUnit.UnitData != null)
                 {
-                    isSky = fromUnit.UnitData.Site != 2;
+                    isLand = fromUnit.UnitData.Site != UnitSite.Air;
                     isPhysics = fromUnit.UnitData.AtkType != AtkType.Magic;
                     floor = fromUnit.UnitData.Floor;
                 }
@@ -240,7 +237,7 @@ namespace ETHotfix
                             {
                                 BuffType type = buff.Config.BuffType;
                                 
-                                if ((type == BuffType.SkyShield || type == BuffType.HighShield) && isSky) continue;
+                                if ((type == BuffType.SkyShield || type == BuffType.HighShield) && isLand) continue;
                                 if ((type == BuffType.MagicShield  || type == BuffType.PhysicsShield) && isPhysics) continue;
                                 if (type == BuffType.Floor1Shield && floor != 1) continue;
                                 if (type == BuffType.Floor2Shield && floor != 2) continue;
@@ -301,7 +298,7 @@ namespace ETHotfix
             {
                 if (RemainShields != null && RemainShields.Count > 0)
                 {
-                    if (fromUnit.BattleData.QueryFix64("StealShieldInteval") > (Fix64)fromUnit.BattleField.FrameTimer.FixedTime)
+                    if (fromUnit.BattleData.QueryFix64("StealShieldInteval") > fromUnit.BattleField.FrameTimer.FixedTime)
                     {//cd中
                         return;
                     }
