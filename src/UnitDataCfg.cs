@@ -30,8 +30,7 @@ namespace ETHotfix
 
         public static UnitDataCfg Create()
         {
-            UnitDataCfg data = Take();
-            return data;            
+            return Take();
         }
         public static UnitDataCfg Create(int unitId, int level = 1,int levelStep = 0)
         {
