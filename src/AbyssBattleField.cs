@@ -78,15 +78,15 @@ namespace ETHotfix
 
                                 if(item > 0)
                                 {
-                                    int jodId = item / 100;
+                                    int jobId = item / 100;
                                     item = item % 100;
-                                    AbyssAttrConfig ab = AbyssAttrConfigCategory.Instance.Get(item + (jodId > 0 ? 100 : 0));
+                                    AbyssAttrConfig ab = AbyssAttrConfigCategory.Instance.Get(item + (jobId > 0 ? 100 : 0));
                                     if(ab != null)
                                     {
                                         string key = ab.Key;
-                                        if(jodId > 0)
+                                        if(jobId > 0)
                                         {
-                                            key = ((UnitJob)jodId).ToString() + key;
+                                            key = ((UnitJob)jobId).ToString() + key;
                                         }
                                         else
                                         {
