@@ -18,18 +18,18 @@ namespace ETHotfix
             DData teamDb = player.GetBattleTeam(battleType);
             args.Set("team", teamDb);
 
-            DData temp = await QueryBattle(battleType, player, args, BattleCheckKind.Battle);
-            if (!ErrType.IsSuccess(temp))
+            DData result = await QueryBattle(battleType, player, args, BattleCheckKind.Battle);
+            if (!ErrType.IsSuccess(result))
             {
-                return temp;
+                return result;
             }
 
-            DData logDb = temp.QueryData("logDb");
+            DData logDb = result.QueryData("logDb");
             logDb.SetLong("cbv", logDb.QueryLong("sbv", 0));
             logDb.SetBoolean("isStart", true);
             player.AddBattleLog(battleType, logDb);
 
-            DData resultDb = temp.QueryData("resultDb");
+            DData resultDb = result.QueryData("resultDb");
             response.Set("resultDb", resultDb);
             return null;
         }
@@ -51,19 +51,19 @@ namespace ETHotfix
             if (!gm && battleCheckKind != BattleCheckKind.Direct)
             {
                 DData battleArgDb = battleArgs.GetBattleRecordDb(true);
-                DData temp = await SendBattle(battleType, battleCheckKind, battleArgDb);
-                if (temp != null && !temp.IsSuccess())
+                DData checkResult = await SendBattle(battleType, battleCheckKind, battleArgDb);
+                if (checkResult != null && !checkResult.IsSuccess())
                 {
                     //比对校验失败
-                    if (battleCheckKind != BattleCheckKind.Battle && temp.GetErrorDesc() == "Battle_Check_Error")
+                    if (battleCheckKind != BattleCheckKind.Battle && checkResult.GetErrorDesc() == "Battle_Check_Error")
                     {
                         player.Profile.AddCheatCount(1);
                     }
                     //校验发生了错误，这场比赛可能会丢失
                     player.RemoveBattle(battleType);
-                    return temp;
+                    return checkResult;
                 }
-                res = temp;
+                res = checkResult;
             }
 
             if (res == null)
@@ -117,12 +117,12 @@ namespace ETHotfix
         {
             DData res = null;
             DData battleArgDb = BaseBattleArgs.Create(battleType, null, args).GetBattleRecordDb(true);
-            DData temp = await SendBattle(battleType, BattleCheckKind.Battle, battleArgDb);
-            if (temp != null && !temp.IsSuccess())
+            DData result = await SendBattle(battleType, BattleCheckKind.Battle, battleArgDb);
+            if (result != null && !result.IsSuccess())
             {
-                return temp;
+                return result;
             }
-            res = temp;
+            res = result;
             if (res != null)
             {
                 DData logdb = res;
@@ -244,7 +244,7 @@ namespace ETHotfix
             {
                 return null;
             }
-            DData temp = args.QueryData("response");
+            DData response = args.QueryData("response");
             args.Remove("response");
             string guid = args.QueryString("guid");
             long cVersion = args.QueryLong("cbv");
@@ -255,14 +255,14 @@ namespace ETHotfix
             {
                 name = "未知";
             }
-            if (!temp.IsSuccess())
+            if (!response.IsSuccess())
             {
-                Log.Error($"[{name}-{guid}] [{GetBattleName(battleType)}] 服务端-v{sVersion}战斗 [{(args.QueryBoolean("iswin") ? "胜利" : "失败")}]，战斗出错：{ temp.GetErrorDesc()}，请检查\n{args}");
+                Log.Error($"[{name}-{guid}] [{GetBattleName(battleType)}] 服务端-v{sVersion}战斗 [{(args.QueryBoolean("iswin") ? "胜利" : "失败")}]，战斗出错：{ response.GetErrorDesc()}，请检查\n{args}");
             }
             else
             {
-                DealCheckData(temp);
-                bool isLv = cVersion == sVersion;
+                DealCheckData(response);
+                bool sameVersion = cVersion == sVersion;
                 //帮服务器处理一下结果。
                 switch (battleType)
                 {
@@ -276,7 +276,7 @@ namespace ETHotfix
                         {
                             DData fill = args.QueryData("fill");
                             long damage = fill.QueryLong("damage");
-                            long checkDamage = temp.QueryLong("checkDamage");
+                            long checkDamage = response.QueryLong("checkDamage");
 
                             bool err = damage != checkDamage;
                             string descStr = string.Empty;
@@ -284,7 +284,7 @@ namespace ETHotfix
                             if(battleType == BattleType.DailyBoss)
                             {
                                 int step = fill.QueryInt("step");
-                                int checkStep = temp.QueryInt("checkStep");
+                                int checkStep = response.QueryInt("checkStep");
 
                                 err = err || step != checkStep;
                                 descStr += $" 阶段：[c:{step}|s:{checkStep}]";
@@ -292,7 +292,7 @@ namespace ETHotfix
 
                             if (err)
                             {
-                                if (isLv)
+                                if (sameVersion)
                                 {
                                     Log.Error($"[{name}-{guid}] [{GetBattleName(battleType)}] 服务端-v{sVersion}战斗 伤害：[c:{damage}|s:{checkDamage}] {descStr} ，疑似存在作弊情况，请检查\n{args}");
                                 }
@@ -304,49 +304,49 @@ namespace ETHotfix
                             bool isWin = args.QueryBoolean("iswin");
                             long fseed = args.QueryLong("fseed");
 
-                            bool checkWin = temp.QueryBoolean("iswin");
-                            long checkFseed = temp.QueryLong("fseed");
+                            bool checkWin = response.QueryBoolean("iswin");
+                            long checkFseed = response.QueryLong("fseed");
                             if (isWin != checkWin || fseed != checkFseed)
                             {
-                                int lv = temp.QueryInt("checklv");
+                                int lv = response.QueryInt("checklv");
                                 if (lv == 0)
                                 {
                                     lv = args.QueryInt("checklv");
                                 }
-                                if (isLv)
+                                if (sameVersion)
                                 {
                                     Log.Error($"[{name}-{guid}] [{GetBattleName(battleType)}-{lv}] 服务端-v{sVersion}战斗 结果[c:{(isWin ? "胜" : "败")}|s:{(checkWin ? "胜" : "败")}] 结束随机种子：[c:{fseed}|s:{checkFseed}]，疑似存在作弊情况，请检查\n{args}");
                                 }
                                 if (isWin != checkWin && !App.Options.IsStressMode)
                                 {
-                                    return ResponseUtil.CommonError<DData>(isLv ? "Battle_Check_Error" : "Battle_Check_Version");
+                                    return ResponseUtil.CommonError<DData>(sameVersion ? "Battle_Check_Error" : "Battle_Check_Version");
                                 }
                             }
                             break;
                         }
                 }
             }
-            return temp;
+            return response;
         }
 
-        public static void DealCheckData(DData temp)
+        public static void DealCheckData(DData result)
         {
             string keyStr = "checkData";
-            if (temp == null || !temp.ContainsKey(keyStr))
+            if (result == null || !result.ContainsKey(keyStr))
             {
                 return;
             }
-            DData checkData = temp.QueryData(keyStr);
-            temp.Remove(keyStr);
+            DData checkData = result.QueryData(keyStr);
+            result.Remove(keyStr);
             long damage = checkData.QueryLong("damage");
             int step = checkData.QueryInt("step");
             if(step > 0)
             {
-                temp.Add("checkStep", step);
+                result.Add("checkStep", step);
             }
             if(damage > 0)
             {
-                temp.SetLong("checkDamage", damage);
+                result.SetLong("checkDamage", damage);
             }
         }
 
@@ -403,8 +403,8 @@ namespace ETHotfix
             using (RandomX rd = RandomX.Get(actorId))
             {
                 int max = FigureItemConfigCategory.Instance.GetMaxId(1) - 30001;
-                int max2 = Mathf.Min(44, max);
-                int rdIndex = rd.Next(max2);
+                int iconCount = Mathf.Min(44, max);
+                int rdIndex = rd.Next(iconCount);
                 return 30001 + rdIndex;
             }
         }
@@ -455,16 +455,16 @@ namespace ETHotfix
                     DData unitDb = new DData();
                     unitDb.Set("UnitId", teamConfig.Castle);
                     unitDb.Set("Level", level > 0 ? level : teamConfig.Level);
-                    unitDb.Set("Slot", 10000);
+                    unitDb.Set("Slot", TeamData.CastleSlot);
                     unitInfo.Add(unitDb);
                 }
 
                 for (int j = 0; j < unitInfo.Count; j++)
                 {
-                    DData unitInfo1 = unitInfo[j];
-                    if (teamConfig.Level > 0 && unitInfo1.QueryInt("Level") == 0)
+                    DData unitDb = unitInfo[j];
+                    if (teamConfig.Level > 0 && unitDb.QueryInt("Level") == 0)
                     {
-                        unitInfo1.Set("Level", teamConfig.Level);
+                        unitDb.Set("Level", teamConfig.Level);
                     }
                 }
             }
@@ -532,12 +532,12 @@ namespace ETHotfix
             return BattleCamp.Other;
         }
 
-        public static List<bool> GetTacticsList(PlayerProfile player)
+        public static List<bool> GetTacticsList(PlayerProfile profile)
         {
             List<bool> tacticsList = new List<bool>();
             foreach (TacticsSet e in Enum.GetValues(typeof(TacticsSet)))
             {
-                tacticsList.Add(player.GetTactics((int)e));
+                tacticsList.Add(profile.GetTactics((int)e));
             }
             return tacticsList;
         }
@@ -655,8 +655,8 @@ namespace ETHotfix
             Fix64 addValue = Fix64.zero;
             for(var i = values.Length - 1; i >= 0; i -= 2)
             {
-                Fix64 temp = values[i - 1];
-                if (cur >= temp)
+                Fix64 layer = values[i - 1];
+                if (cur >= layer)
                 {
                     addValue = values[i];
                     break;
@@ -689,13 +689,13 @@ namespace ETHotfix
             {
                 resValue = maxValue;
             }
-            Fix64 b = Fix64.New(10);
+            Fix64 ten = Fix64.New(10);
             if (resValue > Fix64.zero && passCount > 0)
             {
                 for(int i = 0; i < passCount; i++)
                 {
                     resValue *= downValue;
-                    resValue = (resValue * b).int_value / b;
+                    resValue = (resValue * ten).int_value / ten;
                     if(minValue > Fix64.zero && resValue < minValue)
                     {
                         resValue = Fix64.zero;
