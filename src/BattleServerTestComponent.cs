@@ -61,13 +61,13 @@ namespace ETHotfix
 
             await CreateList();
 
-            int arrangment = 1;
+            int arrangement = 1;
             for (int i = 1; i <= 6 - m_GuardSlot.Count; i++)
             {
-                arrangment *= i;
+                arrangement *= i;
             }
 
-            ulong count = (ulong)m_GuardComb.Count * (ulong)arrangment * (ulong)m_ChargerPerm.Count;
+            ulong count = (ulong)m_GuardComb.Count * (ulong)arrangement * (ulong)m_ChargerPerm.Count;
             m_MaxIndex = (ulong)(maxId - m_LvId + 1) * count;
 
             int startTime = DateMgr.Game.Now;
@@ -224,13 +224,13 @@ namespace ETHotfix
 
             await CreateList();
 
-            int arrangment = 1;
+            int arrangement = 1;
             for (int i = 1; i <= 6 - m_GuardSlot.Count; i++)
             {
-                arrangment *= i;
+                arrangement *= i;
             }
 
-            ulong count = (ulong)m_GuardComb.Count * (ulong)arrangment * (ulong)m_ChargerPerm.Count;
+            ulong count = (ulong)m_GuardComb.Count * (ulong)arrangement * (ulong)m_ChargerPerm.Count;
             m_MaxIndex = (ulong)(maxId - m_LvId + 1) * count;
 
             int startTime = DateMgr.Game.Now;
@@ -377,13 +377,13 @@ namespace ETHotfix
 
             await CreateList();
 
-            int arrangment = 1;
+            int arrangement = 1;
             for (int i = 1; i <= 6 - m_GuardSlot.Count; i++)
             {
-                arrangment *= i;
+                arrangement *= i;
             }
 
-            ulong count = (ulong)m_GuardComb.Count * (ulong)arrangment * (ulong)m_ChargerPerm.Count;
+            ulong count = (ulong)m_GuardComb.Count * (ulong)arrangement * (ulong)m_ChargerPerm.Count;
             count *= count;
             m_MaxIndex = (ulong)(maxId - m_LvId + 1) * count;
 
@@ -535,13 +535,13 @@ namespace ETHotfix
 
             await CreateList();
 
-            int arrangment = 1;
+            int arrangement = 1;
             for (int i = 1; i <= 6 - m_GuardSlot.Count; i++)
             {
-                arrangment *= i;
+                arrangement *= i;
             }
 
-            ulong count = (ulong)m_GuardComb.Count * (ulong)arrangment * (ulong)m_ChargerPerm.Count;
+            ulong count = (ulong)m_GuardComb.Count * (ulong)arrangement * (ulong)m_ChargerPerm.Count;
             m_MaxIndex = (ulong)(maxId - m_LvId + 1) * count;
 
             int startTime = DateMgr.Game.Now;
@@ -794,14 +794,14 @@ namespace ETHotfix
             int castleLv = levelConfig.CastleLv;
             int guardLv = levelConfig.GuardLv;
             int chargerLv = levelConfig.ChargerLv;
-            int guardQulity = levelConfig.GuardQuality;
-            int chargerQulity = levelConfig.ChargerQuality;
+            int guardQuality = levelConfig.GuardQuality;
+            int chargerQuality = levelConfig.ChargerQuality;
             List<DData> myteam = new();
 
             using (RandomX.Get(DateMgr.Game.Now))
             {
                 // 城堡
-                myteam.Add(new DData { { "Slot", 10000 }, { "UnitId", 90001 }, { "Level", castleLv } });
+                myteam.Add(new DData { { "Slot", TeamData.CastleSlot }, { "UnitId", 90001 }, { "Level", castleLv } });
                 teamData.Add("Shape", CommonConfig.RobotShape[0]);
 
                 // 三部件
@@ -818,8 +818,8 @@ namespace ETHotfix
                     int gQuality =
                         UnitQualityConfigCategory.Instance.GetQualityByLv(guardArr[i], ref tempGLv);
                     int maxQuality = UnitQualityConfigCategory.Instance.GetMaxQuality(guardArr[i]);
-                    if (guardQulity.IsQualityGreater(gQuality) && guardQulity.IsQualitySmaller(maxQuality))
-                        gQuality = guardQulity;
+                    if (guardQuality.IsQualityGreater(gQuality) && guardQuality.IsQualitySmaller(maxQuality))
+                        gQuality = guardQuality;
                     myteam.Add(new DData
                     {
                         { "Slot", GlobalConstant.GuardRoboteSlot[i] }, { "UnitId", guardArr[i] },
@@ -834,8 +834,8 @@ namespace ETHotfix
                     int cQuality =
                         UnitQualityConfigCategory.Instance.GetQualityByLv(chargerArr[i], ref tempCLv);
                     int maxQuality = UnitQualityConfigCategory.Instance.GetMaxQuality(chargerArr[i]);
-                    if (chargerQulity.IsQualityGreater(cQuality) && chargerQulity.IsQualitySmaller(maxQuality))
-                        cQuality = chargerQulity;
+                    if (chargerQuality.IsQualityGreater(cQuality) && chargerQuality.IsQualitySmaller(maxQuality))
+                        cQuality = chargerQuality;
                     myteam.Add(new DData
                     {
                         { "Slot", GlobalConstant.ChargerRoboteSlot[i] }, { "UnitId", chargerArr[i] },
