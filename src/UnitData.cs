@@ -1599,30 +1599,30 @@ namespace ETHotfix
 
             if (IsHero || IsSummon)
             {
-                Fix64 dirDec = Fix64.zero;
+                Fix64 jobDamage = Fix64.zero;
                 switch (target.UnitData.UnitJob)
                 {
                     case UnitJob.Mage:
-                        dirDec = UnitAttr.Get("MageToDamage");
+                        jobDamage = UnitAttr.Get("MageToDamage");
                         break;
                     case UnitJob.Archer:
-                        dirDec = UnitAttr.Get("ArcherToDamage");
+                        jobDamage = UnitAttr.Get("ArcherToDamage");
                         break;
                     case UnitJob.Guardian:
                     case UnitJob.Vanguard:
                     case UnitJob.Supply:
-                        dirDec = UnitAttr.Get("SupplyToDamage");
+                        jobDamage = UnitAttr.Get("SupplyToDamage");
                         break;
                 }
                 if (target.UnitData.UnitJob == UnitJob.Summoner || target.IsSummon)
                 {
-                    dirDec = UnitAttr.Get("SummonerToDamage");
+                    jobDamage = UnitAttr.Get("SummonerToDamage");
                 }
-                if (dirDec > Fix64.zero)
+                if (jobDamage > Fix64.zero)
                 {
                     if (IsEnemy && CheckJobFightingBattle())
                     {
-                        Fix64 limitValue = dirDec;
+                        Fix64 limitValue = jobDamage;
                         switch (UnitJob)
                         {
                             case UnitJob.Mage:
@@ -1641,10 +1641,10 @@ namespace ETHotfix
                                 break;
                         }
                         limitValue *= CommonConfig.EnemyJobFightingLimit;
-                        if (dirDec > limitValue)
-                            dirDec = limitValue;
+                        if (jobDamage > limitValue)
+                            jobDamage = limitValue;
                     }
-                    value += dirDec * CommonConfig.HeroSpiritChgPercent;
+                    value += jobDamage * CommonConfig.HeroSpiritChgPercent;
                 }
             }
             value += target.UnitData.GetExtAttrValue(target.UnitAttr, "ExtHurt", this);
