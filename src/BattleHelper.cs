@@ -115,24 +115,22 @@ namespace ETHotfix
 
         public static async ETTask<DData> QueryBattle(BattleType battleType, DData args)
         {
-            DData res = null;
             DData battleArgDb = BaseBattleArgs.Create(battleType, null, args).GetBattleRecordDb(true);
             DData result = await SendBattle(battleType, BattleCheckKind.Battle, battleArgDb);
             if (result != null && !result.IsSuccess())
             {
                 return result;
             }
-            res = result;
-            if (res != null)
+            if (result != null)
             {
-                DData logdb = res;
+                DData logdb = result;
                 if (logdb.ContainsKey("logDb"))
                 {
                     logdb = logdb.QueryData("logDb");
                 }
                 logdb.SetLong("cbv", args.QueryLong("cbv"));
             }
-            return res;
+            return result;
         }
 
         
