@@ -217,8 +217,8 @@ namespace ETHotfix
             bool isDeadBind = IsDeadBind;
             if (attribType == 0)
             {
-                int tempSkill = AssignSkill > 0 ? AssignSkill : skillConfig.MainID;
-                attribType = AttrType.BuildKey(100, tempSkill);
+                int skillId = AssignSkill > 0 ? AssignSkill : skillConfig.MainID;
+                attribType = AttrType.BuildKey((int)DataKeyType.Skill, skillId);
                 if (IsReset)
                 {
                     data.Groups.Clear(attribType);

@@ -187,7 +187,7 @@ namespace ETHotfix
                         }
                         AttrConfig config = AttrConfigCategory.Instance.GetConfig(StrValue);
                         bool isValue = config?.IsValue == true;
-                        long attrKey = AttrType.BuildKey(100, IntValue);
+                        long attrKey = AttrType.BuildKey((int)DataKeyType.Skill, IntValue);
 
                         value = ((isValue ? Fix64.one : Fix64.hundred) * target.BattleData.Groups?.GetGroup(attrKey)?.GetValue(StrValue)) ?? Fix64.zero;
                         break;

@@ -101,10 +101,10 @@ namespace ETHotfix
                     target.UnitData.BattleData.CantRelease -= 1;
                     break;
                 case 8:
-                    target.BattleField.BattleUnit.ChangeSite(target, 2);
+                    target.BattleField.BattleUnit.ChangeSite(target, UnitSite.Air);
                     break;
                 case 9:
-                    target.BattleField.BattleUnit.ChangeSite(target, 1);
+                    target.BattleField.BattleUnit.ChangeSite(target, UnitSite.Land);
                     break;
             }
             return true;
