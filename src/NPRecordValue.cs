@@ -192,7 +192,7 @@ namespace ETHotfix
                         value = ((isValue ? Fix64.one : Fix64.hundred) * target.BattleData.Groups?.GetGroup(attrKey)?.GetValue(StrValue)) ?? Fix64.zero;
                         break;
                     case 9:
-                        value = (Fix64)tree.DData.QueryFix64(ImpactKey.ReduceValue);
+                        value = tree.DData.QueryFix64(ImpactKey.ReduceValue);
                         break;
                 }
             }

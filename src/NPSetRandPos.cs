@@ -61,7 +61,7 @@ namespace ETHotfix
             }
             else if(IsRepeat)
             {
-                index = (int)battleField.BattleInfo.FightRandom.Next(count);
+                index = battleField.BattleInfo.FightRandom.Next(count);
             }
             else
             {

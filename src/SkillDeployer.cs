@@ -860,7 +860,7 @@ namespace ETHotfix
 				}
 
 				rData.SetLong("MainIID", mainID);
-				rData.Set("SkillDataID", (long)SkillData.InstanceId);
+				rData.Set("SkillDataID", SkillData.InstanceId);
 				rData.Set("Position", SkillData.Unit.Position);
 				rData.SetInt("Wave", 1);
 				rData.SetInt("MaxWave", Mathf.Max(1, SkillData.Config.SkillWave));
@@ -1026,7 +1026,7 @@ namespace ETHotfix
 				if (SkillData.Unit?.BattleData != null)
 				{
 					string key = $"SkillReleaseTime_{SkillData.SkillID}";
-					SkillData.Unit.BattleData.SetOther(key, (Fix64)BattleField.FrameTimer.FixedTime);
+					SkillData.Unit.BattleData.SetOther(key, BattleField.FrameTimer.FixedTime);
 				}
 			}
 
