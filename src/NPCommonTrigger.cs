@@ -23,7 +23,6 @@ namespace ETHotfix
             var subUnit = model?.SubUnit;
             if (model?.SkillConfig == null || subUnit == null) return Action.Result.Failed;
 
-            var isAuto = model.GetBlackboard().Get<bool>("IsAuto");
             var value = SingleComponent<SkillHelper>.Instance.Trigger_Base(model);
             if (value)
             {

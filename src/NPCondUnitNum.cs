@@ -193,16 +193,11 @@ namespace ETHotfix
             else if(IsFloat)
             {
                 Fix64 checkFloat = Fix64.zero;
-                int v = 1;
                 if(Key == "LifePercent")
                 {
                     checkFloat = target.HpPercent;
                 }
-                
-                if(v != 0)
-                {
-                    checkFloat *= Fix64.hundred;
-                }
+                checkFloat *= Fix64.hundred;
                 b = CheckValue(checkFloat, (Fix64)FloatValue);
             }
             return b;

@@ -233,8 +233,7 @@ namespace ETHotfix
 
         private DData GetData(BaseBattleField battleField,long releaseID)
         {
-            DData releaseData = RuntimeTree.DData;
-            return releaseData;
+            return RuntimeTree.DData;
         }
     }
 }
