@@ -76,8 +76,8 @@ namespace ETHotfix
 						AttrConfig attrConfig = AttrConfigCategory.Instance.GetConfig(Key);
 						bool isValue = attrConfig?.IsValue ?? false;
 						long bigKey = AttrType.BuildKey((int)DataKeyType.Skill, SkillId);
-						Fix64 camp = isValue ? Fix64.one : Fix64.hundred;
-						Fix64 fixValue = camp * (target.BattleData?.Groups?.GetGroup(bigKey)?.GetValue(Key) ?? Fix64.zero);
+						Fix64 scale = isValue ? Fix64.one : Fix64.hundred;
+						Fix64 fixValue = scale * (target.BattleData?.Groups?.GetGroup(bigKey)?.GetValue(Key) ?? Fix64.zero);
 						res = CheckValue(fixValue, (Fix64)FloatValue);
 					}
 					

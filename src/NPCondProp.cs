@@ -38,8 +38,8 @@ namespace ETHotfix
 
 		public override async ETModel.ETTask<bool> DoArray(BaseBattleField battleField, long releaseID, ETModel.LongArray targets)
 		{
-			var mRandom = IsDisplay ? BattleField.BattleInfo.DisplayRandom : BattleField.BattleInfo.FightRandom;
-			return mRandom.Next(Fix64.hundred, 10000) < (Fix64)Prop;
+			var random = IsDisplay ? BattleField.BattleInfo.DisplayRandom : BattleField.BattleInfo.FightRandom;
+			return random.Next(Fix64.hundred, 10000) < (Fix64)Prop;
 		}
 	}
 }

@@ -32,9 +32,9 @@ namespace ETHotfix
 				DData releaseData = RuntimeTree.GetReleaseData(IsMain);
 				if (releaseData != null && target != null)
 				{
-					string num1 = "R_" + target.Id2Key;
-					int num2 = releaseData.QueryInt(num1);
-					return CheckValue(num2, Num);
+					string recordKey = "R_" + target.Id2Key;
+					int recordCount = releaseData.QueryInt(recordKey);
+					return CheckValue(recordCount, Num);
 				}
 				else
 				{

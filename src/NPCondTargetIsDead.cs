@@ -8,8 +8,8 @@ namespace ETHotfix
 	{
 		public override async ETModel.ETTask<bool> Execute(BaseBattleField battleField, long releaseID, SubUnit target)
 		{
-			bool flag = target == null || target.IsDie;
-			return CheckValue(flag);
+			bool isDead = target == null || target.IsDie;
+			return CheckValue(isDead);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace ETHotfix
 
 		public override async ETTask<bool> DoArray(BaseBattleField battleField, long releaseID, ETModel.LongArray targets)
 		{
-			int num = 0;
+			int aliveCount = 0;
 			ETRuntimeTree runtimeTree = OwnerRuntimeTree as ETRuntimeTree;
 			bool isTarget = runtimeTree.DData.QueryBoolean("ImpactTarget");
 			if (isTarget)
@@ -29,7 +29,7 @@ namespace ETHotfix
 				var unit = battleField.GetUnit(target);
 				if (unit != null && !unit.IsDie)
 				{
-					num++;
+					aliveCount++;
 				}
 			}
 			else
@@ -41,13 +41,13 @@ namespace ETHotfix
 						var unit = battleField.GetUnit(targets[i]);
 						if (unit != null && !unit.IsDie)
 						{
-							num++;
+							aliveCount++;
 						}
 					}
 				}
 			}
 
-			return CheckValue(num, Value);
+			return CheckValue(aliveCount, Value);
 		}
 	}
 }

@@ -29,24 +29,24 @@ namespace ETHotfix
             {
                 return false;
             }
-            bool notCamp = IsSelfCamp == !RuntimeTree.SubUnit.IsEnemy;
-            int num = 0;
+            bool isPlayer = IsSelfCamp == !RuntimeTree.SubUnit.IsEnemy;
+            int count = 0;
             switch(Type)
             {
                 case 2:
-                    num = battleField.GetTeam(notCamp)?.GetBattleGuardsCount() ?? 0;
+                    count = battleField.GetTeam(isPlayer)?.GetBattleGuardsCount() ?? 0;
                     break;
                 case 1:
-                    num = battleField.GetTeam(notCamp)?.GetBattleLeadersCount() ?? 0;
+                    count = battleField.GetTeam(isPlayer)?.GetBattleLeadersCount() ?? 0;
                     break;
                 case 51:
-                    num = battleField.GetTeam(notCamp)?.GetBattleHerosCount() ?? 0;
+                    count = battleField.GetTeam(isPlayer)?.GetBattleHerosCount() ?? 0;
                     break;
                 default:
-                    num = battleField.BattleInfo.GetAllNum(notCamp);
+                    count = battleField.BattleInfo.GetAllNum(isPlayer);
                     break;
             }
-            return CheckValue(num, Num);
+            return CheckValue(count, Num);
         }
     }
 
@@ -113,7 +113,7 @@ namespace ETHotfix
             {
                 return false;
             }
-            bool b = false;
+            bool result = false;
             if(IsBool)
             {
                 bool check = false;
@@ -165,7 +165,7 @@ namespace ETHotfix
                         check = target.BattleData.QueryBoolean("TriggerSkillAdd");
                         break;
                 }
-                b = CheckValue(check, Value);
+                result = CheckValue(check, Value);
             }
             else if(IsInt)
             {
@@ -188,7 +188,7 @@ namespace ETHotfix
                             return false;
                         }
                 }
-                b = CheckValue(checkInt, IntValue);
+                result = CheckValue(checkInt, IntValue);
             }
             else if(IsFloat)
             {
@@ -198,9 +198,9 @@ namespace ETHotfix
                     checkFloat = target.HpPercent;
                 }
                 checkFloat *= Fix64.hundred;
-                b = CheckValue(checkFloat, (Fix64)FloatValue);
+                result = CheckValue(checkFloat, (Fix64)FloatValue);
             }
-            return b;
+            return result;
         }
     }
 
@@ -237,53 +237,53 @@ namespace ETHotfix
             {
                 return false;
             }
-            var b = false;
+            var isMatch = false;
             if (Value == ExtCondUnitType.Boss)
             {
-                b = target.UnitData.IsBoss;
+                isMatch = target.UnitData.IsBoss;
             }
             else if (Value == ExtCondUnitType.ArmyBass)
             {
-                b = target.UnitData.IsMainArmy;
+                isMatch = target.UnitData.IsMainArmy;
             }
             else if (Value == ExtCondUnitType.Orchin)
             {
-                b = target.RefData.MonsterType == MonsterType.Orchin;
+                isMatch = target.RefData.MonsterType == MonsterType.Orchin;
             }
             else if (Value == ExtCondUnitType.Elite)
             {
-                b = target.RefData.MonsterType == MonsterType.Elite;
+                isMatch = target.RefData.MonsterType == MonsterType.Elite;
             }
             else if (Value == ExtCondUnitType.Mutiny)
             {
-                b = target.IsBoss || target.IsCastle || target.IsCastleTarget 
+                isMatch = target.IsBoss || target.IsCastle || target.IsCastleTarget 
                     || target.RealCamp == RuntimeTree.SubUnit.RealCamp
                     || target.BattleField.BattleUnit.GetMutinyTime(target.Id) > 0
                     || target.UnitData.UnitAttr.Get("CantMutiny") > Fix64.zero
                     || target.RefData.Other.QueryBoolean("CantMutiny");
-                b = !b;
+                isMatch = !isMatch;
             }
             else if (Value == ExtCondUnitType.Physics)
             {
-                b = target.UnitData.AtkType == AtkType.Physics;
+                isMatch = target.UnitData.AtkType == AtkType.Physics;
             }
             else if (Value == ExtCondUnitType.Magic)
             {
-                b = target.UnitData.AtkType == AtkType.Magic;
+                isMatch = target.UnitData.AtkType == AtkType.Magic;
             }
             else if (Value == ExtCondUnitType.HignMonster)
             {
-                b = target.RefData.MonsterType >= MonsterType.Elite;
+                isMatch = target.RefData.MonsterType >= MonsterType.Elite;
             }
             else
             {
-                b = target.UnitData.MathUnitType((UnitType)Value);
+                isMatch = target.UnitData.MathUnitType((UnitType)Value);
             }
             if(Operator != "Equal")
             {
-                b = !b;
+                isMatch = !isMatch;
             }
-            return b;
+            return isMatch;
         }
     }
     
