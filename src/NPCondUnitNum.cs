@@ -214,7 +214,7 @@ namespace ETHotfix
         public const int Mutiny = 10005;
         public const int Physics = 10006;
         public const int Magic = 10007;
-        public const int HignMonster = 10008;
+        public const int HighMonster = 10008;
     }
 
     [Serializable]
@@ -271,7 +271,7 @@ namespace ETHotfix
             {
                 isMatch = target.UnitData.AtkType == AtkType.Magic;
             }
-            else if (Value == ExtCondUnitType.HignMonster)
+            else if (Value == ExtCondUnitType.HighMonster)
             {
                 isMatch = target.RefData.MonsterType >= MonsterType.Elite;
             }
