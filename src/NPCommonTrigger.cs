@@ -19,15 +19,15 @@ namespace ETHotfix
 
         public Action.Result OnFunc2(bool isStop)
         {
-            ETRuntimeTree model = OwnerRuntimeTree as ETRuntimeTree;
-            var subUnit = model?.SubUnit;
-            if (model?.SkillConfig == null || subUnit == null) return Action.Result.Failed;
+            ETRuntimeTree runtimeTree = OwnerRuntimeTree as ETRuntimeTree;
+            var subUnit = runtimeTree?.SubUnit;
+            if (runtimeTree?.SkillConfig == null || subUnit == null) return Action.Result.Failed;
 
-            var value = SingleComponent<SkillHelper>.Instance.Trigger_Base(model);
-            if (value)
+            var isTriggered = SingleComponent<SkillHelper>.Instance.Trigger_Base(runtimeTree);
+            if (isTriggered)
             {
-                model.GetBlackboard().Set<bool>("CanExecute", true);
-                model.GetBlackboard().Set<bool>("IsAuto", true);
+                runtimeTree.GetBlackboard().Set<bool>("CanExecute", true);
+                runtimeTree.GetBlackboard().Set<bool>("IsAuto", true);
                 return Action.Result.Success;
             }
 

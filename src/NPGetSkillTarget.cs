@@ -100,14 +100,14 @@ namespace ETHotfix
         public Action.Result OnFunc2(bool isStop)
         {
             if (isStop) return SetResult(Action.Result.Failed);
-            ETRuntimeTree model = OwnerRuntimeTree as ETRuntimeTree;
-            var subUnit = model.SubUnit;
-            var SkillConfig = model.SkillConfig;
-            var battleField = model.BattleField;
+            ETRuntimeTree runtimeTree = OwnerRuntimeTree as ETRuntimeTree;
+            var subUnit = runtimeTree.SubUnit;
+            var skillConfig = runtimeTree.SkillConfig;
+            var battleField = runtimeTree.BattleField;
             if (subUnit == null || subUnit.UnitData == null) return SetResult(Action.Result.Failed);
             var releaseId = ReleaseId;
             if (UnAvailable) return SetResult(Action.Result.Failed);
-            var position = model.DData.QueryFix3("Position");
+            var position = runtimeTree.DData.QueryFix3("Position");
 
             var skillData = battleField.SkillRelease.Get(releaseId).Query<SkillData>("SkillData");
 
@@ -123,23 +123,23 @@ namespace ETHotfix
             var skillCount = SkillCount;
             var isSingle = IsSingle;
             var skillArea = (Fix64) SkillArea;
-            var checkCasttle = !NoCheckCastle;
+            var checkCastle = !NoCheckCastle;
             
             if (IsConfig)
             {
-                if (SkillConfig == null) return SetResult(Action.Result.Failed);
-                skillSite = SkillConfig.SkillSite;
-                isEnemy = SkillConfig.IsEnemy;
-                scope = SkillConfig.SkillScope;
-                skillAI = SkillConfig.IsRandom ? UnitAI.Random : SkillConfig.UnitAI;
-                skillSort = (SkillSort) SkillConfig.Other.QueryInt("SkillSort");
-                skillRequire = SkillConfig.SkillRequire;
-                skillRequireValue = SkillHelper.ExistRequireValue(skillRequire) ? SkillConfig.OtherValue : Fix64.zero;
-                skillCount = SkillConfig.SkillCount;
-                skillArea = SkillConfig.Area;
-                ignoreArmor = !SkillConfig.IsDamageSkill || SkillConfig.Other.QueryBoolean("NoFilterGuard");
-                isSelectDie = SkillConfig.Other.QueryBoolean("SelectDieTarget");
-                isSingle = SkillConfig.SkillType == SkillType.Shoot || SkillConfig.SkillType == SkillType.Link;
+                if (skillConfig == null) return SetResult(Action.Result.Failed);
+                skillSite = skillConfig.SkillSite;
+                isEnemy = skillConfig.IsEnemy;
+                scope = skillConfig.SkillScope;
+                skillAI = skillConfig.IsRandom ? UnitAI.Random : skillConfig.UnitAI;
+                skillSort = (SkillSort) skillConfig.Other.QueryInt("SkillSort");
+                skillRequire = skillConfig.SkillRequire;
+                skillRequireValue = SkillHelper.ExistRequireValue(skillRequire) ? skillConfig.OtherValue : Fix64.zero;
+                skillCount = skillConfig.SkillCount;
+                skillArea = skillConfig.Area;
+                ignoreArmor = !skillConfig.IsDamageSkill || skillConfig.Other.QueryBoolean("NoFilterGuard");
+                isSelectDie = skillConfig.Other.QueryBoolean("SelectDieTarget");
+                isSingle = skillConfig.SkillType == SkillType.Shoot || skillConfig.SkillType == SkillType.Link;
             }
 
             skillArea = skillData.GetArea(skillArea);
@@ -163,14 +163,14 @@ namespace ETHotfix
 
 
             isSingle = isSingle || scope <= ETHotfix.SkillScope.Circle;
-            var campe = isEnemy ? subUnit.EnemyCamp : subUnit.BattleCamp;
-            var isNeedSkillId = skillSite == ETHotfix.SkillSite.SkillBindUnit && SkillConfig != null;
+            var camp = isEnemy ? subUnit.EnemyCamp : subUnit.BattleCamp;
+            var isNeedSkillId = skillSite == ETHotfix.SkillSite.SkillBindUnit && skillConfig != null;
             if (isNeedSkillId)
-                subUnit.BattleData.SetOther("TempSkillBindId", SkillConfig.MainID);
-            var inits = model.BattleField.BattleUnit.GetUnitBySkillSite(campe, skillSite, subUnit, isSelectDie);
+                subUnit.BattleData.SetOther("TempSkillBindId", skillConfig.MainID);
+            var inits = runtimeTree.BattleField.BattleUnit.GetUnitBySkillSite(camp, skillSite, subUnit, isSelectDie);
             if (isNeedSkillId)
                 subUnit.BattleData.SetOther("TempSkillBindId", 0);
-            int assignFloor = model.DData.QueryInt("AssignFloor");
+            int assignFloor = runtimeTree.DData.QueryInt("AssignFloor");
             if (assignFloor > 0) //限定层数
             {
                 SingleComponent<SkillHelper>.Instance.CheckTargetAssignFloor(inits, subUnit, assignFloor);
@@ -181,14 +181,14 @@ namespace ETHotfix
                 assignFloors = AssignFloors?.List;
                 if (assignFloors == null || assignFloors.Count == 0)
                 {
-                    assignFloors = model.DData.QueryIntList("AssignFloors");
+                    assignFloors = runtimeTree.DData.QueryIntList("AssignFloors");
                 }
             }
            
-            int assignColumnsn = model.DData.QueryInt("AssignColumn");
-            if (assignColumnsn > 0) //限定位置
+            int assignColumn = runtimeTree.DData.QueryInt("AssignColumn");
+            if (assignColumn > 0) //限定位置
             {
-                SingleComponent<SkillHelper>.Instance.CheckTargetAssignColumn(inits, subUnit, assignColumnsn);
+                SingleComponent<SkillHelper>.Instance.CheckTargetAssignColumn(inits, subUnit, assignColumn);
             }
 
             List<int> assignColumns = null;
@@ -197,14 +197,14 @@ namespace ETHotfix
                 assignColumns = AssignColumns?.List;
                 if (assignColumns == null || assignColumns.Count == 0)
                 {
-                    assignColumns = model.DData.QueryIntList("AssignColumns");
+                    assignColumns = runtimeTree.DData.QueryIntList("AssignColumns");
                 }
             }
             
             SingleComponent<SkillHelper>.Instance.CheckTargetsGuard(inits, subUnit, scope, skillSite, isEnemy,
                 isSelectDie, ignoreArmor, 
                 IsCastleSort, AssignFloors?.List, AssignColumns?.List,
-                assignFloor,assignFloors, assignColumnsn,assignColumns);
+                assignFloor,assignFloors, assignColumn,assignColumns);
 
             bool isUse = false;
             if (skillRequire == ETHotfix.SkillRequire.ContainBuffFirst)
@@ -218,14 +218,14 @@ namespace ETHotfix
 
             if (ExcludeBefore)
             {
-                if (model.DData.QueryBoolean("ImpactTarget"))
+                if (runtimeTree.DData.QueryBoolean("ImpactTarget"))
                 {
-                    var target = model.DData.QueryLong("Target");
+                    var target = runtimeTree.DData.QueryLong("Target");
                     inits.Remove(target);
                 }
                 else
                 {
-                    var targets = model.DData.Query<LongArray>("Targets");
+                    var targets = runtimeTree.DData.Query<LongArray>("Targets");
                     if (targets != null)
                         for (int i = 0; i < targets.Count; i++)
                         {
@@ -243,7 +243,7 @@ namespace ETHotfix
                 position = subUnit.Position;
 
             var units = SingleComponent<SkillHelper>.Instance.CheckTarget(inits, subUnit, position, scope, skillArea,
-                skillSite, isEnemy, isSingle, count, isSelectDie,checkCasttle);
+                skillSite, isEnemy, isSingle, count, isSelectDie,checkCastle);
             if (units == null || units.Count == 0)
             {
                 units?.Dispose();
@@ -309,8 +309,8 @@ namespace ETHotfix
             }
             
 
-            int assignColumnsn = runtimeTree.DData.QueryInt("AssignColumn");
-            if (assignColumnsn > 0 && target.BattleUnitData.Column != assignColumnsn) //限定位置
+            int assignColumn = runtimeTree.DData.QueryInt("AssignColumn");
+            if (assignColumn > 0 && target.BattleUnitData.Column != assignColumn) //限定位置
             {
                 return true;
             }
@@ -341,10 +341,10 @@ namespace ETHotfix
                 runtimeTree.SubUnit.BattleData.SetOther("TempSkillBindId", 0);
             if (!isOk) return true;
 
-            var skillRequire = (Fix64) (GetIsIntRequire ? SkillRequireValue2 : SkillRequireValue);
+            var skillRequireValue = (Fix64) (GetIsIntRequire ? SkillRequireValue2 : SkillRequireValue);
             if (!SingleComponent<SkillHelper>.Instance.IsSatisfyRequire(target, runtimeTree.SubUnit,
                 (SkillRequire) SkillRequire,
-                skillRequire)) return true;
+                skillRequireValue)) return true;
 
             if (IsCastleSort && target.IsGuard)
             {

@@ -16,11 +16,11 @@ namespace ETHotfix
 
         public Action.Result OnFunc2(bool isStop)
         {
-            ETRuntimeTree model = OwnerRuntimeTree as ETRuntimeTree;
-            var subUnit = model?.SubUnit;
-            if (model?.SkillConfig == null || subUnit == null) return Action.Result.Failed;
-            var value = SingleComponent<SkillHelper>.Instance.Trigger_Need(model);
-            if (value)
+            ETRuntimeTree runtimeTree = OwnerRuntimeTree as ETRuntimeTree;
+            var subUnit = runtimeTree?.SubUnit;
+            if (runtimeTree?.SkillConfig == null || subUnit == null) return Action.Result.Failed;
+            var isTriggered = SingleComponent<SkillHelper>.Instance.Trigger_Need(runtimeTree);
+            if (isTriggered)
                 return Action.Result.Success;
             return Action.Result.Progress;
         }
