@@ -123,8 +123,8 @@ namespace ETHotfix
             {
                 id = skillData.SkillID;
             }
-            BuffData exsitData = target.BuffComponent.GetBuff(id);
-            if (exsitData != null)
+            BuffData existData = target.BuffComponent.GetBuff(id);
+            if (existData != null)
             {
                 SingleComponent<BuffHelper>.Instance.AddBuff(BuffId, target, skillData.Unit, id);
             }

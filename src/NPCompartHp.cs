@@ -27,18 +27,18 @@ namespace ETHotfix
                 return false;
             }
 
-            int dhp = target.Hp;
-            int dtargetHp = IsPercent ? (target.MaxHp * Value / 100) : Value;
+            int hp = target.Hp;
+            int compareHp = IsPercent ? (target.MaxHp * Value / 100) : Value;
             switch (Operator)
             {
                 case "Equal":
-                    return dhp == dtargetHp;
+                    return hp == compareHp;
                 case "NoEqual":
-                    return dhp != dtargetHp;
+                    return hp != compareHp;
                 case "Greater":
-                    return dhp > dtargetHp;
+                    return hp > compareHp;
                 case "Smaller":
-                    return dhp < dtargetHp;
+                    return hp < compareHp;
                 default:
                     return false;
             }

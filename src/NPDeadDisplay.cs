@@ -55,14 +55,14 @@ namespace ETHotfix
             }
             if(!NoWait)
             {
-                float t = AnimTime;
-                if(t <= 0)
+                float waitTime = AnimTime;
+                if(waitTime <= 0)
                 {                    
-                    t += target.GetAnimTime(CustomAnim);
+                    waitTime += target.GetAnimTime(CustomAnim);
                 }
-                if(t > 0)
+                if(waitTime > 0)
                 {
-                    await tree.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(t));
+                    await tree.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(waitTime));
                     if(UnAvailable)
                     {
                         return false;

@@ -111,21 +111,21 @@ namespace ETHotfix
             if (!skillData.IsDieTrigger && from.IsDie)
                 return true;
 
-            int tempHp = to.UnitData.Hp;
+            int oldHp = to.UnitData.Hp;
             EffectType effectType = (EffectType)EffectType;
             AddAttr(effectType, featureTarget, DataList.List, skillData, from, to, Fix64.one);
             {
                 bool isCastle = to.IsCastleTarget;
                 bool isArmor = to.IsArmor;
                 int newHp = to.UnitData.Hp;
-                if (tempHp != newHp)
+                if (oldHp != newHp)
                 {
                     if (isArmor)
                         battleField.MsgManager.Publish("RefreshArmor", to.Id);
                     else
                     {
                         if (to.IsEnemy)
-                            battleField.AddEnemyMaxHp(newHp - tempHp);
+                            battleField.AddEnemyMaxHp(newHp - oldHp);
                         if(isCastle)
                             battleField.RefreshTeamHp(to.TeamData);
                     }
@@ -633,8 +633,8 @@ namespace ETHotfix
             var runtimeTree = OwnerRuntimeTree as ETRuntimeTree;
             if (targets != null)
             {
-                var dt = runtimeTree.DData.Query<LongArray>("Targets");
-                if (dt != null && dt == targets)
+                var currentTargets = runtimeTree.DData.Query<LongArray>("Targets");
+                if (currentTargets != null && currentTargets == targets)
                 {
                     runtimeTree.DData.Set("Targets", null);//设置为null的话Targets就不会释放了，因为外部释放了
                 }

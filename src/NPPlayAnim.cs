@@ -55,10 +55,10 @@ namespace ETHotfix
             {
                 anim = AnimName;
             }
-            float t = AnimTime;
-            if(!NoWait && t <= 0)
+            float waitTime = AnimTime;
+            if(!NoWait && waitTime <= 0)
             {
-                t += target.GetAnimTime(anim);
+                waitTime += target.GetAnimTime(anim);
             }            
             if(!NoPlay)
             {
@@ -76,9 +76,9 @@ namespace ETHotfix
                 target.SpineBone?.Play(anim, 1, cb, IsLoop);
             }
 
-            if(!NoWait && t > 0)
+            if(!NoWait && waitTime > 0)
             {
-                await tree.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(t));
+                await tree.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(waitTime));
             }
             return true;
         }

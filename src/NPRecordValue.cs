@@ -77,9 +77,9 @@ namespace ETHotfix
 
         public override async ETTask<bool> DoArray(BaseBattleField battleField, long releaseID, LongArray targetIds)
         {
-            ETRuntimeTree container = OwnerRuntimeTree as ETRuntimeTree;
+            ETRuntimeTree runtimeTree = OwnerRuntimeTree as ETRuntimeTree;
             m_TargetNum = 1;
-            if (container.DData.QueryBoolean(ImpactKey.ImpactTarget) == false && targetIds != null && targetIds.Count > 0)
+            if (runtimeTree.DData.QueryBoolean(ImpactKey.ImpactTarget) == false && targetIds != null && targetIds.Count > 0)
             {
                 m_TargetNum = targetIds.Count;
             }
@@ -89,11 +89,11 @@ namespace ETHotfix
             }
             if (IsSelf)
             {
-                return await DoTarget(battleField, releaseID, container.SubUnit);
+                return await DoTarget(battleField, releaseID, runtimeTree.SubUnit);
             }
-            if (container.DData.QueryBoolean(ImpactKey.ImpactTarget) == true)
+            if (runtimeTree.DData.QueryBoolean(ImpactKey.ImpactTarget) == true)
             {
-                long target = container.DData.QueryLong(ImpactKey.Target);
+                long target = runtimeTree.DData.QueryLong(ImpactKey.Target);
                 return await DoTarget(battleField, releaseID, battleField.GetUnit(target));
             }
             if (targetIds == null || targetIds.Count == 0)

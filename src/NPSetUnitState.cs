@@ -33,7 +33,7 @@ namespace ETHotfix
             {
                 return true;
             }
-            Action iidle = null;
+            Action onEnd = null;
             string animKey = string.Empty;
             if (string.IsNullOrEmpty(RealAnim) == false)
             {
@@ -53,14 +53,14 @@ namespace ETHotfix
             if (string.IsNullOrEmpty(animKey) == false)
             {
                 target.BattleData.SetOther(animKey, RealAnim);
-                iidle += new Action(() =>
+                onEnd += new Action(() =>
                 {
                     target.BattleData.SetOther(animKey, string.Empty);
                 });
             }
             if (IsAuto)
             {
-                iidle += new Action(() =>
+                onEnd += new Action(() =>
                 {
                     if (target.IsDie == false)
                     {
@@ -68,7 +68,7 @@ namespace ETHotfix
                     }
                 });
             }
-            target.SetUnitState((UnitState)State, iidle);
+            target.SetUnitState((UnitState)State, onEnd);
             return true;
         }
     }

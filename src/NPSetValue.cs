@@ -89,7 +89,7 @@ namespace ETHotfix
 
         public override async ETTask<bool> DoArray(BaseBattleField battleField, long releaseID, LongArray targets)
         {
-            ETRuntimeTree container = OwnerRuntimeTree as ETRuntimeTree;
+            ETRuntimeTree runtimeTree = OwnerRuntimeTree as ETRuntimeTree;
             string saveKey = CustomKey;
             if (IsCustom == false)
             {
@@ -100,7 +100,7 @@ namespace ETHotfix
                 return true;
             }
             DData releaseData = battleField.SkillRelease.Get(releaseID);
-            DData recordHolder = container.DData;
+            DData recordHolder = runtimeTree.DData;
             switch (saveKey)
             {
                 case ImpactKey.ReleaseDamage:
@@ -143,26 +143,26 @@ namespace ETHotfix
                         break;
                     case "ShieldCostValue":
                         {
-                            int ShieldCostValue = releaseData.QueryInt("CostShield");
-                            value = (value / 100) * ShieldCostValue;
+                            int costShield = releaseData.QueryInt("CostShield");
+                            value = (value / 100) * costShield;
                         }
                         break;
                     case "ShieldRemainValue":
                         {
-                            int ShieldRemainValue = releaseData.QueryInt("RemainShield");
-                            value = (value / 100) * ShieldRemainValue;
+                            int remainShield = releaseData.QueryInt("RemainShield");
+                            value = (value / 100) * remainShield;
                         }
                         break;
                     case "Crit10":
                         {
-                            int Crit10 = (container.SubUnit.UnitData.Crit / Fix64.DECIMAL_DOT_1).int_value;
-                            value = (value / 100) * Crit10;
+                            int crit10 = (runtimeTree.SubUnit.UnitData.Crit / Fix64.DECIMAL_DOT_1).int_value;
+                            value = (value / 100) * crit10;
                         }
                         break;
                     case "Crit5":
                         {
-                            int Crit5 = (container.SubUnit.UnitData.Crit / 0.05f).int_value;
-                            value = (value / 100) * Crit5;
+                            int crit5 = (runtimeTree.SubUnit.UnitData.Crit / 0.05f).int_value;
+                            value = (value / 100) * crit5;
                         }
                         break;
                 }
