@@ -20,8 +20,8 @@ namespace ETHotfix
 			var releaseTargets = skillData.Deployer.GetSelectTargets(releaseID);
 			
 			//传入的目标数组释放，相当于变形
-			var newTargets = releaseData.Query<LongArray>("SkillTargets");
-			newTargets?.Dispose();
+			var oldTargets = releaseData.Query<LongArray>("SkillTargets");
+			oldTargets?.Dispose();
 			releaseData.Set("SkillTargets", releaseTargets);
 
 			await ETTask.CompletedTask;

@@ -81,10 +81,10 @@ namespace ETHotfix
 			//指定投放行
 			if (skillData.Config.SummonRows.Length > 0)
 			{
-				bool isEnemy = !(target.UnitData.Site == (int)MapSite.Air);
+				bool isLand = !(target.UnitData.Site == (int)MapSite.Air);
 				//生成行号
 				int summonRow = 0;
-				if (isEnemy)
+				if (isLand)
 				{
 					//连续计数，地面第XXX个敌人
 					int landIndex = releaseData.QueryInt("LandUnitIndex", 0);
@@ -104,7 +104,7 @@ namespace ETHotfix
 					}
 					releaseData.AddInt("AirUnitIndex", 1);
 				}
-				position.y = SingleComponent<MapComponent>.Instance.GetLoadY(summonRow, isEnemy, skillData.BattleField);
+				position.y = SingleComponent<MapComponent>.Instance.GetLoadY(summonRow, isLand, skillData.BattleField);
 				useTargetPos = false;
 			}
 			//本身位置

@@ -31,9 +31,9 @@ namespace ETHotfix
 		
 		protected override async ETTask<bool> Execute(BaseBattleField battleField, long releaseID, SubUnit target)
 		{
-			var targetData = battleField.SkillRelease.Get(releaseID);
-			var skillData = targetData.Query<SkillData>("SkillData");
-			var damage = targetData.QueryFix64("SkillDamage");
+			var releaseData = battleField.SkillRelease.Get(releaseID);
+			var skillData = releaseData.Query<SkillData>("SkillData");
+			var damage = releaseData.QueryFix64("SkillDamage");
 			BulletFactory.SkillShoot(skillData.Unit, target, skillData, damage*SingleComponent<SkillHelper>.Instance.GetExtDamage(skillData, target, releaseID), releaseID);
 
 			await ETTask.CompletedTask;

@@ -16,12 +16,12 @@ namespace ETHotfix
 			
 			var skillData   = battleField.SkillRelease.Get(releaseID).Query<SkillData>("SkillData");
 			//对目标蹭盾
-			var num = target.UnitData.Shield.TotalRemainShield;
-			if (num > 0)
+			var remainShield = target.UnitData.Shield.TotalRemainShield;
+			if (remainShield > 0)
 			{
 				var shield = SingleComponent<BuffHelper>.Instance.Shield;
 				shield.Id = battleField.IDGenerater.Get();
-				shield.Value = num * skillData.OtherValue / 100;
+				shield.Value = remainShield * skillData.OtherValue / 100;
 				SingleComponent<BuffHelper>.Instance.AddBuff(shield, skillData.Unit, skillData.Unit);
 			}
 			

@@ -9,13 +9,13 @@ namespace ETHotfix
 			if (battleField.UnAvailableSkill(releaseID))
 				return false;
 			
-			var comp = target.Logic.GetComponent<UnitStealthComponent>();
-			if (comp == null)
+			var stealth = target.Logic.GetComponent<UnitStealthComponent>();
+			if (stealth == null)
 			{
-				comp = target.Logic.AddComponent<UnitStealthComponent>();
+				stealth = target.Logic.AddComponent<UnitStealthComponent>();
 			}
 
-			await comp.EnterStealth();
+			await stealth.EnterStealth();
 			
 			await ETTask.CompletedTask;
 			return true;

@@ -86,9 +86,9 @@ namespace ETHotfix
 					if (inSelf)
 					{
 						//有父级技能，并且本身不是召唤技能，则激活肉身
-						var pSkill = skillData.GetParent<SkillData>();
-						if (pSkill != null
-						    && pSkill.Config.SkillType != SkillType.Summon)
+						var parentSkill = skillData.GetParent<SkillData>();
+						if (parentSkill != null
+						    && parentSkill.Config.SkillType != SkillType.Summon)
 						{
 							summon = SingleComponent<SkillHelper>.Instance.LoadSummonEx(skillData, unitId, position + skillData.MagicPos, releaseID);
 						}
@@ -133,8 +133,8 @@ namespace ETHotfix
 			}
 			
 			//传入的目标数组释放，相当于变形
-			var targetArr = releaseData.Query<LongArray>("SkillTargets");
-			targetArr?.Dispose();
+			var oldTargets = releaseData.Query<LongArray>("SkillTargets");
+			oldTargets?.Dispose();
 			releaseData.Set("SkillTargets", newTargets);
 			
 			return true;
