@@ -34,7 +34,7 @@ namespace ETHotfix
 		/// <summary>
 		/// 技能触发器
 		/// </summary>
-		protected ATrigger ATrigger;
+		protected ATrigger m_Trigger;
 
 		/// <summary>
 		/// 技能选择器
@@ -81,11 +81,11 @@ namespace ETHotfix
 
 		private void ReleaseComp()
 		{
-			if (ATrigger != null && !ATrigger.IsInstant)
+			if (m_Trigger != null && !m_Trigger.IsInstant)
 			{
-				ATrigger.Dispose(SkillData);
+				m_Trigger.Dispose(SkillData);
 			}
-			ATrigger = null;
+			m_Trigger = null;
 			m_Selector = null;
 			if (m_Impacts != null)
 			{
@@ -104,8 +104,8 @@ namespace ETHotfix
 
 			//技能触发器
 			string trigger = SkillData.Config.SkillTriggerType;
-			ATrigger = SkillDeployerFactory.CreateTrigger(trigger);
-			ATrigger.Init(SkillData);
+			m_Trigger = SkillDeployerFactory.CreateTrigger(trigger);
+			m_Trigger.Init(SkillData);
 
 			//技能选择器
 			m_Selector = SkillDeployerFactory.CreateSelector(SkillData.Config.SelectorType);
@@ -137,7 +137,7 @@ namespace ETHotfix
 		/// <returns></returns>
 		public bool IsBaseCheck(bool isAuto)
 		{
-			return ATrigger?.BaseCheck(SkillData, isAuto) ?? false;
+			return m_Trigger?.BaseCheck(SkillData, isAuto) ?? false;
 		}
 
 		/// <summary>
@@ -147,7 +147,7 @@ namespace ETHotfix
 		/// <returns></returns>
 		public bool IsBaseTrigger(bool isAuto)
 		{
-			return ATrigger?.BaseTrigger(SkillData, isAuto) ?? false;
+			return m_Trigger?.BaseTrigger(SkillData, isAuto) ?? false;
 		}
 
 		/// <summary>
@@ -157,7 +157,7 @@ namespace ETHotfix
 		/// <returns></returns>
 		public bool IsTrigger(bool isAuto)
 		{
-			if (ATrigger == null)
+			if (m_Trigger == null)
 			{
 				return false;
 			}
@@ -170,7 +170,7 @@ namespace ETHotfix
 					return false;
 				}
 			}
-			return ATrigger?.Trigger(SkillData, isAuto) ?? false;
+			return m_Trigger?.Trigger(SkillData, isAuto) ?? false;
 		}
 
 		/// <summary>
@@ -184,7 +184,7 @@ namespace ETHotfix
 			{
 				return true;
 			}
-			if (ATrigger == null || SkillData.Config.RefTriggerType == RefTriggerType.None)
+			if (m_Trigger == null || SkillData.Config.RefTriggerType == RefTriggerType.None)
 			{
 				return false;
 			}
@@ -197,9 +197,9 @@ namespace ETHotfix
 				{
 					return false;
 				}
-				return ATrigger.BaseTrigger(SkillData, isAuto);
+				return m_Trigger.BaseTrigger(SkillData, isAuto);
 			}
-			return ATrigger?.Trigger(SkillData, isAuto) ?? false;
+			return m_Trigger?.Trigger(SkillData, isAuto) ?? false;
 		}
 
 		/// <summary>
@@ -219,7 +219,7 @@ namespace ETHotfix
 		/// <summary>
 		/// 技能部署效果
 		/// </summary>
-		protected async ETTask DoImpaces(long releaseID, SubUnit target, RefCounter refCounter, int index)
+		protected async ETTask DoImpacts(long releaseID, SubUnit target, RefCounter refCounter, int index)
 		{
 			if (BattleField == null)
 			{
@@ -336,7 +336,7 @@ namespace ETHotfix
 			}
 			for (int i = 0; i < targets.Length; ++i)
 			{
-				DoImpaces(releaseID, BattleField?.GetUnit(targets[i]), refCounter, i).Coroutine();
+				DoImpacts(releaseID, BattleField?.GetUnit(targets[i]), refCounter, i).Coroutine();
 			}
 			if (noLock && !existTarget)
 			{
@@ -395,7 +395,7 @@ namespace ETHotfix
 				for (int i = 0; i < m_ImpactLength; ++i)
 				{
 					//返回false后面的效果不处理
-					bool result = !await m_Impacts[i].DoArray(BattleField, releaseID, targets);
+					bool failed = !await m_Impacts[i].DoArray(BattleField, releaseID, targets);
 					if (!UnAvailable(releaseID))
 					{
 						if (m_Impacts[i].ResetTargets)
@@ -405,7 +405,7 @@ namespace ETHotfix
 						}
 					}
 					//返回false后面的效果不处理
-					if (result)
+					if (failed)
 					{
 						break;
 					}
@@ -1164,12 +1164,12 @@ namespace ETHotfix
 				}
 				else
 				{
-					bool ret = !await ImpactTargetsArray(releaseID, targets);
+					bool failed = !await ImpactTargetsArray(releaseID, targets);
 					if (targets != null && targets != lockTargets)
 					{
 						targets.Dispose();
 					}
-					if (ret)
+					if (failed)
 					{
 						return false;
 					}
