@@ -161,9 +161,9 @@ namespace ETHotfix
             int aiKind = ai == UnitAI.Near ? 1 : ai == UnitAI.Far ? 2 : ai == UnitAI.LowHp ? 3 : 0;
             targets.Sort((a, b) =>
             {
-                int c = Key(a, aiKind).CompareTo(Key(b, aiKind));
-                c = c != 0 ? c : Key(a, sortKind).CompareTo(Key(b, sortKind));
-                return c != 0 ? c : a.CompareTo(b);
+                int compare = Key(a, aiKind).CompareTo(Key(b, aiKind));
+                compare = compare != 0 ? compare : Key(a, sortKind).CompareTo(Key(b, sortKind));
+                return compare != 0 ? compare : a.CompareTo(b);
             });
         }
 
