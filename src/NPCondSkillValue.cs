@@ -70,12 +70,12 @@ namespace ETHotfix
 			if (string.IsNullOrEmpty(Key))
 				return false;
 
-			var skillData = battleField.SkillRelease.Get(releaseID);
+			var releaseData = battleField.SkillRelease.Get(releaseID);
 			if (Key == SkillDefine.ReleaseTimeKey)
 			{
-				skillData = skillData.Query<SkillData>("SkillData").GetReleaseData(false);
+				releaseData = releaseData.Query<SkillData>("SkillData").GetReleaseData(false);
 			}
-			if (skillData == null)
+			if (releaseData == null)
 				return false;
 
 			bool res = false;
@@ -85,22 +85,22 @@ namespace ETHotfix
 				switch (Key)
 				{
 					default:
-						value = skillData.QueryBoolean(Key);
+						value = releaseData.QueryBoolean(Key);
 						break;
 				}
 				res = CheckValue(value, Value);
 			}
 			else if (IsInt)
 			{
-				res = CheckValue(skillData.QueryInt(Key), IntValue);
+				res = CheckValue(releaseData.QueryInt(Key), IntValue);
 			}
 			else if (IsLong)
 			{
-				res = CheckLongValue(skillData.QueryLong(Key), LongValue);
+				res = CheckLongValue(releaseData.QueryLong(Key), LongValue);
 			}
 			else
 			{
-				Fix64 value = skillData.QueryFix64(Key);
+				Fix64 value = releaseData.QueryFix64(Key);
 				Fix64 target = (Fix64)FloatValue;
 				if (Key == SkillDefine.ReleaseTimeKey)
 				{

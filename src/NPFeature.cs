@@ -558,14 +558,14 @@ namespace ETHotfix
                 temp.Dispose();
             }
             dData.Set("Targets", array);
-            var skillData = BattleField.SkillRelease.Get(ReleaseId);
-            var skillTargets = skillData.Query<LongArray>("SkillTargets");
+            var releaseData = BattleField.SkillRelease.Get(ReleaseId);
+            var skillTargets = releaseData.Query<LongArray>("SkillTargets");
             if (skillTargets != null)
             {
                 skillTargets.Dispose();
             }
-            skillData.Set("SkillTargets", array?.Copy());
-            skillData.SetBoolean("IsUpdateTargets", true);
+            releaseData.Set("SkillTargets", array?.Copy());
+            releaseData.SetBoolean("IsUpdateTargets", true);
             dData.SetBoolean("ImpactTarget", false);
         }
 
