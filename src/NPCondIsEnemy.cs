@@ -12,9 +12,9 @@ namespace ETHotfix
 				return false;
 			else
 			{
-				BattleCamp campNow = RuntimeTree.SubUnit.BattleCamp;
+				BattleCamp selfCamp = RuntimeTree.SubUnit.BattleCamp;
 				BattleCamp targetCamp = target.BattleCamp;
-				return CheckValue((int)campNow, (int)targetCamp);
+				return CheckValue((int)selfCamp, (int)targetCamp);
 			}
 		}
 	}

@@ -76,12 +76,12 @@ namespace ETHotfix
                     m_Index = 0;
                 }
             }
-            var posV = PosArray[index].Value;
-            if(posV.x != 0)
+            var offset = PosArray[index].Value;
+            if(offset.x != 0)
             {
-                posV.x *= tree.SubUnit.Forward;
+                offset.x *= tree.SubUnit.Forward;
             }
-            lockPos += posV;
+            lockPos += offset;
             tree.SetPosition(lockPos);
             return true;
         }

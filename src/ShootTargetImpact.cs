@@ -38,8 +38,8 @@ namespace ETHotfix
 			{
 				shootTime = SingleComponent<SkillHelper>.Instance.Shoot(releaseData, target, out endPos);
 			}
-			var pretime = (Fix64)0.2f;
-			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(shootTime - pretime));
+			var preTime = (Fix64)0.2f;
+			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(shootTime - preTime));
 			
 			if (battleField.UnAvailableSkill(releaseID))
 				return false;
@@ -47,7 +47,7 @@ namespace ETHotfix
 			releaseData.Set("Position", endPos);
 			releaseData.SetBoolean("MoveDown",true);
 			
-			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(pretime));
+			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(preTime));
 			if (battleField.UnAvailableSkill(releaseID))
 				return false;
 			
