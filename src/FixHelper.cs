@@ -5,14 +5,14 @@ namespace ETHotfix
         /// <summary>
         /// 秒换算成毫秒
         /// </summary>
-        public static long MicroSec(this Fix64 seconds)
+        public static long MilliSec(this Fix64 seconds)
         {
             return (seconds * 1000).long_value;
         }
 
-        public static long MicroSec(this float seconds)
+        public static long MilliSec(this float seconds)
         {
-            return MicroSec((Fix64)seconds);
+            return MilliSec((Fix64)seconds);
         }
 
         public static Fix3 Array2Vector(Fix64[] values)

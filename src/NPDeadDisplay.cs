@@ -62,7 +62,7 @@ namespace ETHotfix
                 }
                 if(waitTime > 0)
                 {
-                    await tree.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(waitTime));
+                    await tree.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(waitTime));
                     if(UnAvailable)
                     {
                         return false;

@@ -78,7 +78,7 @@ namespace ETHotfix
 
             if(!NoWait && waitTime > 0)
             {
-                await tree.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(waitTime));
+                await tree.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(waitTime));
             }
             return true;
         }

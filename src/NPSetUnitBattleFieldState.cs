@@ -80,19 +80,19 @@ namespace ETHotfix
             {
                 case 0:
                     target.ReleaseCanSelect(-1);
-                    target.RefreshCustomeAI();
+                    target.RefreshCustomAI();
                     target.UnitData.BattleData.CantRelease -= 1;
                     break;
                 case 1:
                     target.AddCanSelect();
-                    target.RefreshCustomeAI(true);
+                    target.RefreshCustomAI(true);
                     target.UnitData.BattleData.CantRelease += 1;
                     break;
                 case 2:
-                    target.RefreshCustomeAI(true);
+                    target.RefreshCustomAI(true);
                     break;
                 case 3:
-                    target.RefreshCustomeAI();
+                    target.RefreshCustomAI();
                     break;
                 case 4:
                     target.UnitData.BattleData.CantRelease += 1;

@@ -19,7 +19,7 @@ namespace ETHotfix
         public override async ETTask<bool> DoArray(BaseBattleField battleField, long releaseID, LongArray targets)
         {
             battleField.SlowTimeScale(IsSlow);
-            await battleField.FrameTimer.WaitAsync(FixHelper.MicroSec(Time));
+            await battleField.FrameTimer.WaitAsync(FixHelper.MilliSec(Time));
             await ETTask.CompletedTask;
             return true;
         }

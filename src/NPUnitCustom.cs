@@ -17,7 +17,7 @@ namespace ETHotfix
             {
                 return true;
             }
-            target.RefreshCustomeAI(IsCustom);
+            target.RefreshCustomAI(IsCustom);
             return true;
         }
     }

@@ -30,7 +30,7 @@ namespace ETHotfix
 			target.InRelive = true;
 			if (waitTime > 0)
 			{
-				await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(waitTime));
+				await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(waitTime));
 				if (!skillData.BattleField.InBattle)
 					return false;
 			}

@@ -21,7 +21,7 @@ namespace ETHotfix
 				totalTime -= 0.1f;
 			}
 
-			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(totalTime));
+			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(totalTime));
 			return true;
 		}
 	}

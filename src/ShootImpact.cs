@@ -22,7 +22,7 @@ namespace ETHotfix
 				//发射
 				var totalTime = SingleComponent<SkillHelper>.Instance.Shoot(releaseData, startPos, endPos, 0);
 				
-				await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(totalTime));
+				await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(totalTime));
 				return true;
 			}
 

@@ -39,7 +39,7 @@ namespace ETHotfix
 				shootTime = SingleComponent<SkillHelper>.Instance.Shoot(releaseData, target, out endPos);
 			}
 			var preTime = (Fix64)0.2f;
-			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(shootTime - preTime));
+			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(shootTime - preTime));
 			
 			if (battleField.UnAvailableSkill(releaseID))
 				return false;
@@ -47,7 +47,7 @@ namespace ETHotfix
 			releaseData.Set("Position", endPos);
 			releaseData.SetBoolean("MoveDown",true);
 			
-			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(preTime));
+			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(preTime));
 			if (battleField.UnAvailableSkill(releaseID))
 				return false;
 			
@@ -60,7 +60,7 @@ namespace ETHotfix
 			Fix64 wait = skillData.Config.MagicTime;
 			if (wait > Fix64.zero)
 			{
-				await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(wait));
+				await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(wait));
 			}
 			
 			return true;

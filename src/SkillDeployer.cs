@@ -683,7 +683,7 @@ namespace ETHotfix
 			Fix64 waveTime = SkillData.Config.SkillWaveTime;
 			if (waveTime > 0)
 			{
-				BattleField.FrameTimer.Repeat(0, waveTime.MicroSec(), wave, CreateSkill);
+				BattleField.FrameTimer.Repeat(0, waveTime.MilliSec(), wave, CreateSkill);
 			}
 			else
 			{
@@ -728,7 +728,7 @@ namespace ETHotfix
 				if (skillCount > 1)
 				{
 					const float sec = 0.25f;
-					BattleField.FrameTimer.Repeat(0, sec.MicroSec(), skillCount, RepeatFunc);
+					BattleField.FrameTimer.Repeat(0, sec.MilliSec(), skillCount, RepeatFunc);
 				}
 				else
 				{
@@ -942,7 +942,7 @@ namespace ETHotfix
 				Fix64 disableTime = SkillData.Other.QueryFix64("DisableTime");
 				if (disableTime > 0)
 				{
-					BattleField.FrameTimer.Delay(BattleField.FrameTimer.FixedMSTime + disableTime.MicroSec(), () =>
+					BattleField.FrameTimer.Delay(BattleField.FrameTimer.FixedMSTime + disableTime.MilliSec(), () =>
 					{
 						mainSkillData.SetBoolean("Disable", true);
 					});
@@ -1017,7 +1017,7 @@ namespace ETHotfix
 			{
 				SkillData.Unit.BarComponent?.ShowBar(false);
 				SkillData.Unit.AddCanSelect();
-				SkillData.Unit.RefreshCustomeAI(true);
+				SkillData.Unit.RefreshCustomAI(true);
 			}
 
 			//记录释放时间
@@ -1112,11 +1112,11 @@ namespace ETHotfix
 					{
 						if (SkillData.Config.SkillSubType == SkillSubType.Shoot_RandomInteval)
 						{
-							await BattleField.FrameTimer?.WaitAsync((SkillData.Unit.Random.Next(checkTime, 10000).MicroSec()));
+							await BattleField.FrameTimer?.WaitAsync((SkillData.Unit.Random.Next(checkTime, 10000).MilliSec()));
 						}
 						else
 						{
-							await BattleField.FrameTimer.WaitAsync(checkTime.MicroSec());
+							await BattleField.FrameTimer.WaitAsync(checkTime.MilliSec());
 						}
 					}
 				}
@@ -1230,7 +1230,7 @@ namespace ETHotfix
 			{
 				SkillData.Unit.BarComponent?.ShowBar(true);
 				SkillData.Unit.ReleaseCanSelect(-1);
-				SkillData.Unit.RefreshCustomeAI(false);
+				SkillData.Unit.RefreshCustomAI(false);
 			}
 			await ETTask.CompletedTask;
 			return true;

@@ -32,7 +32,7 @@ namespace ETHotfix
             Fix64 preTime = skillData?.Other.QueryFix64("PreTime") ?? Fix64.zero;
             if (preTime > Fix64.zero)
             {
-                await battleField.FrameTimer.WaitAsync(preTime.MicroSec());
+                await battleField.FrameTimer.WaitAsync(preTime.MilliSec());
             }
         }
 
@@ -147,7 +147,7 @@ namespace ETHotfix
             if (unitData.ExistLiveTime)
             {
                 long summonId = summon.Id;
-                battleField.FrameTimer.Delay(battleField.FrameTimer.FixedMSTime + unitData.LifeTime.MicroSec(), () => battleField.GetUnit(summonId)?.ForceDead(0, 0));
+                battleField.FrameTimer.Delay(battleField.FrameTimer.FixedMSTime + unitData.LifeTime.MilliSec(), () => battleField.GetUnit(summonId)?.ForceDead(0, 0));
             }
             return summon;
         }

@@ -20,7 +20,7 @@ namespace ETHotfix
 			
 			//计算血量：停止计算血量
 			target.AddCanSelect();
-			target.RefreshCustomeAI(true, 1);
+			target.RefreshCustomAI(true, 1);
 			target.BarComponent?.ShowBar(false);
 			long curHp = 0;
 			if (target.LifeComponent != null)
@@ -35,7 +35,7 @@ namespace ETHotfix
 				return false;
 			//恢复
 			target.ReleaseCanSelect(-1);
-			target.RefreshCustomeAI(false, 1);
+			target.RefreshCustomAI(false, 1);
 			
 			target.ForceDead(0L, releaseID);
 			curHp = releaseData.QueryLong("UpdateHp");

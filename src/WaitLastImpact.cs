@@ -23,7 +23,7 @@ namespace ETHotfix
 				return false;
 			
 			var skillData = battleField.SkillRelease.Get(releaseID).Query<SkillData>("SkillData");
-			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MicroSec(skillData.LastTime));
+			await skillData.BattleField.FrameTimer.WaitAsync(FixHelper.MilliSec(skillData.LastTime));
 			return true;
 		}
 	}

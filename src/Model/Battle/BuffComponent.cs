@@ -57,7 +57,7 @@ namespace ETHotfix
             {
                 long id = buff.Id;
                 BaseBattleField battleField = unit.BattleField;
-                battleField.FrameTimer.Delay(battleField.FrameTimer.FixedMSTime + buff.LastTime.MicroSec(), () => this.GetBuff(id)?.Dispose());
+                battleField.FrameTimer.Delay(battleField.FrameTimer.FixedMSTime + buff.LastTime.MilliSec(), () => this.GetBuff(id)?.Dispose());
             }
         }
 

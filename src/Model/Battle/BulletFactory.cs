@@ -19,7 +19,7 @@ namespace ETHotfix
             Fix64 flyTime = speed > Fix64.zero ? SkillSelector.Distance(from, to) / speed : Fix64.zero;
             if (flyTime > Fix64.zero)
             {
-                battleField.FrameTimer.Delay(battleField.FrameTimer.FixedMSTime + flyTime.MicroSec(), () => Hit(from, to, skillData, damage, releaseID));
+                battleField.FrameTimer.Delay(battleField.FrameTimer.FixedMSTime + flyTime.MilliSec(), () => Hit(from, to, skillData, damage, releaseID));
             }
             else
             {

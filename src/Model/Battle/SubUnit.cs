@@ -132,7 +132,7 @@ namespace ETHotfix
             this.UnitState = state;
             if (onEnd != null)
             {
-                this.BattleField.FrameTimer.Delay(this.BattleField.FrameTimer.FixedMSTime + this.GetAnimTime(state.ToString()).MicroSec(), onEnd);
+                this.BattleField.FrameTimer.Delay(this.BattleField.FrameTimer.FixedMSTime + this.GetAnimTime(state.ToString()).MilliSec(), onEnd);
             }
         }
 
@@ -193,7 +193,7 @@ namespace ETHotfix
         /// <summary>
         /// 自定义行为期间暂停 AI
         /// </summary>
-        public void RefreshCustomeAI(bool custom = false, int layer = 0)
+        public void RefreshCustomAI(bool custom = false, int layer = 0)
         {
             this.m_CustomAICount = custom ? this.m_CustomAICount + 1 : Math.Max(0, this.m_CustomAICount - 1);
         }

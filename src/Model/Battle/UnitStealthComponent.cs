@@ -19,7 +19,7 @@ namespace ETHotfix
             this.InStealth = true;
             unit.AddCanSelect();
             BattleFrameTimerComponent timer = unit.BattleField.FrameTimer;
-            timer.Delay(timer.FixedMSTime + CommonConfig.StealthTime.MicroSec(), () =>
+            timer.Delay(timer.FixedMSTime + CommonConfig.StealthTime.MilliSec(), () =>
             {
                 unit.ReleaseCanSelect(1);
                 this.InStealth = false;
