@@ -37,13 +37,13 @@ namespace ETHotfix
 
             //抽取次数
             Dictionary<int, int> drawTimes = new Dictionary<int, int>();
-            int progBef;
-            for (progBef = 0; progBef < configs.Count; progBef++)
+            int index;
+            for (index = 0; index < configs.Count; index++)
             {
-                WishDrawPropConfig config = configs[progBef];
+                WishDrawPropConfig config = configs[index];
                 if (config.Threshold > 0 || config.Index == 0)
                 {
-                    drawTimes.Add(progBef, theme.GetDrawTimes(progBef + 1));
+                    drawTimes.Add(index, theme.GetDrawTimes(index + 1));
                 }
             }
 
@@ -68,19 +68,19 @@ namespace ETHotfix
             int[] cards = new int[num];
             int[] keys = new int[num];
 
-            int progAfter1 = theme.ProgValue2;
+            int progAfter = theme.ProgValue2;
             var totalTimes = theme.ProgValue3;
 
-            int guardTiems = c.GuradTimes;
+            int guardTimes = c.GuradTimes;
             for (int i = 0; i < num; i++)
             {
-                int lastHeroGuardTimes = ((ThemeHeroDraw)theme).LastHeroGuardTimes;
-                int progBef1 = progAfter1;
+                int lastHeroGuardTimes = theme.LastHeroGuardTimes;
+                int progBefore = progAfter;
 
                 bool is10terGuard = false;
                 WishDrawPropConfig wpc = null;
-                progAfter1++;
-                if (progAfter1 >= guardTiems)
+                progAfter++;
+                if (progAfter >= guardTimes)
                 {
                     wpc = configs[0];
 
@@ -105,7 +105,7 @@ namespace ETHotfix
                         //必中前幸运
                         int lucky = lastHeroGuardTimes != 0 && lastHeroGuardTimes < 40 ? 0 : 1;
 
-                        wpc = RandomX.I.Select<WishDrawPropConfig>(configs, (p, j) => p.Index != 0 ? (p.Threshold > 0 && drawTimes[j] < p.Threshold ? drawTimes[j] * p.Weight / p.Threshold : p.Weight) : ((p.HeroThreshold > 0 && drawTimes[j] < p.HeroThreshold && totalTimes > p.HeroThreshold) ? 0 : ((drawTimes[j] < (guardTiems / 1.8f)) ? (int)((float)p.Weight / 3.5f) * lucky : (drawTimes[j] <= (guardTiems - 20) ? p.Weight : (p.Weight * 7)))));
+                        wpc = RandomX.I.Select<WishDrawPropConfig>(configs, (p, j) => p.Index != 0 ? (p.Threshold > 0 && drawTimes[j] < p.Threshold ? drawTimes[j] * p.Weight / p.Threshold : p.Weight) : ((p.HeroThreshold > 0 && drawTimes[j] < p.HeroThreshold && totalTimes > p.HeroThreshold) ? 0 : ((drawTimes[j] < (guardTimes / 1.8f)) ? (int)((float)p.Weight / 3.5f) * lucky : (drawTimes[j] <= (guardTimes - 20) ? p.Weight : (p.Weight * 7)))));
                     }
                 }
 
@@ -121,8 +121,8 @@ namespace ETHotfix
 
                 if (wpc.Index == 0)
                 {
-                    ((ThemeHeroDraw)theme).LastHeroGuardTimes = progAfter1;
-                    progAfter1 = 0;
+                    theme.LastHeroGuardTimes = progAfter;
+                    progAfter = 0;
                 }
 
                 //标记抽中物品的保底已触发
@@ -167,7 +167,7 @@ namespace ETHotfix
                     Api.LogRecord.SendServer(log, themeConfig.Id, role.Name, drawId, drawNum);
                 }
 
-                TA.LogDraw(role.Player, sessionid, 99, num, heroIds, i + 1, drawId, is10terGuard, progBef1, progAfter1, isFree);
+                TA.LogDraw(role.Player, sessionid, 99, num, heroIds, i + 1, drawId, is10terGuard, progBefore, progAfter, isFree);
             }
 
             int[] itemInfo = themeConfig.GetItems();
@@ -182,7 +182,7 @@ namespace ETHotfix
                 }
             }
 
-            theme.ProgValue2 = progAfter1;
+            theme.ProgValue2 = progAfter;
             foreach (var kvp in drawTimes)
             {
                 theme.SetDrawTimes(kvp.Key + 1, kvp.Value);
@@ -211,21 +211,21 @@ namespace ETHotfix
             bool isFree = CostWishDraw(role, theme, num);
             ThemesConfig themeConfig = theme.GetConfig();
             List<WishDrawPropConfig> configs = WishDrawPropConfigCategory.Instance.GetPool(theme.ID, theme.ProgValue);
-            List<WishDrawPropConfig> tenGuradConfigs = new List<WishDrawPropConfig>();
+            List<WishDrawPropConfig> tenGuardConfigs = new List<WishDrawPropConfig>();
             //抽取次数
             Dictionary<int, int> drawTimes = new Dictionary<int, int>();
-            int progBef;
-            for (progBef = 0; progBef < configs.Count; progBef++)
+            int index;
+            for (index = 0; index < configs.Count; index++)
             {
-                WishDrawPropConfig config = configs[progBef];
+                WishDrawPropConfig config = configs[index];
                 if (config.Threshold > 0 || config.Index == 0)
                 {
-                    drawTimes.Add(progBef, theme.GetDrawTimes(progBef + 1));
+                    drawTimes.Add(index, theme.GetDrawTimes(index + 1));
                 }
 
                 if (config.IsTenGuard)
                 {
-                    tenGuradConfigs.Add(config);
+                    tenGuardConfigs.Add(config);
                 }
             }
 
@@ -251,17 +251,17 @@ namespace ETHotfix
             int[] cards = new int[num];
             int[] keys = new int[num];
 
-            int progAfter1 = theme.ProgValue2;
+            int progAfter = theme.ProgValue2;
             var totalTimes = theme.ProgValue3;
 
-            int tenGuardProp = ((ThemeHeroDraw)theme).TenGuardProp;
-            int guardTiems = c.GuradTimes;
+            int tenGuardProp = theme.TenGuardProp;
+            int guardTimes = c.GuradTimes;
 
             for (int cardIdx = 0; cardIdx < num; cardIdx++)
             {
-                int progBef1 = progAfter1;
+                int progBefore = progAfter;
                 // 圣光祈愿抽取
-                var wpc = DrawHelper.DrawThemeShape(themeId, c.Hero, guardTiems, drawTimes, tenGuradConfigs, ref progAfter1, ref totalTimes, ref tenGuardProp, out bool is10terGuard, RandomX.I);
+                var wpc = DrawHelper.DrawThemeShape(themeId, c.Hero, guardTimes, drawTimes, tenGuardConfigs, ref progAfter, ref totalTimes, ref tenGuardProp, out bool is10terGuard, RandomX.I);
 
                 cards[cardIdx] = wpc.Index;
                 int drawId = wpc.Index == 0 ? c.Hero : wpc.ItemId;
@@ -299,7 +299,7 @@ namespace ETHotfix
                     Api.LogRecord.SendServer(log, themeConfig.Id, role.Name, drawId, drawNum);
                 }
 
-                TA.LogDraw(role.Player, sessionid, 98, num, heroIds, cardIdx + 1, drawId, is10terGuard, progBef1, progAfter1, isFree);
+                TA.LogDraw(role.Player, sessionid, 98, num, heroIds, cardIdx + 1, drawId, is10terGuard, progBefore, progAfter, isFree);
             }
 
             int[] itemInfo = themeConfig.GetItems();
@@ -314,8 +314,8 @@ namespace ETHotfix
                 }
             }
 
-            theme.ProgValue2 = progAfter1;
-            ((ThemeHeroDraw)theme).TenGuardProp = tenGuardProp;
+            theme.ProgValue2 = progAfter;
+            theme.TenGuardProp = tenGuardProp;
             foreach (var kvp in drawTimes)
             {
                 theme.SetDrawTimes(kvp.Key + 1, kvp.Value);
@@ -395,8 +395,8 @@ namespace ETHotfix
 
             int prog = theme.ProgValue;
             theme.ProgValue = 0;
-            ((ThemeAssign)theme).BalanceValue = 0;
-            ((ThemeAssign)theme).BalanceTime = DateMgr.Game.Now;
+            theme.BalanceValue = 0;
+            theme.BalanceTime = DateMgr.Game.Now;
 
             if (prog > 0)
             {
@@ -420,7 +420,7 @@ namespace ETHotfix
 
             int prog = theme.ProgValue;
             theme.ProgValue = 0;
-            ((ThemeAssign)theme).BalanceValue = 0;
+            theme.BalanceValue = 0;
 
             ThemesConfig config = theme.GetConfig();
             role.GiveBonus(config.GetItem(), prog, config.Name, 0);
@@ -435,16 +435,16 @@ namespace ETHotfix
         public static async ETTask<DData> CMD_THEME_DISPLAY_BATTLE(this ThemeComponent self, Role role, DData args)
         {
             ThemeDisplay theme = role.GetTheme<ThemeDisplay>(args.QueryInt("id"));
-            int progValue2 = args.QueryInt("cond");
+            int cond = args.QueryInt("cond");
 
-            string error = CheckDisplayBattle(self, role, theme, progValue2);
+            string error = CheckDisplayBattle(self, role, theme, cond);
             if (error != null)
             {
                 return ResponseUtil.CommonError(error);
             }
 
             role.Player.Other.SetInt("ThemeDisplay", theme.ID);
-            role.Player.Other.SetInt("ThemeDisplayBaseChapterConfig", progValue2);
+            role.Player.Other.SetInt("ThemeDisplayBaseChapterConfig", cond);
             long seed = 0L;
 
             return new DData("seed", seed);
@@ -517,25 +517,25 @@ namespace ETHotfix
 
             IThemePresentConfig config = RandomX.I.Select<IThemePresentConfig>(drawables, (cfg) => cfg.Weight);
             int bonusGroup = theme.GetDrawBonus(config.No);
-            ThemePresentGroupConfigCategory gcgc = theme.GetConfig().GetCategory2<ThemePresentGroupConfigCategory>();
-            ThemePresentGroupConfig gc = null;
+            ThemePresentGroupConfigCategory groupCategory = theme.GetConfig().GetCategory2<ThemePresentGroupConfigCategory>();
+            ThemePresentGroupConfig groupConfig = null;
             if (bonusGroup > 0)
             {
-                gc = gcgc.Get(bonusGroup);
+                groupConfig = groupCategory.Get(bonusGroup);
             }
             else
             {
-                gc = gcgc.GetConfig(config.Group, 0);
+                groupConfig = groupCategory.GetConfig(config.Group, 0);
             }
 
             theme.SetBonused(config.No, true);
             role.CostItem(drawConfig.DrawItem, drawConfig.DrawNum, theme.GetConfig().Name);
-            role.GiveBonus(gc.ItemId, gc.Num, theme.GetConfig().Name, 1);
+            role.GiveBonus(groupConfig.ItemId, groupConfig.Num, theme.GetConfig().Name, 1);
 
             DData result = new DData();
             result.Set("no", config.No);
-            result.Set("item", gc.ItemId);
-            result.Set("num", gc.Num);
+            result.Set("item", groupConfig.ItemId);
+            result.Set("num", groupConfig.Num);
             return result;
         }
         #endregion
@@ -656,14 +656,14 @@ namespace ETHotfix
 
             int packetType = args.QueryInt("p1");
             int clan = args.QueryInt("p2");
-            int themeid = args.QueryInt("p3");
+            int range = args.QueryInt("p3");
             RedPacketConfig cfg = RedPacketConfigCategory.Instance.Get(packetType);
             if (cfg == null)
             {
                 return ResponseUtil.CommonError("Data_Error");
             }
 
-            string error = CheckRedPacketSend(self, role, theme, packetType, themeid);
+            string error = CheckRedPacketSend(self, role, theme, packetType, range);
             if (error != null)
             {
                 return ResponseUtil.CommonError(error);
@@ -673,7 +673,7 @@ namespace ETHotfix
             string message = RandomX.I.SelectItem<string>(cfg.RandomKeys);
 
             RedPacketComponent rpc = RedPacketComponent.Instance;
-            string packetid = RedPacketComponentSystem.AddPacket(rpc, role.Guid, role.Name, App.DistId, theme.ID, cfg.Id, clan, themeid, int.Parse(message));
+            string packetid = RedPacketComponentSystem.AddPacket(rpc, role.Guid, role.Name, App.DistId, theme.ID, cfg.Id, clan, range, int.Parse(message));
 
             if (role.Daily.RedPacketDailyHistory == null)
             {
@@ -687,7 +687,7 @@ namespace ETHotfix
             DData result = new DData();
             if (role.Daily.RedPacketDailyTimes < 10)
             {
-                result = await RedPacketComponentSystem.TryRewardRedPacket(rpc, role, packetid, themeid == 4 || themeid == 5 || themeid == 3, false);
+                result = await RedPacketComponentSystem.TryRewardRedPacket(rpc, role, packetid, range == 4 || range == 5 || range == 3, false);
             }
 
             return result;
@@ -696,7 +696,7 @@ namespace ETHotfix
         public static async ETTask<DData> CMD_THEME_RED_PACKET_REWARD(this ThemeComponent self, Role role, DData args)
         {
             ThemeRedPacket theme = role.GetTheme<ThemeRedPacket>(args.QueryInt("id"));
-            string messageid = args.QueryString("p1");
+            string packetId = args.QueryString("p1");
             bool only = args.QueryBoolean("p2");
 
             string error = CheckRedPacketReward(self, role, theme);
@@ -705,7 +705,7 @@ namespace ETHotfix
                 return ResponseUtil.CommonError(error);
             }
 
-            return await RedPacketComponentSystem.TryRewardRedPacket(RedPacketComponent.Instance, role, messageid, only, true);
+            return await RedPacketComponentSystem.TryRewardRedPacket(RedPacketComponent.Instance, role, packetId, only, true);
         }
         #endregion
 
