@@ -32,9 +32,9 @@ namespace ETHotfix
 			var battleArgs = args.QueryBoolean("isJump") ? role.Player.GetBattleDb(BattleType.BossRise) : null;
 			if (battleArgs == null)
 			{
-				var t = theme.GetBossRiseBattleData(handler.Stage);
-				args.SetInt("level", t.Item2);
-				args.SetInt("boss", t.Item1);
+				var bossInfo = theme.GetBossRiseBattleData(handler.Stage);
+				args.SetInt("level", bossInfo.level);
+				args.SetInt("boss", bossInfo.boss);
 				args.SetInt("burdensBit", theme.ProgValue3);
 				battleArgs = await BattleHelper.QueryBattle(BattleType.BossRise, role.Player, args);
 				if (!ErrType.IsSuccess(battleArgs))
@@ -123,8 +123,8 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Activity_Over");
 			}
 
-			var cfg = HeroBoostGiftUnitConfigCategory.Instance.Exists(themeId, unitId);
-			if (!cfg)
+			var exists = HeroBoostGiftUnitConfigCategory.Instance.Exists(themeId, unitId);
+			if (!exists)
 			{
 				return ResponseUtil.CommonError("Data_Error");
 			}
@@ -242,16 +242,16 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Activity_Bonused");
 			}
 			
-			var tc = theme.GetConfig(1) as SpringExchangeConfig;
-			if ((tc.CostItems?.Length ?? 0) <= 0)
+			var exchangeConfig = theme.GetConfig(1) as SpringExchangeConfig;
+			if ((exchangeConfig.CostItems?.Length ?? 0) <= 0)
 			{
 				return ResponseUtil.CommonError("Activity_Over");
 			}
 
 			bool isChg = true;
-			for (int i = 0, len = tc.CostItems.Length; i < len; i++)
+			for (int i = 0, len = exchangeConfig.CostItems.Length; i < len; i++)
 			{
-				if (role.GetItemNum(tc.CostItems[i]) < tc.CostNums[i])
+				if (role.GetItemNum(exchangeConfig.CostItems[i]) < exchangeConfig.CostNums[i])
 				{
 					isChg = false;
 					break;
@@ -263,13 +263,13 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("NotEnough_Item");
 			}
 
-			for (int i=0,len=tc.CostItems.Length; i<len; i++)
+			for (int i=0,len=exchangeConfig.CostItems.Length; i<len; i++)
 			{
-				role.CostItem(tc.CostItems[i], tc.CostNums[i], config.Name);
+				role.CostItem(exchangeConfig.CostItems[i], exchangeConfig.CostNums[i], config.Name);
 			}
 			
-			theme.SetBonused(tc.No);
-			role.GiveBonus(tc.GetBonusInfos(), config.Name);
+			theme.SetBonused(exchangeConfig.No);
+			role.GiveBonus(exchangeConfig.GetBonusInfos(), config.Name);
 			return ResponseUtil.Success;
 		}
 
@@ -293,13 +293,13 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Data_Error");
 			}
 
-			var tc = theme.GetConfig(1) as SpringExchangeConfig;
-			if ((tc.CostItems?.Length ?? 0) <= 0)
+			var exchangeConfig = theme.GetConfig(1) as SpringExchangeConfig;
+			if ((exchangeConfig.CostItems?.Length ?? 0) <= 0)
 			{
 				return ResponseUtil.CommonError("Activity_Over");
 			}
 			
-			if (!ListHelper.Contains(tc.CostItems, itemId))
+			if (!ListHelper.Contains(exchangeConfig.CostItems, itemId))
 			{
 				return ResponseUtil.CommonError("Item_NoExist");
 			}
@@ -342,8 +342,8 @@ namespace ETHotfix
 			}
 
 			// 领取次数+1，发放奖励
-			var handle = self.GetHandler(themeId);
-			result = handle.DoBonus(role, no);
+			var handler = self.GetHandler(themeId);
+			result = handler.DoBonus(role, no);
 			if (result != null)
 			{
 				return ResponseUtil.CommonError(result);
@@ -528,9 +528,9 @@ namespace ETHotfix
 			var battleArgs = args.QueryBoolean("isJump") ? player.GetBattleDb(type) : null;
 			if (battleArgs == null)
 			{
-				var t = theme.GetBossRiseBattleData(handler.Stage);
-				args.SetInt("level", t.Item2);
-				args.SetInt("boss", t.Item1);
+				var bossInfo = theme.GetBossRiseBattleData(handler.Stage);
+				args.SetInt("level", bossInfo.level);
+				args.SetInt("boss", bossInfo.boss);
 				battleArgs = await BattleHelper.QueryBattleAuto(type, player, args);
 				if (battleArgs != null && !ErrType.IsSuccess(battleArgs))
 				{
@@ -652,9 +652,9 @@ namespace ETHotfix
 				return role.Player.CommonError(type, "Activity_Over");
 			}
 			var config = ThemeExtension.GetConfig(theme);
-			var themeConfig = config.GetCategory2<ThemeChapterConfigCategory>();
+			var chapterCategory = config.GetCategory2<ThemeChapterConfigCategory>();
 			int no = args.QueryInt("no");
-			var chapter = themeConfig.GetConfig(no);
+			var chapter = chapterCategory.GetConfig(no);
 			if (chapter != null && chapter.PvpId > 0)
 			{
 				type = BattleType.ThemeHeroPVP;
@@ -721,7 +721,7 @@ namespace ETHotfix
 				{
 					//下一关卡需要添加的
 					var dict = ThemeHeroPrepareConfigCategory.Instance.GetGroups(theme);
-					var nextCfg = dict[chapter.No];
+					var current = dict[chapter.No];
 					var next = chapter.GetNext() == null ? null : dict[chapter.GetNext().No];
 					List<int> nextHeroIds = new List<int>();
 					if (next != null)
@@ -732,19 +732,19 @@ namespace ETHotfix
 						}
 					}
 					//本关需要添加的
-					if (nextCfg != null)
+					if (current != null)
 					{
 						//重复的不重新添加，不重复的需要添加
-						foreach (var unit in nextCfg.Units)
+						foreach (var unit in current.Units)
 						{
 							List<long> uuids = role.Player.GetSpecialUnitList(unit);
 							if (uuids != null)
 							{
-								for (int i1 = 0; i1 < uuids.Count; i1++)
+								for (int i = 0; i < uuids.Count; i++)
 								{
 									if (!nextHeroIds.Contains(unit))
 									{
-										role.RemoveSpecialUnit(uuids[i1], "新英雄活动");		
+										role.RemoveSpecialUnit(uuids[i], "新英雄活动");		
 									}
 								}
 							}
@@ -851,12 +851,12 @@ namespace ETHotfix
 			{
 				return ResponseUtil.CommonError(result);
 			}
-			var handle = self.GetHandler(theme.ID);
-			if (handle == null)
+			var handler = self.GetHandler(theme.ID);
+			if (handler == null)
 			{
 				return ResponseUtil.CommonError("");
 			}
-			result = handle.DoBonus(role, no);
+			result = handler.DoBonus(role, no);
 			if (result != null)
 			{
 				return ResponseUtil.CommonError(result);
