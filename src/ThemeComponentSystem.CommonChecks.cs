@@ -633,8 +633,8 @@ namespace ETHotfix
                 return "Activity_Over";
             }
 
-            ThemesConfig t = theme.GetConfig();
-            ThemeChapterConfigCategory cfgCategory = t.GetCategory2<ThemeChapterConfigCategory>();
+            ThemesConfig themeConfig = theme.GetConfig();
+            ThemeChapterConfigCategory cfgCategory = themeConfig.GetCategory2<ThemeChapterConfigCategory>();
             ThemeChapterConfig config = cfgCategory.GetConfig(no);
             if (config == null)
             {
@@ -672,7 +672,7 @@ namespace ETHotfix
                 }
             }
 
-            int costItem = t.GetCostItem();
+            int costItem = themeConfig.GetCostItem();
             if (costItem > 0)
             {
                 return role.CheckCostX(costItem, 1);
@@ -694,8 +694,8 @@ namespace ETHotfix
                 return string.Empty;
             }
 
-            ThemesConfig t = theme.GetConfig();
-            ThemeChapterConfigCategory cfgCategory = t.GetCategory2<ThemeChapterConfigCategory>();
+            ThemesConfig themeConfig = theme.GetConfig();
+            ThemeChapterConfigCategory cfgCategory = themeConfig.GetCategory2<ThemeChapterConfigCategory>();
             ThemeChapterConfig config = cfgCategory.GetConfig(no);
             if (config == null)
             {
@@ -706,7 +706,7 @@ namespace ETHotfix
                 return "Activity_NoRepeatChapter";
             }
 
-            int costItem = t.GetCostItem();
+            int costItem = themeConfig.GetCostItem();
             if (costItem > 0)
             {
                 return role.CheckCostX(costItem, times);
@@ -833,15 +833,14 @@ namespace ETHotfix
                 return "Activity_Over";
             }
 
-            ThemesConfig t = theme.GetConfig();
-            ThemeChapterConfigCategory cfgCategory = t.GetCategory2<ThemeChapterConfigCategory>();
+            ThemesConfig themeConfig = theme.GetConfig();
+            ThemeChapterConfigCategory cfgCategory = themeConfig.GetCategory2<ThemeChapterConfigCategory>();
             ThemeChapterConfig config = cfgCategory.GetConfig(cond);
             if (config == null)
             {
                 return string.Empty;
             }
 
-            int progValue = theme.ProgValue;
             // A chapter with its finish flag set can be replayed only if it is marked Repeat.
             if (ThemeDisplay.FinishFlag.Check(theme, cond) && !config.Repeat)
             {
@@ -955,15 +954,15 @@ namespace ETHotfix
                 return ResponseUtil.CommonError("Data_Error");
             }
 
-            int[] result = args.QueryIntArray("list");
-            string e = self.CheckRallyRushEasy(role, theme, handler.Timer, result);
-            if (e != null)
+            int[] votes = args.QueryIntArray("list");
+            string error = self.CheckRallyRushEasy(role, theme, handler.Timer, votes);
+            if (error != null)
             {
-                return ResponseUtil.CommonError(e);
+                return ResponseUtil.CommonError(error);
             }
 
             // betTimes is the number of non-zero bet slots in the submitted list.
-            FragmentArray32 fragArray = new FragmentArray32(result, 4);
+            FragmentArray32 fragArray = new FragmentArray32(votes, 4);
             int betTimes = fragArray.GetNonZeroCount();
             int dayTimes = theme.DailyTimes;
             // When the bet count changes, the coins are split again so that BetCoin +
@@ -991,7 +990,7 @@ namespace ETHotfix
             RallyRush.Bettings.Copy(theme, ref fragArray);
 
             var module = self.GetModule<RallyRushModule>("RallyRush");
-            module.SetBetting(role, theme, result);
+            module.SetBetting(role, theme, votes);
 
             return ResponseUtil.Success;
         }
