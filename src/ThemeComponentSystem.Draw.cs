@@ -26,8 +26,8 @@ namespace ETHotfix
 			int pool = 0, int scoreValue = 1)
 		{
 			var info = theme.GetConfig();
-			var item = info.GetCategory3<ThemeDrawPropConfigCategory>();
-			if (item == null) return (null, false);
+			var drawConfig = info.GetCategory3<ThemeDrawPropConfigCategory>();
+			if (drawConfig == null) return (null, false);
 
 			role.CostItem(info.GetItem(), num, info.Name);
 			var items = info.GetItems();
@@ -44,8 +44,8 @@ namespace ETHotfix
 			theme.ProgValue3 += num;
 
 			pool = pool > 0 ? pool : theme.ID;
-			var configs = item.GetConfigs(pool);
-			var weights = item.GetWeights(pool);
+			var configs = drawConfig.GetConfigs(pool);
+			var weights = drawConfig.GetWeights(pool);
 			for (int i = 0; i < num; i++)
 			{
 				theme.DrawCount++;
@@ -67,8 +67,8 @@ namespace ETHotfix
 			}
 
 			role.AddDailyRecord(1022, num);
-			long newValue = info.GetStepTime(theme);
-			self.TryInsertRank(role, theme, theme.ProgValue2 * scoreValue, newValue);
+			long rankDate = info.GetStepTime(theme);
+			self.TryInsertRank(role, theme, theme.ProgValue2 * scoreValue, rankDate);
 			return (bonus, true);
 		}
 

@@ -136,11 +136,11 @@ namespace ETHotfix
 				theme.MaxScore = score;
 
 			float time = args.QueryFloat("time");
-			long newValue = score * 10000 + (9999 - Math.Min(9999, (int)(time * 10f)));
-			if (newValue > theme.MaxRankScore)
+			long rankScore = score * 10000 + (9999 - Math.Min(9999, (int)(time * 10f)));
+			if (rankScore > theme.MaxRankScore)
 			{
-				theme.MaxRankScore = newValue;
-				self.TryInsertRank(role, theme, newValue);
+				theme.MaxRankScore = rankScore;
+				self.TryInsertRank(role, theme, rankScore);
 			}
 			
 			role.AddThemeProg(82);

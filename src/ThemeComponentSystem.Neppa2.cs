@@ -18,7 +18,7 @@ namespace ETHotfix
 
 			var result = theme.GetRandomTask(no);
 			IceSnowHouse.DiamondTaskFlag.Set(theme, result.Item1, result.Item2);
-			theme.ClearDiamondTasskProg(no);
+			theme.ClearDiamondTaskProg(no);
 			return ResponseUtil.Success;
 		}
 

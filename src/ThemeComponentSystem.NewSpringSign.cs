@@ -7,10 +7,10 @@ namespace ETHotfix
         public static async ETTask<DData> CMD_NEWSPRINGSIGN_DAILY(this ThemeComponent self, Role role, DData args)
         {
             int day = args.QueryInt("d", 0);
-            int oid = args.QueryInt("id", 0);
-            bool isr = args.QueryBoolean("isr", false);
+            int themeId = args.QueryInt("id", 0);
+            bool isRetroactive = args.QueryBoolean("isr", false);
 
-            ThemeNewSpringSign theme = role.GetTheme<ThemeNewSpringSign>(oid);
+            ThemeNewSpringSign theme = role.GetTheme<ThemeNewSpringSign>(themeId);
             if (theme == null || theme.IsExpired())
             {
                 return ResponseUtil.CommonError(StringConstant.Errors.ACTIVITY_OVER);
@@ -28,7 +28,7 @@ namespace ETHotfix
 
             bool isToday = theme.CheckDailyReward(day);
 
-            if (isr)
+            if (isRetroactive)
             {
                 // 补签
                 if (theme.Retroactive <= 0)
@@ -87,9 +87,9 @@ namespace ETHotfix
         public static async ETTask<DData> CMD_NEWSPRINGSIGN_STEP(this ThemeComponent self, Role role, DData args)
         {
             int day = args.QueryInt("d", 0);
-            int oid = args.QueryInt("id", 0);
+            int themeId = args.QueryInt("id", 0);
 
-            ThemeNewSpringSign theme = role.GetTheme<ThemeNewSpringSign>(oid);
+            ThemeNewSpringSign theme = role.GetTheme<ThemeNewSpringSign>(themeId);
             if (theme == null || theme.IsExpired())
             {
                 return ResponseUtil.CommonError(StringConstant.Errors.ACTIVITY_OVER);
@@ -121,12 +121,12 @@ namespace ETHotfix
             var themeConfigs = config.GetCategory2<ThemeConfigCategory>().Values;
             if (themeConfigs != null && themeConfigs.Count > 0)
             {
-               foreach (var singleTheme  in themeConfigs)
+               foreach (var stepConfig  in themeConfigs)
                {
-                   if (!ThemeNewSpringSign.StepValue.Check(theme, singleTheme.Cond) && theme.CheckStepReward(singleTheme.Cond))
+                   if (!ThemeNewSpringSign.StepValue.Check(theme, stepConfig.Cond) && theme.CheckStepReward(stepConfig.Cond))
                    {
-                       ThemeNewSpringSign.StepValue.Set(theme, singleTheme.Cond, true);
-                       role.GiveBonus(singleTheme.GetBonusInfos(), "新春签到");
+                       ThemeNewSpringSign.StepValue.Set(theme, stepConfig.Cond, true);
+                       role.GiveBonus(stepConfig.GetBonusInfos(), "新春签到");
                    }
                }
             }

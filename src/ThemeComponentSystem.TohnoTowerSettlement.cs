@@ -12,7 +12,7 @@ namespace ETHotfix
             bool isWin = args.QueryBoolean("isWin", false);
             int id = args.QueryInt("id", 0);
             int no = args.QueryInt("no", 0);
-            int b = args.QueryInt("B", 0);
+            int starBits = args.QueryInt("B", 0);
             BattleType bt = BattleType.TohnoTower;
             // 活动
             ThemeTohnoTower theme = role.GetTheme<ThemeTohnoTower>(id);
@@ -25,18 +25,18 @@ namespace ETHotfix
             if (!theme.CheckTohnoTowerUnlock(no))
                 return role.Player.CommonError(bt, "Activity_Locked");
 
-            DData ext = null;
+            DData battleResult = null;
             if (args.QueryBoolean("isJump", false))
-                ext = role.Player.GetBattleDb(bt);
+                battleResult = role.Player.GetBattleDb(bt);
 
-            if (ext == null)
+            if (battleResult == null)
             {
-                ext = await BattleHelper.QueryBattleAuto(bt, role.Player, args);
-                if (ext != null && !ErrType.IsSuccess(ext))
-                    return role.Player.CommonError(bt, ext);
+                battleResult = await BattleHelper.QueryBattleAuto(bt, role.Player, args);
+                if (battleResult != null && !ErrType.IsSuccess(battleResult))
+                    return role.Player.CommonError(bt, battleResult);
             }
 
-            if (ext == null || ext.QueryBoolean("iswin", false) == isWin)
+            if (battleResult == null || battleResult.QueryBoolean("iswin", false) == isWin)
             {
                 role.Player.RemoveBattle(bt);
                 // 是否胜利
@@ -46,18 +46,18 @@ namespace ETHotfix
                     theme.ProgValue2--;
                     // 是否获取奖励
                     int flag = theme.GetTohnoTowerFlagValue(no);
-                    int t = flag.GetBitsCount(count: true);
+                    int oldStars = flag.GetBitsCount(count: true);
 
-                    int r = 0;
+                    int newFlag = 0;
                     for (int k = 0; k < 3; k++)
-                        r.SetBit(k, flag.CheckBit(k) | b.CheckBit(k));
+                        newFlag.SetBit(k, flag.CheckBit(k) | starBits.CheckBit(k));
 
-                    int p = r.GetBitsCount(count: true);
-                    if (t != 3)
+                    int newStars = newFlag.GetBitsCount(count: true);
+                    if (oldStars != 3)
                     {
                         List<BonusInfo> bonus = config.GetBonusInfos();
                         bool change = false;
-                        for (int i = t; i < p; i++)
+                        for (int i = oldStars; i < newStars; i++)
                         {
                             if (bonus.Count > i)
                             {
@@ -67,9 +67,9 @@ namespace ETHotfix
                         }
                         if (change)
                         {
-                            DData BonusDd = role.Player.Role.ExportBonus();
-                            ret.Set("bonus", BonusDd);
-                            theme.SetTohnoTowerFlagValue(no, r);
+                            DData bonusData = role.Player.Role.ExportBonus();
+                            ret.Set("bonus", bonusData);
+                            theme.SetTohnoTowerFlagValue(no, newFlag);
                         }
                     }
                 }

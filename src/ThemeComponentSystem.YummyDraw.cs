@@ -127,7 +127,7 @@ namespace ETHotfix
             }
             
             int count = 0;
-            int temp = theme.ProgValue % maxStep;
+            int position = theme.ProgValue % maxStep;
             for (int i = 0; i < 4; i++)
             {
                 if (times <= 0)
@@ -136,10 +136,10 @@ namespace ETHotfix
                 }
                 if (!theme.IsDiced(i + 1))
                 {
-                    temp += i + 1;
+                    position += i + 1;
                     times -= 1;
                     count += 1;
-                    if (temp >= maxStep)
+                    if (position >= maxStep)
                     {
                         return count;
                     }
@@ -148,9 +148,9 @@ namespace ETHotfix
 
             for (int i = 1; i <= times; i++)
             {
-                temp += i;
+                position += i;
                 count += 1;
-                if (temp >= maxStep)
+                if (position >= maxStep)
                 {
                     return count;
                 }

@@ -52,14 +52,14 @@ namespace ETHotfix
                 role.LogError($"Flappy 总无敌时间太长，疑似作弊: {invincible} 秒 积分: {score}");
                 return ResponseUtil.CommonError(StringConstant.Errors.DATA_ERROR);
             }
-            int studyStartTime = args.QueryInt("realStartTime", 0);
+            int startTime = args.QueryInt("realStartTime", 0);
             float time = args.QueryFloat("realTime", 0);
             int now = DateMgr.Game.Now;
-            int realTime = now - studyStartTime;
-            float d = Math.Abs(time - realTime);
-            if (score > 5000 && d > 90) // 大于5000分游戏时间偏差超过90秒认定为异常，小于5000分偏差不明显
+            int realTime = now - startTime;
+            float deviation = Math.Abs(time - realTime);
+            if (score > 5000 && deviation > 90) // 大于5000分游戏时间偏差超过90秒认定为异常，小于5000分偏差不明显
             {
-                role.LogError($"Flappy 实际时间偏差大于{d}秒，疑似作弊: 服务端时间：{realTime} = {now} - {studyStartTime}  客户端时间：{time} 积分: {score}");
+                role.LogError($"Flappy 实际时间偏差大于{deviation}秒，疑似作弊: 服务端时间：{realTime} = {now} - {startTime}  客户端时间：{time} 积分: {score}");
                 return ResponseUtil.CommonError(StringConstant.Errors.DATA_ERROR);
             }
 
@@ -73,23 +73,23 @@ namespace ETHotfix
                     break;
                 }
 
-                int p = nums[i];
-                int t = nums[i + 1];
-                switch (p)
+                int kind = nums[i];
+                int count = nums[i + 1];
+                switch (kind)
                 {
                     case 1:
                     {
-                        total += t;
+                        total += count;
                         continue;
                     }
                     case 2:
                     {
-                        total += t * 10;
+                        total += count * 10;
                         continue;
                     }
                     case 3:
                     {
-                        total += t * 20;
+                        total += count * 20;
                         continue;
                     }
                     case 98:
@@ -103,7 +103,7 @@ namespace ETHotfix
                     }
                 }
                 
-                cost += t;
+                cost += count;
             }
 
             if (total < score || cost > 3) // 虽然积分是已经得到进入统计了的。但是需要判断扣除数量

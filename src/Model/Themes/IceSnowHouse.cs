@@ -27,6 +27,6 @@ namespace ETModel
             return (no, tasks.Count > 0 ? RandomX.I.SelectItem(tasks) : current);
         }
 
-        public void ClearDiamondTasskProg(int no) => this.AddTaskProg(no, -this.GetTaskProg(no));
+        public void ClearDiamondTaskProg(int no) => this.AddTaskProg(no, -this.GetTaskProg(no));
     }
 }
