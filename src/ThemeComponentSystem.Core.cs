@@ -39,7 +39,7 @@ namespace ETHotfix
         /// <summary>
         /// 领完第 no 档后，看这一组（行、列、对角）是否都领了，都领了发这一组的奖励档
         /// </summary>
-        private static void check(Role role, Theme theme, IThemeHandler handler, ValueTuple<int, int, int, int> value, ref int no)
+        private static void CheckGroupBonus(Role role, Theme theme, IThemeHandler handler, ValueTuple<int, int, int, int> value, ref int no)
         {
             BonusState state = new BonusState { no = no };
             DoGroupBonus(role, theme, handler, value, ref state);

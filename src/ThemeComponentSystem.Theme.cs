@@ -22,7 +22,7 @@ namespace ETHotfix
 			var cfg = theme.GetConfig();
 			role.CostItem(cfg.GetItem(), 100, cfg.Name, true);
 			var handler = self.GetHandler(theme.ID);
-			var rslt = new DData();
+			var result = new DData();
 			const int MAX = 25;
 			var rdNo = RandomX.I.Next(MAX - RallyPuzzle.BonusFlag.TotalTrue(theme, MAX));
 			int no = theme.FirstUnBonus(MAX);
@@ -40,18 +40,18 @@ namespace ETHotfix
 					}
 				}
 			}
-			rslt.Set("no", no);
+			result.Set("no", no);
 			handler.DoBonus(role, no);
-			check(role, theme, handler, CommonConfig.RallyPuzzleRule.GetRow(no), ref no);
-			check(role, theme, handler, CommonConfig.RallyPuzzleRule.GetColumn(no), ref no);
-			check(role, theme, handler, CommonConfig.RallyPuzzleRule.GetDiagonal(no), ref no);
-			check(role, theme, handler, CommonConfig.RallyPuzzleRule.GetDiagonalX(no), ref no);
+			CheckGroupBonus(role, theme, handler, CommonConfig.RallyPuzzleRule.GetRow(no), ref no);
+			CheckGroupBonus(role, theme, handler, CommonConfig.RallyPuzzleRule.GetColumn(no), ref no);
+			CheckGroupBonus(role, theme, handler, CommonConfig.RallyPuzzleRule.GetDiagonal(no), ref no);
+			CheckGroupBonus(role, theme, handler, CommonConfig.RallyPuzzleRule.GetDiagonalX(no), ref no);
 			if (theme.TotalBonused(MAX) >= MAX)
 			{
 				handler.DoBonus(role, theme.GetMaxNo());
 			}
-			rslt.Set("bonus", role.ExportBonus());
-			return rslt;
+			result.Set("bonus", role.ExportBonus());
+			return result;
 		}
 
 		public static async ETTask<DData> CMD_RALLY_DRAW_SET_FAVOR(this ThemeComponent self, Role role, DData args)
@@ -229,7 +229,7 @@ namespace ETHotfix
 			{
 				return ResponseUtil.CommonError("Activity_Over");
 			}
-			var time = args.QueryInt(DKey.Num);
+			var times = args.QueryInt(DKey.Num);
 			var rank = args.QueryInt(DKey.Rank); 
 			var round = args.QueryInt(DKey.Round);
 			var useDia = args.QueryBoolean(DKey.Diamond);
@@ -239,15 +239,15 @@ namespace ETHotfix
 			{
 				return ResponseUtil.CommonError("Rally_Match_Weaken");
 			}
-			time = Math.Min(time, cMax - weak);
-			if (time <= 0)
+			times = Math.Min(times, cMax - weak);
+			if (times <= 0)
 			{
 				return ResponseUtil.CommonError("Data_Error");
 			}
 			if (useDia)
 			{
 				var diaNum = 0;
-				for (int i = 0; i < time; ++i)
+				for (int i = 0; i < times; ++i)
 				{
 					diaNum += theme.GetWeakenCost(theme.GetInt(DKey.WT) + i);
 				}
@@ -257,22 +257,22 @@ namespace ETHotfix
 				}
 				else
 				{
-					theme.SetInt(DKey.WT, theme.GetInt(DKey.WT) + time);
+					theme.SetInt(DKey.WT, theme.GetInt(DKey.WT) + times);
 					role.UseDiamond(diaNum, theme.GetConfig().Name);
 				}
 			}
 			else
 			{
-				if (!role.Player.Role.CheckCost(1430, time))
+				if (!role.Player.Role.CheckCost(1430, times))
 				{
 					return ResponseUtil.CommonError("NotEnough_Item");
 				}
 				else
 				{
-					role.CostItem(1430, time, theme.GetConfig().Name, true);
+					role.CostItem(1430, times, theme.GetConfig().Name, true);
 				}
 			}
-			theme.AddWeaken(round, rank, time);
+			theme.AddWeaken(round, rank, times);
 			return await ResponseUtil.SuccessTask();
 		}
 
@@ -292,23 +292,23 @@ namespace ETHotfix
 			{
 				return ResponseUtil.CommonError("NotEnough_Diamond");
 			}
-			DData args2;
+			DData reply;
 			if (theme.IsCrossMatch())
 			{
-				args2 = await Api.Zone.SendZone(theme.StartTime, 12002, args);
+				reply = await Api.Zone.SendZone(theme.StartTime, 12002, args);
 			}
 			else
 			{
-				args2 = await self.RallyMatchRoleTeam(theme.ID, args.QueryInt(DKey.Rank));
+				reply = await self.RallyMatchRoleTeam(theme.ID, args.QueryInt(DKey.Rank));
 			}
-			if (ErrType.IsSuccess(args2))
+			if (ErrType.IsSuccess(reply))
 			{
 				var seed = IdGenerater.GenerateId();
-				var opponent = args2.QueryData(DKey.Opponent);
+				var opponent = reply.QueryData(DKey.Opponent);
 				role.Player.AddBattle(BattleType.RallyMatch, seed, opponent);
-				args2.Add(DKey.Seed, seed);
+				reply.Add(DKey.Seed, seed);
 			}
-			return args2;
+			return reply;
 		}
 
 		public static async ETTask<DData> CMD_RALLY_MATCH_CHALLENGE(this ThemeComponent self, Role role, DData args)
@@ -338,13 +338,13 @@ namespace ETHotfix
 			var enemyTeamDb = player.GetBattleEnemy(type);
 			args.Set(DKey.Team, myTeamDb);
 			args.Set(DKey.Weaken, canFree ? theme.GetWeaken(round,rank) : 0);
-			var args2 = await BattleHelper.QueryBattle(type, player, args, BattleCheckKind.Battle);
-			if (!ErrType.IsSuccess(args2))
+			var battle = await BattleHelper.QueryBattle(type, player, args, BattleCheckKind.Battle);
+			if (!ErrType.IsSuccess(battle))
 			{
-				return args2;
+				return battle;
 			}
-			var result = args2.QueryData(DKey.ResultDb);
-			var battleDb = args2.QueryData(DKey.LogDb);
+			var result = battle.QueryData(DKey.ResultDb);
+			var battleDb = battle.QueryData(DKey.LogDb);
 			if (battleDb.QueryData(DKey.Stat) == null)
 			{
 				// 向前兼容
@@ -352,19 +352,19 @@ namespace ETHotfix
 			}
 			var isWin = battleDb.QueryBoolean("iswin");
 			var oppoId = enemyTeamDb.QueryLong(DKey.ActorId);
-			var sb = await BattleResult.GetRallyMatchBattleResult(player.Guid, RadixHelper.UID(oppoId), round, no, isWin);
-			battleDb.Set(nameof(RallyMatch), sb);
-			var args3 = await BalanceBattle(role, isWin, theme, round, no, rank, battleDb);
-			if (!ErrType.IsSuccess(args3))
+			var rallyResult = await BattleResult.GetRallyMatchBattleResult(player.Guid, RadixHelper.UID(oppoId), round, no, isWin);
+			battleDb.Set(nameof(RallyMatch), rallyResult);
+			var balance = await BalanceBattle(role, isWin, theme, round, no, rank, battleDb);
+			if (!ErrType.IsSuccess(balance))
 			{
-				return args3;
+				return balance;
 			}
-			args3.Set(DKey.LogDb, args2);
-			args3.Set(DKey.ID, id);
+			balance.Set(DKey.LogDb, battle);
+			balance.Set(DKey.ID, id);
 			if (isWin && Define.CheckTeam)
 			{
-				args3.Set(DKey.Team, myTeamDb);
-				args3.Set(DKey.SVer, BattleMgr.FVersion);
+				balance.Set(DKey.Team, myTeamDb);
+				balance.Set(DKey.SVer, BattleMgr.FVersion);
 			}
 			theme.ProgValue += 1;
 			theme.ProgValue2 += 1;
@@ -378,7 +378,7 @@ namespace ETHotfix
 				theme.JoinTimes++;
 			}
 			player.RemoveBattle(type);
-			return args3;
+			return balance;
 		}
 
 		private static async ETTask<DData> BalanceBattle(Role role, bool isWin, RallyMatch theme, int round,
@@ -403,32 +403,32 @@ namespace ETHotfix
 				if (isWin)
 				{
 					theme.SetArena(round, rank, 5);
-					var args4 = new DData();
-					args4.Set(DKey.Rank, rank);
-					args4.Set(DKey.ID, theme.ID);
-					args4.Set(DKey.Guid, role.Guid);
-					args4.Set(DKey.Opponent, oppoId);
-					DData args5 = null;
+					var replace = new DData();
+					replace.Set(DKey.Rank, rank);
+					replace.Set(DKey.ID, theme.ID);
+					replace.Set(DKey.Guid, role.Guid);
+					replace.Set(DKey.Opponent, oppoId);
+					DData replaced = null;
 					if (theme.IsCrossMatch())
 					{
-						args5 = await Api.Zone.SendZone(theme.StartTime, 12003, args4);
+						replaced = await Api.Zone.SendZone(theme.StartTime, 12003, replace);
 					}
 					else
 					{
-						args5 = await SingleComponent<ThemeComponent>.Instance.RallyMatchReplacePlayer(args4);
+						replaced = await SingleComponent<ThemeComponent>.Instance.RallyMatchReplacePlayer(replace);
 					}
-					if (!ErrType.IsSuccess(args5))
+					if (!ErrType.IsSuccess(replaced))
 					{
-						return args5;
+						return replaced;
 					}
 				}
 			}
-			var args2 = new DData();
-			args2.Set("isWin", isWin);
-			args2.Set(DKey.Round, round);
-			args2.Set(DKey.Rank, rank);
-			args2.Set(DKey.No, no);
-			return args2;
+			var result = new DData();
+			result.Set("isWin", isWin);
+			result.Set(DKey.Round, round);
+			result.Set(DKey.Rank, rank);
+			result.Set(DKey.No, no);
+			return result;
 		}
 
 		public static async ETTask<DData> CMD_RALLY_MATCH_STARBOX(this ThemeComponent self, Role role, DData args)
@@ -508,8 +508,8 @@ namespace ETHotfix
 			var rank = args.QueryInt(DKey.Rank);
 			var opponent = RadixHelper.UID(args.QueryLong(DKey.Opponent));
 			var single = self.GetHandler<Theme_RallySingleMatch>(args.QueryInt(DKey.ID));
-			var e2 = single.DefeatOpponent(guid, rank, opponent);
-			if (e2 != null) { return ResponseUtil.CommonError(e2); }
+			var error = single.DefeatOpponent(guid, rank, opponent);
+			if (error != null) { return ResponseUtil.CommonError(error); }
 			var playerName = await Api.Figure.GetNameAsync(guid);
 			var oppoName = await Api.Figure.GetNameAsync(opponent);
 			Api.Horn.SendDist(HornType.RallyMatchReplace, rank, playerName, oppoName);
@@ -519,8 +519,8 @@ namespace ETHotfix
 		public static async ETTask<DData> GetRallyMatchPlayerRank(this ThemeComponent self, int themeId, string guid)
 		{
 			var single = self.GetHandler<Theme_RallySingleMatch>(themeId);
-			int i = await single.QueryRankAsync(guid);
-			return new DData(DKey.Rank, i);
+			int rank = await single.QueryRankAsync(guid);
+			return new DData(DKey.Rank, rank);
 		}
 
 		public static async ETTask<DData> GetRallyMatchModel(this ThemeComponent self, int themeId)
@@ -554,12 +554,12 @@ namespace ETHotfix
 			var pool = ThemeQuestionPoolConfigCategory.Instance.GetConfig(theme.ID, questionId);
 			theme.SetQuestionFinish(theme.QuestionIndex);
 			var isCorrect = theme.GetRandomList(index) == pool.Answer;
-			int p2 = 0;
+			int correctIndex = 0;
 			for (var i = 1; i <= 4; i++)
 			{
 				if (theme.GetRandomList(i) == pool.Answer)
 				{
-					p2 = i;
+					correctIndex = i;
 					break;
 				}
 			}
@@ -583,21 +583,21 @@ namespace ETHotfix
 				theme.TotalScore += addScore;
 			}
 
-			var args2 = new DData();
+			var result = new DData();
 			if ((isCorrect || theme.QuestionIndex <= 10) 
 				&& theme.TryContinue(theme.QuestionIndex, ThemeQuestionPoolConfigCategory.Instance.GetMaxIndex(theme.ID)))
 			{
-				args2.Set(DKey.Continue, true);
+				result.Set(DKey.Continue, true);
 			}
 			else if (theme.TryBalance(false))
 			{
-				args2.Set(DKey.Finish, true);
-				args2.Set(DKey.Bonus, role.ExportBonus());
+				result.Set(DKey.Finish, true);
+				result.Set(DKey.Bonus, role.ExportBonus());
 			}
-			args2.Set("p1", isCorrect);
-			args2.Set("p2", p2);
+			result.Set("p1", isCorrect);
+			result.Set("p2", correctIndex);
 			theme.QuestionIndex++;
-			return args2;
+			return result;
 		}
 
 		public static async ETTask<DData> CMD_VALENTINE_QUESTION_BALANCE(this ThemeComponent self, Role role, DData args)
@@ -605,13 +605,13 @@ namespace ETHotfix
 			var theme = role.GetTheme<ValentineQuestion>(args.QueryInt(DKey.ID));
 			var err = CheckValentineQuestionBalance(self, role, theme);
 			if (err != null) { return ResponseUtil.CommonError(err); }
-			var args2 = new DData();
+			var result = new DData();
 			if (theme.TryBalance(false))
 			{
-				args2.Set(DKey.Finish, true);
-				args2.Set(DKey.Bonus, role.ExportBonus());
+				result.Set(DKey.Finish, true);
+				result.Set(DKey.Bonus, role.ExportBonus());
 			}
-			return args2;
+			return result;
 		}
 
 		public static async ETTask<DData> CMD_VALENTINE_QUESTION_BUY_TIMES(this ThemeComponent self, Role role, DData args)
@@ -636,18 +636,18 @@ namespace ETHotfix
 			var theme = role.GetThemeWelcomeBackMain();
 			if (theme != null)
 			{
-				var theme2 = theme as ThemeWelcomeBack;
-				if (theme2.IsInStartupState())
+				var welcomeBack = theme as ThemeWelcomeBack;
+				if (welcomeBack.IsInStartupState())
 				{
-					var cfg = theme2.GetCategory().GetFirst(0);
-					if (!theme2.IsBonused(cfg.Id))
+					var cfg = welcomeBack.GetCategory().GetFirst(0);
+					if (!welcomeBack.IsBonused(cfg.Id))
 					{
 						role.GiveBonus(cfg.GetBonusInfos(), "回归活动");
-						theme2.SetBonused(cfg.Id, true);
-						var respone = role.ExportBonus();
-						var args2 = new DData();
-						args2.Set(DKey.Bonus, respone);
-						return args2;
+						welcomeBack.SetBonused(cfg.Id, true);
+						var bonus = role.ExportBonus();
+						var result = new DData();
+						result.Set(DKey.Bonus, bonus);
+						return result;
 					}
 				}
 			}
@@ -686,19 +686,19 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Data_Error");
 			}
 			var pastDay = (int)((DateMgr.Game.GetDayStartTime() - theme.StartupTime) / 86400L) + 1;
-			var log = 0;
+			var days = 0;
 			for (int i = 1; i <= pastDay; i++)
 			{
 				if (!theme.IsBonused(i) && ThemeWelcomeBackDaily.LogInFlag.Check(theme, i))
 				{
-					log++;
+					days++;
 					theme.SetBonused(i, true);
 				}
 			}
-			if (log > 0)
+			if (days > 0)
 			{
 				var bonus = theme.GetWelcomeBackDailyBonusOneDay();
-				for (int i = 0; i < log; i++)
+				for (int i = 0; i < days; i++)
 				{
 					role.GiveBonus(bonus, "回归活动");
 				}
