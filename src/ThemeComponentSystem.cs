@@ -62,10 +62,10 @@ namespace ETHotfix
             }
             else
             {
-                int poolId = theme.GetCardValue(lhs);
-                int poolId2 = theme.GetCardValue(rhs);
+                int lhsPoolId = theme.GetCardValue(lhs);
+                int rhsPoolId = theme.GetCardValue(rhs);
 
-                if (poolId != poolId2)
+                if (lhsPoolId != rhsPoolId)
                 {
                     theme.SerialTimes = 0;
                 }
@@ -78,7 +78,7 @@ namespace ETHotfix
                     {
                         theme.MaxSerialTimes = theme.SerialTimes;
                     }
-                    CarnivalCardPoolConfig config = CarnivalCardPoolConfigCategory.Instance.Get(poolId);
+                    CarnivalCardPoolConfig config = CarnivalCardPoolConfigCategory.Instance.Get(lhsPoolId);
                     if(config.IsTiming)
                     {
                         theme.TryAddTime(5);
@@ -96,7 +96,7 @@ namespace ETHotfix
                     theme.TotalScore += dScore;
                 }
             }
-            int level1 = theme.Level;
+            int level = theme.Level;
             DData data = new DData();
             if (theme.Level == 3 && theme.TryContinue())
             {
@@ -104,7 +104,7 @@ namespace ETHotfix
             }
             else if (theme.TryBalance(false))
             {
-                data.Set("level", level1);
+                data.Set("level", level);
                 data.Set("finish", true);
                 data.Set("bonus", role.ExportBonus());
             }
@@ -120,11 +120,11 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError(error);
             }
-            int level1 = theme.Level;
+            int level = theme.Level;
             DData data = new DData();
             if (theme.TryBalance(true))
             {
-                data.Set("level", level1);
+                data.Set("level", level);
                 data.Set("finish", true);
                 data.Set("bonus", role.ExportBonus());
             }
@@ -213,10 +213,10 @@ namespace ETHotfix
             }
 
             DData response = new DData();
-            var jumpr = await BattleHelper.StartJumpBattle(battleType, player, args, response);
-            if (jumpr != null)
+            var jumpError = await BattleHelper.StartJumpBattle(battleType, player, args, response);
+            if (jumpError != null)
             {
-                return jumpr;
+                return jumpError;
             }
             return response;
         }
@@ -365,16 +365,16 @@ namespace ETHotfix
         {
             self.Clear(false);
 
-            Dictionary<string, Type> handlerGetter = new Dictionary<string, Type>();
+            Dictionary<string, Type> handlerTypes = new Dictionary<string, Type>();
             foreach (Type type in Game.EventSystem.GetSubclass(typeof(AThemeHandler)))
             {
-                handlerGetter.Add(type.Name, type);
+                handlerTypes.Add(type.Name, type);
             }
 
             foreach (ThemesConfig conf in ThemesConfigCategory.Instance.Values)
             {
                 string handlerType = conf.GetHandlerType() ?? "Theme_Common";
-                AThemeHandler handler = Activator.CreateInstance(handlerGetter[handlerType]) as AThemeHandler;
+                AThemeHandler handler = Activator.CreateInstance(handlerTypes[handlerType]) as AThemeHandler;
                 self.Handlers.Add(conf.Id, handler);
                 handler.Initialize(conf, reload);
             }

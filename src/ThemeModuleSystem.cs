@@ -54,9 +54,9 @@ namespace ETHotfix
                     array[0] = theme.ProgValue2;
                 }
                 array[1] = DateMgr.Game.Now;
-                var fragment_1 = new FragmentArray32(votes, 4);
-                var fragment_2 = new FragmentArray32(array, 2, 4);
-                fragment_1.CopyTo(ref fragment_2);
+                var source = new FragmentArray32(votes, 4);
+                var target = new FragmentArray32(array, 2, 4);
+                source.CopyTo(ref target);
                 data.Set(role.Guid, array);
             }
         }
