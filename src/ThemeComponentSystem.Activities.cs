@@ -105,7 +105,7 @@ namespace ETHotfix
                         //必中前幸运
                         int lucky = lastHeroGuardTimes != 0 && lastHeroGuardTimes < 40 ? 0 : 1;
 
-                        wpc = RandomX.I.Select<WishDrawPropConfig>(configs, (p, j) => p.Index != 0 ? (p.Threshold > 0 && drawTimes[j] < p.Threshold ? drawTimes[j] * p.Weight / p.Threshold : p.Weight) : ((p.HeroThreshold > 0 && drawTimes[j] < p.HeroThreshold && totalTimes > p.HeroThreshold) ? 0 : ((drawTimes[j] < (guardTimes / 1.8f)) ? (int)((float)p.Weight / 3.5f) * lucky : (drawTimes[j] <= (guardTimes - 20) ? p.Weight : (p.Weight * 7)))));
+                        wpc = RandomX.I.Select<WishDrawPropConfig>(configs, (p, j) => p.Index != 0 ? (p.Threshold > 0 && drawTimes[j] < p.Threshold ? drawTimes[j] * p.Weight / p.Threshold : p.Weight) : ((p.HeroThreshold > 0 && drawTimes[j] < p.HeroThreshold && totalTimes > p.HeroThreshold) ? 0 : ((drawTimes[j] < (guardTimes / 1.8f)) ? (int)(p.Weight / 3.5f) * lucky : (drawTimes[j] <= (guardTimes - 20) ? p.Weight : (p.Weight * 7)))));
                     }
                 }
 
@@ -357,7 +357,7 @@ namespace ETHotfix
             ThemesConfig config = theme.GetConfig();
             WishDrawTimesConfig c = WishDrawTimesConfigCategory.Instance.GetConfig(theme.ID, times);
 
-            role.GiveBonus((IList<BonusInfo>)c.GetBonusInfos(), config.Name, 0);
+            role.GiveBonus(c.GetBonusInfos(), config.Name, 0);
             return ResponseUtil.Success;
         }
         #endregion

@@ -233,7 +233,7 @@ namespace ETHotfix
                 // If the first invoke throws, this one does not run.
                 if (taskId == 16)
                 {
-                    self.TaskReceivers?.Invoke(role, (int)TaskType.GardenC, value, taskArg);
+                    self.TaskReceivers?.Invoke(role, TaskType.GardenC, value, taskArg);
                 }
             }
             catch (Exception e)
@@ -465,7 +465,7 @@ namespace ETHotfix
             {
                 case (int) ThemeHandlerType.Dress_IceSnowFireworksWhoWillWin:
                 {
-                    var bonusInfos = (theme as IceSnowSurprise).GetSurpriseBonus((int) Prop.FireCracking,
+                    var bonusInfos = (theme as IceSnowSurprise).GetSurpriseBonus(Prop.FireCracking,
                         amount).Export();
                     if (bonusInfos.Count > 0)
                     {

@@ -164,7 +164,7 @@ namespace ETHotfix
             {
                 return string.Empty;
             }
-            else if ((theme as ThemeVip) is ThemeVip vipTheme)
+            else if (theme is ThemeVip vipTheme)
             {
                 return CheckBonus(role, vipTheme, ref result);
             }
