@@ -60,7 +60,7 @@ namespace ETHotfix
                 case 31:
                     log = "p8";
                     break;
-                case 47:
+                case (int)ThemeID.WishDrawTimes:
                     log = "p9";
                     break;
             }

@@ -863,7 +863,7 @@ namespace ETHotfix
             // 奖励
             theme.ProgValue++;
             var config = theme.GetConfig();
-            role.GiveBonus(1002, 30, config.Name);
+            role.GiveBonus((int)CurrencyType.Diamond, 30, config.Name);
 
             return ResponseUtil.Success;
         }

@@ -461,7 +461,7 @@ namespace ETHotfix
 				return "Theme_MarketDraw_CountLimit";
 			}
 
-			return role.CheckCostX(1002, num * config.QueryInt("Diamond"));
+			return role.CheckCostX(CostType.Diamond, num * config.QueryInt("Diamond"));
 		}
 
 		public static string CheckRallyPuzzle(this ThemeComponent self, Role role, Theme theme) {

@@ -282,7 +282,7 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Activity_Over");
 			}
 
-			if (DateMgr.Game.Now < theme.StartTime + 12 * 86400L)
+			if (DateMgr.Game.Now < theme.StartTime + 12L * DateConstant.DAY_SECOND)
 			{
 				return ResponseUtil.CommonError("Hero_Bonus_Time");
 			}
@@ -757,7 +757,7 @@ namespace ETHotfix
 						long uuid = 0;
 						role.AddSpecialUnit(ref uuid, id, 1, "新英雄活动", (int)BonusScr.ThemeHeroPlay, 1,next.Quality);
 						var unitEns = role.GetUnit(uuid);
-						if (unitEns != null && unitEns.Type == 8)
+						if (unitEns != null && unitEns.Type == (int)BonusScr.ThemeHeroPlay)
 						{
 							unitEns.Level = next.Level;
 						}

@@ -28,7 +28,7 @@ namespace ETHotfix
 			string ret = CheckIceSnowHouseReceive(self, role, theme);
 			if (ret != null) return ResponseUtil.CommonError(ret);
 
-			role.GiveBonus(1002, theme.Diamond, theme.GetConfig().Name);
+			role.GiveBonus((int)CurrencyType.Diamond, theme.Diamond, theme.GetConfig().Name);
 			theme.ProgValue += 1;
 			theme.Diamond = 0;
 			return ResponseUtil.Success;

@@ -685,7 +685,7 @@ namespace ETHotfix
 			{
 				return ResponseUtil.CommonError("Data_Error");
 			}
-			var pastDay = (int)((DateMgr.Game.GetDayStartTime() - theme.StartupTime) / 86400L) + 1;
+			var pastDay = (DateMgr.Game.GetDayStartTime() - theme.StartupTime) / DateConstant.DAY_SECOND + 1;
 			var days = 0;
 			for (int i = 1; i <= pastDay; i++)
 			{
