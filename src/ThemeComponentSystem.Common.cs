@@ -13,11 +13,11 @@ namespace ETHotfix
 
         private static void ConsumeIceSnowVip(Role role, Theme theme)
         {
-            if (role.GetThemeByType((int)ThemeHandlerType.Dress_IceSnowIcePalace) is IceSnowHouse typeObj)
+            if (role.GetThemeByType((int)ThemeHandlerType.Dress_IceSnowIcePalace) is IceSnowHouse house)
             {
                 // Integer math: multiplying before dividing keeps the 20% bonus exact up to the
                 // floor. For example, 47 becomes 47 + 940/100 = 56.
-                typeObj.Diamond += typeObj.Diamond * 20/100;
+                house.Diamond += house.Diamond * 20/100;
             }
         }
 
@@ -28,16 +28,16 @@ namespace ETHotfix
         /// </summary>
         private static void ConsumeSpringVip(Role role, Theme theme)
         {
-            var theme1 = role.GetThemeByType((int)ThemeHandlerType.Dress_SpringAppointment);
-            if (theme1 != null && !theme1.IsExpired())
+            var appointment = role.GetThemeByType((int)ThemeHandlerType.Dress_SpringAppointment);
+            if (appointment != null && !appointment.IsExpired())
             {
-                var dict = theme1.GetTasks();
+                var dict = appointment.GetTasks();
                 if (dict != null)
                 {
                     var bonus = BonusInfos.Create();
                     foreach (var pair in dict)
                     {
-                        if (theme1.IsTaskBonused(pair.Key))
+                        if (appointment.IsTaskBonused(pair.Key))
                         {
                             var c = pair.Value as SpringAppointmentTaskConfig;
                             var bi = BonusInfo.Build(c.VipBonus, c.VipNum);
@@ -48,7 +48,7 @@ namespace ETHotfix
                     // GiveBonus runs only when at least one claimed task added an entry.
                     if (!bonus.IsEmpty)
                     {
-                        role.GiveBonus(bonus.Export(), theme1.GetConfig().Name);
+                        role.GiveBonus(bonus.Export(), appointment.GetConfig().Name);
                     }
                 }
             }
@@ -56,9 +56,9 @@ namespace ETHotfix
 
         private static void ConsumeSpringOutingVip(Role role, Theme theme)
         {
-            if (role.GetThemeByType((int)ThemeHandlerType.Dress_SpringOutingSprintCar) is IceSnowHouse typeObj)
+            if (role.GetThemeByType((int)ThemeHandlerType.Dress_SpringOutingSprintCar) is IceSnowHouse house)
             {
-                typeObj.Diamond += typeObj.Diamond * 20/100;
+                house.Diamond += house.Diamond * 20/100;
             }
         }
 
@@ -371,13 +371,13 @@ namespace ETHotfix
         /// </summary>
         public static void AssignBalance(this ThemeComponent self, Role role, int classId)
         {
-            foreach (var tmp in role.Themes.Values)
+            foreach (var entry in role.Themes.Values)
             {
-                if (tmp is ThemeAssign theme)
+                if (entry is ThemeAssign theme)
                 {
-                    var tapes = theme.Normal;
+                    var normal = theme.Normal;
                     var thrones = theme.Thrones;
-                    if ((tapes != null && Array.IndexOf(tapes, classId) >= 0)
+                    if ((normal != null && Array.IndexOf(normal, classId) >= 0)
                         || (thrones != null && Array.IndexOf(thrones, classId) >= 0))
                     {
                         theme.Balance(true);

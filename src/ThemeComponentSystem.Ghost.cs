@@ -38,8 +38,8 @@ namespace ETHotfix
 
 			if (nextBonus.Count <= 1)
 			{
-				var bonus = theme.GetConfig().GetItems();
-				role.AddReward(bonus[^1], score * num);
+				var drawItems = theme.GetConfig().GetItems();
+				role.AddReward(drawItems[^1], score * num);
 			}
 
 			role.AddThemeProg(103, num); // 限时市场抽卡
