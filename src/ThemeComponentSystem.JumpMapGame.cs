@@ -220,14 +220,13 @@ namespace ETHotfix
             theme.JoinTimes += 1;
             theme.JoinTimesAll += 1;
 
-            int lv = level;
-            var calculateTempIndex = (lv - 1) * 2;
-            int score = RandomX.I.Next(CommonConfig.JumpMapGameAutoScore[calculateTempIndex],
-                CommonConfig.JumpMapGameAutoScore[calculateTempIndex + 1] + 1);
+            var scoreIndex = (level - 1) * 2;
+            int score = RandomX.I.Next(CommonConfig.JumpMapGameAutoScore[scoreIndex],
+                CommonConfig.JumpMapGameAutoScore[scoreIndex + 1] + 1);
 
             //获取当前等级最佳成绩用于弹出结算面板
             var maxScore = 0;
-            switch (lv)
+            switch (level)
             {
                 case 1:
                 {
