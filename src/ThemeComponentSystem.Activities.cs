@@ -47,9 +47,9 @@ namespace ETHotfix
                 }
             }
 
-            WishDrawHeroConfig c = WishDrawHeroConfigCategory.Instance.GetConfig(theme.ID, theme.ProgValue);
+            WishDrawHeroConfig heroConfig = WishDrawHeroConfigCategory.Instance.GetConfig(theme.ID, theme.ProgValue);
             string sessionid = RadixHelper.UID(IdGenerater.GenerateId());
-            int[] heroIds = new int[] { c.Hero };
+            int[] heroIds = new int[] { heroConfig.Hero };
 
             string log = string.Empty;
             switch (themeConfig.ThemeId)
@@ -71,7 +71,7 @@ namespace ETHotfix
             int progAfter = theme.ProgValue2;
             var totalTimes = theme.ProgValue3;
 
-            int guardTimes = c.GuradTimes;
+            int guardTimes = heroConfig.GuradTimes;
             for (int i = 0; i < num; i++)
             {
                 int lastHeroGuardTimes = theme.LastHeroGuardTimes;
@@ -132,7 +132,7 @@ namespace ETHotfix
                 }
 
                 cards[i] = wpc.Index;
-                int drawId = wpc.Index == 0 ? c.Hero : wpc.ItemId;
+                int drawId = wpc.Index == 0 ? heroConfig.Hero : wpc.ItemId;
                 int drawNum = wpc.Num > 0 ? wpc.Num : 1;
                 if (wpc.IsRandom)
                 {
@@ -229,9 +229,9 @@ namespace ETHotfix
                 }
             }
 
-            WishDrawHeroConfig c = WishDrawHeroConfigCategory.Instance.GetConfig(themeId, theme.ProgValue);
+            WishDrawHeroConfig heroConfig = WishDrawHeroConfigCategory.Instance.GetConfig(themeId, theme.ProgValue);
             string sessionid = RadixHelper.UID(IdGenerater.GenerateId());
-            int[] heroIds = new int[] { c.Hero };
+            int[] heroIds = new int[] { heroConfig.Hero };
 
             string log = string.Empty;
             // 增加10次抽卡英雄id
@@ -255,16 +255,16 @@ namespace ETHotfix
             var totalTimes = theme.ProgValue3;
 
             int tenGuardProp = theme.TenGuardProp;
-            int guardTimes = c.GuradTimes;
+            int guardTimes = heroConfig.GuradTimes;
 
             for (int cardIdx = 0; cardIdx < num; cardIdx++)
             {
                 int progBefore = progAfter;
                 // 圣光祈愿抽取
-                var wpc = DrawHelper.DrawThemeShape(themeId, c.Hero, guardTimes, drawTimes, tenGuardConfigs, ref progAfter, ref totalTimes, ref tenGuardProp, out bool is10terGuard, RandomX.I);
+                var wpc = DrawHelper.DrawThemeShape(themeId, heroConfig.Hero, guardTimes, drawTimes, tenGuardConfigs, ref progAfter, ref totalTimes, ref tenGuardProp, out bool is10terGuard, RandomX.I);
 
                 cards[cardIdx] = wpc.Index;
-                int drawId = wpc.Index == 0 ? c.Hero : wpc.ItemId;
+                int drawId = wpc.Index == 0 ? heroConfig.Hero : wpc.ItemId;
                 int drawNum = wpc.Num > 0 ? wpc.Num : 1;
                 if (wpc.IsRandom)
                 {
@@ -355,9 +355,9 @@ namespace ETHotfix
             theme.SetBonused(times, true);
 
             ThemesConfig config = theme.GetConfig();
-            WishDrawTimesConfig c = WishDrawTimesConfigCategory.Instance.GetConfig(theme.ID, times);
+            WishDrawTimesConfig timesConfig = WishDrawTimesConfigCategory.Instance.GetConfig(theme.ID, times);
 
-            role.GiveBonus(c.GetBonusInfos(), config.Name, 0);
+            role.GiveBonus(timesConfig.GetBonusInfos(), config.Name, 0);
             return ResponseUtil.Success;
         }
         #endregion
