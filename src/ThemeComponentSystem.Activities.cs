@@ -77,7 +77,7 @@ namespace ETHotfix
                 int lastHeroGuardTimes = theme.LastHeroGuardTimes;
                 int progBefore = progAfter;
 
-                bool is10terGuard = false;
+                bool isTenGuard = false;
                 WishDrawPropConfig wpc = null;
                 progAfter++;
                 if (progAfter >= guardTimes)
@@ -167,7 +167,7 @@ namespace ETHotfix
                     Api.LogRecord.SendServer(log, themeConfig.Id, role.Name, drawId, drawNum);
                 }
 
-                TA.LogDraw(role.Player, sessionid, 99, num, heroIds, i + 1, drawId, is10terGuard, progBefore, progAfter, isFree);
+                TA.LogDraw(role.Player, sessionid, 99, num, heroIds, i + 1, drawId, isTenGuard, progBefore, progAfter, isFree);
             }
 
             int[] itemInfo = themeConfig.GetItems();
@@ -261,7 +261,7 @@ namespace ETHotfix
             {
                 int progBefore = progAfter;
                 // 圣光祈愿抽取
-                var wpc = DrawHelper.DrawThemeShape(themeId, heroConfig.Hero, guardTimes, drawTimes, tenGuardConfigs, ref progAfter, ref totalTimes, ref tenGuardProp, out bool is10terGuard, RandomX.I);
+                var wpc = DrawHelper.DrawThemeShape(themeId, heroConfig.Hero, guardTimes, drawTimes, tenGuardConfigs, ref progAfter, ref totalTimes, ref tenGuardProp, out bool isTenGuard, RandomX.I);
 
                 cards[cardIdx] = wpc.Index;
                 int drawId = wpc.Index == 0 ? heroConfig.Hero : wpc.ItemId;
@@ -299,7 +299,7 @@ namespace ETHotfix
                     Api.LogRecord.SendServer(log, themeConfig.Id, role.Name, drawId, drawNum);
                 }
 
-                TA.LogDraw(role.Player, sessionid, 98, num, heroIds, cardIdx + 1, drawId, is10terGuard, progBefore, progAfter, isFree);
+                TA.LogDraw(role.Player, sessionid, 98, num, heroIds, cardIdx + 1, drawId, isTenGuard, progBefore, progAfter, isFree);
             }
 
             int[] itemInfo = themeConfig.GetItems();

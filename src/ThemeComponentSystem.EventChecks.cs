@@ -285,7 +285,7 @@ namespace ETHotfix
 			return null;
 		}
 
-		public static float[] GetDoDgeUnitData(this ThemeComponent self, int unitId) {
+		public static float[] GetDodgeUnitData(this ThemeComponent self, int unitId) {
 			for (int index = 0; index < CommonConfig.DodgeBallHero.Length; index++) {
 				if (CommonConfig.DodgeBallHero[index] == unitId)
 				{

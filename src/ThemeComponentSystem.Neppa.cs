@@ -81,7 +81,7 @@ namespace ETHotfix
 
 			int trueNo = CommonConfig.DodgeBallHero.Length > theme.UnitNo ? theme.UnitNo : 0;
 			int heroId = CommonConfig.DodgeBallHero[trueNo];
-			var heroUnitData = self.GetDoDgeUnitData(heroId);
+			var heroUnitData = self.GetDodgeUnitData(heroId);
 			if (heroUnitData == null) return ResponseUtil.CommonError("Data_Error");
 			
 			theme.Seed = 0;

@@ -93,7 +93,7 @@ namespace ETHotfix
                     int max = YummyDrawLevelConfigCategory.Instance.GetGroupCount(config.Id);
                     theme.Level = Math.Min(max, level);
                     levelConfig = YummyDrawLevelConfigCategory.Instance.GetConfig(config.Id, level);
-                    theme.ReseTileBonused(props.Count);
+                    theme.ResetTileBonused(props.Count);
                     times = 0;
                 }
 

@@ -41,7 +41,7 @@ namespace ETModel
         /// <summary>
         /// 新的一圈：清除 1..count 格的已领取
         /// </summary>
-        public void ReseTileBonused(int count)
+        public void ResetTileBonused(int count)
         {
             for (int no = 1; no <= count; no++)
             {
