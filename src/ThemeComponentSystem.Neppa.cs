@@ -81,7 +81,7 @@ namespace ETHotfix
 
 			int trueNo = CommonConfig.DodgeBallHero.Length > theme.UnitNo ? theme.UnitNo : 0;
 			int heroId = CommonConfig.DodgeBallHero[trueNo];
-			var heroUnitData = self.GetDoDgeUnitData(heroId);
+			var heroUnitData = self.GetDodgeUnitData(heroId);
 			if (heroUnitData == null) return ResponseUtil.CommonError("Data_Error");
 			
 			theme.Seed = 0;
@@ -136,11 +136,11 @@ namespace ETHotfix
 				theme.MaxScore = score;
 
 			float time = args.QueryFloat("time");
-			long newValue = score * 10000 + (9999 - Math.Min(9999, (int)(time * 10f)));
-			if (newValue > theme.MaxRankScore)
+			long rankScore = score * 10000 + (9999 - Math.Min(9999, (int)(time * 10f)));
+			if (rankScore > theme.MaxRankScore)
 			{
-				theme.MaxRankScore = newValue;
-				self.TryInsertRank(role, theme, newValue);
+				theme.MaxRankScore = rankScore;
+				self.TryInsertRank(role, theme, rankScore);
 			}
 			
 			role.AddThemeProg(82);

@@ -18,7 +18,7 @@ namespace ETHotfix
 
 			var result = theme.GetRandomTask(no);
 			IceSnowHouse.DiamondTaskFlag.Set(theme, result.Item1, result.Item2);
-			theme.ClearDiamondTasskProg(no);
+			theme.ClearDiamondTaskProg(no);
 			return ResponseUtil.Success;
 		}
 
@@ -28,7 +28,7 @@ namespace ETHotfix
 			string ret = CheckIceSnowHouseReceive(self, role, theme);
 			if (ret != null) return ResponseUtil.CommonError(ret);
 
-			role.GiveBonus(1002, theme.Diamond, theme.GetConfig().Name);
+			role.GiveBonus((int)CurrencyType.Diamond, theme.Diamond, theme.GetConfig().Name);
 			theme.ProgValue += 1;
 			theme.Diamond = 0;
 			return ResponseUtil.Success;

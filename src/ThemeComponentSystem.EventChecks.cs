@@ -285,7 +285,7 @@ namespace ETHotfix
 			return null;
 		}
 
-		public static float[] GetDoDgeUnitData(this ThemeComponent self, int unitId) {
+		public static float[] GetDodgeUnitData(this ThemeComponent self, int unitId) {
 			for (int index = 0; index < CommonConfig.DodgeBallHero.Length; index++) {
 				if (CommonConfig.DodgeBallHero[index] == unitId)
 				{
@@ -461,7 +461,7 @@ namespace ETHotfix
 				return "Theme_MarketDraw_CountLimit";
 			}
 
-			return role.CheckCostX(1002, num * config.QueryInt("Diamond"));
+			return role.CheckCostX(CostType.Diamond, num * config.QueryInt("Diamond"));
 		}
 
 		public static string CheckRallyPuzzle(this ThemeComponent self, Role role, Theme theme) {
