@@ -228,7 +228,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void SendMessage(long actorId, ushort msgId, DData args)
         {
-            PostDist(actorId, 7019, MsgArgs.BuildMessageArgs(actorId, msgId, args));
+            PostDist(actorId, (ushort)GameMessage.G2G_ROLE_MESSAGE, MsgArgs.BuildMessageArgs(actorId, msgId, args));
         }
         #endregion
         
@@ -254,7 +254,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Notice(long actorId, string content, params object[] msgArgs)
         {
-            PostDist(actorId, 7023, MsgArgs.BuildNoticeArgs(actorId, content, msgArgs));
+            PostDist(actorId, (ushort)GameMessage.G2G_ROLE_NOTICE, MsgArgs.BuildNoticeArgs(actorId, content, msgArgs));
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Confirm(long actorId, string content, params object[] msgArgs)
         {
-            PostDist(actorId, 7024, MsgArgs.BuildConfirmArgs(actorId, content, msgArgs));
+            PostDist(actorId, (ushort)GameMessage.G2G_ROLE_CONFIRM, MsgArgs.BuildConfirmArgs(actorId, content, msgArgs));
         }
         
         /// <summary>
@@ -306,7 +306,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Confirm(long actorId, int id, DData args, string content, params object[] msgArgs)
         {
-            PostDist(actorId, 7024, MsgArgs.BuildOptionArgs(actorId, id, args, content, msgArgs));
+            PostDist(actorId, (ushort)GameMessage.G2G_ROLE_CONFIRM, MsgArgs.BuildOptionArgs(actorId, id, args, content, msgArgs));
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Option(long actorId, int id, DData args, string content, params object[] msgArgs)
         {
-            PostDist(actorId, 7025, MsgArgs.BuildOptionArgs(actorId, id, args, content, msgArgs));
+            PostDist(actorId, (ushort)GameMessage.G2G_ROLE_OPTION, MsgArgs.BuildOptionArgs(actorId, id, args, content, msgArgs));
         }
         #endregion
 
@@ -365,7 +365,7 @@ namespace ETHotfix
 
         private void PushRoleCore(int appId, string guid, string type, DData args)
         {
-            SendAreaRelayAsync(TrackerMessage.PushRole, appId, 7016, MsgArgs.BuildPushArgs(guid, type, args)).Coroutine();
+            SendAreaRelayAsync(TrackerMessage.PushRole, appId, (ushort)GameMessage.G2G_PLAYER_PUSH, MsgArgs.BuildPushArgs(guid, type, args)).Coroutine();
         }
         
         async ETVoid SendAreaRelayAsync(TrackerMessage type, int appId, ushort msgId, DData args)
@@ -413,7 +413,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void LogRecord(string type, long actorId, params object[] args)
         {
-            PostDist(actorId, 7022, MsgArgs.BuildLogRecordSendArgs(type, actorId, args));
+            PostDist(actorId, (ushort)GameMessage.G2G_LOG_RECORD, MsgArgs.BuildLogRecordSendArgs(type, actorId, args));
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void LogRecordServer(string type, params object[] args)
         {
-            PostDists(7022, MsgArgs.BuildLogRecordSendArgs(type, args));
+            PostDists((ushort)GameMessage.G2G_LOG_RECORD, MsgArgs.BuildLogRecordSendArgs(type, args));
         }
         #endregion
         
@@ -450,7 +450,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Horn(HornType type, long actorId, params object[] args)
         {
-            PostDist(actorId, 7020, MsgArgs.BuildHornArgs(type, actorId, args));
+            PostDist(actorId, (ushort)GameMessage.G2G_HORN_ROLE, MsgArgs.BuildHornArgs(type, actorId, args));
         }
 
         /// <summary>
@@ -461,7 +461,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void HornServer(HornType type, params object[] args)
         {
-            PostDists(7021, MsgArgs.BuildHornArgs(type, args));
+            PostDists((ushort)GameMessage.G2G_HORN_SERVER, MsgArgs.BuildHornArgs(type, args));
         }
         #endregion
         
@@ -487,7 +487,7 @@ namespace ETHotfix
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public ETTask<DData> GetRoleInfoAsync(long actorId, int type)
         {
-            return SendDist(actorId, 7010, MsgArgs.BuildRoleInfoArgs(actorId, type));
+            return SendDist(actorId, (ushort)GameMessage.G2G_QUERY_PALYER, MsgArgs.BuildRoleInfoArgs(actorId, type));
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace ETHotfix
         /// <returns></returns>
         public async ETTask<DData> GetTeamAsync(long actorId, TeamType teamType)
         {
-            return (await SendDist(actorId, 7026, MsgArgs.BuildTeamArgs(actorId, teamType))).QueryData("data");
+            return (await SendDist(actorId, (ushort)GameMessage.G2G_ROLE_TEAM, MsgArgs.BuildTeamArgs(actorId, teamType))).QueryData("data");
         }
         
         /// <summary>
@@ -533,7 +533,7 @@ namespace ETHotfix
         /// <returns></returns>
         public async ETTask<long> GetTeamPowerAsync(long actorId, TeamType teamType)
         {
-            return (await SendDist(actorId, 7027, MsgArgs.BuildTeamArgs(actorId, teamType))).QueryLong("power", 0);
+            return (await SendDist(actorId, (ushort)GameMessage.G2G_ROLE_TEAM_POWER, MsgArgs.BuildTeamArgs(actorId, teamType))).QueryLong("power", 0);
         }
         
         /// <summary>
@@ -562,7 +562,7 @@ namespace ETHotfix
                 return 0;
             }
 
-            return (await SendDist(actorId, 7028, MsgArgs.BuildAttrArgs(actorId, attrCfg.Id))).QueryInt("value", 0);
+            return (await SendDist(actorId, (ushort)GameMessage.G2G_ROLE_ATTRIB, MsgArgs.BuildAttrArgs(actorId, attrCfg.Id))).QueryInt("value", 0);
         }
         
         /// <summary>
@@ -591,7 +591,7 @@ namespace ETHotfix
                 return Fix64.Zero;
             }
 
-            var attr = (await SendDist(actorId, 7028, MsgArgs.BuildAttrArgs(actorId, attrCfg.Id))).QueryInt("value", 0);
+            var attr = (await SendDist(actorId, (ushort)GameMessage.G2G_ROLE_ATTRIB, MsgArgs.BuildAttrArgs(actorId, attrCfg.Id))).QueryInt("value", 0);
             return attrCfg.IsValue ? attr : (Fix64)attr / 10000;
         }
         #endregion
