@@ -21,7 +21,7 @@ namespace ETHotfix
         {
             self.Timer?.SetHandler(OnTimer);
 
-            List<ThemesConfig> themes = ThemesConfigCategory.Instance.GetThemeList(177);
+            List<ThemesConfig> themes = ThemesConfigCategory.Instance.GetThemeList(ThemesConst.GodFall);
             if (themes.Count > 1)
             {
                 Log.Error("当前存在多个神陨主题配置，请检查ThemePoolConfig表，ThemePoolConfig.GodFall=177");
@@ -66,7 +66,7 @@ namespace ETHotfix
         }
         private void CreateTimer()
         {
-            List<ThemesConfig> themes = ThemesConfigCategory.Instance.GetThemeList(177);
+            List<ThemesConfig> themes = ThemesConfigCategory.Instance.GetThemeList(ThemesConst.GodFall);
             if (themes.Count > 1)
             {
                 Log.Error("当前存在多个神陨主题配置，请检查ThemePoolConfig表，ThemePoolConfig.GodFall=177");
@@ -462,7 +462,7 @@ namespace ETHotfix
             {
                 using (MultiTask task = MultiTask.Create())
                 {
-                    int l = Math.Min(i + 30, ms.Count);
+                    int l = Math.Min(i + each, ms.Count);
                     for (int j = i; j < l; j++)
                     {
                         AreaGodFallMember ma = ms[j];
@@ -563,9 +563,9 @@ namespace ETHotfix
                 // 取得机器人数据
                 slotInfos.Add(new DData { { "Slot", 10000 }, { "UnitId", 90001 }, { "Level", lvRobot } });
                 team.Add("Shape", CommonConfig.RobotShape[rand.Next(CommonConfig.RobotShape.Length)]);
-                slotInfos.Add(SingleComponent<SlotHelper>.Instance.BuildSlot(301, CommonConfig.RobotArmy[rand.Next(CommonConfig.RobotArmy.Length)], lvRobot, 2));
-                slotInfos.Add(SingleComponent<SlotHelper>.Instance.BuildSlot(304, CommonConfig.RobotArmor[rand.Next(CommonConfig.RobotArmor.Length)], lvRobot, 2));
-                slotInfos.Add(SingleComponent<SlotHelper>.Instance.BuildSlot(302, CommonConfig.RobotTurret[rand.Next(CommonConfig.RobotTurret.Length)], lvRobot, 2));
+                slotInfos.Add(SingleComponent<SlotHelper>.Instance.BuildSlot((int)RobotSlot.Panel, CommonConfig.RobotArmy[rand.Next(CommonConfig.RobotArmy.Length)], lvRobot, 2));
+                slotInfos.Add(SingleComponent<SlotHelper>.Instance.BuildSlot((int)RobotSlot.Armor, CommonConfig.RobotArmor[rand.Next(CommonConfig.RobotArmor.Length)], lvRobot, 2));
+                slotInfos.Add(SingleComponent<SlotHelper>.Instance.BuildSlot((int)RobotSlot.Flower, CommonConfig.RobotTurret[rand.Next(CommonConfig.RobotTurret.Length)], lvRobot, 2));
 
                 // 普通机器人
                 List<int> unitIds = new List<int>();

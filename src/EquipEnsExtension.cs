@@ -327,7 +327,7 @@ namespace ETHotfix
                     if (maxCnt > 0)
                     {
                         player.GiveBonus(EquipHelper.s_Mats[i], maxCnt, "装备强化返还");
-                        player.GiveBonus(1001, maxCnt * ec.Gold, "装备强化返还");
+                        player.GiveBonus((int)CurrencyType.Gold, maxCnt * ec.Gold, "装备强化返还");
                         remainExp -= (ec.Exp * maxCnt);
                     }
                     if (remainExp <= 0)

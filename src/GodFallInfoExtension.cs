@@ -180,7 +180,7 @@ namespace ETHotfix
 
         internal static async ETTask JoinArea(Role role)
         {
-            var handler = SingleComponent<PlayServiceComponent>.Instance.GetHandler(51);
+            var handler = SingleComponent<PlayServiceComponent>.Instance.GetHandler(AreaGodFallConfig.AreaGodFallService);
             if (handler is GodFallServiceProxy fallServiceProxy)
             {
                 await fallServiceProxy.JoinArea(role);
@@ -265,7 +265,7 @@ namespace ETHotfix
                 return service;
             }
 
-          return  51;
+          return  AreaGodFallConfig.AreaGodFallService;
         }
 
         /// <summary>

@@ -3,10 +3,10 @@ using ETModel;
 
 namespace ETHotfix
 {
-    [PlayServiceProxy(AppType.Area, 51)]
+    [PlayServiceProxy(AppType.Area, PlayServiceId.AreaGodFall)]
     public class GodFallServiceProxy : GamePlayServiceProxy
     {
-        private const int GodFallTheme = 177;
+        private const int GodFallTheme = ThemesConst.GodFall;
         private const int GodFallUnlock = 157;
         private const ushort AREA_GODFALL_JOIN = 10201;
 
@@ -69,12 +69,12 @@ namespace ETHotfix
                 if (info.IsDailyReward(config.Id)) continue;
                 switch (config.TaskType)
                 {
-                    case 0:
+                    case GodFallDailyTaskConfig.TaskTypeBattle:
                         if (bc < config.NeedValue) continue;
                         role.GiveBonus(config.GetBonusInfos(), "神之陨落", 0);
                         info.SetDailyReward(config.Id);
                         break;
-                    case 1:
+                    case GodFallDailyTaskConfig.TaskTypeWin:
                         if (wc < config.NeedValue) continue;
                         role.GiveBonus(config.GetBonusInfos(), "神之陨落", 0);
                         info.SetDailyReward(config.Id);

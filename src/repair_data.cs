@@ -196,7 +196,7 @@ namespace ETHotfix
 				case "areatrain":
 				{
 					await PlayServiceSystem.ResetAsync(SingleComponent<PlayServiceComponent>.Instance, AreaTrainConfig.AreaTrainService);
-					return await DebugComponentSystem.SendArea(SingleComponent<DebugComponent>.Instance, 11, "repair_data", args);
+					return await DebugComponentSystem.SendArea(SingleComponent<DebugComponent>.Instance, AreaTrainConfig.AreaTrainService, "repair_data", args);
 				}
 				case "areatrainrole":
 				{
@@ -206,7 +206,7 @@ namespace ETHotfix
 				case "areagodfall":
 				{
 					await PlayServiceSystem.ResetAsync(SingleComponent<PlayServiceComponent>.Instance, AreaGodFallConfig.AreaGodFallService);
-					return await DebugComponentSystem.SendArea(SingleComponent<DebugComponent>.Instance, 51, "repair_data", args);
+					return await DebugComponentSystem.SendArea(SingleComponent<DebugComponent>.Instance, AreaGodFallConfig.AreaGodFallService, "repair_data", args);
 				}
 				case "areagodfallrole":
 				{
