@@ -24,7 +24,7 @@ namespace ETHotfix
         
         private static void QuickTeam(this ChallengeDungeonInfo self)
         {
-            var unitIndexs = self.Domain.UnitContainer.GetSortUnitsByUnitType(UnitType.Hero);
+            var sortedUnits = self.Domain.UnitContainer.GetSortUnitsByUnitType(UnitType.Hero);
             List<UnitEns> leaderUnits = null;
             var slots = new Dictionary<int, long>();
             for (var i = 0; i < GlobalConstant.AllHeroSlot.Count; i++)
@@ -42,9 +42,9 @@ namespace ETHotfix
                     team = role.Teams.Create(cfg.Id);
                 }
 
-                var num = cfg.HeroNum;
-                var num2 = 101;
-                for (var i = 0; i < num; i++)
+                var heroNum = cfg.HeroNum;
+                var nextSlot = 101;
+                for (var i = 0; i < heroNum; i++)
                 {
                     if (leaderUnits != null && leaderUnits.Count > 0 && slots[201] == 0)
                     {
@@ -66,41 +66,41 @@ namespace ETHotfix
                             continue;
                         }
                     }
-                    while (unitIndexs.Count > 0)
+                    while (sortedUnits.Count > 0)
                     {
-                        if (useUnit.Contains(unitIndexs[0].UnitId))
+                        if (useUnit.Contains(sortedUnits[0].UnitId))
                         {
-                            unitIndexs.RemoveAt(0);
+                            sortedUnits.RemoveAt(0);
                             continue;
                         }
 
-                        if (unitIndexs[0].IsLeader() && slots[201] > 0)
+                        if (sortedUnits[0].IsLeader() && slots[201] > 0)
                         {
                             leaderUnits ??= new List<UnitEns>();
-                            leaderUnits.Add(unitIndexs[0]);
-                            unitIndexs.RemoveAt(0);
+                            leaderUnits.Add(sortedUnits[0]);
+                            sortedUnits.RemoveAt(0);
                             continue;
                         }
                         break;
                     }
 
-                    if (unitIndexs.Count <= 0)
+                    if (sortedUnits.Count <= 0)
                     {
                         break;
                     }
 
-                    if (unitIndexs[0].IsLeader())
+                    if (sortedUnits[0].IsLeader())
                     {
-                        slots[201] = unitIndexs[0].IID;
+                        slots[201] = sortedUnits[0].IID;
                     }
                     else
                     {
-                        slots[num2] = unitIndexs[0].IID;
-                        num2++;
+                        slots[nextSlot] = sortedUnits[0].IID;
+                        nextSlot++;
                     }
 
-                    useUnit.Add(unitIndexs[0].UnitId);
-                    unitIndexs.RemoveAt(0);
+                    useUnit.Add(sortedUnits[0].UnitId);
+                    sortedUnits.RemoveAt(0);
                 }
 
                 team.QuickTeam(TeamType.Challenge, slots);
@@ -137,10 +137,10 @@ namespace ETHotfix
             var power = self.Domain.MaxPower;
             var minPower = (long)(power * 0.7f);
             var maxPower = (long)(power * 1.2f);
-            var team = await ETModel.SingleComponent<PlayerComponent>.Instance.QueryZonePlayersByPower(minPower, maxPower, self.Domain.Guid);
-            if (team != null && team.Count > 0)
+            var players = await ETModel.SingleComponent<PlayerComponent>.Instance.QueryZonePlayersByPower(minPower, maxPower, self.Domain.Guid);
+            if (players != null && players.Count > 0)
             {
-                foreach (var rankRecord in team)
+                foreach (var rankRecord in players)
                 {
                     var uid = rankRecord.Guid.UID();
                     var db = await Api.Player.GetTeamAsync(uid, TeamType.Challenge);
@@ -381,8 +381,8 @@ namespace ETHotfix
                         break;
                 }
 
-                var bounsInfos = self.GetLevelReward(chapter, level, state != ChallengeDungeonState.Single, RandomX.I);
-                player.GiveBonus(bounsInfos, LogEventName.ChallengeDungeon, 0);
+                var bonusInfos = self.GetLevelReward(chapter, level, state != ChallengeDungeonState.Single, RandomX.I);
+                player.GiveBonus(bonusInfos, LogEventName.ChallengeDungeon, 0);
             }
 
             var bonus = player.Role.ExportBonus();
@@ -462,8 +462,8 @@ namespace ETHotfix
             self.ChallengeTimes += times;
             for(var i = 0;i < times;i++)
             {
-                var bounsInfos = self.GetLevelReward(chapter, level, true, RandomX.I);
-                player.GiveBonus(bounsInfos, LogEventName.ChallengeDungeonHelper, 0);
+                var bonusInfos = self.GetLevelReward(chapter, level, true, RandomX.I);
+                player.GiveBonus(bonusInfos, LogEventName.ChallengeDungeonHelper, 0);
             }
 
             var taLevel = chapter*10 + level;
@@ -494,8 +494,8 @@ namespace ETHotfix
             }
             
             self.ChallengeTimes++;
-            var bounsInfos = self.GetLevelReward(chapter, level, true, RandomX.I);
-            player.GiveBonus(bounsInfos, LogEventName.ChallengeDungeonsweep, 0);
+            var bonusInfos = self.GetLevelReward(chapter, level, true, RandomX.I);
+            player.GiveBonus(bonusInfos, LogEventName.ChallengeDungeonsweep, 0);
             var taLevel = chapter*10 + level;
             TA.LogChallengeDungeon(player.Role, (int)ChallengeDungeonState.Repeat, taLevel, BattleState.Sweep, 1);
 
@@ -598,8 +598,7 @@ namespace ETHotfix
 
         public static int GetMaxChallengeTimes(this ChallengeDungeonInfo self)
         {
-            var num = 5;
-            return num;
+            return 5;
         }
 
         public static List<BonusInfo> GetLevelReward(this ChallengeDungeonInfo self, int chapter, int level, bool isMulti, RandomX random = null)
@@ -612,9 +611,9 @@ namespace ETHotfix
             return self.GetReward(chapter, level, 3, random);
         }
         
-        private static List<BonusInfo> GetReward(this ChallengeDungeonInfo self, int chapter, int level, int flag, RandomX random)
+        private static List<BonusInfo> GetReward(this ChallengeDungeonInfo self, int chapter, int level, int rewardKind, RandomX random)
         {
-            var id = chapter * 100 + level * 10 + flag;
+            var id = chapter * 100 + level * 10 + rewardKind;
             var cfg = ChallengeDungeonRewardConfigCategory.Instance.Get(id);
             if (cfg == null)
             {
@@ -633,12 +632,12 @@ namespace ETHotfix
                 for (var i = 0; i < cfg.Rewards.Length; i += 3)
                 {
                     var type = cfg.Rewards[i + 0].int_value;
-                    var id1 = cfg.Rewards[i + 1].int_value;
+                    var bonusId = cfg.Rewards[i + 1].int_value;
                     var rate = cfg.Rewards[i + 2];
                     if (rate > Fix64.zero && random != null && (Fix64)random.Next(100f, 10000) >= rate)
                         continue;
                     
-                    BonusInfo info = BonusInfo.Build(type, id1, 0, rate.flt_value);
+                    BonusInfo info = BonusInfo.Build(type, bonusId, 0, rate.flt_value);
                     infos.Add(info);
                 }
             }
