@@ -27,8 +27,8 @@ namespace ETHotfix
             var unitIds = teamEns.GetUnitIds();
             var guardHeroIds = role.UnitContainer.GetHighLevelHeroIIDs(UnitType.Guard, unitIds);
             var chargerHeroIds = role.UnitContainer.GetHighLevelHeroIIDs(UnitType.Charger, unitIds);
-            var handHeroIds = role.UnitContainer.GetPartIIDs(UnitType.Army, unitIds);
-            var pulseIds = role.UnitContainer.GetPartIIDs(UnitType.Turret, unitIds);
+            var armyIds = role.UnitContainer.GetPartIIDs(UnitType.Army, unitIds);
+            var turretIds = role.UnitContainer.GetPartIIDs(UnitType.Turret, unitIds);
             var armorIds = role.UnitContainer.GetPartIIDs(UnitType.Armor, unitIds);
             teamEns = role.GetTeam((int) TeamType.GodFall);
             if (teamEns == null)
@@ -37,7 +37,7 @@ namespace ETHotfix
             }
             var dict = new Dictionary<int, long>();
             var configs = UnitSlotConfigCategory.Instance.GetAll();
-            var temp = 0;
+            var guardIndex = 0;
             for (var i = 0; i < configs.Length; i++)
             {
                 var config = configs[i] as UnitSlotConfig;
@@ -53,12 +53,12 @@ namespace ETHotfix
                 }
                 if (id == 301)
                 {
-                    dict.Add(id, handHeroIds.Count > 0 ? handHeroIds[0] : 0);
+                    dict.Add(id, armyIds.Count > 0 ? armyIds[0] : 0);
                     continue;
                 }
                 if (id == 302)
                 {
-                    dict.Add(id, pulseIds.Count > 0 ? pulseIds[0] : 0);
+                    dict.Add(id, turretIds.Count > 0 ? turretIds[0] : 0);
                     continue;
                 }
                 if (id == 304)
@@ -66,7 +66,7 @@ namespace ETHotfix
                     dict.Add(id, armorIds.Count > 0 ? armorIds[0] : 0);
                     continue;
                 }
-                dict.Add(id, guardHeroIds.Count > temp ? guardHeroIds[temp++] : 0);
+                dict.Add(id, guardHeroIds.Count > guardIndex ? guardHeroIds[guardIndex++] : 0);
             }
             teamEns.QuickTeam(TeamType.God, dict);
             QuickSkill(player);
@@ -76,7 +76,7 @@ namespace ETHotfix
 
         private static void QuickSkill(Player player)
         {
-            var num = 0;
+            var slotNum = 0;
             var oldSkills = player.GetSkillSlots(0);
             if (oldSkills != null)
             {
@@ -86,8 +86,8 @@ namespace ETHotfix
                 }
             }
 
-            num = player.GetShapeUnlockSlot();
-            if (num > 0)
+            slotNum = player.GetShapeUnlockSlot();
+            if (slotNum > 0)
             {
                 var ls = new List<ShapesConfig>();
                 foreach (ShapesConfig config in ShapesConfigCategory.Instance.GetAll())
@@ -102,7 +102,7 @@ namespace ETHotfix
                     }
                 }
                 ls.SortQ(a => GetShapeSkillScore(a, player));
-                for (var i = 0; i < num; i++)
+                for (var i = 0; i < slotNum; i++)
                 {
                     if (i >= ls.Count)
                     {
@@ -115,15 +115,15 @@ namespace ETHotfix
 
         private static ulong GetShapeSkillScore(ShapesConfig config, Player player)
         {
-            var num = 0ul;
-            num.SetSortValueBits(0, 7, config.Sort);
-            num.SetSortValueBits(7, 20, player.GetShapeSkillLevel(config.Skill));
-            return num;
+            var score = 0ul;
+            score.SetSortValueBits(0, 7, config.Sort);
+            score.SetSortValueBits(7, 20, player.GetShapeSkillLevel(config.Skill));
+            return score;
         }
 
         private static void QuickCollection(Player player)
         {
-            var num = 0;
+            var slotNum = 0;
             var oldSkills = player.GetCollectionSkills();
             if (oldSkills != null)
             {
@@ -133,8 +133,8 @@ namespace ETHotfix
                 }
             }
 
-            num = player.GetCollectUnlockSlot();
-            if (num > 0)
+            slotNum = player.GetCollectUnlockSlot();
+            if (slotNum > 0)
             {
                 var ls = new List<int>();
                 foreach (CollectionGroupConfig config in CollectionGroupConfigCategory.Instance.Values)
@@ -152,7 +152,7 @@ namespace ETHotfix
                     }
                 }
                 ls.SortQ(a => GetCollectionSkillScore(a, player));
-                for (var i = 0; i < num; i++)
+                for (var i = 0; i < slotNum; i++)
                 {
                     if (i >= ls.Count)
                     {
@@ -165,10 +165,10 @@ namespace ETHotfix
 
         private static ulong GetCollectionSkillScore(int skill, Player player)
         {
-            var num = 0ul;
-            num.SetSortValueBits(0, 30, skill);
-            num.SetSortValueBits(40, 20, player.GetCollectionSkillLevel(skill), true);
-            return num;
+            var score = 0ul;
+            score.SetSortValueBits(0, 30, skill);
+            score.SetSortValueBits(40, 20, player.GetCollectionSkillLevel(skill), true);
+            return score;
         }
 
         public static void JoinAreaGodFall(
@@ -224,9 +224,9 @@ namespace ETHotfix
             {
                 // 排名奖励
                 var maxRankRewardConfig = GodFallRankConfigCategory.Instance.GetConfig(self.MaxScore);
-                var ranki = maxRankRewardConfig.Id;
+                var maxRank = maxRankRewardConfig.Id;
                 var first = self.FirstUnRankReward(GodFallRankConfigCategory.Instance.MaxId);
-                for (var i = first; i <= ranki; i++)
+                for (var i = first; i <= maxRank; i++)
                 {
                     var rankConfig = GodFallRankConfigCategory.Instance.Get(i);
                     if (rankConfig == null)

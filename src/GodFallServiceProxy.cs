@@ -23,12 +23,12 @@ namespace ETHotfix
 
         public async ETTask<DData> JoinArea(Role role)
         {
-            var lis = ThemesConfigCategory.Instance.GetThemeList(GodFallTheme);
-            if (lis.Count > 1)
+            var themes = ThemesConfigCategory.Instance.GetThemeList(GodFallTheme);
+            if (themes.Count > 1)
             {
                 Log.Error($"当前存在多个堡垒主题配置，请检查ThemePoolConfig表，ThemePoolConfig.GodFall={GodFallTheme}");
             }
-            var startTime = lis[0].StartTime;
+            var startTime = themes[0].StartTime;
             var info = role.GodFallInfo;
             if (info.JoinTime >= startTime)
             {
@@ -61,8 +61,8 @@ namespace ETHotfix
         public async ETTask<DData> CMD_AREA_GODFALL_DAILY_REWARD(Role role, DData args)
         {
             var info = role.GodFallInfo;
-            var bc = info.BattleCount;
-            var wc = info.WinCount;
+            var battleCount = info.BattleCount;
+            var winCount = info.WinCount;
 
             foreach (var config in GodFallDailyTaskConfigCategory.Instance.Values)
             {
@@ -70,12 +70,12 @@ namespace ETHotfix
                 switch (config.TaskType)
                 {
                     case GodFallDailyTaskConfig.TaskTypeBattle:
-                        if (bc < config.NeedValue) continue;
+                        if (battleCount < config.NeedValue) continue;
                         role.GiveBonus(config.GetBonusInfos(), "神之陨落", 0);
                         info.SetDailyReward(config.Id);
                         break;
                     case GodFallDailyTaskConfig.TaskTypeWin:
-                        if (wc < config.NeedValue) continue;
+                        if (winCount < config.NeedValue) continue;
                         role.GiveBonus(config.GetBonusInfos(), "神之陨落", 0);
                         info.SetDailyReward(config.Id);
                         break;
@@ -113,8 +113,8 @@ namespace ETHotfix
 
         public override async ETTask Run(Role role, DData args)
         {
-            var t = args.QueryInt("t");
-            var s = args.QueryInt("s");
+            var time = args.QueryInt("t");
+            var score = args.QueryInt("s");
             var state = args.QueryInt("state");
             var round = args.QueryInt("r");
             var index = args.QueryInt("i");
@@ -130,15 +130,15 @@ namespace ETHotfix
                     {"index", role.GodFallInfo.NowTeam}
                 }, new DData
                 {
-                    {"time", t},
-                    {"score", s},
+                    {"time", time},
+                    {"score", score},
                     {"state", state},
                     {"round", round},
                     {"index", index},
                     {"win", win},
                     {"enemy", enemy}
                 });
-            role.GodFallInfo.MaxScore = Math.Max(role.GodFallInfo.MaxScore, s);
+            role.GodFallInfo.MaxScore = Math.Max(role.GodFallInfo.MaxScore, score);
             role.GodFallInfo.BattleCount++;
             if (win) role.GodFallInfo.WinCount++;
             if (role.GodFallInfo.LogData == null)
@@ -149,10 +149,10 @@ namespace ETHotfix
                 role.GodFallInfo.LogState = state;
                 role.GodFallInfo.NowRound = round;
                 role.GodFallInfo.NowTeam = index;
-                if (role.GodFallInfo.Time <= t)
+                if (role.GodFallInfo.Time <= time)
                 {
-                    role.GodFallInfo.Score = s;
-                    role.GodFallInfo.Time = t;
+                    role.GodFallInfo.Score = score;
+                    role.GodFallInfo.Time = time;
                 }
 
                 role.GodFallInfo.LogData.Clear();
@@ -162,10 +162,10 @@ namespace ETHotfix
                 //有必要的进行更新
                 role.GodFallInfo.NowRound = round;
                 role.GodFallInfo.NowTeam = index;
-                if (role.GodFallInfo.Time <= t)
+                if (role.GodFallInfo.Time <= time)
                 {
-                    role.GodFallInfo.Score = s;
-                    role.GodFallInfo.Time = t;
+                    role.GodFallInfo.Score = score;
+                    role.GodFallInfo.Time = time;
                 }
             }
 
