@@ -218,84 +218,84 @@ namespace ETHotfix
             var members = self.Data.Members;
             members.RefreshMembers(true);
 
-            List<AreaGodFallMember> mtchs = new List<AreaGodFallMember>();
+            List<AreaGodFallMember> matchable = new List<AreaGodFallMember>();
             foreach (var item in members.Members)
             {
                 if (AreaGodFallState.CanMatch(self.Timer.State, item.JoinState))
                 {
-                    mtchs.Add(item);
+                    matchable.Add(item);
                 }
             }
 
-            Trace($"开始匹配{mtchs.Count}个成员");
+            Trace($"开始匹配{matchable.Count}个成员");
 
 
-            int fix = (int)(mtchs.Count * 0.8);
-            for (int i = 0; i < mtchs.Count; i++)
+            int bottomStart = (int)(matchable.Count * 0.8);
+            for (int i = 0; i < matchable.Count; i++)
             {
-                AreaGodFallMember member = mtchs[i];
-                int cs = member.Score;
+                AreaGodFallMember member = matchable[i];
+                int score = member.Score;
                 bool droppedToTop = member.RankMajor < member.PrevRankMajor && member.RankMajor == 1;
 
 
-                List<AreaGodFallMember> cda = new List<AreaGodFallMember>();
+                List<AreaGodFallMember> uppers = new List<AreaGodFallMember>();
                 for (int j = i - 1; j >= 0; j--)
                 {
-                    AreaGodFallMember mb = mtchs[j];
+                    AreaGodFallMember mb = matchable[j];
                     if (mb == member) continue;
-                    if (mb.Score >= cs && mb.Score <= cs + 150)
+                    if (mb.Score >= score && mb.Score <= score + 150)
                     {
-                        cda.Add(mb);
+                        uppers.Add(mb);
                     }
-                    else if (mb.Score < cs)
+                    else if (mb.Score < score)
                     {
                         break;
                     }
                 }
 
 
-                List<AreaGodFallMember> cdb = new List<AreaGodFallMember>();
-                for (int j = i + 1; j < mtchs.Count; j++)
+                List<AreaGodFallMember> lowers = new List<AreaGodFallMember>();
+                for (int j = i + 1; j < matchable.Count; j++)
                 {
-                    AreaGodFallMember mb = mtchs[j];
+                    AreaGodFallMember mb = matchable[j];
                     if (mb == member) continue;
-                    if (mb.Score < cs && mb.Score >= cs - 150)
+                    if (mb.Score < score && mb.Score >= score - 150)
                     {
-                        cdb.Add(mb);
+                        lowers.Add(mb);
                     }
-                    else if (mb.Score >= cs)
+                    else if (mb.Score >= score)
                     {
                         break;
                     }
                 }
 
-                if (cda.Count == 0)
+                if (uppers.Count == 0)
                 {
                     for (int j = i - 1; j >= 0; j--)
                     {
-                        AreaGodFallMember mb = mtchs[j];
+                        AreaGodFallMember mb = matchable[j];
                         if (mb == member) continue;
-                        if (mb.Score > cs)
+                        if (mb.Score > score)
                         {
-                            cda.Add(mb);
+                            uppers.Add(mb);
                             break;
                         }
                     }
                 }
 
-                if (cdb.Count == 0)
+                if (lowers.Count == 0)
                 {
-                    int abs = cda.Count == 0 ? 2 : 1;
-                    for (int j = i + 1; j < mtchs.Count; j++)
+                    int needed = uppers.Count == 0 ? 2 : 1;
+                    for (int j = i + 1; j < matchable.Count; j++)
                     {
-                        AreaGodFallMember mb = mtchs[j];
+                        AreaGodFallMember mb = matchable[j];
                         if (mb == member) continue;
 
-                        if (mb.Score < cs)
+                        if (mb.Score < score)
                         {
-                            cdb.Add(mb);
-                            abs--;
-                            if (abs <= 0)
+                            lowers.Add(mb);
+                            needed--;
+                            if (needed <= 0)
                                 break;
                         }
                     }
@@ -303,18 +303,18 @@ namespace ETHotfix
                 }
 
 
-                if (cda.Count < 3)
+                if (uppers.Count < 3)
                 {
-                    for (int j = i - 1; j >= 0 && cda.Count < 3; j--)
+                    for (int j = i - 1; j >= 0 && uppers.Count < 3; j--)
                     {
-                        AreaGodFallMember mb = mtchs[j];
+                        AreaGodFallMember mb = matchable[j];
                         if (mb == member) continue;
-                        if (mb.Score > cs + 150 && mb.Score <= cs + 600)
+                        if (mb.Score > score + 150 && mb.Score <= score + 600)
                         {
                             bool exist = false;
-                            for (int k = 0; k < cda.Count; k++)
+                            for (int k = 0; k < uppers.Count; k++)
                             {
-                                if (cda[k].Guid == mb.Guid)
+                                if (uppers[k].Guid == mb.Guid)
                                 {
                                     exist = true;
                                     break;
@@ -322,24 +322,24 @@ namespace ETHotfix
                             }
                             if (!exist)
                             {
-                                cda.Add(mb);
+                                uppers.Add(mb);
                             }
                         }
                     }
                 }
 
-                if (cdb.Count < 3)
+                if (lowers.Count < 3)
                 {
-                    for (int j = i + 1; j < mtchs.Count && cdb.Count < 3; j++)
+                    for (int j = i + 1; j < matchable.Count && lowers.Count < 3; j++)
                     {
-                        AreaGodFallMember mb = mtchs[j];
+                        AreaGodFallMember mb = matchable[j];
                         if (mb == member) continue;
-                        if (mb.Score < cs - 150 && mb.Score >= cs - 600)
+                        if (mb.Score < score - 150 && mb.Score >= score - 600)
                         {
                             bool exist = false;
-                            for (int k = 0; k < cdb.Count; k++)
+                            for (int k = 0; k < lowers.Count; k++)
                             {
-                                if (cdb[k].Guid == mb.Guid)
+                                if (lowers[k].Guid == mb.Guid)
                                 {
                                     exist = true;
                                     break;
@@ -347,7 +347,7 @@ namespace ETHotfix
                             }
                             if (!exist)
                             {
-                                cdb.Add(mb);
+                                lowers.Add(mb);
                             }
                         }
                     }
@@ -356,15 +356,15 @@ namespace ETHotfix
                 // 分两个阶段匹配1、匹配1个对手 2、匹配2个对手
                 if (!member.Enemy1.ContainsKey("guid"))
                 {
-                    int wn = 1;
-                    int ln = 1;
-                    bool pickUpper = RandomX.I.Next(wn + ln) < wn;
+                    int upperWeight = 1;
+                    int lowerWeight = 1;
+                    bool pickUpper = RandomX.I.Next(upperWeight + lowerWeight) < upperWeight;
                     bool onStreak = member.WinStreak >= 3 || member.LoseStreak >= 3;
 
-                    var listTemp = (pickUpper && cda.Count > 0 || cdb.Count == 0) ? cda : cdb;
+                    var pool = (pickUpper && uppers.Count > 0 || lowers.Count == 0) ? uppers : lowers;
 
-                    bool useRobot = member.RankMajor == 1 && (i >= fix || droppedToTop) && member.LoseStreak >= 1;
-                    if ((listTemp.Count == 0 || useRobot))
+                    bool useRobot = member.RankMajor == 1 && (i >= bottomStart || droppedToTop) && member.LoseStreak >= 1;
+                    if ((pool.Count == 0 || useRobot))
                     {
                         member.Enemy1.SetInt("mteam", GodFallRankConfigCategory.Instance.IsMajorOneTeam(member.RankMajor) ? 1 : 2);
                         member.Enemy1.SetString("guid", "robot");
@@ -375,24 +375,24 @@ namespace ETHotfix
                     {
                         int index = 0;
 
-                        if (onStreak || listTemp.Count == 1)
+                        if (onStreak || pool.Count == 1)
                         {
                             int[] cfg = member.WinStreak > 0 ? GodFallStreakConfigCategory.Instance.GetWinWeight(member.WinStreak) : GodFallStreakConfigCategory.Instance.GetLoseWeight(member.LoseStreak);
-                            ln = cfg[0];
-                            wn = cfg[1];
-                            listTemp = (RandomX.I.Next(wn + ln) < wn && cda.Count > 0 || cdb.Count == 0) ? cda : cdb;
-                            index = RandomX.I.Next(listTemp.Count);
+                            lowerWeight = cfg[0];
+                            upperWeight = cfg[1];
+                            pool = (RandomX.I.Next(upperWeight + lowerWeight) < upperWeight && uppers.Count > 0 || lowers.Count == 0) ? uppers : lowers;
+                            index = RandomX.I.Next(pool.Count);
                         }
                         else if (RandomX.I.Next(100) < 60)
                         {
-                            index = RandomX.I.Next(0, listTemp.Count / 2);
+                            index = RandomX.I.Next(0, pool.Count / 2);
                         }
                         else
                         {
-                            index = RandomX.I.Next(Math.Min(listTemp.Count / 2 + 1, listTemp.Count - 1), listTemp.Count);
+                            index = RandomX.I.Next(Math.Min(pool.Count / 2 + 1, pool.Count - 1), pool.Count);
                         }
 
-                        AreaGodFallMember mb = listTemp[index];
+                        AreaGodFallMember mb = pool[index];
                         member.Enemy1.SetInt("mteam", GodFallRankConfigCategory.Instance.IsMajorOneTeam(member.RankMajor) ? 1 : 2);
                         member.Enemy1.SetString("guid", mb.Guid);
                         member.Enemy1.SetInt("eteam", GodFallRankConfigCategory.Instance.IsMajorOneTeam(member.RankMajor) ? 1 : RandomX.I.Next(2, 4));
@@ -403,18 +403,18 @@ namespace ETHotfix
 
                 if (!member.Enemy2.ContainsKey("guid") && !GodFallRankConfigCategory.Instance.IsMajorOneTeam(member.RankMajor))
                 {
-                    cda.RemoveAll(c => c.Guid == member.Enemy1.QueryString("guid", null));
-                    cdb.RemoveAll(c => c.Guid == member.Enemy1.QueryString("guid", null));
+                    uppers.RemoveAll(c => c.Guid == member.Enemy1.QueryString("guid", null));
+                    lowers.RemoveAll(c => c.Guid == member.Enemy1.QueryString("guid", null));
 
-                    int wn = 1;
-                    int ln = 1;
-                    bool pickUpper = RandomX.I.Next(wn + ln) < wn;
+                    int upperWeight = 1;
+                    int lowerWeight = 1;
+                    bool pickUpper = RandomX.I.Next(upperWeight + lowerWeight) < upperWeight;
                     bool onStreak = member.WinStreak >= 3 || member.LoseStreak >= 3;
 
-                    var listTemp = (pickUpper && cda.Count > 0 || cdb.Count == 0) ? cda : cdb;
+                    var pool = (pickUpper && uppers.Count > 0 || lowers.Count == 0) ? uppers : lowers;
 
-                    bool useRobot = member.RankMajor == 1 && (i >= fix || droppedToTop) && member.LoseStreak >= 1;
-                    if ((listTemp.Count == 0 || useRobot))
+                    bool useRobot = member.RankMajor == 1 && (i >= bottomStart || droppedToTop) && member.LoseStreak >= 1;
+                    if ((pool.Count == 0 || useRobot))
                     {
                         member.Enemy2.SetInt("mteam", 3);
                         member.Enemy2.SetString("guid", "robot");
@@ -425,23 +425,23 @@ namespace ETHotfix
                     else
                     {
                         int index = 0;
-                        if (onStreak || listTemp.Count == 1)
+                        if (onStreak || pool.Count == 1)
                         {
                             int[] cfg = member.WinStreak > 0 ? GodFallStreakConfigCategory.Instance.GetWinWeight(member.WinStreak) : GodFallStreakConfigCategory.Instance.GetLoseWeight(member.LoseStreak);
-                            ln = cfg[0];
-                            wn = cfg[1];
-                            listTemp = (RandomX.I.Next(wn + ln) < wn && cda.Count > 0 || cdb.Count == 0) ? cda : cdb;
-                            index = RandomX.I.Next(listTemp.Count);
+                            lowerWeight = cfg[0];
+                            upperWeight = cfg[1];
+                            pool = (RandomX.I.Next(upperWeight + lowerWeight) < upperWeight && uppers.Count > 0 || lowers.Count == 0) ? uppers : lowers;
+                            index = RandomX.I.Next(pool.Count);
                         }
                         else if (RandomX.I.Next(100) < 60)
                         {
-                            index = RandomX.I.Next(0, listTemp.Count / 2);
+                            index = RandomX.I.Next(0, pool.Count / 2);
                         }
                         else
                         {
-                            index = RandomX.I.Next(Math.Min(listTemp.Count / 2 + 1, listTemp.Count - 1), listTemp.Count);
+                            index = RandomX.I.Next(Math.Min(pool.Count / 2 + 1, pool.Count - 1), pool.Count);
                         }
-                        AreaGodFallMember mb = listTemp[index];
+                        AreaGodFallMember mb = pool[index];
                         member.Enemy2.SetInt("mteam", 3);
                         member.Enemy2.SetString("guid", mb.Guid);
                         member.Enemy2.SetInt("eteam", GodFallRankConfigCategory.Instance.IsMajorOneTeam(member.RankMajor) ? 1 : RandomX.I.Next(2, 4));
@@ -455,23 +455,23 @@ namespace ETHotfix
         private async ETTask TryBattle(int round, int state)
         {
             AreaGodFallMemberContainer members = self.Data.Members;
-            List<AreaGodFallMember> ms = new List<AreaGodFallMember>(members.Members);
+            List<AreaGodFallMember> memberList = new List<AreaGodFallMember>(members.Members);
 
             int each = 30;
-            for (int i = 0; i < ms.Count; i += each)
+            for (int i = 0; i < memberList.Count; i += each)
             {
                 using (MultiTask task = MultiTask.Create())
                 {
-                    int l = Math.Min(i + each, ms.Count);
-                    for (int j = i; j < l; j++)
+                    int end = Math.Min(i + each, memberList.Count);
+                    for (int j = i; j < end; j++)
                     {
-                        AreaGodFallMember ma = ms[j];
+                        AreaGodFallMember ma = memberList[j];
                         async ETTask Fight(AreaGodFallMember ma, string guid, int mteam, int eteam)
                         {
                             DData data;
-                            bool mrobot = guid == "robot";
+                            bool isRobot = guid == "robot";
                             AreaGodFallMember mb;
-                            if (mrobot)
+                            if (isRobot)
                             {
                                 mb = null;
                                 data = await TryStartBattle(IdGenerater.GenerateId(), GetTeamByIndex(ma, mteam), GetRandomRobot(ma.Guid, mteam));
@@ -487,7 +487,7 @@ namespace ETHotfix
                             bool iswin = data.QueryBoolean("iswin", false);
 
                             // 计算积分排名
-                            var score = CalcMemberScoreAndRank(ma, mb, iswin, mrobot);
+                            var change = CalcMemberScoreAndRank(ma, mb, iswin, isRobot);
 
                             // 发作战记录
                             AreaGodFallBattle battle = new AreaGodFallBattle();
@@ -498,7 +498,7 @@ namespace ETHotfix
                             battle.AtkPower = GetTeamByIndex(ma, mteam)?.QueryLong("Power") ?? 0;
                             battle.Defender = mb?.Guid ?? string.Empty;
                             battle.DefName = figure?.QueryString("n", null) ?? string.Empty;
-                            if (!mrobot)
+                            if (!isRobot)
                             {
                                 battle.DefPower = GetTeamByIndex(mb,eteam)?.QueryLong("Power") ?? 0;
                             }
@@ -506,8 +506,8 @@ namespace ETHotfix
                             var result = BattleResult.GetGodFallBattleResult(battle, 0);
                             data.Set("GodFall", result);
 
-                            SendBattleSimpleResult(state, ma.Guid, round, mteam, iswin, ma.Score, score, mb?.Guid ?? string.Empty);
-                            LogRecord("p22", battle.Attacker, battle.DefName, state, DateMgr.Game.Now, battle.IsWin, battle.Defender, data, mrobot, ma.Score, score, figure?.QueryInt("ic") ?? 0, figure?.QueryInt("hf") ?? 0, round, mteam, figure?.QueryInt("dist") ?? 0);
+                            SendBattleSimpleResult(state, ma.Guid, round, mteam, iswin, ma.Score, change, mb?.Guid ?? string.Empty);
+                            LogRecord("p22", battle.Attacker, battle.DefName, state, DateMgr.Game.Now, battle.IsWin, battle.Defender, data, isRobot, ma.Score, change, figure?.QueryInt("ic") ?? 0, figure?.QueryInt("hf") ?? 0, round, mteam, figure?.QueryInt("dist") ?? 0);
                             if (mteam == 1 || mteam == 2)
                             {
                                 ma.Enemy1.SetBoolean("done", true);
@@ -578,14 +578,14 @@ namespace ETHotfix
                     }
                 }
 
-                int[] testGuard = rand.SelectNFromM(unitIds.Count, 6);
+                int[] guardPicks = rand.SelectNFromM(unitIds.Count, 6);
 
-                for (int i = 0; i < testGuard.Length; i++)
+                for (int i = 0; i < guardPicks.Length; i++)
                 {
                     int level = lvGuard;
                     int quality = qualityGuardRobot;
 
-                    slotInfos.Add(new DData { { "Slot", GlobalConstant.GuardRoboteSlot[i] }, { "UnitId", unitIds[testGuard[i]] }, { "Level" , level }, { "Quality", quality }, { "HolyItemLv", 0 } });
+                    slotInfos.Add(new DData { { "Slot", GlobalConstant.GuardRoboteSlot[i] }, { "UnitId", unitIds[guardPicks[i]] }, { "Level" , level }, { "Quality", quality }, { "HolyItemLv", 0 } });
                 }
 
                 unitIds.Clear();
@@ -598,13 +598,13 @@ namespace ETHotfix
                         unitIds.RemoveAt(i);
                     }
                 }
-                int[] testCharger = rand.SelectNFromM(unitIds.Count, 1);
-                for (int i = 0; i < testCharger.Length; i++)
+                int[] chargerPicks = rand.SelectNFromM(unitIds.Count, 1);
+                for (int i = 0; i < chargerPicks.Length; i++)
                 {
                     int level = lvCharger;
                     int quality = qualityCharger;
 
-                    slotInfos.Add(new DData { { "Slot", GlobalConstant.ChargerRoboteSlot[i] }, { "UnitId", unitIds[testCharger[i]] }, { "Level", level }, { "Quality" , quality }, { "HolyItemLv", 0 } });
+                    slotInfos.Add(new DData { { "Slot", GlobalConstant.ChargerRoboteSlot[i] }, { "UnitId", unitIds[chargerPicks[i]] }, { "Level", level }, { "Quality" , quality }, { "HolyItemLv", 0 } });
                 }
 
                 // 头像
@@ -701,40 +701,40 @@ namespace ETHotfix
             int opponent = mb == null | isRobot ? ma.Score : mb.Score;
             if (isWin)
             {
-                int s;
+                int change;
                 if (before < 4900)
                 {
-                    s = 40 - (int)Math.Ceiling((before - opponent) / 50f);
-                    s = Math.Max(5, s);
-                    s = Math.Min(60, s);
+                    change = 40 - (int)Math.Ceiling((before - opponent) / 50f);
+                    change = Math.Max(5, change);
+                    change = Math.Min(60, change);
                 }
                 else
                 {
-                    s = 20 - (int)Math.Ceiling((before - opponent) / 50f);
-                    s = Math.Max(5, s);
-                    s = Math.Min(40, s);
+                    change = 20 - (int)Math.Ceiling((before - opponent) / 50f);
+                    change = Math.Max(5, change);
+                    change = Math.Min(40, change);
                 }
-                ma.Score += s;
+                ma.Score += change;
 
                 ma.WinStreak++;
                 ma.LoseStreak = 0;
             }
             else
             {
-                int s;
+                int change;
                 if (before < 4900)
                 {
-                    s = 10 + (int)Math.Ceiling((before - opponent) / 100f);
-                    s = Math.Max(5, s);
-                    s = Math.Min(40, s);
+                    change = 10 + (int)Math.Ceiling((before - opponent) / 100f);
+                    change = Math.Max(5, change);
+                    change = Math.Min(40, change);
                 }
                 else
                 {
-                    s = 7 + (int)Math.Ceiling((before - opponent) / 100f);
-                    s = Math.Max(3, s);
-                    s = Math.Min(40, s);
+                    change = 7 + (int)Math.Ceiling((before - opponent) / 100f);
+                    change = Math.Max(3, change);
+                    change = Math.Min(40, change);
                 }
-                ma.Score -= s;
+                ma.Score -= change;
                 if (ma.Score < 1000)
                 {
                     ma.Score = 1000;
