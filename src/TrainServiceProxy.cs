@@ -99,14 +99,14 @@ namespace ETHotfix
             args.Set("add", train.GetVipAddition());
             args.Set("power", role.Figure.PvpPower);
             args.Set("isVip", role.IsInFantasyCard());
-            var losn = train.InTrain && train.IsSenior && role.IsInFantasyCard() && !train.Lossless;
-            args.Set("lossless", losn);
+            var lossless = train.InTrain && train.IsSenior && role.IsInFantasyCard() && !train.Lossless;
+            args.Set("lossless", lossless);
             var response = await SendArea(10103, args);
             if (!ErrType.IsSuccess(response))
             {
                 return response;
             }
-            train.Lossless |= losn;
+            train.Lossless |= lossless;
             TryBonusTrain(role, response);
             TryStartTrain(train, response);
             role.AddTaskRecord(TaskType.CastleTrainCampStart, 1);
@@ -129,14 +129,14 @@ namespace ETHotfix
             args.Set("power", role.Figure.PvpPower);
             args.Set("add", train.GetVipAddition());
             args.Set("isVip", role.IsInFantasyCard());
-            var losn = train.InTrain && train.IsSenior && role.IsInFantasyCard() && !train.Lossless;
-            args.Set("lossless", losn);
+            var lossless = train.InTrain && train.IsSenior && role.IsInFantasyCard() && !train.Lossless;
+            args.Set("lossless", lossless);
             var response = await SendArea(10104, args);
             if (!ErrType.IsSuccess(response))
             {
                 return response;
             }
-            train.Lossless |= losn;
+            train.Lossless |= lossless;
             TryBonusTrain(role, response);
             TryStartTrain(train, response);
             role.AddTaskRecord(TaskType.CastleTrainCampStart, 1);
@@ -153,17 +153,17 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError("CastleTrainCamp_NoJoin");
             }
-            var losn = false;
+            var lossless = false;
             if (train.InTrain && role.IsInFantasyCard() && !train.Lossless && train.IsSenior)
             {
-                losn = true;
+                lossless = true;
             }
-            var response = await SendArea(10105, new DData("me", role.ActorId, "lossless", losn));
+            var response = await SendArea(10105, new DData("me", role.ActorId, "lossless", lossless));
             if (!ErrType.IsSuccess(response))
             {
                 return response;
             }
-            train.Lossless |= losn;
+            train.Lossless |= lossless;
             var extra = new DData("campid", train.Camp, "seat", train.Seat);
             train.StopTrain();
             TryBonusTrain(role, response);
@@ -334,8 +334,7 @@ namespace ETHotfix
             {
                 return ResponseUtil.CommonError("CastleTrainCamp_NoJoin");
             }
-            var result = await SendArea(10111, args);
-            return result;
+            return await SendArea(10111, args);
         }
 
         [Command(8110)]
