@@ -91,9 +91,9 @@ namespace ETHotfix
 				}
 				case "lode":
 				{
-					foreach (LodeEns data in player.Lodes.Values)
+					foreach (LodeEns lode in player.Lodes.Values)
 					{
-						data.Clear();
+						lode.Clear();
 					}
 					break;
 				}
@@ -143,12 +143,12 @@ namespace ETHotfix
 				}
 				case "dailysign":
 				{
-					var am = player.Role.GetActivity<ActivityDailySign>(ActivityType.DailySign);
-					Activity.BonusFlag.Clear(am);
-					Activity.VipBonusFlag.Clear(am);
-					am.Loops = 0;
-					am.DailyTimes = 0;
-					am.ProgValue = am.Times + 1;
+					var dailySign = player.Role.GetActivity<ActivityDailySign>(ActivityType.DailySign);
+					Activity.BonusFlag.Clear(dailySign);
+					Activity.VipBonusFlag.Clear(dailySign);
+					dailySign.Loops = 0;
+					dailySign.DailyTimes = 0;
+					dailySign.ProgValue = dailySign.Times + 1;
 					break;
 				}
 				case "draw":
@@ -375,10 +375,10 @@ namespace ETHotfix
 				}
 				case "herospirit":
 				{
-					PlayShop cmd = player.Shops.Get(ShopType.HeroSpiritCharge);
-					if (cmd != null)
+					PlayShop shop = player.Shops.Get(ShopType.HeroSpiritCharge);
+					if (shop != null)
                     {
-						ShopExtension.RefreshShopGood(cmd);
+						ShopExtension.RefreshShopGood(shop);
                     }
 					player.HeroSpiritInfo.ResetTime = 0;
 					player.HeroSpiritInfo.MaxAchieve = 0;
@@ -390,7 +390,7 @@ namespace ETHotfix
 				}
 				case "herospiritfull":
 				{
-					var part = player.HeroSpiritContainer;
+					var container = player.HeroSpiritContainer;
 					int plan = player.HeroSpiritInfo.Plan;
 					var configs = HeroSpiritConfigCategory.Instance.GetAll();
 					for (int i = 0; i < configs.Length; i++)
@@ -401,11 +401,11 @@ namespace ETHotfix
 							continue;
 						}
 						int ensId = HeroSpiritEns.GetEnsId(plan, config.Id);
-						var ens = part.Get((long)ensId);
+						var ens = container.Get((long)ensId);
 						int num = 0;
 						if (ens == null)
                         {
-							ens = part.New(RadixHelper.UID(ensId), new DData()) as HeroSpiritEns;
+							ens = container.New(RadixHelper.UID(ensId), new DData()) as HeroSpiritEns;
                         }
 						if (config.IsSkill())
 						{
@@ -531,7 +531,6 @@ namespace ETHotfix
 
         public override ETTask<DData> ProcessDist(DData args)
         {
-			var module = args.QueryString("module");
 			return base.ProcessDist(args);
         }
         public override async ETTask<DData> ProcessZone(DData args)
