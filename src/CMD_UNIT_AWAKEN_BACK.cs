@@ -7,8 +7,8 @@ namespace ETHotfix
         public override ushort GetMsgID() { return 2034; }
         public async override ETTask<DData> ProcessCommand(Player player, DData args)
         {
-            long id = args.QueryLong("iid");
-            var unitEns = player.GetUnit(id);
+            long iid = args.QueryLong("iid");
+            var unitEns = player.GetUnit(iid);
             if (unitEns == null || unitEns.Awaken <= 0) return ResponseUtil.Success;
             int consume = UnitAwakenConfigCategory.Instance.GetBackStone(unitEns.Awaken);
             if (player.GetItemNum(1263) < consume)
@@ -16,10 +16,10 @@ namespace ETHotfix
                 return ResponseUtil.CommonError(nameof(CommonErrors.NotEnough_Diamond));
             }
             player.CostItem(1263, consume, "英雄觉醒", true);
-            player.RollbackAwaken(id);
+            player.RollbackAwaken(iid);
             DData data = new DData();
-            var dd = player.Role.ExportBonus();
-            data.Set("bonus", dd);
+            var bonus = player.Role.ExportBonus();
+            data.Set("bonus", bonus);
             return data;
         }
     }

@@ -216,8 +216,8 @@ namespace ETHotfix
             foreach (var equip in list)
             {
                 var equipType = ItemConfigCategory.Instance.GetEquipType(equip.ClassId);
-                var q = ItemConfigCategory.Instance.GetItemQuality(equip.ClassId);
-                var exp = EquipLevelConfigCategory.Instance.GetEquipExp(player, equipType, equip.Level, q, equip.Exp);
+                var equipQuality = ItemConfigCategory.Instance.GetItemQuality(equip.ClassId);
+                var exp = EquipLevelConfigCategory.Instance.GetEquipExp(player, equipType, equip.Level, equipQuality, equip.Exp);
                 addGold += exp * equip.Amount;
                 player.CostEquip(equip.Index, equip.Amount, "装备一键分解");
                 TA.LogEquipDecompose(player, equip);
@@ -286,11 +286,11 @@ namespace ETHotfix
         }
         public static async ETTask<DData> CMD_EQUIP_STRENGTH(Player player, DData args)
         {
-            long e = args.QueryLong("e");
+            long iid = args.QueryLong("e");
 
             var mats = args.Query<Dictionary<int, long>>("items");
-            EquipEns equip = player.GetEquip(e);
-            if (equip == null) equip = player.GetHeroEquip(e);
+            EquipEns equip = player.GetEquip(iid);
+            if (equip == null) equip = player.GetHeroEquip(iid);
             if (equip == null)
                 return ResponseUtil.CommonError("Item_NoExist");
             var strengthError = EquipHelper.CheckEquipStrength(player, mats, equip);
@@ -366,13 +366,13 @@ namespace ETHotfix
 
         public static async ETTask<DData> CMD_EQUIP_STARUP(Player player, DData args)
         {
-            long e = args.QueryLong("e");
-            EquipEns equip = player.GetEquip(e);
-            if (equip == null) equip = player.GetHeroEquip(e);
+            long iid = args.QueryLong("e");
+            EquipEns equip = player.GetEquip(iid);
+            if (equip == null) equip = player.GetHeroEquip(iid);
             if (equip == null)
                 return ResponseUtil.CommonError("Item_NoExist");
-            var strengthError = EquipHelper.CheckEquipStarUp(player, equip);
-            if (strengthError != null) return ResponseUtil.CommonError(strengthError);
+            var error = EquipHelper.CheckEquipStarUp(player, equip);
+            if (error != null) return ResponseUtil.CommonError(error);
 
             var preChip = ItemHelper.GetPieceId(equip.ClassId);
             var equipType = ItemConfigCategory.Instance.GetEquipType(equip.ClassId);
@@ -399,13 +399,13 @@ namespace ETHotfix
 
         public static async ETTask<DData> CMD_EQUIP_REFINE(Player player, DData args)
         {
-            long e = args.QueryLong("e");
-            EquipEns equip = player.GetEquip(e);
-            if (equip == null) equip = player.GetHeroEquip(e);
+            long iid = args.QueryLong("e");
+            EquipEns equip = player.GetEquip(iid);
+            if (equip == null) equip = player.GetHeroEquip(iid);
             if (equip == null)
                 return ResponseUtil.CommonError("Item_NoExist");
-            var strengthError = EquipHelper.CheckEquipRefine(player, equip);
-            if (strengthError != null) return ResponseUtil.CommonError(strengthError);
+            var error = EquipHelper.CheckEquipRefine(player, equip);
+            if (error != null) return ResponseUtil.CommonError(error);
 
             var equipType = ItemConfigCategory.Instance.GetEquipType(equip.ClassId);
             var refineCfg = EquipRefineConfigCategory.Instance.GetConfig(equipType, equip.SLevel);
@@ -534,35 +534,35 @@ namespace ETHotfix
         }
         public static async ETTask<DData> CMD_EQUIP_GOLDCOMPOSE(Player player, DData args)
         {
-            int e = args.QueryInt("e");
+            int itemId = args.QueryInt("e");
             int num = args.QueryInt("num");
             if (num <= 0 || num > int.MaxValue / 100)
             {
                 return ResponseUtil.CommonError("NotEnough_Item");
             }
-            if (!player.CheckCost(e, 100 * num))
+            if (!player.CheckCost(itemId, 100 * num))
             {
                 return ResponseUtil.CommonError("NotEnough_Item");
             }
-            var pieceId = ItemHelper.GetPieceItemId(e);
-            player.CostItem(e, 100 * num, "金装合成");
+            var pieceId = ItemHelper.GetPieceItemId(itemId);
+            player.CostItem(itemId, 100 * num, "金装合成");
             player.GiveBonus(pieceId, num, "金装合成");
             return await ResponseUtil.SuccessTask();
         }
         #endregion
 
-        private static List<int> CheckNewSkills(Dictionary<int, int> bSkills, Dictionary<int, int> aSkills)
+        private static List<int> CheckNewSkills(Dictionary<int, int> rawSkills, Dictionary<int, int> newSkills)
         {
             var resp = new List<int>();
-            foreach (var item in aSkills)
+            foreach (var item in newSkills)
             {
                 var group = EquipGroupSkillConfigCategory.Instance.Get(item.Key);
-                if (bSkills.ContainsKey(item.Key))
+                if (rawSkills.ContainsKey(item.Key))
                 {
-                    if (item.Value > bSkills[item.Key] && bSkills[item.Key] < group.Need2)
+                    if (item.Value > rawSkills[item.Key] && rawSkills[item.Key] < group.Need2)
                     {
                         if (item.Value >= group.Need2) resp.Add(group.Skill2);
-                        if (bSkills[item.Key] < group.Need1 && item.Value >= group.Need1) resp.Add(group.Skill1);
+                        if (rawSkills[item.Key] < group.Need1 && item.Value >= group.Need1) resp.Add(group.Skill1);
                     }
                 }
                 else
@@ -584,8 +584,7 @@ namespace ETHotfix
         {
             DData data = new DData();
             data.Set("ClassId", classId);
-            var equip = EquipEns.Create(null, RadixHelper.UID(classId), data);
-            return equip;
+            return EquipEns.Create(null, RadixHelper.UID(classId), data);
         }
 
         public static HeroEquipEns GenerateHeroEquip(long unitIID, int classId)
