@@ -262,10 +262,10 @@ namespace ETHotfix
                 if (!CompareUtil.Is(equipType, (EquipType)(1 << equipItem.ChildType)))
                     continue;//装备类型不满足
                 var cfg = EquipComposeConfigCategory.Instance.Get(equip);
-                var anyItem = player.GetEquip(cfg.Item);
-                if ((anyItem?.Amount ?? 0) <= 0)
+                var piece = player.GetEquip(cfg.Item);
+                if ((piece?.Amount ?? 0) <= 0)
                     continue;//没有碎片
-                int compCnt = anyItem.Amount / 3;
+                int compCnt = piece.Amount / 3;
                 if (compCnt <= 0)
                     continue;//数量不满足
                 compCnt = (int)System.Math.Min(compCnt, player.Profile.Gold / cfg.Gold);
@@ -276,7 +276,7 @@ namespace ETHotfix
                 var costGold = cfg.Gold * compCnt;
                 var needCnt = 3 * compCnt;
                 player.UseGold(costGold, "装备一键合成");
-                player.CostEquip(anyItem.Index, needCnt, "装备一键合成");
+                player.CostEquip(piece.Index, needCnt, "装备一键合成");
                 player.GiveBonus(equip, compCnt, "装备一键合成", 1);
                 reward.Add(equip, compCnt);
                 player.Role.AddTaskRecord(TaskType.EquipCompose, compCnt);

@@ -17,32 +17,32 @@ namespace ETHotfix
             var item = args.QueryInt("f", 0);
 
             role.CastleTrainCampInfo.StopTrain();
-            DData[] bns = null;
+            DData[] bonuses = null;
             if (score > 0 && item > 0)
             {
-                bns = new DData[2];
-                bns[0] = BonusInfo.Export(MainItemIdentity.ID_Score1135, score);
-                bns[1] = BonusInfo.Export(MainItemIdentity.ID_Score1136, item);
+                bonuses = new DData[2];
+                bonuses[0] = BonusInfo.Export(MainItemIdentity.ID_Score1135, score);
+                bonuses[1] = BonusInfo.Export(MainItemIdentity.ID_Score1136, item);
                 role.AddTaskRecord(TaskType.CastleTrainCampSenior, score);
                 role.AddTaskRecord(TaskType.CastleTrainCampNormal, item);
             }
             else if (score > 0)
             {
-                bns = new DData[1];
-                bns[0] = BonusInfo.Export(MainItemIdentity.ID_Score1135, score);
+                bonuses = new DData[1];
+                bonuses[0] = BonusInfo.Export(MainItemIdentity.ID_Score1135, score);
                 role.AddTaskRecord(TaskType.CastleTrainCampSenior, score);
             }
             else if (item > 0)
             {
-                bns = new DData[1];
-                bns[0] = BonusInfo.Export(MainItemIdentity.ID_Score1136, item);
+                bonuses = new DData[1];
+                bonuses[0] = BonusInfo.Export(MainItemIdentity.ID_Score1136, item);
                 role.AddTaskRecord(TaskType.CastleTrainCampNormal, item);
             }
-            if (bns != null)
+            if (bonuses != null)
             {
                 var content = args.QueryBoolean("b", false) ? Mail_CastleTrainCampContent : Mail_CastleTrainCampSettleContent;
                 var mail = Mail.Personal.Create(Mail_CastleTrainCampTitle, content, null).
-                    SetAttach(bns, "堡垒训练营", false).
+                    SetAttach(bonuses, "堡垒训练营", false).
                     SetSendTime(args.QueryLong("time", 0));
                 MailComponentSystem.Post(mail, role.Guid);
 
