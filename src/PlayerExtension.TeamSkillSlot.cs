@@ -19,12 +19,11 @@ namespace ETHotfix
 			data.Set("Frame", self.Frame);
 			data.Set("Title", self.Title);
 			data.Set("Dist", self.Figure.DistId);
-			DData data2 = self.Role.DumpRecord(1501, 73, 1);
-			data.Set("Records", data2);
+			data.Set("Records", self.Role.DumpRecord((int)TimelessType.GlobalAttr, 73, 1));
 			data.Set("Thrones", self.Thrones.GetReadOnlyData().CopyData());
 			data.Set("Shapes", self.ShapeContainer.GetReadOnlyData().CopyData());
 			data.Set("ShapeLv", self.IsUnlock(CommonUnlockType.ArtisanUpgrade) ? self.Profile.ArtisanLevel : 0);
-			DData dData = new DData();
+			DData skillLevels = new DData();
 			List<int> skillSlots = self.GetSkillSlots((int)teamType);
 			if (skillSlots != null)
 			{
@@ -34,7 +33,7 @@ namespace ETHotfix
 					int shapeSkillLevel = self.GetShapeSkillLevel(skillId);
 					if (shapeSkillLevel > 0)
 					{
-						dData.Add(skillId.UID(), shapeSkillLevel);
+						skillLevels.Add(skillId.UID(), shapeSkillLevel);
 					}
 				}
 			}
@@ -44,34 +43,29 @@ namespace ETHotfix
 			{
 				for (int j = 0; j < collectionSkills.Count; j++)
 				{
-					int num = collectionSkills[j];
+					int collectionSkill = collectionSkills[j];
 					// Zero marks an empty collection slot. Skills with level 0 are left out of the
 					// Skills map.
-					if (num != 0)
+					if (collectionSkill != 0)
 					{
-						int collectionSkillLevel = self.GetCollectionSkillLevel(num);
+						int collectionSkillLevel = self.GetCollectionSkillLevel(collectionSkill);
 						if (collectionSkillLevel > 0)
 						{
-							dData.Add(num.UID(), collectionSkillLevel);
+							skillLevels.Add(collectionSkill.UID(), collectionSkillLevel);
 						}
 					}
 				}
 			}
 			data.Set("CollectionSkills", collectionSkills);
 			data.Set("CollectionValue", self.IsUnlock(CommonUnlockType.CollectionUpgrade) ? self.Profile.CollectValue : 0);
-			data.Set("Skills", dData);
-			DData data3 = PlayerProfile.ShapeFetters.Dump(self.Profile, ShapeFetterConfigCategory.Instance.MaxId);
-			data.Set("ShapeFetter", data3);
-			DData data4 = PlayerProfile.ThroneFetters.Dump(self.Profile, ThroneFetterConfigCategory.Instance.MaxId);
-			data.Set("ThroneFetter", data4);
-			DData data6 = EngineTalentInfo.StarValue.Dump(self.EngineTalentInfo, EngineTalentConfigCategory.Instance.MaxId);
-			data.Set("EngineTalent", data6);
+			data.Set("Skills", skillLevels);
+			data.Set("ShapeFetter", PlayerProfile.ShapeFetters.Dump(self.Profile, ShapeFetterConfigCategory.Instance.MaxId));
+			data.Set("ThroneFetter", PlayerProfile.ThroneFetters.Dump(self.Profile, ThroneFetterConfigCategory.Instance.MaxId));
+			data.Set("EngineTalent", EngineTalentInfo.StarValue.Dump(self.EngineTalentInfo, EngineTalentConfigCategory.Instance.MaxId));
 			data.Set("Collections", self.Collections.GetReadOnlyData().CopyData());
 			data.Set("CollectionSt", self.CollectionStele.GetReadOnlyData().CopyData());
-			DData data7 = PlayerProfile.CollectionGroups.Dump(self.Profile, CollectionGroupConfigCategory.Instance.MaxId);
-			data.Set("CollectionGroups", data7);
-			DData data8 = PlayerProfile.CollectAttrFlagValue.Dump(self.Profile, CollectValueAttrConfigCategory.Instance.MaxId);
-			data.Set("CollectionAttrs", data8);
+			data.Set("CollectionGroups", PlayerProfile.CollectionGroups.Dump(self.Profile, CollectionGroupConfigCategory.Instance.MaxId));
+			data.Set("CollectionAttrs", PlayerProfile.CollectAttrFlagValue.Dump(self.Profile, CollectValueAttrConfigCategory.Instance.MaxId));
 			data.Set("HolyItems", self.HolyItems.GetReadOnlyData().CopyData());
 			data.Set("Zodiac", self.Zodiac.GetReadOnlyData().CopyData());
 			data.SetInt("Vip", self.Charge.Level);
@@ -84,30 +78,30 @@ namespace ETHotfix
 				data.SetFix64("ChargeBuff", chargeBuff.Item1);
 				data.SetFix64("ChargeDecBuff", chargeBuff.Item2);
 			}
-			DData dData2 = new DData();
+			DData partData = new DData();
 			List<UnitEns> optimalParts = self.UnitContainer.GetOptimalParts(UnitType.Flag);
 			for (int k = 0; k < optimalParts.Count; k++)
 			{
-				dData2.Add(optimalParts[k].UnitId.ToString(), optimalParts[k].Quality);
+				partData.Add(optimalParts[k].UnitId.ToString(), optimalParts[k].Quality);
 			}
-			data.Set("PartData", dData2);
+			data.Set("PartData", partData);
 			data.SetInt("EngineLevel", self.Profile.EngineLevel);
-			DData dData3 = new DData();
+			DData dressData = new DData();
 			// The dress lookup reads the team data already stored in data, so the team must be
 			// built into data before this method runs, or DressData stays empty. "team" wins when
 			// both keys exist; "teams" is read only when "team" is absent.
 			if (data.ContainsKey("team"))
 			{
-				List<DData> list = data.Query<DData>("team")?.QueryDataList("SlotInfos", false);
-				if (list != null)
+				List<DData> slotInfos = data.Query<DData>("team")?.QueryDataList("SlotInfos", false);
+				if (slotInfos != null)
 				{
-					foreach (DData item2 in list)
+					foreach (DData slotInfo in slotInfos)
 					{
-						int num2 = item2.QueryInt(nameof(UnitEns.UnitId), 0);
-						int dress = self.Profile.GetDress(num2);
+						int unitId = slotInfo.QueryInt(nameof(UnitEns.UnitId), 0);
+						int dress = self.Profile.GetDress(unitId);
 						if (dress != 0)
 						{
-							dData3.Add(num2.ToString(), dress);
+							dressData.Add(unitId.ToString(), dress);
 						}
 					}
 				}
@@ -116,24 +110,23 @@ namespace ETHotfix
 			{
 				foreach (object value in data.QueryData("teams").Values)
 				{
-					List<DData> list2 = (value as DData)?.QueryData("team")?.QueryDataList("SlotInfos", false);
-					if (list2 != null)
+					List<DData> slotInfos = (value as DData)?.QueryData("team")?.QueryDataList("SlotInfos", false);
+					if (slotInfos != null)
 					{
-						foreach (DData item3 in list2)
+						foreach (DData slotInfo in slotInfos)
 						{
-							int num3 = item3.QueryInt(nameof(UnitEns.UnitId), 0);
-							int dress2 = self.Profile.GetDress(num3);
-							if (dress2 != 0)
+							int unitId = slotInfo.QueryInt(nameof(UnitEns.UnitId), 0);
+							int dress = self.Profile.GetDress(unitId);
+							if (dress != 0)
 							{
-								dData3.Add(num3.ToString(), dress2);
+								dressData.Add(unitId.ToString(), dress);
 							}
 						}
 					}
 				}
 			}
-			DData data9 = PlayerProfile.HaveDress.Dump(self.Profile, UnitDressConfigCategory.Instance.GetMaxSaveKey());
-			data.Set("DressInfos", data9);
-			data.Set("DressData", dData3);
+			data.Set("DressInfos", PlayerProfile.HaveDress.Dump(self.Profile, UnitDressConfigCategory.Instance.GetMaxSaveKey()));
+			data.Set("DressData", dressData);
 			data.Set("HaveDressList", self.Profile.GetAllUnitDress());
 			data.Set("AppellationList", self.Appellation.GetAllAdditive());
 			data.Set("PlayerImageList", FigureItemConfigCategory.Instance.GetPlayerImage(self));
@@ -169,27 +162,27 @@ namespace ETHotfix
 			}
 			string ekey = "HeroSpirit";
 			int plan = self.HeroSpiritInfo.Plan;
-			DData data2 = new DData();
+			DData attrs = new DData();
 			DData totalAttr = self.HeroSpiritContainer.GetTotalAttr(plan);
-			List<string> list = new List<string>(totalAttr.Keys);
-			if (list.Count > 0)
+			List<string> keys = new List<string>(totalAttr.Keys);
+			if (keys.Count > 0)
 			{
-				foreach (string item in list)
+				foreach (string key in keys)
 				{
-					Fix64 fix = totalAttr.QueryFix64(item);
+					Fix64 attrValue = totalAttr.QueryFix64(key);
 					// Negative attributes are dropped. The key is written only when at least one
 					// value is kept, so readers must accept its absence.
-					if (fix >= Fix64.zero)
+					if (attrValue >= Fix64.zero)
 					{
-						data2.SetFix64(item, fix);
+						attrs.SetFix64(key, attrValue);
 					}
 				}
-				if (data2.Count > 0)
+				if (attrs.Count > 0)
 				{
-					data.Set(ekey, data2);
+					data.Set(ekey, attrs);
 				}
 			}
-			List<int> list2 = null;
+			List<int> skillIds = null;
 			for (int i = 1; i <= HeroSpiritConfigCategory.Instance.MaxChapter; i++)
 			{
 				// Each chapter holds at most two hero spirit skills, read as entries 1 and 2.
@@ -199,32 +192,32 @@ namespace ETHotfix
 					HeroSpiritConfig skill = HeroSpiritConfigCategory.Instance.GetSkill(i, j);
 					if (!(skill == null) && !skill.Disable)
 					{
-						int num = self.HeroSpiritContainer.GetEns(plan, skill.Id)?.Star ?? 0;
-						if (num > 0)
+						int star = self.HeroSpiritContainer.GetEns(plan, skill.Id)?.Star ?? 0;
+						if (star > 0)
 						{
-							int num2 = skill.GetSkillId();
-							if (num > 1)
+							int skillId = skill.GetSkillId();
+							if (star > 1)
 							{
 								// A star above 1 is packed into the id as the last decimal digit,
 								// for example base 1234 at star 3 gives 12343, and star 1 sends
 								// the bare 1234. This only stays readable while stars remain below
 								// 10.
-								num2 = num2 * 10 + num;
+								skillId = skillId * 10 + star;
 							}
-							if (list2 == null)
+							if (skillIds == null)
 							{
-								list2 = new List<int>();
+								skillIds = new List<int>();
 							}
-							list2.Add(num2);
+							skillIds.Add(skillId);
 						}
 					}
 				}
 			}
 			// The skill list is written only when some skill has a star, so the key may be
 			// missing.
-			if (list2 != null)
+			if (skillIds != null)
 			{
-				data.Set(ekey + "Skill", list2);
+				data.Set(ekey + "Skill", skillIds);
 			}
 		}
 
@@ -247,80 +240,79 @@ namespace ETHotfix
 			{
 				teamEns = self.GetTeam(teamEns.LinkTeam);
 			}
-			DData dData = teamEns.ExportInfos();
-			List<int> list = new List<int>();
+			DData teamInfo = teamEns.ExportInfos();
+			List<int> unlockedSlots = new List<int>();
 			foreach (UnitSlotConfig value in UnitSlotConfigCategory.Instance.Values)
 			{
 				if (self.IsSlotUnlock(value.Id))
 				{
-					list.Add(value.Id);
+					unlockedSlots.Add(value.Id);
 				}
 			}
-			dData.Set("slots", list);
-			data.Set("team", dData);
+			teamInfo.Set("slots", unlockedSlots);
+			data.Set("team", teamInfo);
 		}
 
 		private static void BuildBossRiseSlotInfos(this Player self, DData teamDb)
 		{
-			List<DData> list = teamDb.QueryDataList("SlotInfos", false);
-			if (list == null)
+			List<DData> slotInfos = teamDb.QueryDataList("SlotInfos", false);
+			if (slotInfos == null)
 			{
 				return;
 			}
-			List<DData> list2 = new List<DData>();
-			foreach (DData item in list)
+			List<DData> result = new List<DData>();
+			foreach (DData slotInfo in slotInfos)
 			{
-				long num = item.QueryLong("IID", 0L);
-				UnitEns unit = self.GetUnit(num);
+				UnitEns unit = self.GetUnit(slotInfo.QueryLong("IID", 0L));
 				if (unit == null)
 				{
-					list2.Add(item);
+					result.Add(slotInfo);
 				}
 				else if (!unit.IsHero())
 				{
-					list2.Add(item);
+					result.Add(slotInfo);
 				}
 				else
 				{
 					int quality = UnitConfigCategory.Instance.Get(unit.UnitId).Quality;
-					int num2 = item.QueryInt("Quality", 0);
-					int num3 = item.QueryInt("Level", 0);
+					int slotQuality = slotInfo.QueryInt("Quality", 0);
+					int slotLevel = slotInfo.QueryInt("Level", 0);
 					// Only heroes whose configured quality is 3 are raised, to at least quality 44
 					// and level 205. For example, a unit at level 180 is sent as 205, and one at
 					// 230 stays 230. Every other entry passes through unchanged and in its
 					// original order.
-					if (quality == 3)
+					if (quality == (int)Quality.Orange)
 					{
-						num2 = (num2.IsQualitySmaller(44) ? 44 : num2);
+						slotQuality = (slotQuality.IsQualitySmaller(44) ? 44 : slotQuality);
 						// The floor is applied to the unit's own level, not the level already in
 						// the slot entry.
-						num3 = ((205 > unit.Level) ? 205 : unit.Level);
-						item.Set("Quality", num2);
-						item.Set("Level", num3);
-						list2.Add(item);
+						slotLevel = ((205 > unit.Level) ? 205 : unit.Level);
+						slotInfo.Set("Quality", slotQuality);
+						slotInfo.Set("Level", slotLevel);
+						result.Add(slotInfo);
 					}
 					else
 					{
-						list2.Add(item);
+						result.Add(slotInfo);
 					}
 				}
 			}
-			teamDb.Set("SlotInfos", list2);
+			teamDb.Set("SlotInfos", result);
 		}
 
 		private static void BuildBossRiseEquipDates(this Player self, DData teamDb)
 		{
-			List<DData> list = teamDb.QueryDataList("SlotInfos", false);
-			DData dData = new DData();
-			if (list != null)
+			List<DData> slotInfos = teamDb.QueryDataList("SlotInfos", false);
+			DData equipDates = new DData();
+			if (slotInfos != null)
 			{
-				using (List<DData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<DData>.Enumerator enumerator = slotInfos.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						DData current = enumerator.Current;
-						long num = current.QueryLong("IID", 0L);
-						UnitEns unit = self.GetUnit(num);
+						DData slotInfo = enumerator.Current;
+						long iid = slotInfo.QueryLong("IID", 0L);
+						UnitEns unit = self.GetUnit(iid);
 						if (unit == null)
 						{
 							continue;
@@ -329,50 +321,50 @@ namespace ETHotfix
 						{
 							continue;
 						}
-						int num2 = 0;
-						List<DData> list2 = new List<DData>();
-						// One entry per equip type, in GlobalConstant.EquipTypes order. num2
+						int position = 0;
+						List<DData> equips = new List<DData>();
+						// One entry per equip type, in GlobalConstant.EquipTypes order. position
 						// follows that order, so reordering the list changes which default equip
 						// fills each position.
 						foreach (EquipType equipType in GlobalConstant.EquipTypes)
 						{
-							int num3 = 0;
-							int num4 = 0;
-							int num5 = 0;
-							int num6 = 0;
-							int num7 = 0;
-							DData item = new DData();
+							int equipId = 0;
+							int level = 0;
+							int star = 0;
+							int awake = 0;
+							int sLevel = 0;
+							DData equip = new DData();
 							HeroEquipEns equipEns = unit.GetEquipEns(equipType, combineAll: true);
 							// Equipment below Red is not sent. In its place goes the configured
 							// Red equip for this 1-based position, with level, star, awake and
 							// slevel all 0.
 							if (equipEns != null && ItemConfigCategory.Instance.GetItemQuality(equipEns.ClassId).IsGreaterOrEqual(Quality.Red))
 							{
-								num3 = equipEns.ClassId;
-								num4 = equipEns.Level;
-								num5 = equipEns.Star;
-								num6 = equipEns.Awake;
-								num7 = equipEns.SLevel;
+								equipId = equipEns.ClassId;
+								level = equipEns.Level;
+								star = equipEns.Star;
+								awake = equipEns.Awake;
+								sLevel = equipEns.SLevel;
 							}
 							else
 							{
-								num3 = ItemConfigCategory.Instance.GetHeroEquip(num2 + 1, Quality.Red);
+								equipId = ItemConfigCategory.Instance.GetHeroEquip(position + 1, Quality.Red);
 							}
-							item.Set("EquipId", num3);
-							item.Set("lv", num4);
-							item.Set("st", num5);
-							item.Set("ak", num6);
-							item.Set("slv", num7);
-							list2.Add(item);
-							num2++;
+							equip.Set("EquipId", equipId);
+							equip.Set("lv", level);
+							equip.Set("st", star);
+							equip.Set("ak", awake);
+							equip.Set("slv", sLevel);
+							equips.Add(equip);
+							position++;
 						}
-						dData.Add(num.ToString(), list2);
+						equipDates.Add(iid.ToString(), equips);
 					}
 				}
 			}
 			// An empty map is still added when there are no slot infos or no heroes, so the key is
 			// always present.
-			teamDb.Add("BossRiseEquipDate", dData);
+			teamDb.Add("BossRiseEquipDate", equipDates);
 		}
 
 		public static DData GetHeroPoetryTeamDb(this Player self, DData playerTeam, int id)
@@ -392,62 +384,61 @@ namespace ETHotfix
 
 		private static void BuildGodFallSlotInfos(this Player self, DData teamDb)
 		{
-			List<DData> list = teamDb.QueryDataList("SlotInfos", false);
-			if (list == null)
+			List<DData> slotInfos = teamDb.QueryDataList("SlotInfos", false);
+			if (slotInfos == null)
 			{
 				return;
 			}
-			List<DData> list2 = new List<DData>();
-			foreach (DData item in list)
+			List<DData> result = new List<DData>();
+			foreach (DData slotInfo in slotInfos)
 			{
-				long num = item.QueryLong("IID", 0L);
-				UnitEns unit = self.GetUnit(num);
+				UnitEns unit = self.GetUnit(slotInfo.QueryLong("IID", 0L));
 				if (unit == null)
 				{
-					list2.Add(item);
+					result.Add(slotInfo);
 				}
 				else if (!unit.IsHero())
 				{
-					list2.Add(item);
+					result.Add(slotInfo);
 				}
 				else
 				{
 					int quality = UnitConfigCategory.Instance.Get(unit.UnitId).Quality;
-					int num2 = item.QueryInt("Quality", 0);
-					int num3 = item.QueryInt("Level", 0);
+					int slotQuality = slotInfo.QueryInt("Quality", 0);
+					int slotLevel = slotInfo.QueryInt("Level", 0);
 					// The slot's current Quality is discarded. The unit's quality is lifted to at
 					// least 5, and the level becomes whichever is higher: the configured level for
 					// that quality at cap 255, or the unit's own level.
-					if (quality == 3)
+					if (quality == (int)Quality.Orange)
 					{
-						num2 = ((unit.Quality.IsQualitySmaller(5) ? UnitQualityConfigCategory.Instance.GetFixQuality(unit.UnitId, 5) : unit.Quality));
-						num3 = Math.Max(UnitQualityConfigCategory.Instance.GetFixLevel(unit.UnitId, num2, 255), unit.Level);
-						item.Set("Quality", num2);
-						item.Set("Level", num3);
-						list2.Add(item);
+						slotQuality = ((unit.Quality.IsQualitySmaller(Quality.Gold) ? UnitQualityConfigCategory.Instance.GetFixQuality(unit.UnitId, (int)Quality.Gold) : unit.Quality));
+						slotLevel = Math.Max(UnitQualityConfigCategory.Instance.GetFixLevel(unit.UnitId, slotQuality, 255), unit.Level);
+						slotInfo.Set("Quality", slotQuality);
+						slotInfo.Set("Level", slotLevel);
+						result.Add(slotInfo);
 					}
 					else
 					{
-						list2.Add(item);
+						result.Add(slotInfo);
 					}
 				}
 			}
-			teamDb.Set("SlotInfos", list2);
+			teamDb.Set("SlotInfos", result);
 		}
 
 		private static void BuildGodFallEquipDates(this Player self, DData teamDb)
 		{
-			List<DData> list = teamDb.QueryDataList("SlotInfos", false);
-			DData dData = new DData();
-			if (list != null)
+			List<DData> slotInfos = teamDb.QueryDataList("SlotInfos", false);
+			DData equipDates = new DData();
+			if (slotInfos != null)
 			{
-				using (List<DData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<DData>.Enumerator enumerator = slotInfos.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						DData current = enumerator.Current;
-						long num = current.QueryLong("IID", 0L);
-						UnitEns unit = self.GetUnit(num);
+						DData slotInfo = enumerator.Current;
+						long iid = slotInfo.QueryLong("IID", 0L);
+						UnitEns unit = self.GetUnit(iid);
 						if (unit == null)
 						{
 							continue;
@@ -456,80 +447,78 @@ namespace ETHotfix
 						{
 							continue;
 						}
-						int num2 = 0;
-						List<DData> list2 = new List<DData>();
+						int position = 0;
+						List<DData> equips = new List<DData>();
 						foreach (EquipType equipType in GlobalConstant.EquipTypes)
 						{
-							int num3 = 0;
-							int num4 = 0;
-							int num5 = 0;
-							int num6 = 0;
-							int num7 = 0;
-							DData item = new DData();
+							int equipId = 0;
+							int level = 0;
+							int star = 0;
+							int awake = 0;
+							int sLevel = 0;
+							DData equip = new DData();
 							HeroEquipEns equipEns = unit.GetEquipEns(equipType, combineAll: true);
 							if (equipEns != null && ItemConfigCategory.Instance.GetItemQuality(equipEns.ClassId).IsGreaterOrEqual(Quality.Red))
 							{
-								num3 = equipEns.ClassId;
-								num4 = equipEns.Level;
-								num5 = equipEns.Star;
-								num6 = equipEns.Awake;
-								num7 = equipEns.SLevel;
+								equipId = equipEns.ClassId;
+								level = equipEns.Level;
+								star = equipEns.Star;
+								awake = equipEns.Awake;
+								sLevel = equipEns.SLevel;
 							}
 							else
 							{
-								num3 = ItemConfigCategory.Instance.GetHeroEquip(num2 + 1, Quality.Red);
+								equipId = ItemConfigCategory.Instance.GetHeroEquip(position + 1, Quality.Red);
 							}
-							item.Set("EquipId", num3);
-							item.Set("lv", num4);
-							item.Set("st", num5);
-							item.Set("ak", num6);
-							item.Set("slv", num7);
-							list2.Add(item);
-							num2++;
+							equip.Set("EquipId", equipId);
+							equip.Set("lv", level);
+							equip.Set("st", star);
+							equip.Set("ak", awake);
+							equip.Set("slv", sLevel);
+							equips.Add(equip);
+							position++;
 						}
-						dData.Add(num.ToString(), list2);
+						equipDates.Add(iid.ToString(), equips);
 					}
 				}
 			}
-			teamDb.Add("GodFallEquipDate", dData);
+			teamDb.Add("GodFallEquipDate", equipDates);
 		}
 
 		private static void BuildMazeBattleDate(this Player self, DData teamDb)
 		{
 			teamDb.Set("Remains", self.MazeInfo.Remains);
-			DData dData = new DData();
-			List<DData> list = teamDb.QueryDataList("SlotInfos", false) ?? new List<DData>();
-			using (List<DData>.Enumerator enumerator = list.GetEnumerator())
+			DData equipHoly = new DData();
+			List<DData> slotInfos = teamDb.QueryDataList("SlotInfos", false) ?? new List<DData>();
+			using (List<DData>.Enumerator enumerator = slotInfos.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					DData current = enumerator.Current;
-					long num = current.QueryLong("IID", 0L);
-					UnitEns unit = self.GetUnit(num);
+					DData slotInfo = enumerator.Current;
+					UnitEns unit = self.GetUnit(slotInfo.QueryLong("IID", 0L));
 					if (unit == null)
 					{
 						continue;
 					}
 					// Only units of type 12 receive maze equipment and the holy item level. They
 					// all get the same set, built from the player's maze state.
-					if (unit.Type != 12)
+					if (unit.Type != (int)UnitType.MazeBattle)
 					{
 						continue;
 					}
-					int num2 = 1;
+					int position = 1;
 					// Only four equip positions fit. Four or fewer entries in MazeInfo.EquipQulity
 					// fit; a fifth would throw on the array index.
-					int[] array = new int[4];
-					foreach (int item in self.MazeInfo.EquipQulity)
+					int[] equipIds = new int[4];
+					foreach (int quality in self.MazeInfo.EquipQulity)
 					{
-						int heroEquip = ItemConfigCategory.Instance.GetHeroEquip(num2, (Quality)item);
-						array[num2 - 1] = heroEquip;
-						num2++;
+						equipIds[position - 1] = ItemConfigCategory.Instance.GetHeroEquip(position, (Quality)quality);
+						position++;
 					}
-					dData.Set(current.QueryLong("IID", 0L).ToString(), new DData("Eq", array, "Hl", self.MazeInfo.HolyItemLv));
+					equipHoly.Set(slotInfo.QueryLong("IID", 0L).ToString(), new DData("Eq", equipIds, "Hl", self.MazeInfo.HolyItemLv));
 				}
 			}
-			teamDb.Set("BuildEquipHoly", dData);
+			teamDb.Set("BuildEquipHoly", equipHoly);
 		}
 
 		public static int GetShapeUnlockSlot(this Player self)
@@ -573,7 +562,7 @@ namespace ETHotfix
 
 		public static int GetCollectUnlockSlot(this Player self)
 		{
-			int num = 0;
+			int slotCount = 0;
 			int collectValue = self.Profile.CollectValue;
 			int[] collectionSlots = CommonConfig.CollectionSlots;
 			// Counts every threshold the collect value reaches, so the order of the thresholds
@@ -582,10 +571,10 @@ namespace ETHotfix
 			{
 				if (collectValue >= collectionSlots[i])
 				{
-					num++;
+					slotCount++;
 				}
 			}
-			return num;
+			return slotCount;
 		}
 
 		public static int GetSkillSlot(this Player self, int skill, int teamType)
@@ -665,8 +654,8 @@ namespace ETHotfix
 			// Returns the lowest unlocked index holding no skill (0 or less). Failing that, it
 			// returns the next index to append when the list is shorter than the unlocked count,
 			// and otherwise -1. For example, 4 unlocked, CastleSkill 2 and [7, 0, 9] give 1.
-			int num = Math.Min(shapeUnlockSlot, skillSlots.Count);
-			for (int i = 0; i < num; i++)
+			int count = Math.Min(shapeUnlockSlot, skillSlots.Count);
+			for (int i = 0; i < count; i++)
 			{
 				if (skillSlots[i] <= 0)
 				{
@@ -702,9 +691,9 @@ namespace ETHotfix
 				return true;
 			}
 			shapeUnlockSlot = Math.Min(shapeUnlockSlot, skillSlots.Count);
-			for (int num = 0; num < shapeUnlockSlot; num++)
+			for (int i = 0; i < shapeUnlockSlot; i++)
 			{
-				if (skillSlots[num] <= 0)
+				if (skillSlots[i] <= 0)
 				{
 					return true;
 				}
@@ -925,8 +914,8 @@ namespace ETHotfix
 				collectUnlockSlot = config.CollectSkill;
 			}
 			// Same rules as GetFreeSlot, capped by CollectSkill instead of CastleSkill.
-			int num = Math.Min(collectUnlockSlot, collectionSkills.Count);
-			for (int i = 0; i < num; i++)
+			int count = Math.Min(collectUnlockSlot, collectionSkills.Count);
+			for (int i = 0; i < count; i++)
 			{
 				if (collectionSkills[i] <= 0)
 				{
@@ -958,9 +947,9 @@ namespace ETHotfix
 				return true;
 			}
 			collectUnlockSlot = Math.Min(collectUnlockSlot, collectionSkills.Count);
-			for (int num = 0; num < collectUnlockSlot; num++)
+			for (int i = 0; i < collectUnlockSlot; i++)
 			{
-				if (collectionSkills[num] <= 0)
+				if (collectionSkills[i] <= 0)
 				{
 					return true;
 				}
