@@ -516,11 +516,11 @@ namespace ETHotfix
 
         public static int GetProfitInt(this Role self, int value, bool up, string attr)
         {
-            var tmp = self.ProfitData.GetIntAttr(attr);
-            if (tmp != 0)
+            var amount = self.ProfitData.GetIntAttr(attr);
+            if (amount != 0)
             {
                 // Integer attributes add or subtract a flat amount instead of scaling.
-                value = up ? value + tmp : value - tmp;
+                value = up ? value + amount : value - amount;
             }
             // The result never goes below 0: value 3 lowered by 5 returns 0.
             return value < 0 ? 0 : value;
@@ -748,7 +748,7 @@ namespace ETHotfix
                 // The record holds the collected quality per unit id. Each quality step from 1 up
                 // to it adds its own score, so quality 3 adds the scores of steps 1, 2 and 3, and
                 // quality 0 adds nothing.
-                int quality = self.GetRecord(1527, uid);
+                int quality = self.GetRecord((int)TimelessType.CollectedUnitQuality, uid);
                 for (int i = 1; i <= quality; ++i) {
                     var config = UnitConfigCategory.Instance.Get(uid);
                     var qConfig = UnitPictureConfigCategory.Instance.GetNewConfig(config.Quality, i);

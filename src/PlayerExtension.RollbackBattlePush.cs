@@ -78,7 +78,7 @@ namespace ETHotfix
             {
                 // Only records still at 0 or below are filled, and only with a positive value, so
                 // an existing record is never lowered.
-                if (self.GetRecord(1501, (int)requires) <= 0)
+                if (self.GetRecord((int)TimelessType.GlobalAttr, (int)requires) <= 0)
                 {
                     int record = 0;
                     switch (requires)
@@ -583,7 +583,7 @@ namespace ETHotfix
             // This is read before the count is increased, so it sees the total from before this
             // open. The increase adds the full amount, including the box spent on the first-open
             // reward.
-            bool firstOpenFlag = self.GetRecord(1501, (int)kind) == 0;
+            bool firstOpenFlag = self.GetRecord((int)TimelessType.GlobalAttr, (int)kind) == 0;
             self.AddGlobalAttrRecord(kind, amount);
 
             if (firstOpenFlag && config.FirstItems.Count > 0)

@@ -69,16 +69,16 @@ namespace ETHotfix
             {
                 for (int i = 0; i < needQualities.Length; i++)
                 {
-                    int current = needQualities[i];
-                    int current2 = SingleComponent<CollectionUtil>.Instance.GetQualityNo(current, true);
+                    int needQuality = needQualities[i];
+                    int startIndex = SingleComponent<CollectionUtil>.Instance.GetQualityNo(needQuality, true);
                     bool found = false;
-                    for (int j = current2; j < SingleComponent<CollectionUtil>.Instance.Qualities.Count; j++)
+                    for (int j = startIndex; j < SingleComponent<CollectionUtil>.Instance.Qualities.Count; j++)
                     {
-                        int current3 = SingleComponent<CollectionUtil>.Instance.Qualities[j];
-                        if (qualityCollect.ContainsKey(current3))
+                        int quality = SingleComponent<CollectionUtil>.Instance.Qualities[j];
+                        if (qualityCollect.ContainsKey(quality))
                         {
-                            qualityCollect[current3]--;
-                            if (qualityCollect[current3] <= 0) { qualityCollect.Remove(current3); }
+                            qualityCollect[quality]--;
+                            if (qualityCollect[quality] <= 0) { qualityCollect.Remove(quality); }
                             found = true;
                             break;
                         }
@@ -100,7 +100,7 @@ namespace ETHotfix
         static readonly CacheKeyMap s_BattleHookResult = CacheKeys.GetBuilder("bhr");
         static readonly CacheKeyMap s_BattleInherit = CacheKeys.GetBuilder("binherit");
         static readonly string Mail_Welcome_Title = Mail.Localize("Mail_Welcome_Title");
-        static readonly string Mai_Welcome_Content = Mail.Localize("Mai_Welcome_Content");
+        static readonly string Mail_Welcome_Content = Mail.Localize("Mai_Welcome_Content");
         static DData[] s_ReservationBonus = BonusInfo.Export(new int[]
         {
             (int)AIR.DIAMOND,200

@@ -278,7 +278,7 @@ namespace ETHotfix
         //预约礼包
         private static void GiveReservationBonus(Role role)
         {
-            Mail.Personal.Create(Mail_Welcome_Title, Mai_Welcome_Content).
+            Mail.Personal.Create(Mail_Welcome_Title, Mail_Welcome_Content).
                 SetAttach(s_ReservationBonus,"预约礼包").
                 Post(role.Guid);
         }
@@ -817,13 +817,13 @@ namespace ETHotfix
                 {
                     if (unit.Type == (int)UnitType.MazeBattle)
                     {
-                        foreach (DData data1 in self.MazeInfo.UnitData.Values)
+                        foreach (DData mazeUnit in self.MazeInfo.UnitData.Values)
                         {
-                            if (data1.QueryInt("id", 0) == unit.UnitId)
+                            if (mazeUnit.QueryInt("id", 0) == unit.UnitId)
                             {
                                 for (int slot = 0; slot < 4; slot++)
                                 {
-                                    var emblemData = data1.QueryData($"s{slot}");
+                                    var emblemData = mazeUnit.QueryData($"s{slot}");
                                     if (emblemData != null)
                                     {
                                         var dataCopy = emblemData.CopyData();
