@@ -791,10 +791,10 @@ public static partial class PlayerExtension
 		return false;
 	}
 
-	private static bool TryBonusMin2Shape(this Role self, int totleCount, List<DData> rewards, string logFrom)
+	private static bool TryBonusMin2Shape(this Role self, int totalCount, List<DData> rewards, string logFrom)
 	{
 		// Fires only on exactly the 50th total shape draw, and never after record 12 is set.
-		if (totleCount > 0 && totleCount == 50)
+		if (totalCount > 0 && totalCount == 50)
 		{
 			if (self.HasRecord(12))
 			{
@@ -893,7 +893,7 @@ public static partial class PlayerExtension
 			UnitEns newUnit = GetUnit(self, newUnitIId);
 			for (int k = i * config.NeedPart; k < (i + 1) * config.NeedPart; k++)
 			{
-				foreach (TeamEns team in ((DContainer)self.TeamContainer).Values)
+				foreach (TeamEns team in self.TeamContainer.Values)
 				{
 					// Teams holding the old unit get the new one in its slot before the old count
 					// drops.
@@ -913,10 +913,10 @@ public static partial class PlayerExtension
 			{
 				switch (config.NeedItem)
 				{
-					case 1001:
+					case CostType.Gold:
 						UseGold(self, config.NeedItemValue, "组件");
 						break;
-					case 1002:
+					case CostType.Diamond:
 						UseDiamond(self, config.NeedItemValue, "组件");
 						break;
 					default:

@@ -233,7 +233,7 @@ namespace ETHotfix
                     dust += SingleComponent<UnitHelper>.Instance.GetUpgradeCostDust(self, (int)unit.Config().UnitType, 1, unit.Level - 1);
                     if (dust > 0)
                     {
-                        self.GiveBonus(1239, dust, "单位重生");
+                        self.GiveBonus((int)CurrencyType.Dust, dust, "单位重生");
                     }
                 }
 
@@ -362,7 +362,7 @@ namespace ETHotfix
 
             player.RemoveUnit(unitIID, "单位回退");
             player.Profile.AddWorldTreeUnitArrears(ens.Config(), currQuality);
-            player.GiveBonus(1239, config.Dust, "单位回退");
+            player.GiveBonus((int)CurrencyType.Dust, config.Dust, "单位回退");
             // Self, Race and Any are flat (quality, count) pairs, so their length must be even for
             // i + 1 to stay in range. For example, {q1, 2, q2, 1} gives two of q1 and one of q2.
             if (config.Self.Length != 0)

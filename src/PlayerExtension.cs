@@ -226,7 +226,7 @@ namespace ETHotfix
                     if (config.Piston > 0)
                         self.GiveBonus(1052, config.Piston, "堡垒升级", 1);
                     if (config.Diamond > 0)
-                        self.GiveBonus(1002, config.Diamond, "堡垒升级", 1);
+                        self.GiveBonus((int)CurrencyType.Diamond, config.Diamond, "堡垒升级", 1);
                 }
                 //送礼
                 SingleComponent<GiftPackComponent>.Instance.TryPush(self.Role, 3, i + 1);
@@ -255,18 +255,18 @@ namespace ETHotfix
             {
                 self.Castle.Exp += value;
                 #region Process Level Up
-                int bifore = self.Castle.Level;
+                int beforeLevel = self.Castle.Level;
                 while (self.Castle.Exp >= self.NextExp)
                 {
                     self.Castle.Level++;
                     self.Castle.Exp -= self.NextExp;
                     self.RefreshNextExp(self.Castle.Level);
                 }
-                if (self.Castle.Level > bifore)
+                if (self.Castle.Level > beforeLevel)
                 {
                     self.Figure.Level = self.Castle.Level;
                     self.Role.UpdateTaskAppendBonus(3, self.Castle.Level);
-                    self.AfterLevelUp(bifore);
+                    self.AfterLevelUp(beforeLevel);
                     self.SetGlobalAttrRecord(GlobalAttrRequire.UnclokSite, UnitSlotConfigCategory.Instance.GetUnlockCount(self.Castle.Level, self), null);
                 }
                 #endregion
