@@ -10,33 +10,33 @@ public static partial class PlayerExtension
 	private static int DrawWishCard(Role self, DrawType drawType, ExDrawType exDrawType, int times, int index, int quality, Dictionary<int, int> quality2num, Dictionary<int, int> id2quality, RandomX random)
 	{
 		int id = 0;
-		int num;
-		if (quality2num == null || !quality2num.TryGetValue(quality, out num))
+		int poolCount;
+		if (quality2num == null || !quality2num.TryGetValue(quality, out poolCount))
 		{
 			return id;
 		}
-		int num2;
+		int chance;
 		if (quality == 3)
 		{
-			num2 = 30 + self.DrawInfo.DrawWishPurpleProp;
+			chance = 30 + self.DrawInfo.DrawWishPurpleProp;
 		}
 		else
 		{
-			num2 = 75;
+			chance = 75;
 		}
 
 		// The chance is the base percent times the pool count, divided by 4 with integer division.
 		// For example, purple with 20 stacked bonus and 2 entries gives (30+20)*2/4 = 25%, and an
 		// orange with 1 entry gives 75*1/4 = 18%.
-		num2 = num2 * num / 4;
-		if (random.Next(100) < num2)
+		chance = chance * poolCount / 4;
+		if (random.Next(100) < chance)
 		{
-			int num3 = random.Next(num);
+			int nth = random.Next(poolCount);
 			foreach (var item in id2quality)
 			{
-				// Picks the num3-th entry of the matching quality in dictionary enumeration order;
+				// Picks the nth entry of the matching quality in dictionary enumeration order;
 				// if no entry matches, id stays 0.
-				if (item.Value == quality && --num3 < 0)
+				if (item.Value == quality && --nth < 0)
 				{
 					id = item.Key;
 					break;
@@ -72,31 +72,31 @@ public static partial class PlayerExtension
 			// Record 507 per ExDrawType marks the first-orange pick as used. Below 500 normal
 			// draws, SSS gets one more pick through counter 1539, which keeps growing on every
 			// later call.
-			bool flag = !self.HasRecord(507, (int)exDrawType);
-			if (!flag && exDrawType == ExDrawType.SSS && self.DrawInfo.TotalNormalTimes < 500)
+			bool firstOrange = !self.HasRecord(507, (int)exDrawType);
+			if (!firstOrange && exDrawType == ExDrawType.SSS && self.DrawInfo.TotalNormalTimes < 500)
 			{
-				flag = self.GetRecord(1539, (int)exDrawType) < 1;
+				firstOrange = self.GetRecord(1539, (int)exDrawType) < 1;
 				self.AddRecord(1539, (int)exDrawType, 1);
 			}
-			if (flag)
+			if (firstOrange)
 			{
-				int[] colleciton;
+				int[] cards;
 				switch (exDrawType)
 				{
 					case ExDrawType.SS:
-						colleciton = CommonConfig.DrawFirstOrangeSS;
+						cards = CommonConfig.DrawFirstOrangeSS;
 						break;
 					case ExDrawType.SSS:
-						colleciton = CommonConfig.DrawFirstOrangeSSS;
+						cards = CommonConfig.DrawFirstOrangeSSS;
 						break;
 					case ExDrawType.Dimming:
-						colleciton = CommonConfig.DrawFirstOrangeDimming;
+						cards = CommonConfig.DrawFirstOrangeDimming;
 						break;
 					default:
-						colleciton = CommonConfig.DrawFirstOrange;
+						cards = CommonConfig.DrawFirstOrange;
 						break;
 				}
-				id = random.SelectItem(colleciton);
+				id = random.SelectItem(cards);
 				self.SetRecord(507, (int)exDrawType, true);
 			}
 		}
@@ -109,13 +109,13 @@ public static partial class PlayerExtension
 		}
 		else if (drawType == DrawType.Race && !self.HasRecord(22) && SingleComponent<CollectionUtil>.Instance.IsDimmingRace(race))
 		{
-			int num;
+			int guardTimes;
 			using (RandomX random2 = RandomX.Get(self.ActorId))
 			{
-				num = random2.Select(CommonConfig.RaceDrawSecondCount[0], CommonConfig.RaceDrawSecondCount[1]);
+				guardTimes = random2.Select(CommonConfig.RaceDrawSecondCount[0], CommonConfig.RaceDrawSecondCount[1]);
 			}
 
-			if (self.DrawInfo.GuardDimmingRaceTimes >= num)
+			if (self.DrawInfo.GuardDimmingRaceTimes >= guardTimes)
 			{
 				exDrawType = ExDrawType.Dimming;
 				quality = 3;
@@ -159,7 +159,7 @@ public static partial class PlayerExtension
 		string rid = RadixHelper.UID(IdGenerater.GenerateId());
 		DData res = new DData();
 		int[] items = new int[times];
-		int[] num = new int[times];
+		int[] amounts = new int[times];
 
 		var random = RandomX.I;
 		var unitPool1 = GetDimmingDrawPool(self.IsSlotUnlock(201));
@@ -205,7 +205,7 @@ public static partial class PlayerExtension
 			}
 
 			int totalProp = drawPropCfg.GetTotalProp();
-			// One roll serves the whole chain: each branch adds its prop to temp, so the branch
+			// One roll serves the whole chain: each branch adds its prop to bound, so the branch
 			// order defines the bands. With DimmingProp 5 and ssssProp 10, a roll of 0-4 gives
 			// Dimming and 5-14 gives SSSS.
 			var orangeVal = random.Next(totalProp);
@@ -213,9 +213,9 @@ public static partial class PlayerExtension
 			var isNormal = false;
 			if (cardId == 0)
 			{
-				var temp = drawPropCfg.DimmingProp;
+				var bound = drawPropCfg.DimmingProp;
 
-				if ((drawPropCfg.DimmingProp != 0 && orangeVal < temp) || exDrawType == ExDrawType.Dimming)
+				if ((drawPropCfg.DimmingProp != 0 && orangeVal < bound) || exDrawType == ExDrawType.Dimming)
 				{
 					dimming = 3;
 					cardId = SingleComponent<DrawHelper>.Instance.Select(self.Player, unitPool1[dimming], id2index, weight1, ExDrawType.Dimming, random);
@@ -257,8 +257,8 @@ public static partial class PlayerExtension
 				}
 				else
 				{
-					temp += ssssProp;
-					if (ssssProp != 0 && (orangeVal < temp))
+					bound += ssssProp;
+					if (ssssProp != 0 && (orangeVal < bound))
 					{
 						dimming = 3;
 						exDrawType = drawPropCfg.Id == 2 ? ExDrawType.SSSS : ExDrawType.SS;
@@ -272,24 +272,24 @@ public static partial class PlayerExtension
 					}
 					else
 					{
-						temp += drawPropCfg.SSOrangeHeroProp;
-						if (drawPropCfg.SSOrangeHeroProp != 0 && orangeVal < temp)
+						bound += drawPropCfg.SSOrangeHeroProp;
+						if (drawPropCfg.SSOrangeHeroProp != 0 && orangeVal < bound)
 						{
 							dimming = 3;
 							cardId = SingleComponent<DrawHelper>.Instance.Select(self.Player, unitPool2[dimming], id2index, weight1, ExDrawType.SS, random);
 						}
 						else
 						{
-							temp += drawPropCfg.OrangeHeroProp;
-							if (drawPropCfg.OrangeHeroProp != 0 && orangeVal < temp)
+							bound += drawPropCfg.OrangeHeroProp;
+							if (drawPropCfg.OrangeHeroProp != 0 && orangeVal < bound)
 							{
 								dimming = 3;
 								cardId = SingleComponent<DrawHelper>.Instance.Select(self.Player, unitPool2[dimming], id2index, weight1, ExDrawType.None, random);
 							}
 							else
 							{
-								temp += drawPropCfg.QualityItemProp;
-								if (drawPropCfg.QualityItemProp != 0 && orangeVal < temp)
+								bound += drawPropCfg.QualityItemProp;
+								if (drawPropCfg.QualityItemProp != 0 && orangeVal < bound)
 								{
 									count = 1;
 									if (drawPropCfg.Id == 2)
@@ -304,11 +304,11 @@ public static partial class PlayerExtension
 								}
 								else
 								{
-									temp += drawPropCfg.OrangeChipProp;
+									bound += drawPropCfg.OrangeChipProp;
 									// The orange chip band also fires once SpecialTimes reaches a
 									// nonzero SpecialGuard, whatever the roll, but SpecialTimes is
 									// reset here only in config 2.
-									if ((drawPropCfg.OrangeChipProp != 0 && orangeVal < temp) || (param.SpecialGuard != 0 && param.SpecialTimes >= param.SpecialGuard))
+									if ((drawPropCfg.OrangeChipProp != 0 && orangeVal < bound) || (param.SpecialGuard != 0 && param.SpecialTimes >= param.SpecialGuard))
 									{
 										count = drawPropCfg.OrangeChipCount;
 										if (drawPropCfg.Id == 2)
@@ -327,15 +327,15 @@ public static partial class PlayerExtension
 									}
 									else
 									{
-										temp += drawPropCfg.PurpleHeroProp;
-										if (drawPropCfg.PurpleHeroProp != 0 && orangeVal < temp)
+										bound += drawPropCfg.PurpleHeroProp;
+										if (drawPropCfg.PurpleHeroProp != 0 && orangeVal < bound)
 										{
 											dimming = 2;
 											cardId = SingleComponent<DrawHelper>.Instance.Select(self.Player, unitPool2[dimming], id2index, null, ExDrawType.None, random);
 										}
 										else
 										{
-											temp += drawPropCfg.PurpleChipProp;
+											bound += drawPropCfg.PurpleChipProp;
 											if (drawPropCfg.PurpleChipProp != 0 && orangeVal <= totalProp)
 											{
 												count = drawPropCfg.PurpleChipCount;
@@ -370,19 +370,19 @@ public static partial class PlayerExtension
 				id2index.AddValue(cardId);
 			}
 
-			// A draw that yields neither a card nor an item leaves items[i] and num[i] at 0.
+			// A draw that yields neither a card nor an item leaves items[i] and amounts[i] at 0.
 			if (cardId > 0)
 			{
 				self.GiveBonus(cardId, 1, logFrom);
 				items[i] = cardId;
-				num[i] = 1;
+				amounts[i] = 1;
 				AfterDraw(self, DrawType.Race, exDrawType, cardId, race);
 			}
 			else if (itemId > 0)
 			{
 				self.GiveBonus(itemId, count, logFrom);
 				items[i] = itemId;
-				num[i] = count;
+				amounts[i] = count;
 
 			}
 			HornDraw(self.Player, param.HornType, self.Name, 1, cardId, dimming, isNormal);
@@ -390,7 +390,7 @@ public static partial class PlayerExtension
 		}
 		Pools.Release(id2index);
 		res.Set("items", items);
-		res.Set("num", num);
+		res.Set("num", amounts);
 		AddGlobalAttrRecord(self.Player, GlobalAttrRequire.DrawUnit, times);
 		return res;
 	}
@@ -400,7 +400,7 @@ public static partial class PlayerExtension
 		string rid = RadixHelper.UID(IdGenerater.GenerateId());
 		DData res = new DData();
 		int[] items = new int[times];
-		int[] num = new int[times];
+		int[] amounts = new int[times];
 
 		var random = RandomX.I;
 		var unitPool1 = GetDimmingDrawPool(self.IsSlotUnlock(201));
@@ -442,9 +442,9 @@ public static partial class PlayerExtension
 			var isNormal = false;
 			if (cardId == 0)
 			{
-				var temp = drawPropCfg.DimmingProp;
+				var bound = drawPropCfg.DimmingProp;
 
-				if ((drawPropCfg.DimmingProp != 0 && orangeVal < temp) || exDrawType == ExDrawType.Dimming)
+				if ((drawPropCfg.DimmingProp != 0 && orangeVal < bound) || exDrawType == ExDrawType.Dimming)
 				{
 					dimming = 3;
 					cardId = SingleComponent<DrawHelper>.Instance.Select(self.Player, unitPool1[dimming], id2index, weight1, ExDrawType.Dimming, random);
@@ -483,8 +483,8 @@ public static partial class PlayerExtension
 				}
 				else
 				{
-					temp += ssssProp;
-					if (ssssProp != 0 && (orangeVal < temp))
+					bound += ssssProp;
+					if (ssssProp != 0 && (orangeVal < bound))
 					{
 						dimming = 3;
 						exDrawType = drawPropCfg.Id == 2 ? ExDrawType.SSSS : ExDrawType.SS;
@@ -497,24 +497,24 @@ public static partial class PlayerExtension
 					}
 					else
 					{
-						temp += drawPropCfg.SSOrangeHeroProp;
-						if (drawPropCfg.SSOrangeHeroProp != 0 && orangeVal < temp)
+						bound += drawPropCfg.SSOrangeHeroProp;
+						if (drawPropCfg.SSOrangeHeroProp != 0 && orangeVal < bound)
 						{
 							dimming = 3;
 							cardId = SingleComponent<DrawHelper>.Instance.Select(self.Player, unitPool2[dimming], id2index, weight1, ExDrawType.SS, random);
 						}
 						else
 						{
-							temp += drawPropCfg.OrangeHeroProp;
-							if (drawPropCfg.OrangeHeroProp != 0 && orangeVal < temp)
+							bound += drawPropCfg.OrangeHeroProp;
+							if (drawPropCfg.OrangeHeroProp != 0 && orangeVal < bound)
 							{
 								dimming = 3;
 								cardId = SingleComponent<DrawHelper>.Instance.Select(self.Player, unitPool2[dimming], id2index, weight1, ExDrawType.None, random);
 							}
 							else
 							{
-								temp += drawPropCfg.QualityItemProp;
-								if (drawPropCfg.QualityItemProp != 0 && orangeVal < temp)
+								bound += drawPropCfg.QualityItemProp;
+								if (drawPropCfg.QualityItemProp != 0 && orangeVal < bound)
 								{
 									count = 1;
 									if (drawPropCfg.Id == 2)
@@ -529,8 +529,8 @@ public static partial class PlayerExtension
 								}
 								else
 								{
-									temp += drawPropCfg.OrangeChipProp;
-									if ((drawPropCfg.OrangeChipProp != 0 && orangeVal < temp) || (param.SpecialGuard != 0 && param.SpecialTimes >= param.SpecialGuard))
+									bound += drawPropCfg.OrangeChipProp;
+									if ((drawPropCfg.OrangeChipProp != 0 && orangeVal < bound) || (param.SpecialGuard != 0 && param.SpecialTimes >= param.SpecialGuard))
 									{
 										count = drawPropCfg.OrangeChipCount;
 										if (drawPropCfg.Id == 2)
@@ -549,15 +549,15 @@ public static partial class PlayerExtension
 									}
 									else
 									{
-										temp += drawPropCfg.PurpleHeroProp;
-										if (drawPropCfg.PurpleHeroProp != 0 && orangeVal < temp)
+										bound += drawPropCfg.PurpleHeroProp;
+										if (drawPropCfg.PurpleHeroProp != 0 && orangeVal < bound)
 										{
 											dimming = 2;
 											cardId = SingleComponent<DrawHelper>.Instance.Select(self.Player, unitPool2[dimming], id2index, null, ExDrawType.None, random);
 										}
 										else
 										{
-											temp += drawPropCfg.PurpleChipProp;
+											bound += drawPropCfg.PurpleChipProp;
 											if (drawPropCfg.PurpleChipProp != 0 && orangeVal <= totalProp)
 											{
 												count = drawPropCfg.PurpleChipCount;
@@ -592,14 +592,14 @@ public static partial class PlayerExtension
 			{
 				self.GiveBonus(cardId, 1, logFrom);
 				items[i] = cardId;
-				num[i] = 1;
+				amounts[i] = 1;
 				AfterDraw(self, DrawType.Race, exDrawType, cardId, race);
 			}
 			else if (itemId > 0)
 			{
 				self.GiveBonus(itemId, count, logFrom);
 				items[i] = itemId;
-				num[i] = count;
+				amounts[i] = count;
 
 			}
 			HornDraw(self.Player, param.HornType, self.Name, 1, cardId, dimming, isNormal);
@@ -607,7 +607,7 @@ public static partial class PlayerExtension
 		}
 		Pools.Release(id2index);
 		res.Set("items", items);
-		res.Set("num", num);
+		res.Set("num", amounts);
 		AddGlobalAttrRecord(self.Player, GlobalAttrRequire.DrawUnit, times);
 		return res;
 	}
@@ -621,7 +621,7 @@ public static partial class PlayerExtension
 		BoxGroupConfig pool = BoxConfigCategory.Instance.GetConfig(2500);
 		int totalCount = self.GetRecord(1078);
 		// A batch draws times-1 from pool 2500 and then one draw from pool 2501. Once a higher
-		// reward appears, num becomes times, so the loop fills the whole batch and the 2501 draw
+		// reward appears, drawCount becomes times, so the loop fills the whole batch and the 2501 draw
 		// is skipped. For times 10 a hit at i 8 still runs i 9.
 		if (times > 1)
 		{
@@ -630,10 +630,10 @@ public static partial class PlayerExtension
 			{
 				weights.Add(item, item.Weight);
 			}
-			var num = times - 1;
+			var drawCount = times - 1;
 			bool gotHigher = false;
 			int purpleCount = 0, orangeCount = 0;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < drawCount; i++)
 			{
 				if (TryBonusMin2Shape(self, ++totalCount, res, logFrom))
 				{
@@ -658,7 +658,7 @@ public static partial class PlayerExtension
 						self.AddRecord(11, 1);
 					}
 					gotHigher = true;
-					num = times;
+					drawCount = times;
 					ClearShapeDrawWeight(weights);
 				}
 				if (ShapeChipConfigCategory.CheckFullShape(amount, quality))
