@@ -264,31 +264,31 @@ namespace ETHotfix
         {
             TrialEventType eventType = (TrialEventType)type;
             TrialNodeEns trials = player.Trial.CheckFirstExecution(player, nodeId, type);
-            DData ds = new DData();
+            DData enemyTeam = new DData();
             DData team = player.Trial.GetRandomRobote(nodeId, eventType);
-            TrialBattleNodeEns battleType = trials as TrialBattleNodeEns;
-            ds.Add("ActorId", battleType.ActorId);
-            ds.Add("NodeId", nodeId);
+            TrialBattleNodeEns battleNode = trials as TrialBattleNodeEns;
+            enemyTeam.Add("ActorId", battleNode.ActorId);
+            enemyTeam.Add("NodeId", nodeId);
 
-            List<DData> sd = new List<DData>();
-            List<DData> sdf = new List<DData>();
+            List<DData> slotsData = new List<DData>();
+            List<DData> keptSlots = new List<DData>();
             var slotInfo = team.QueryDataList("SlotInfos");
             for (int i = 0; i < GlobalConstant.AllTrialSlot.Length; i++)
             {
                 // HpP, CdP and HolyP are indexed by trial slot, so each must be at least as long
                 // as AllTrialSlot.
-                sd.Add(new DData("SlotId", GlobalConstant.AllTrialSlot[i], "HpP", battleType.HpP[i], "SkillP", battleType.CdP[i], "HolyP", battleType.HolyP[i]));
+                slotsData.Add(new DData("SlotId", GlobalConstant.AllTrialSlot[i], "HpP", battleNode.HpP[i], "SkillP", battleNode.CdP[i], "HolyP", battleNode.HolyP[i]));
 
                 // The non-short-circuit & evaluates both operands. The slot's placement is kept
                 // only when the slot has HP and reject is set.
-                if (battleType.HpP[i] > 0 & reject)
+                if (battleNode.HpP[i] > 0 & reject)
                 {
                     //没有队伍血量去掉站位信息
                     foreach (DData slot in slotInfo)
                     {
                         if (slot.QueryInt("Slot") == GlobalConstant.AllTrialSlot[i])
                         {
-                            sdf.Add(slot);
+                            keptSlots.Add(slot);
                             break;
                         }
                     }
@@ -302,26 +302,26 @@ namespace ETHotfix
                 //从两半自爆  神殿  机械师位置去掉
                 foreach (DData slot in slotInfo)
                 {
-                    if (slot.QueryInt("Slot") == 10000 || slot.QueryInt("Slot") == 301
-                        || slot.QueryInt("Slot") == GlobalConstant.TurretRoboteSlot || slot.QueryInt("Slot") == 304)
+                    if (slot.QueryInt("Slot") == TeamData.CastleSlot || slot.QueryInt("Slot") == (int)RobotSlot.Panel
+                        || slot.QueryInt("Slot") == GlobalConstant.TurretRoboteSlot || slot.QueryInt("Slot") == (int)RobotSlot.Armor)
                     {
-                        sdf.Add(slot);
+                        keptSlots.Add(slot);
                     }
                 }
-                ds.Add("SlotInfos", sdf);
+                enemyTeam.Add("SlotInfos", keptSlots);
             }
             else
             {
-                ds.Add("SlotInfos", team.QueryDataList("SlotInfos"));
+                enemyTeam.Add("SlotInfos", team.QueryDataList("SlotInfos"));
             }
 
-            ds.Add("SlotsData", sd);
-            ds.Add("Shape", team.QueryInt("Shape"));
-            ds.Add("TeamType", team.QueryInt("TeamType"));
-            ds.Add("TrialEventType", type);
-            ds.Add("ConfigId", team.QueryInt("ConfigId"));
-            ds.Add("Icon", team.QueryInt("Icon"));
-            return new DData("team", ds);
+            enemyTeam.Add("SlotsData", slotsData);
+            enemyTeam.Add("Shape", team.QueryInt("Shape"));
+            enemyTeam.Add("TeamType", team.QueryInt("TeamType"));
+            enemyTeam.Add("TrialEventType", type);
+            enemyTeam.Add("ConfigId", team.QueryInt("ConfigId"));
+            enemyTeam.Add("Icon", team.QueryInt("Icon"));
+            return new DData("team", enemyTeam);
         }
 
         #region 图鉴
@@ -606,8 +606,8 @@ namespace ETHotfix
             for (int i = 0; i < allEquipTypes.Length; i++)
             {
                 string key = allEquipTypes[i].ToString();
-                DData sd = ExportCustomEquipEx(data, key);
-                if (sd != null) equipData.SetData(key, sd);
+                DData typeData = ExportCustomEquipEx(data, key);
+                if (typeData != null) equipData.SetData(key, typeData);
             }
             return equipData;
         }
@@ -618,11 +618,11 @@ namespace ETHotfix
             // under the short keys lv and rc.
             if (!data.ContainsKey(key)) return null;
 
-            DData ds = data.QueryData(key);
+            DData stored = data.QueryData(key);
             DData equipData = new DData();
-            equipData.SetInt("ClassId", ds.QueryInt("ClassId"));
-            equipData.SetInt("lv", ds.QueryInt("Level"));
-            equipData.SetInt("rc", ds.QueryInt("Race"));
+            equipData.SetInt("ClassId", stored.QueryInt("ClassId"));
+            equipData.SetInt("lv", stored.QueryInt("Level"));
+            equipData.SetInt("rc", stored.QueryInt("Race"));
             return equipData;
         }
         #endregion
@@ -765,9 +765,9 @@ namespace ETHotfix
             }
             // The refund is computed from the level before the item is removed. ens is still read
             // afterwards for the log line.
-            Dictionary<int, int> enumerable = HolyItemConfigCategory.Instance.GetRollbackHolyReward(ens.Level, unitId);
+            Dictionary<int, int> rewards = HolyItemConfigCategory.Instance.GetRollbackHolyReward(ens.Level, unitId);
             player.Role.HolyItems.RemoveHolyItem(unitId);
-            foreach (KeyValuePair<int, int> pair in enumerable)
+            foreach (KeyValuePair<int, int> pair in rewards)
             {
                 player.Role.GiveBonus(pair.Key, pair.Value, logFrom);
             }
