@@ -369,10 +369,10 @@ namespace ETHotfix
             {
                 for (int i = 0; i < config.Self.Length; i += 2)
                 {
-                    int currQuqlity = config.Self[i];
+                    int selfQuality = config.Self[i];
                     // Only RedPlus copies carry over the old rollback record.
-                    int record = currQuqlity == (int)Quality.RedPlus ? recordRace : 0;
-                    player.Role.AddUnit(sourceUnitId, config.Self[i + 1], "单位回退", quality: currQuqlity, recordRace: record);
+                    int record = selfQuality == (int)Quality.RedPlus ? recordRace : 0;
+                    player.Role.AddUnit(sourceUnitId, config.Self[i + 1], "单位回退", quality: selfQuality, recordRace: record);
                 }
             }
             if (config.Race.Length != 0)
@@ -590,8 +590,8 @@ namespace ETHotfix
             {
                 amount -= 1;
                 // FirstItems holds BoxConfig ids, and one is picked uniformly at random.
-                int ranCount = config.FirstItems[RandomX.I.Next(config.FirstItems.Count)];
-                BoxConfig bConfig = BoxConfigCategory.Instance.Get(ranCount);
+                int boxId = config.FirstItems[RandomX.I.Next(config.FirstItems.Count)];
+                BoxConfig bConfig = BoxConfigCategory.Instance.Get(boxId);
                 self.GiveBonus(bConfig.ClassId, bConfig.Amount, logFrom, 0, bConfig.Seed);
             }
             return amount;
@@ -604,8 +604,8 @@ namespace ETHotfix
             if (self.GetRecord(1537, itemId) == 0 && config.FirstItems.Count > 0)
             {
                 amount -= 1;
-                int ranCount = config.FirstItems[RandomX.I.Next(config.FirstItems.Count)];
-                BoxConfig bConfig = BoxConfigCategory.Instance.Get(ranCount);
+                int boxId = config.FirstItems[RandomX.I.Next(config.FirstItems.Count)];
+                BoxConfig bConfig = BoxConfigCategory.Instance.Get(boxId);
                 self.GiveBonus(bConfig.ClassId, bConfig.Amount, logFrom, 0, bConfig.Seed);
                 self.SetRecord(1537, itemId, 1);
             }

@@ -552,8 +552,7 @@ namespace ETHotfix
             }
             else
             {
-                var ut = (UnitRace)childType;
-                rawPool = UnitConfigCategory.Instance.GetUnitList(ut, (Quality)quality);
+                rawPool = UnitConfigCategory.Instance.GetUnitList((UnitRace)childType, (Quality)quality);
             }
 
             if (rawPool != null)

@@ -87,12 +87,12 @@ namespace ETHotfix
 
         public static void RefreshAdventureAttr(this Role role, AdventureConfig config, bool reset = false)
         {
-            var params_ = config.GetAttrs();
-            if (params_ == null || params_.Count <= 0)
+            var attrs = config.GetAttrs();
+            if (attrs == null || attrs.Count <= 0)
                 return;
 
             ProfitData proData = role.ProfitData;
-            foreach (AttrInfo info in params_)
+            foreach (AttrInfo info in attrs)
             {
                 proData.RefreshAttr(info, "冒险家属性", 0, reset);
             }
@@ -495,7 +495,7 @@ namespace ETHotfix
             List<List<int>> pools = new List<List<int>>();
             List<int> weights = new List<int>();
             List<int> cachePool = null;
-            int noralProp = 10000;
+            int normalProp = 10000;
             int specialProp;
             int dimmingIndex = -1;
             specialProp = itemConfig.Other.QueryInt("BlueProp", 0);
@@ -504,7 +504,7 @@ namespace ETHotfix
                 cachePool = player.GetSoulStonePool(2, itemConfig.ChildType);
                 if (cachePool != null && cachePool.Count > 0)
                 {
-                    noralProp -= specialProp;
+                    normalProp -= specialProp;
                     weights.Add(specialProp);
                     pools.Add(cachePool);
                 }
@@ -515,7 +515,7 @@ namespace ETHotfix
                 cachePool = player.GetSoulStonePool(3, itemConfig.ChildType, ExDrawType.SS);
                 if (cachePool != null && cachePool.Count > 0)
                 {
-                    noralProp -= specialProp;
+                    normalProp -= specialProp;
                     weights.Add(specialProp);
                     pools.Add(cachePool);
                 }
@@ -526,7 +526,7 @@ namespace ETHotfix
                 cachePool = player.GetSoulStonePool(3, itemConfig.ChildType, ExDrawType.SSS);
                 if (cachePool != null && cachePool.Count > 0)
                 {
-                    noralProp -= specialProp;
+                    normalProp -= specialProp;
                     weights.Add(specialProp);
                     pools.Add(cachePool);
                 }
@@ -538,17 +538,17 @@ namespace ETHotfix
                 if (cachePool != null && cachePool.Count > 0)
                 {
                     dimmingIndex = weights.Count;
-                    noralProp -= specialProp;
+                    normalProp -= specialProp;
                     weights.Add(specialProp);
                     pools.Add(cachePool);
                 }
             }
-            if (noralProp > 0)
+            if (normalProp > 0)
             {
                 cachePool = GetSoulStonePool(player, orgQ, itemConfig.ChildType);
                 if (cachePool != null && cachePool.Count > 0)
                 {
-                    weights.Add(noralProp);
+                    weights.Add(normalProp);
                     pools.Add(cachePool);
                 }
             }
@@ -563,8 +563,8 @@ namespace ETHotfix
                 {
                     usedCount--;
                     int[] pool = CommonConfig.SoulStoneFirstLvPool;
-                    int r = pool[RandomX.I.Next(pool.Length)];
-                    player.AddUnit(r, "道具使用", 0, actQ);
+                    int unitId = pool[RandomX.I.Next(pool.Length)];
+                    player.AddUnit(unitId, "道具使用", 0, actQ);
                     player.AddRecord(1019, 1);
                     player.AddRecord(1020, 1);
                 }
@@ -572,8 +572,8 @@ namespace ETHotfix
             else if (itemConfig.Id == 1790 && GetRecord(player, 1021) <= 0)
             {
                 usedCount--;
-                int r = player.GetFirstSpecialSoulStoneUnit(orgQ);
-                player.AddUnit(r, "道具使用", 0, actQ);
+                int unitId = player.GetFirstSpecialSoulStoneUnit(orgQ);
+                player.AddUnit(unitId, "道具使用", 0, actQ);
                 player.AddRecord(1021, 1);
             }
             //代码冗余 因为是候补抽卡池，所以无前置条件
@@ -668,8 +668,8 @@ namespace ETHotfix
                     for (int i = 0; i < count; i++)
                     {
                         List<int> pool = ItemConfigCategory.Instance.GetItemsByQualityType(ItemType.EngineCoinChip, Quality.Gold);
-                        int coin_id = pool[RandomX.I.Next(pool.Count)];
-                        player.GiveBonus(coin_id, 1, "道具使用");
+                        int chipId = pool[RandomX.I.Next(pool.Count)];
+                        player.GiveBonus(chipId, 1, "道具使用");
                     }
                     break;
             }
