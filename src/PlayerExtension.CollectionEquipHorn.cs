@@ -419,7 +419,7 @@ namespace ETHotfix
             int[] fixedArr = config.FixedAttr;
             for (int i = 0, len = fixedArr.Length; i < len; i++)
             {
-                CollectionAttrConfig data = CollectionAttrConfigCategory.Instance.Get(fixedArr[i]) as CollectionAttrConfig;
+                CollectionAttrConfig data = CollectionAttrConfigCategory.Instance.Get(fixedArr[i]);
                 if (data.Type == ArtifactAttrType.Condition)
                 {
                     GlobalAttrRequire attrRequire = CollectionConditionConfigCategory.Instance.GetCollectionCondition(data.Cond);

@@ -350,8 +350,7 @@ namespace ETHotfix
             int min = CommonConfig.QuickCompleteDiamond[0];
             int price = CommonConfig.QuickCompleteDiamond[1];
             // This is a ceiling division: every started block of min minutes costs a full price.
-            int diamondCost = 0 + ((delta / min) * price) + (delta % min != 0 ? price : 0);
-            return diamondCost;
+            return ((delta / min) * price) + (delta % min != 0 ? price : 0);
         }
 
         public static bool CheckQuickCompleteDiamond(this Player self, long finishTime, int newTime)
@@ -712,8 +711,7 @@ namespace ETHotfix
             if (normal != null) {
                 return normal;
             }
-            var special = self.Role.SpecialUnit.GetSpecialUnit(iid);
-            return special;
+            return self.Role.SpecialUnit.GetSpecialUnit(iid);
         }
 
         public static List<long> GetUnitList(this Player self, int classId)
@@ -775,7 +773,7 @@ namespace ETHotfix
             }
             // One unit can raise up to one job, one race, one type and one element counter. Values
             // not listed add nothing.
-            switch ((UnitJob)unitConfig.UnitJob) {
+            switch (unitConfig.UnitJob) {
                 case UnitJob.Summoner: self.AddGlobalAttrRecord(GlobalAttrRequire.GainSummoner, 1); break;
                 case UnitJob.Mage: self.AddGlobalAttrRecord(GlobalAttrRequire.GainMage, 1); break;
                 case UnitJob.Archer: self.AddGlobalAttrRecord(GlobalAttrRequire.GainArcher, 1); break;
@@ -783,7 +781,7 @@ namespace ETHotfix
                 case UnitJob.Vanguard: self.AddGlobalAttrRecord(GlobalAttrRequire.GainCharge, 1); break;
             }
 
-            switch ((UnitRace)unitConfig.UnitRace) {
+            switch (unitConfig.UnitRace) {
                 case UnitRace.Demigod: self.AddGlobalAttrRecord(GlobalAttrRequire.GainDemigod, 1); break;
                 case UnitRace.Human: self.AddGlobalAttrRecord(GlobalAttrRequire.GainHuman, 1); break;
                 case UnitRace.Demon: self.AddGlobalAttrRecord(GlobalAttrRequire.GainDemon, 1); break;
@@ -793,7 +791,7 @@ namespace ETHotfix
                 case UnitRace.OtherWorld: self.AddGlobalAttrRecord(GlobalAttrRequire.GainOtherWorld, 1); break;
             }
 
-            switch ((UnitType)unitConfig.UnitType) {
+            switch (unitConfig.UnitType) {
                 case UnitType.Turret: self.AddGlobalAttrRecord(GlobalAttrRequire.GainTurret, 1); break;
                 case UnitType.Armor: self.AddGlobalAttrRecord(GlobalAttrRequire.GainArmor, 1); break;
                 case UnitType.Amplifier: self.AddGlobalAttrRecord(GlobalAttrRequire.GainAmplifier, 1); break;
@@ -816,13 +814,13 @@ namespace ETHotfix
                     // Here the quality is the sub-type and 1 is the amount, so this counts units
                     // per quality.
                     self.AddRecord((int)TimelessType.UnitQualityNum, quality, 1);
-                    self.Role.AddThemeProg((int)ThemeType.J2, 1, quality);
+                    self.Role.AddThemeProg(ThemeType.J2, 1, quality);
 
                     Game.EventSystem.Publish(EventIdType.OnUnitQualityLevelUp, self.Role, unitConfig.Id, quality);
                 }
                 else if (unitConfig.UnitType != UnitType.Castle)
                 {
-                    self.Role.AddThemeProg((int)ThemeType.K1, 1, quality);
+                    self.Role.AddThemeProg(ThemeType.K1, 1, quality);
                 }
             }
 
@@ -871,7 +869,7 @@ namespace ETHotfix
                     {
                         result.Add(cfg);
                     }
-                    else if (cfg.SlotUnlockType == (int)SlotUnlockType.Level && self.Level >= cfg.SlotUnlockValue)
+                    else if (cfg.SlotUnlockType == SlotUnlockType.Level && self.Level >= cfg.SlotUnlockValue)
                     {
                         result.Add(cfg);
                     }

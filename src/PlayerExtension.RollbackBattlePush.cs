@@ -1116,9 +1116,8 @@ namespace ETHotfix
             }
             long time = long.MaxValue;
             int current = DateMgr.Game.Now;
-            foreach (var relic in self.Relics.Values)
+            foreach (RelicEns ens in self.Relics.Values)
             {
-                RelicEns ens = relic as RelicEns;
                 RelicLevelConfig config = ens.GetLevelConfig();
                 if (ens.Energy < config.GetConsume(0))
                 {

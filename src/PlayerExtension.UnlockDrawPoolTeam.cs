@@ -753,7 +753,7 @@ namespace ETHotfix
             else if (teamType == TeamType.ThemeTower)
             {
                 
-                var add =self.Role.GetThemeByType((int) ThemeType.ThemeTower)?.GetThemeHeroHolyItemLv() ?? 0;
+                var add =self.Role.GetThemeByType(ThemeType.ThemeTower)?.GetThemeHeroHolyItemLv() ?? 0;
                 
                 // 有额外加成等级就记录
                 if (add > 0)

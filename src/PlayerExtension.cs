@@ -68,7 +68,7 @@ namespace ETHotfix
         {
             foreach (int collAttrId in attrIds)
             {
-                CollectionAttrConfig collAttrConfig = CollectionAttrConfigCategory.Instance.Get(collAttrId) as CollectionAttrConfig;
+                CollectionAttrConfig collAttrConfig = CollectionAttrConfigCategory.Instance.Get(collAttrId);
                 Fix64 value = upLevel > 0 ? (collAttrConfig.Grow * upLevel) : collAttrConfig.Value;
 
                 if (collAttrConfig.Type == ArtifactAttrType.Condition)
