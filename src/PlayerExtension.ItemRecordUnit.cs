@@ -242,12 +242,12 @@ namespace ETHotfix
                     return type.Is(eType);
                 });
                 resEquip = EquipEnsExtension.GenerateResonanceEquip(unitIID, cfgId);
-            }else if (equip.Quality.IsQualityGreaterOrEqual(4)) {
+            }else if (equip.Quality.IsQualityGreaterOrEqual(Quality.Red)) {
                 // Turns a single-bit EquipType value into its bit index for the hero-equip table.
                 // A value of 8 gives 3, and non-powers of two are truncated toward the lower bit.
                 var type = (int)Math.Log((int)eType, 2);
-                var ItemId = ItemConfigCategory.Instance.GetHeroEquip(type, (Quality)equip.Quality);
-                resEquip = EquipEnsExtension.GenerateResonanceEquip(unitIID, ItemId);
+                var itemId = ItemConfigCategory.Instance.GetHeroEquip(type, (Quality)equip.Quality);
+                resEquip = EquipEnsExtension.GenerateResonanceEquip(unitIID, itemId);
             }
 
             // The generated equip takes its progression from the shared resonance slot info, not
@@ -909,12 +909,12 @@ namespace ETHotfix
 			var flag = self.GetRecord((int) TimelessType.FlagCount);
 			var oldFlag = flag;
 			var firstSlotID = 401;
-			var FirstSlotMilicia = 94004;
+			var firstSlotMilicia = 94004;
 			// Only the tens digit of the last two digits of FlagCount is tested. Adding 10 sets
 			// it, so the unit is granted once: a flag of 3 becomes 13, and 13 % 100 is not below
 			// 10, so later calls skip the grant.
 			if (self.IsSlotUnlock(firstSlotID) && flag % 100 < 10) {
-				self.AddUnit(FirstSlotMilicia, "解锁", magicType);
+				self.AddUnit(firstSlotMilicia, "解锁", magicType);
 				flag += 10;
 			}
 			// The record is written only when the grant happened, so repeat calls leave FlagCount

@@ -784,8 +784,8 @@ namespace ETHotfix
             keys.Sort();
             for (var index = 0; index < keys.Count; index++)
             {
-                var IID = keys[index];
-                var unit = self.GetUnit(IID);
+                var iid = keys[index];
+                var unit = self.GetUnit(iid);
                 if (unit == null) continue;
                 var eqIIDs = unit.GetEquipIIDs();
                 if (eqIIDs != null && eqIIDs.Count > 0)
@@ -826,7 +826,7 @@ namespace ETHotfix
                                     if (emblemData != null)
                                     {
                                         var dataCopy = emblemData.CopyData();
-                                        dataCopy.Set("er", IID);
+                                        dataCopy.Set("er", iid);
                                         emblems.Add(emblemData.QueryString("uid"), dataCopy);
                                     }
                                 }
