@@ -84,10 +84,10 @@ namespace ETHotfix
                     switch (requires)
                     {
                         case GlobalAttrRequire.PassSecretMap:
-                            DData dData = self.Role.SecretMapInfo.Datas;
-                            if (dData != null && dData.Count > 0)
+                            DData secretMaps = self.Role.SecretMapInfo.Datas;
+                            if (secretMaps != null && secretMaps.Count > 0)
                             {
-                                foreach (KeyValuePair<string, object> item in dData)
+                                foreach (KeyValuePair<string, object> item in secretMaps)
                                 {
                                     // A map counts as passed at a FinishValue of 100 or more.
                                     if ((item.Value as DData).QueryInt("FinishValue", 0) >= 100)
@@ -635,10 +635,10 @@ namespace ETHotfix
         public static int TryUpgradeStarByStar(this Player self, int starId)
         {
             ZodiacConfig config = ZodiacConfigCategory.Instance.Get(starId);
-            return self.TryUpgradeStarByPictrue(config.Job);
+            return self.TryUpgradeStarByPicture(config.Job);
         }
 
-        public static int TryUpgradeStarByPictrue(this Player self, UnitJob job)
+        public static int TryUpgradeStarByPicture(this Player self, UnitJob job)
         {
             int count = 0;
             foreach (ZodiacConfig config in ZodiacConfigCategory.Instance.GetJobAttrs(job))
@@ -790,10 +790,10 @@ namespace ETHotfix
             self.Other.SetData(s_BattleFills.Get(type), data);
         }
 
-        public static void AddBattleInherit(this Player self, BattleType battleType, DData date)
+        public static void AddBattleInherit(this Player self, BattleType battleType, DData data)
         {
             int type = (int)battleType;
-            self.Other.SetData(s_BattleInherit.Get(type), date);
+            self.Other.SetData(s_BattleInherit.Get(type), data);
         }
 
         public static DData GetBattleInherit(this Player self, BattleType battleType)

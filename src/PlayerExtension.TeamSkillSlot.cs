@@ -300,7 +300,7 @@ namespace ETHotfix
 			teamDb.Set("SlotInfos", result);
 		}
 
-		private static void BuildBossRiseEquipDates(this Player self, DData teamDb)
+		private static void BuildBossRiseEquipData(this Player self, DData teamDb)
 		{
 			List<DData> slotInfos = teamDb.QueryDataList("SlotInfos", false);
 			DData equipDates = new DData();
@@ -375,9 +375,9 @@ namespace ETHotfix
 			// place and returned.
 			if (unitByUnitId != null && unitByUnitId.Type == 10)
 			{
-				DData dData = playerTeam.QueryData("team");
-				dData.Set("ThemeHeroHolyItemLv", heroPoetryChapterConfig.holyItem);
-				playerTeam.Set("team", dData);
+				DData team = playerTeam.QueryData("team");
+				team.Set("ThemeHeroHolyItemLv", heroPoetryChapterConfig.holyItem);
+				playerTeam.Set("team", team);
 			}
 			return playerTeam;
 		}
@@ -426,7 +426,7 @@ namespace ETHotfix
 			teamDb.Set("SlotInfos", result);
 		}
 
-		private static void BuildGodFallEquipDates(this Player self, DData teamDb)
+		private static void BuildGodFallEquipData(this Player self, DData teamDb)
 		{
 			List<DData> slotInfos = teamDb.QueryDataList("SlotInfos", false);
 			DData equipDates = new DData();
@@ -485,7 +485,7 @@ namespace ETHotfix
 			teamDb.Add("GodFallEquipDate", equipDates);
 		}
 
-		private static void BuildMazeBattleDate(this Player self, DData teamDb)
+		private static void BuildMazeBattleData(this Player self, DData teamDb)
 		{
 			teamDb.Set("Remains", self.MazeInfo.Remains);
 			DData equipHoly = new DData();

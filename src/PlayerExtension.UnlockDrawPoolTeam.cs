@@ -764,15 +764,15 @@ namespace ETHotfix
             else if (teamType == TeamType.BossRise)
             {
                 self.BuildBossRiseSlotInfos(teamData);  
-                self.BuildBossRiseEquipDates(teamData);
+                self.BuildBossRiseEquipData(teamData);
             }else if (teamType == TeamType.GodFall || teamType == TeamType.GodFall2 || teamType == TeamType.GodFall3)
             {
                 self.BuildGodFallSlotInfos(teamData);  
-                self.BuildGodFallEquipDates(teamData);
+                self.BuildGodFallEquipData(teamData);
             }
             else if (teamType == TeamType.MazeBattle) 
             { 
-                self.BuildMazeBattleDate(teamData);
+                self.BuildMazeBattleData(teamData);
             }
             data.Set("team", teamData);
             data.Set("Power", teamData.QueryLong("Power"));
