@@ -68,7 +68,7 @@ namespace ETHotfix
         {
             foreach (int collAttrId in attrIds)
             {
-                CollectionAttrConfig collAttrConfig = CollectionAttrConfigCategory.Instance.Get(collAttrId) as CollectionAttrConfig;
+                CollectionAttrConfig collAttrConfig = CollectionAttrConfigCategory.Instance.Get(collAttrId);
                 Fix64 value = upLevel > 0 ? (collAttrConfig.Grow * upLevel) : collAttrConfig.Value;
 
                 if (collAttrConfig.Type == ArtifactAttrType.Condition)
@@ -87,12 +87,12 @@ namespace ETHotfix
 
         public static void RefreshAdventureAttr(this Role role, AdventureConfig config, bool reset = false)
         {
-            var params_ = config.GetAttrs();
-            if (params_ == null || params_.Count <= 0)
+            var attrs = config.GetAttrs();
+            if (attrs == null || attrs.Count <= 0)
                 return;
 
             ProfitData proData = role.ProfitData;
-            foreach (AttrInfo info in params_)
+            foreach (AttrInfo info in attrs)
             {
                 proData.RefreshAttr(info, "冒险家属性", 0, reset);
             }
@@ -226,7 +226,7 @@ namespace ETHotfix
                     if (config.Piston > 0)
                         self.GiveBonus(1052, config.Piston, "堡垒升级", 1);
                     if (config.Diamond > 0)
-                        self.GiveBonus(1002, config.Diamond, "堡垒升级", 1);
+                        self.GiveBonus((int)CurrencyType.Diamond, config.Diamond, "堡垒升级", 1);
                 }
                 //送礼
                 SingleComponent<GiftPackComponent>.Instance.TryPush(self.Role, 3, i + 1);
@@ -255,18 +255,18 @@ namespace ETHotfix
             {
                 self.Castle.Exp += value;
                 #region Process Level Up
-                int bifore = self.Castle.Level;
+                int beforeLevel = self.Castle.Level;
                 while (self.Castle.Exp >= self.NextExp)
                 {
                     self.Castle.Level++;
                     self.Castle.Exp -= self.NextExp;
                     self.RefreshNextExp(self.Castle.Level);
                 }
-                if (self.Castle.Level > bifore)
+                if (self.Castle.Level > beforeLevel)
                 {
                     self.Figure.Level = self.Castle.Level;
                     self.Role.UpdateTaskAppendBonus(3, self.Castle.Level);
-                    self.AfterLevelUp(bifore);
+                    self.AfterLevelUp(beforeLevel);
                     self.SetGlobalAttrRecord(GlobalAttrRequire.UnclokSite, UnitSlotConfigCategory.Instance.GetUnlockCount(self.Castle.Level, self), null);
                 }
                 #endregion
@@ -495,7 +495,7 @@ namespace ETHotfix
             List<List<int>> pools = new List<List<int>>();
             List<int> weights = new List<int>();
             List<int> cachePool = null;
-            int noralProp = 10000;
+            int normalProp = 10000;
             int specialProp;
             int dimmingIndex = -1;
             specialProp = itemConfig.Other.QueryInt("BlueProp", 0);
@@ -504,7 +504,7 @@ namespace ETHotfix
                 cachePool = player.GetSoulStonePool(2, itemConfig.ChildType);
                 if (cachePool != null && cachePool.Count > 0)
                 {
-                    noralProp -= specialProp;
+                    normalProp -= specialProp;
                     weights.Add(specialProp);
                     pools.Add(cachePool);
                 }
@@ -515,7 +515,7 @@ namespace ETHotfix
                 cachePool = player.GetSoulStonePool(3, itemConfig.ChildType, ExDrawType.SS);
                 if (cachePool != null && cachePool.Count > 0)
                 {
-                    noralProp -= specialProp;
+                    normalProp -= specialProp;
                     weights.Add(specialProp);
                     pools.Add(cachePool);
                 }
@@ -526,7 +526,7 @@ namespace ETHotfix
                 cachePool = player.GetSoulStonePool(3, itemConfig.ChildType, ExDrawType.SSS);
                 if (cachePool != null && cachePool.Count > 0)
                 {
-                    noralProp -= specialProp;
+                    normalProp -= specialProp;
                     weights.Add(specialProp);
                     pools.Add(cachePool);
                 }
@@ -538,17 +538,17 @@ namespace ETHotfix
                 if (cachePool != null && cachePool.Count > 0)
                 {
                     dimmingIndex = weights.Count;
-                    noralProp -= specialProp;
+                    normalProp -= specialProp;
                     weights.Add(specialProp);
                     pools.Add(cachePool);
                 }
             }
-            if (noralProp > 0)
+            if (normalProp > 0)
             {
                 cachePool = GetSoulStonePool(player, orgQ, itemConfig.ChildType);
                 if (cachePool != null && cachePool.Count > 0)
                 {
-                    weights.Add(noralProp);
+                    weights.Add(normalProp);
                     pools.Add(cachePool);
                 }
             }
@@ -563,8 +563,8 @@ namespace ETHotfix
                 {
                     usedCount--;
                     int[] pool = CommonConfig.SoulStoneFirstLvPool;
-                    int r = pool[RandomX.I.Next(pool.Length)];
-                    player.AddUnit(r, "道具使用", 0, actQ);
+                    int unitId = pool[RandomX.I.Next(pool.Length)];
+                    player.AddUnit(unitId, "道具使用", 0, actQ);
                     player.AddRecord(1019, 1);
                     player.AddRecord(1020, 1);
                 }
@@ -572,8 +572,8 @@ namespace ETHotfix
             else if (itemConfig.Id == 1790 && GetRecord(player, 1021) <= 0)
             {
                 usedCount--;
-                int r = player.GetFirstSpecialSoulStoneUnit(orgQ);
-                player.AddUnit(r, "道具使用", 0, actQ);
+                int unitId = player.GetFirstSpecialSoulStoneUnit(orgQ);
+                player.AddUnit(unitId, "道具使用", 0, actQ);
                 player.AddRecord(1021, 1);
             }
             //代码冗余 因为是候补抽卡池，所以无前置条件
@@ -668,8 +668,8 @@ namespace ETHotfix
                     for (int i = 0; i < count; i++)
                     {
                         List<int> pool = ItemConfigCategory.Instance.GetItemsByQualityType(ItemType.EngineCoinChip, Quality.Gold);
-                        int coin_id = pool[RandomX.I.Next(pool.Count)];
-                        player.GiveBonus(coin_id, 1, "道具使用");
+                        int chipId = pool[RandomX.I.Next(pool.Count)];
+                        player.GiveBonus(chipId, 1, "道具使用");
                     }
                     break;
             }

@@ -278,7 +278,7 @@ namespace ETHotfix
         //预约礼包
         private static void GiveReservationBonus(Role role)
         {
-            Mail.Personal.Create(Mail_Welcome_Title, Mai_Welcome_Content).
+            Mail.Personal.Create(Mail_Welcome_Title, Mail_Welcome_Content).
                 SetAttach(s_ReservationBonus,"预约礼包").
                 Post(role.Guid);
         }
@@ -552,8 +552,7 @@ namespace ETHotfix
             }
             else
             {
-                var ut = (UnitRace)childType;
-                rawPool = UnitConfigCategory.Instance.GetUnitList(ut, (Quality)quality);
+                rawPool = UnitConfigCategory.Instance.GetUnitList((UnitRace)childType, (Quality)quality);
             }
 
             if (rawPool != null)
@@ -754,7 +753,7 @@ namespace ETHotfix
             else if (teamType == TeamType.ThemeTower)
             {
                 
-                var add =self.Role.GetThemeByType((int) ThemeType.ThemeTower)?.GetThemeHeroHolyItemLv() ?? 0;
+                var add =self.Role.GetThemeByType(ThemeType.ThemeTower)?.GetThemeHeroHolyItemLv() ?? 0;
                 
                 // 有额外加成等级就记录
                 if (add > 0)
@@ -765,15 +764,15 @@ namespace ETHotfix
             else if (teamType == TeamType.BossRise)
             {
                 self.BuildBossRiseSlotInfos(teamData);  
-                self.BuildBossRiseEquipDates(teamData);
+                self.BuildBossRiseEquipData(teamData);
             }else if (teamType == TeamType.GodFall || teamType == TeamType.GodFall2 || teamType == TeamType.GodFall3)
             {
                 self.BuildGodFallSlotInfos(teamData);  
-                self.BuildGodFallEquipDates(teamData);
+                self.BuildGodFallEquipData(teamData);
             }
             else if (teamType == TeamType.MazeBattle) 
             { 
-                self.BuildMazeBattleDate(teamData);
+                self.BuildMazeBattleData(teamData);
             }
             data.Set("team", teamData);
             data.Set("Power", teamData.QueryLong("Power"));
@@ -785,8 +784,8 @@ namespace ETHotfix
             keys.Sort();
             for (var index = 0; index < keys.Count; index++)
             {
-                var IID = keys[index];
-                var unit = self.GetUnit(IID);
+                var iid = keys[index];
+                var unit = self.GetUnit(iid);
                 if (unit == null) continue;
                 var eqIIDs = unit.GetEquipIIDs();
                 if (eqIIDs != null && eqIIDs.Count > 0)
@@ -817,17 +816,17 @@ namespace ETHotfix
                 {
                     if (unit.Type == (int)UnitType.MazeBattle)
                     {
-                        foreach (DData data1 in self.MazeInfo.UnitData.Values)
+                        foreach (DData mazeUnit in self.MazeInfo.UnitData.Values)
                         {
-                            if (data1.QueryInt("id", 0) == unit.UnitId)
+                            if (mazeUnit.QueryInt("id", 0) == unit.UnitId)
                             {
                                 for (int slot = 0; slot < 4; slot++)
                                 {
-                                    var emblemData = data1.QueryData($"s{slot}");
+                                    var emblemData = mazeUnit.QueryData($"s{slot}");
                                     if (emblemData != null)
                                     {
                                         var dataCopy = emblemData.CopyData();
-                                        dataCopy.Set("er", IID);
+                                        dataCopy.Set("er", iid);
                                         emblems.Add(emblemData.QueryString("uid"), dataCopy);
                                     }
                                 }

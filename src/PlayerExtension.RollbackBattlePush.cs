@@ -78,16 +78,16 @@ namespace ETHotfix
             {
                 // Only records still at 0 or below are filled, and only with a positive value, so
                 // an existing record is never lowered.
-                if (self.GetRecord(1501, (int)requires) <= 0)
+                if (self.GetRecord((int)TimelessType.GlobalAttr, (int)requires) <= 0)
                 {
                     int record = 0;
                     switch (requires)
                     {
                         case GlobalAttrRequire.PassSecretMap:
-                            DData dData = self.Role.SecretMapInfo.Datas;
-                            if (dData != null && dData.Count > 0)
+                            DData secretMaps = self.Role.SecretMapInfo.Datas;
+                            if (secretMaps != null && secretMaps.Count > 0)
                             {
-                                foreach (KeyValuePair<string, object> item in dData)
+                                foreach (KeyValuePair<string, object> item in secretMaps)
                                 {
                                     // A map counts as passed at a FinishValue of 100 or more.
                                     if ((item.Value as DData).QueryInt("FinishValue", 0) >= 100)
@@ -233,7 +233,7 @@ namespace ETHotfix
                     dust += SingleComponent<UnitHelper>.Instance.GetUpgradeCostDust(self, (int)unit.Config().UnitType, 1, unit.Level - 1);
                     if (dust > 0)
                     {
-                        self.GiveBonus(1239, dust, "单位重生");
+                        self.GiveBonus((int)CurrencyType.Dust, dust, "单位重生");
                     }
                 }
 
@@ -362,17 +362,17 @@ namespace ETHotfix
 
             player.RemoveUnit(unitIID, "单位回退");
             player.Profile.AddWorldTreeUnitArrears(ens.Config(), currQuality);
-            player.GiveBonus(1239, config.Dust, "单位回退");
+            player.GiveBonus((int)CurrencyType.Dust, config.Dust, "单位回退");
             // Self, Race and Any are flat (quality, count) pairs, so their length must be even for
             // i + 1 to stay in range. For example, {q1, 2, q2, 1} gives two of q1 and one of q2.
             if (config.Self.Length != 0)
             {
                 for (int i = 0; i < config.Self.Length; i += 2)
                 {
-                    int currQuqlity = config.Self[i];
+                    int selfQuality = config.Self[i];
                     // Only RedPlus copies carry over the old rollback record.
-                    int record = currQuqlity == (int)Quality.RedPlus ? recordRace : 0;
-                    player.Role.AddUnit(sourceUnitId, config.Self[i + 1], "单位回退", quality: currQuqlity, recordRace: record);
+                    int record = selfQuality == (int)Quality.RedPlus ? recordRace : 0;
+                    player.Role.AddUnit(sourceUnitId, config.Self[i + 1], "单位回退", quality: selfQuality, recordRace: record);
                 }
             }
             if (config.Race.Length != 0)
@@ -583,15 +583,15 @@ namespace ETHotfix
             // This is read before the count is increased, so it sees the total from before this
             // open. The increase adds the full amount, including the box spent on the first-open
             // reward.
-            bool firstOpenFlag = self.GetRecord(1501, (int)kind) == 0;
+            bool firstOpenFlag = self.GetRecord((int)TimelessType.GlobalAttr, (int)kind) == 0;
             self.AddGlobalAttrRecord(kind, amount);
 
             if (firstOpenFlag && config.FirstItems.Count > 0)
             {
                 amount -= 1;
                 // FirstItems holds BoxConfig ids, and one is picked uniformly at random.
-                int ranCount = config.FirstItems[RandomX.I.Next(config.FirstItems.Count)];
-                BoxConfig bConfig = BoxConfigCategory.Instance.Get(ranCount);
+                int boxId = config.FirstItems[RandomX.I.Next(config.FirstItems.Count)];
+                BoxConfig bConfig = BoxConfigCategory.Instance.Get(boxId);
                 self.GiveBonus(bConfig.ClassId, bConfig.Amount, logFrom, 0, bConfig.Seed);
             }
             return amount;
@@ -604,8 +604,8 @@ namespace ETHotfix
             if (self.GetRecord(1537, itemId) == 0 && config.FirstItems.Count > 0)
             {
                 amount -= 1;
-                int ranCount = config.FirstItems[RandomX.I.Next(config.FirstItems.Count)];
-                BoxConfig bConfig = BoxConfigCategory.Instance.Get(ranCount);
+                int boxId = config.FirstItems[RandomX.I.Next(config.FirstItems.Count)];
+                BoxConfig bConfig = BoxConfigCategory.Instance.Get(boxId);
                 self.GiveBonus(bConfig.ClassId, bConfig.Amount, logFrom, 0, bConfig.Seed);
                 self.SetRecord(1537, itemId, 1);
             }
@@ -635,10 +635,10 @@ namespace ETHotfix
         public static int TryUpgradeStarByStar(this Player self, int starId)
         {
             ZodiacConfig config = ZodiacConfigCategory.Instance.Get(starId);
-            return self.TryUpgradeStarByPictrue(config.Job);
+            return self.TryUpgradeStarByPicture(config.Job);
         }
 
-        public static int TryUpgradeStarByPictrue(this Player self, UnitJob job)
+        public static int TryUpgradeStarByPicture(this Player self, UnitJob job)
         {
             int count = 0;
             foreach (ZodiacConfig config in ZodiacConfigCategory.Instance.GetJobAttrs(job))
@@ -790,10 +790,10 @@ namespace ETHotfix
             self.Other.SetData(s_BattleFills.Get(type), data);
         }
 
-        public static void AddBattleInherit(this Player self, BattleType battleType, DData date)
+        public static void AddBattleInherit(this Player self, BattleType battleType, DData data)
         {
             int type = (int)battleType;
-            self.Other.SetData(s_BattleInherit.Get(type), date);
+            self.Other.SetData(s_BattleInherit.Get(type), data);
         }
 
         public static DData GetBattleInherit(this Player self, BattleType battleType)
@@ -1116,9 +1116,8 @@ namespace ETHotfix
             }
             long time = long.MaxValue;
             int current = DateMgr.Game.Now;
-            foreach (var relic in self.Relics.Values)
+            foreach (RelicEns ens in self.Relics.Values)
             {
-                RelicEns ens = relic as RelicEns;
                 RelicLevelConfig config = ens.GetLevelConfig();
                 if (ens.Energy < config.GetConsume(0))
                 {

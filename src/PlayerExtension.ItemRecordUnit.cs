@@ -242,12 +242,12 @@ namespace ETHotfix
                     return type.Is(eType);
                 });
                 resEquip = EquipEnsExtension.GenerateResonanceEquip(unitIID, cfgId);
-            }else if (equip.Quality.IsQualityGreaterOrEqual(4)) {
+            }else if (equip.Quality.IsQualityGreaterOrEqual(Quality.Red)) {
                 // Turns a single-bit EquipType value into its bit index for the hero-equip table.
                 // A value of 8 gives 3, and non-powers of two are truncated toward the lower bit.
                 var type = (int)Math.Log((int)eType, 2);
-                var ItemId = ItemConfigCategory.Instance.GetHeroEquip(type, (Quality)equip.Quality);
-                resEquip = EquipEnsExtension.GenerateResonanceEquip(unitIID, ItemId);
+                var itemId = ItemConfigCategory.Instance.GetHeroEquip(type, (Quality)equip.Quality);
+                resEquip = EquipEnsExtension.GenerateResonanceEquip(unitIID, itemId);
             }
 
             // The generated equip takes its progression from the shared resonance slot info, not
@@ -350,8 +350,7 @@ namespace ETHotfix
             int min = CommonConfig.QuickCompleteDiamond[0];
             int price = CommonConfig.QuickCompleteDiamond[1];
             // This is a ceiling division: every started block of min minutes costs a full price.
-            int diamondCost = 0 + ((delta / min) * price) + (delta % min != 0 ? price : 0);
-            return diamondCost;
+            return ((delta / min) * price) + (delta % min != 0 ? price : 0);
         }
 
         public static bool CheckQuickCompleteDiamond(this Player self, long finishTime, int newTime)
@@ -516,11 +515,11 @@ namespace ETHotfix
 
         public static int GetProfitInt(this Role self, int value, bool up, string attr)
         {
-            var tmp = self.ProfitData.GetIntAttr(attr);
-            if (tmp != 0)
+            var amount = self.ProfitData.GetIntAttr(attr);
+            if (amount != 0)
             {
                 // Integer attributes add or subtract a flat amount instead of scaling.
-                value = up ? value + tmp : value - tmp;
+                value = up ? value + amount : value - amount;
             }
             // The result never goes below 0: value 3 lowered by 5 returns 0.
             return value < 0 ? 0 : value;
@@ -712,8 +711,7 @@ namespace ETHotfix
             if (normal != null) {
                 return normal;
             }
-            var special = self.Role.SpecialUnit.GetSpecialUnit(iid);
-            return special;
+            return self.Role.SpecialUnit.GetSpecialUnit(iid);
         }
 
         public static List<long> GetUnitList(this Player self, int classId)
@@ -748,7 +746,7 @@ namespace ETHotfix
                 // The record holds the collected quality per unit id. Each quality step from 1 up
                 // to it adds its own score, so quality 3 adds the scores of steps 1, 2 and 3, and
                 // quality 0 adds nothing.
-                int quality = self.GetRecord(1527, uid);
+                int quality = self.GetRecord((int)TimelessType.CollectedUnitQuality, uid);
                 for (int i = 1; i <= quality; ++i) {
                     var config = UnitConfigCategory.Instance.Get(uid);
                     var qConfig = UnitPictureConfigCategory.Instance.GetNewConfig(config.Quality, i);
@@ -775,7 +773,7 @@ namespace ETHotfix
             }
             // One unit can raise up to one job, one race, one type and one element counter. Values
             // not listed add nothing.
-            switch ((UnitJob)unitConfig.UnitJob) {
+            switch (unitConfig.UnitJob) {
                 case UnitJob.Summoner: self.AddGlobalAttrRecord(GlobalAttrRequire.GainSummoner, 1); break;
                 case UnitJob.Mage: self.AddGlobalAttrRecord(GlobalAttrRequire.GainMage, 1); break;
                 case UnitJob.Archer: self.AddGlobalAttrRecord(GlobalAttrRequire.GainArcher, 1); break;
@@ -783,7 +781,7 @@ namespace ETHotfix
                 case UnitJob.Vanguard: self.AddGlobalAttrRecord(GlobalAttrRequire.GainCharge, 1); break;
             }
 
-            switch ((UnitRace)unitConfig.UnitRace) {
+            switch (unitConfig.UnitRace) {
                 case UnitRace.Demigod: self.AddGlobalAttrRecord(GlobalAttrRequire.GainDemigod, 1); break;
                 case UnitRace.Human: self.AddGlobalAttrRecord(GlobalAttrRequire.GainHuman, 1); break;
                 case UnitRace.Demon: self.AddGlobalAttrRecord(GlobalAttrRequire.GainDemon, 1); break;
@@ -793,7 +791,7 @@ namespace ETHotfix
                 case UnitRace.OtherWorld: self.AddGlobalAttrRecord(GlobalAttrRequire.GainOtherWorld, 1); break;
             }
 
-            switch ((UnitType)unitConfig.UnitType) {
+            switch (unitConfig.UnitType) {
                 case UnitType.Turret: self.AddGlobalAttrRecord(GlobalAttrRequire.GainTurret, 1); break;
                 case UnitType.Armor: self.AddGlobalAttrRecord(GlobalAttrRequire.GainArmor, 1); break;
                 case UnitType.Amplifier: self.AddGlobalAttrRecord(GlobalAttrRequire.GainAmplifier, 1); break;
@@ -816,13 +814,13 @@ namespace ETHotfix
                     // Here the quality is the sub-type and 1 is the amount, so this counts units
                     // per quality.
                     self.AddRecord((int)TimelessType.UnitQualityNum, quality, 1);
-                    self.Role.AddThemeProg((int)ThemeType.J2, 1, quality);
+                    self.Role.AddThemeProg(ThemeType.J2, 1, quality);
 
                     Game.EventSystem.Publish(EventIdType.OnUnitQualityLevelUp, self.Role, unitConfig.Id, quality);
                 }
                 else if (unitConfig.UnitType != UnitType.Castle)
                 {
-                    self.Role.AddThemeProg((int)ThemeType.K1, 1, quality);
+                    self.Role.AddThemeProg(ThemeType.K1, 1, quality);
                 }
             }
 
@@ -871,7 +869,7 @@ namespace ETHotfix
                     {
                         result.Add(cfg);
                     }
-                    else if (cfg.SlotUnlockType == (int)SlotUnlockType.Level && self.Level >= cfg.SlotUnlockValue)
+                    else if (cfg.SlotUnlockType == SlotUnlockType.Level && self.Level >= cfg.SlotUnlockValue)
                     {
                         result.Add(cfg);
                     }
@@ -911,12 +909,12 @@ namespace ETHotfix
 			var flag = self.GetRecord((int) TimelessType.FlagCount);
 			var oldFlag = flag;
 			var firstSlotID = 401;
-			var FirstSlotMilicia = 94004;
+			var firstSlotMilicia = 94004;
 			// Only the tens digit of the last two digits of FlagCount is tested. Adding 10 sets
 			// it, so the unit is granted once: a flag of 3 becomes 13, and 13 % 100 is not below
 			// 10, so later calls skip the grant.
 			if (self.IsSlotUnlock(firstSlotID) && flag % 100 < 10) {
-				self.AddUnit(FirstSlotMilicia, "解锁", magicType);
+				self.AddUnit(firstSlotMilicia, "解锁", magicType);
 				flag += 10;
 			}
 			// The record is written only when the grant happened, so repeat calls leave FlagCount
