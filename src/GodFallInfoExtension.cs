@@ -257,7 +257,7 @@ namespace ETHotfix
                         self.Domain.Guid);
         }
 
-        public static int GetService(this GodFallInfo self, World world = null)
+        public static int GetService(this GodFallInfo self, GameWorld world = null)
         {
             var service = self.Service;
             if (service > 0)

@@ -553,12 +553,12 @@ namespace ETHotfix
 			}
 
 			var taken = RallyRushState.GetRound(timer.State);
-			if (taken >= 30) {
+			if (taken >= Theme_RallyRush.Rounds) {
 				return "Rally_Rush_AllDone";
 			}
 
 			var betCount = 0;
-			for (int round = 1; round <= 30; round++)
+			for (int round = 1; round <= Theme_RallyRush.Rounds; round++)
 			{
 				var choice = easyBet.Get(round);
 				if (choice < 0 || choice > 8) {

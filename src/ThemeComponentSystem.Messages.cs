@@ -309,7 +309,7 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Activity_Shopout");
 			}
 			
-			if (!role.CheckCost(CurrenType.Diamond, 500))
+			if (!role.CheckCost(CurrencyType.Diamond, 500))
 			{
 				return ResponseUtil.CommonError("NotEnough_Diamond");
 			}

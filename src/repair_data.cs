@@ -375,7 +375,7 @@ namespace ETHotfix
 				}
 				case "herospirit":
 				{
-					PlayShop shop = player.Shops.Get(ShopType.HeroSpiritCharge);
+					ShopEns shop = player.Shops.Get(ShopType.HeroSpiritCharge);
 					if (shop != null)
                     {
 						ShopExtension.RefreshShopGood(shop);

@@ -1,7 +1,7 @@
 namespace ETModel
 {
     /// <summary>
-    /// 消息号：服务器之间的消息（APlayServiceProxy 以数字发送 7010-7028），
+    /// 消息号：服务器之间的消息（APlayServiceProxy 发送的 7010-7028），
     /// 以及客户端命令（同名的静态处理函数在 CommandComponent 启动时登记）
     /// </summary>
     public enum GameMessage : ushort
@@ -36,7 +36,7 @@ namespace ETModel
         CMD_UNLOCK_SYSTEM = 2001,
         CMD_SET_TUTORIAL = 2002,
 
-        // 装备（Role.Equip.cs）
+        // 装备（EquipEnsExtension.cs）
         CMD_EQUIP_TAKEON = 2201,
         CMD_EQUIP_TAKEOFF = 2202,
         CMD_EQUIP_ONEEQUIP = 2203,

@@ -1,5 +1,5 @@
-// 首次提交的文件 using 了这些命名空间而不用其中的类型：
-// HeroEquipEnsExtension.cs 的 Model 与 Model.Battle，PlayerExtension.6.cs 的 Server_Common，
+// 以下文件 using 了这些命名空间而不用其中的类型：
+// HeroEquipEnsExtension.cs 的 Model 与 Model.Battle，PlayerExtension.TeamSkillSlot.cs 的 Server_Common，
 // GodFallInfoExtension.cs 的 Model.Log 与 Model.Module.Shop
 namespace Model.Battle
 {

@@ -31,7 +31,7 @@ namespace ETModel
         public const int AddFishToBig = 1918;
 
         /// <summary>
-        /// 共鸣：以解锁 id 记（见 PlayerExtension.5 的 IsUnlockResonance*）
+        /// 共鸣：以解锁 id 记（见 PlayerExtension.UnlockDrawPoolTeam 的 IsUnlockResonance*）
         /// </summary>
         public const int ResonanceEast = 36;
         public const int ResonanceNorth = 75;
